@@ -1,0 +1,469 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Embedded;
+
+namespace SyvoTo
+{
+    public partial class AppSettings
+    {
+        /// <summary>
+        /// Writes every preference to fileName as a sequence of labelled entries and returns true
+        /// on success. On failure it returns false and leaves the exception text in
+        /// lastErrorMessage; lastErrorMessage is empty after a successful save.
+        /// </summary>
+        public bool SaveSettings(string fileName)
+        {
+            // The store is built outside the try block, so a failure in the constructor or in
+            // SetVec propagates to the caller instead of being turned into a false result.
+            DataStore store = new DataStore(fileName, DataStore.StorageType.Configuration);
+            // SetVec is applied before Create, so whatever it configures is in place before the
+            // first byte is written.
+            store.SetVec(pnbSum, pncSum, true);
+            bool result = true;
+            // Cleared before any writing so a message from an earlier failed save does not survive
+            // a later successful one.
+            lastErrorMessage = string.Empty;
+            try
+            {
+                // A false return from Create is turned into an exception carrying the store's own
+                // message, so both failure paths end in the same catch and set lastErrorMessage
+                // the same way.
+                if (!store.Create(true))
+                {
+                    throw (new System.Exception(store.ErrorMessage));
+                }
+                // Each setting is written as a label from StringTable followed by its value. A
+                // reader that consumes entries in sequence depends on this exact order and on each
+                // value's type, so inserting, removing or reordering a pair, or changing a Write
+                // call's type, changes the layout for every entry after it.
+                store.WriteEString(StringTable.GetString(33267));
+                store.WriteBool(showGridLines);
+                store.WriteEString(StringTable.GetString(33292));
+                store.WriteBool(compactMode);
+                store.WriteEString(StringTable.GetString(33313));
+                store.WriteColor(selectionColor);
+                store.WriteEString(StringTable.GetString(33338));
+                store.WriteColor(borderColor);
+                store.WriteEString(StringTable.GetString(33363));
+                store.WriteColor(textColor);
+                store.WriteEString(StringTable.GetString(33380));
+                store.WriteColor(highlightColor);
+                store.WriteEString(StringTable.GetString(33409));
+                store.WriteColor(backColor);
+                store.WriteEString(StringTable.GetString(33438));
+                store.WriteColor(menuColor);
+                store.WriteEString(StringTable.GetString(33459));
+                store.WriteColor(toolbarColor);
+                store.WriteEString(StringTable.GetString(33484));
+                store.WriteColor(statusColor);
+                store.WriteEString(StringTable.GetString(33505));
+                store.WriteColor(tabColor);
+                store.WriteEString(StringTable.GetString(33530));
+                store.WriteColor(thumbTextColor);
+                store.WriteEString(StringTable.GetString(33557));
+                store.WriteColor(thumbHighlightColor);
+                store.WriteEString(StringTable.GetString(33584));
+                store.WriteColor(clrToolsOut);
+                store.WriteEString(StringTable.GetString(33611));
+                store.WriteColor(clrCfgIn);
+                store.WriteEString(StringTable.GetString(33638));
+                store.WriteColor(clrCfgOut);
+                store.WriteEString(StringTable.GetString(33665));
+                store.WriteColor(clrResIn);
+                store.WriteEString(StringTable.GetString(33692));
+                store.WriteColor(clrResOut);
+                store.WriteEString(StringTable.GetString(33719));
+                store.WriteColor(clrStampIn);
+                store.WriteEString(StringTable.GetString(33746));
+                store.WriteColor(clrStampOut);
+                store.WriteEString(StringTable.GetString(33773));
+                store.WriteColor(clrSectIn);
+                store.WriteEString(StringTable.GetString(33800));
+                store.WriteColor(clrSectOut);
+                store.WriteEString(StringTable.GetString(33827));
+                store.WriteColor(clrIdIn);
+                store.WriteEString(StringTable.GetString(33854));
+                store.WriteColor(clrIdOut);
+                store.WriteEString(StringTable.GetString(33881));
+                store.WriteColor(clrAboutIn);
+                store.WriteEString(StringTable.GetString(33908));
+                store.WriteColor(printColor);
+                store.WriteEString(StringTable.GetString(33931));
+                store.WriteColor(thumbBorderColor);
+                store.WriteEString(StringTable.GetString(33960));
+                store.WriteColor(thumbBackColor);
+                store.WriteEString(StringTable.GetString(33989));
+                store.WriteColor(captionColor);
+                store.WriteEString(StringTable.GetString(34012));
+                store.WriteColor(captionBackColor);
+                store.WriteEString(StringTable.GetString(34035));
+                // The font family name is written with WritePString, while the label before it
+                // uses WriteEString; the two string writers are not interchangeable for a given
+                // entry.
+                store.WritePString(fontFamily);
+                store.WriteEString(StringTable.GetString(34064));
+                store.WriteInteger(fontSize);
+                store.WriteEString(StringTable.GetString(34089));
+                store.WriteInteger(rowHeight);
+                store.WriteEString(StringTable.GetString(34110));
+                store.WritePString(reportFooter);
+                store.WriteEString(StringTable.GetString(34131));
+                store.WritePString(reportTitle);
+                store.WriteEString(StringTable.GetString(34154));
+                store.WritePString(importFolder);
+                store.WriteEString(StringTable.GetString(34169));
+                store.WritePString(exportFolder);
+                store.WriteEString(StringTable.GetString(34186));
+                store.WritePString(reportHeader);
+                store.WriteEString(StringTable.GetString(34205));
+                store.WritePString(reportSubtitle);
+                store.WriteEString(StringTable.GetString(34224));
+                store.WritePString(reportFilter);
+                store.WriteEString(StringTable.GetString(34243));
+                store.WritePString(printerNameText);
+                store.WriteEString(StringTable.GetString(34256));
+                store.WritePString(logFolder);
+                store.WriteEString(StringTable.GetString(34275));
+                store.WritePString(tempFolder);
+                store.WriteEString(StringTable.GetString(34298));
+                store.WriteColor(logColor);
+                store.WriteEString(StringTable.GetString(34315));
+                store.WriteColor(warnColor);
+                store.WriteEString(StringTable.GetString(34332));
+                store.WriteBool(stampOnSave);
+                store.WriteEString(StringTable.GetString(34349));
+                store.WritePString(stampText);
+                store.WriteEString(StringTable.GetString(34372));
+                store.WritePString(cdImageFolder);
+                store.WriteEString(StringTable.GetString(34383));
+                store.WritePString(watermarkText);
+                store.WriteEString(StringTable.GetString(34412));
+                store.WritePString(primaryImagePath);
+                store.WriteEString(StringTable.GetString(34433));
+                store.WriteColor(ultraTextColor);
+                store.WriteEString(StringTable.GetString(34460));
+                store.WriteColor(ultraBackColor);
+                store.WriteEString(StringTable.GetString(34487));
+                store.WriteDecimal(marginScale);
+                store.WriteEString(StringTable.GetString(34512));
+                store.WriteBool(useHighDpi);
+                store.WriteEString(StringTable.GetString(34537));
+                store.WriteColor(shadowColor);
+                store.WriteEString(StringTable.GetString(34556));
+                store.WriteBool(showHiddenItems);
+                store.WriteEString(StringTable.GetString(34579));
+                store.WriteBool(showThumbnails);
+                store.WriteEString(StringTable.GetString(34598));
+                // The three enum settings in the braces below are written as the text of their
+                // ToString() value rather than as numbers, so renaming an enum member changes what
+                // is stored for it.
+                store.WriteBool(cacheThumbnails);
+                {
+                    store.WriteEString(StringTable.GetString(34619));
+                    // ToString() on an enum gives the member name, or the number as text for a
+                    // value with no named member.
+                    store.WritePString(thumbInterpolation.ToString());
+                    store.WriteEString(StringTable.GetString(34638));
+                    store.WritePString(listSortMode.ToString());
+                    store.WriteEString(StringTable.GetString(34655));
+                    store.WritePString(lookupMode.ToString());
+                }
+                store.WriteEString(StringTable.GetString(34680));
+                store.WriteInteger(searchLimit);
+                store.WriteEString(StringTable.GetString(34703));
+                store.WriteBool(printDuplex);
+                store.WriteEString(StringTable.GetString(34718));
+                store.WriteBool(alwaysOnTop);
+                store.WriteEString(StringTable.GetString(34739));
+                store.WriteBool(keepAspectRatio);
+                store.WriteEString(StringTable.GetString(34756));
+                // As with the braced group above, stepMethod and thumbMode are stored by name.
+                store.WritePString(stepMethod.ToString());
+                store.WriteEString(StringTable.GetString(34777));
+                store.WritePString(thumbMode.ToString());
+                store.WriteEString(StringTable.GetString(34794));
+                store.WriteInteger(pageNumberOffset);
+                store.WriteEString(StringTable.GetString(34809));
+                store.WriteColor(pageNumberColor);
+                store.WriteEString(StringTable.GetString(34822));
+                store.WriteColor(dateStampColor);
+                store.WriteEString(StringTable.GetString(34839));
+                store.WriteInteger(dateStampOffset);
+                store.WriteEString(StringTable.GetString(34852));
+                store.WriteBool(boldHeaders);
+                store.WriteEString(StringTable.GetString(34869));
+                store.WriteFont(bodyFont);
+                store.WriteEString(StringTable.GetString(34882));
+                store.WriteFont(footerFont);
+                store.WriteEString(StringTable.GetString(34895));
+                store.WriteFont(headerFont);
+                store.WriteEString(StringTable.GetString(34908));
+                store.WriteBool(showDateStamp);
+                store.WriteEString(StringTable.GetString(34923));
+                store.WriteBool(showPageNumbers);
+                store.WriteEString(StringTable.GetString(34938));
+                store.WriteBool(italicNotes);
+                store.WriteEString(StringTable.GetString(34961));
+                store.WriteColor(noteColor);
+                store.WriteEString(StringTable.GetString(34986));
+                store.WriteColor(lineColor);
+                store.WriteEString(StringTable.GetString(35011));
+                store.WriteColor(gridLineColor);
+                store.WriteEString(StringTable.GetString(35036));
+                store.WriteBool(showLegend);
+                store.WriteEString(StringTable.GetString(35053));
+                store.WriteColor(legendColor);
+                store.WriteEString(StringTable.GetString(35076));
+                store.WritePString(legendInterpolation.ToString());
+                store.WriteEString(StringTable.GetString(35095));
+                store.WriteInteger(pageSpacing);
+                store.WriteEString(StringTable.GetString(35108));
+                store.WriteColor(pageBorderColor);
+                store.WriteEString(StringTable.GetString(35129));
+                // The cast to byte keeps only the low eight bits, so the stored value matches only
+                // while the underlying value lies in 0 to 255.
+                store.WriteByte((byte)tvImageType);
+                store.WriteEString(StringTable.GetString(35142));
+                store.WriteInteger(legendColumns);
+                store.WriteEString(StringTable.GetString(35157));
+                store.WriteInteger(legendRows);
+                store.WriteEString(StringTable.GetString(35172));
+                store.WritePString(imageViewSet.ToString());
+                store.WriteEString(StringTable.GetString(35187));
+                store.WritePString(imageViewType.ToString());
+                store.WriteEString(StringTable.GetString(35204));
+                store.WriteInteger(printCopies);
+                store.WriteEString(StringTable.GetString(35229));
+                // The count is written before the items so a reader knows how many single-byte
+                // entries follow. An empty list stores a count of 0 with no items after it.
+                store.WriteInteger(attrCopies.Count);
+                for (int i = 0; i < attrCopies.Count; i++)
+                {
+                    // Each item is converted to int and then truncated to one byte. For example, a
+                    // value of 3 is stored as the byte 3, while 258 would be stored as 2.
+                    store.WriteByte((byte)(int)attrCopies[i]);
+                }
+                store.WriteEString(StringTable.GetString(35256));
+                store.WriteColor(rowColor);
+                store.WriteEString(StringTable.GetString(35285));
+                store.WriteColor(alternateRowColor);
+                store.WriteEString(StringTable.GetString(35314));
+                store.WriteColor(gridColor);
+                store.WriteEString(StringTable.GetString(35331));
+                store.WriteColor(headerColor);
+                store.WriteEString(StringTable.GetString(35348));
+                store.WritePString(imageInterpolation.ToString());
+                store.WriteEString(StringTable.GetString(35381));
+                store.WriteColor(accentColor);
+                store.WriteEString(StringTable.GetString(35408));
+                store.WriteInteger(thumbnailSize);
+                store.WriteEString(StringTable.GetString(35435));
+                store.WriteBool(highlightRows);
+                store.WriteEString(StringTable.GetString(35458));
+                store.WriteBool(showGrid);
+                store.WriteEString(StringTable.GetString(35479));
+                store.WriteBool(useDarkTheme);
+                store.WriteEString(StringTable.GetString(35496));
+                // Written as a single byte, so only the low eight bits of zeroSuppression are
+                // kept.
+                store.WriteByte((byte)zeroSuppression);
+                store.WriteEString(StringTable.GetString(35525));
+                store.WriteColor(shadeColor);
+                store.WriteEString(StringTable.GetString(35552));
+                store.WriteColor(frameColor);
+                store.WriteEString(StringTable.GetString(35579));
+                store.WriteBool(fitToPage);
+                store.WriteEString(StringTable.GetString(35594));
+                store.WriteBool(checkUpdates);
+                store.WriteEString(StringTable.GetString(35615));
+                store.WriteInteger(zoomPercent);
+                store.WriteEString(StringTable.GetString(35636));
+                store.WriteBool(skipEmptyPages);
+                store.WriteEString(StringTable.GetString(35649));
+                store.WriteBool(showToolbar);
+                store.WriteEString(StringTable.GetString(35674));
+                store.WriteBool(showStatusBar);
+                store.WriteEString(StringTable.GetString(35699));
+                store.WriteBool(printAsGray);
+                store.WriteEString(StringTable.GetString(35722));
+                store.WriteBool(enableLogging);
+                store.WriteEString(StringTable.GetString(35743));
+                store.WriteBool(openLastFile);
+                store.WriteEString(StringTable.GetString(35758));
+                store.WriteBool(printPreview);
+                store.WriteEString(StringTable.GetString(35777));
+                store.WriteBool(autoRefresh);
+                store.WriteEString(StringTable.GetString(35794));
+                store.WriteBool(showHelpHints);
+                store.WriteEString(StringTable.GetString(35809));
+                store.WriteBool(confirmExit);
+                store.WriteEString(StringTable.GetString(35822));
+                store.WriteBool(allowDuplicates);
+                store.WriteEString(StringTable.GetString(35839));
+                store.WriteBool(extraFoldersEnabled);
+                store.WriteEString(StringTable.GetString(35856));
+                store.WriteBool(printBackground);
+                store.WriteEString(StringTable.GetString(35875));
+                store.WriteBool(printCollate);
+                store.WriteEString(StringTable.GetString(35892));
+                // This entry is written with WriteEString, the same writer used for the labels,
+                // rather than WritePString as the earlier text settings are.
+                store.WriteEString(navRepProfileValue);
+                store.WriteEString(StringTable.GetString(35919));
+                store.WriteInteger(cellHeightAdjValue);
+                store.WriteEString(StringTable.GetString(35946));
+                // The only setting written with WriteShort; its entry width differs from the
+                // WriteInteger entries around it.
+                store.WriteShort(compactLevelValue);
+                store.WriteEString(StringTable.GetString(35971));
+                store.WriteBool(netProfitSellValue);
+                store.WriteEString(StringTable.GetString(35998));
+                store.WriteBool(showCustomValue);
+                store.WriteEString(StringTable.GetString(36019));
+                store.WriteBool(disableTipsValue);
+                store.WriteEString(StringTable.GetString(36042));
+                store.WriteBool(showPslValue);
+                store.WriteEString(StringTable.GetString(36057));
+                store.WriteBool(showPwlValue);
+                store.WriteEString(StringTable.GetString(36072));
+                store.WriteBool(srsMainOnlyValue);
+                store.WriteEString(StringTable.GetString(36095));
+                store.WriteBool(srsPowerValue);
+                store.WriteEString(StringTable.GetString(36112));
+                store.WriteBool(blockLinksValue);
+                store.WriteEString(StringTable.GetString(36133));
+                store.WriteBool(ezBrowseImoValue);
+                store.WriteEString(StringTable.GetString(36156));
+                store.WriteBool(ezBrowseSmoValue);
+                store.WriteEString(StringTable.GetString(36179));
+                store.WriteEString(aGenPathValue);
+                store.WriteEString(StringTable.GetString(36196));
+                store.WriteBool(globalPrinterValue);
+                store.WriteEString(StringTable.GetString(36223));
+                store.WriteBool(autoColumnsValue);
+                store.WriteEString(StringTable.GetString(36246));
+                store.WriteBool(expandColumnsValue);
+                store.WriteEString(StringTable.GetString(36273));
+                store.WriteBool(vfOnlyValue);
+                store.WriteEString(StringTable.GetString(36286));
+                store.WriteBool(tabRefreshValue);
+                store.WriteEString(StringTable.GetString(36307));
+                // These three category and image-type values are each narrowed to one byte.
+                store.WriteByte((byte)agexCat1Value);
+                store.WriteEString(StringTable.GetString(36324));
+                store.WriteByte((byte)agexCat2Value);
+                store.WriteEString(StringTable.GetString(36341));
+                store.WriteByte((byte)agexImageTypeValue);
+                store.WriteEString(StringTable.GetString(36368));
+                store.WriteEString(printerNameValue);
+                store.WriteEString(StringTable.GetString(36391));
+                store.WriteByte((byte)orientationValue);
+                store.WriteEString(StringTable.GetString(36414));
+                // The page size is stored as four separate labelled entries: name, width, height
+                // and kind. A reader has to rebuild it from all four in this order.
+                store.WriteEString(printerPageSizeValue.Name);
+                store.WriteEString(StringTable.GetString(36429));
+                store.WriteInteger(printerPageSizeValue.Width);
+                store.WriteEString(StringTable.GetString(36446));
+                store.WriteInteger(printerPageSizeValue.Height);
+                store.WriteEString(StringTable.GetString(36465));
+                // The kind is written as its integer value, not its name, unlike the enums stored
+                // with ToString().
+                store.WriteInteger((int)printerPageSizeValue.Kind);
+                store.WriteEString(StringTable.GetString(36480));
+                // The margins are written with WriteDouble, while marginScale earlier uses
+                // WriteDecimal; the stored width and format follow the writer used.
+                store.WriteDouble(marginBottomValue);
+                store.WriteEString(StringTable.GetString(36505));
+                store.WriteDouble(footerMargin);
+                store.WriteEString(StringTable.GetString(36530));
+                store.WriteDouble(headerMargin);
+                store.WriteEString(StringTable.GetString(36555));
+                store.WriteDouble(marginLeftValue);
+                store.WriteEString(StringTable.GetString(36576));
+                store.WriteDouble(marginRightValue);
+                store.WriteEString(StringTable.GetString(36599));
+                store.WriteDouble(marginTopValue);
+                store.WriteEString(StringTable.GetString(36618));
+                // These enum-like values are stored as integers via an (int) cast, so changing
+                // their numeric values changes what older files mean.
+                store.WriteInteger((int)lcQStatsValue);
+                store.WriteEString(StringTable.GetString(36635));
+                store.WriteInteger((int)lcReportValue);
+                store.WriteEString(StringTable.GetString(36652));
+                store.WriteInteger((int)lcSearchValue);
+                store.WriteEString(StringTable.GetString(36669));
+                store.WriteBool(gradeSortAscValue);
+                store.WriteEString(StringTable.GetString(36694));
+                store.WriteBool(multiSaveValue);
+                store.WriteEString(StringTable.GetString(36713));
+                store.WriteInteger((int)gradeSortColumnValue);
+                store.WriteEString(StringTable.GetString(36744));
+                store.WriteInteger((int)gradeSortTypeValue);
+                store.WriteEString(StringTable.GetString(36771));
+                store.WriteBool(keepUpdatesValue);
+                store.WriteEString(StringTable.GetString(36794));
+                store.WriteBool(confirmDelete);
+                store.WriteEString(StringTable.GetString(36823));
+                store.WriteBool(fpbDupCopyValue);
+                store.WriteEString(StringTable.GetString(36844));
+                store.WriteBool(fullFdcDoiValue);
+                store.WriteEString(StringTable.GetString(36865));
+                store.WriteBool(disableCd);
+                store.WriteEString(StringTable.GetString(36886));
+                store.WriteEString(importSource);
+                store.WriteEString(StringTable.GetString(36901));
+                store.WriteEString(importNames);
+                store.WriteEString(StringTable.GetString(36924));
+                store.WriteEString(cfmCurrencyValue);
+                store.WriteEString(StringTable.GetString(36947));
+                store.WriteEString(importPlugins);
+                store.WriteEString(StringTable.GetString(36962));
+                store.WriteEString(importMarks);
+                store.WriteEString(StringTable.GetString(36981));
+                store.WriteEString(importImages);
+                store.WriteEString(StringTable.GetString(36994));
+                store.WriteEString(importMacros);
+                store.WriteEString(StringTable.GetString(37009));
+                store.WriteEString(pluginFolder);
+                store.WriteEString(StringTable.GetString(37026));
+                // The recent-items count is written as the constant 4, not taken from the arrays.
+                // recentFileNames and recentFileDescriptions must each hold at least four entries,
+                // otherwise indexing throws and the save reports failure with a partly written
+                // store.
+                store.WriteInteger(4);
+                for (int i = 0; i < 4; i++)
+                {
+                    // Each recent item is written as a name followed by its description, in index
+                    // order 0 to 3.
+                    store.WriteEString(recentFileNames[i]);
+                    store.WriteEString(recentFileDescriptions[i]);
+                }
+                store.WriteEString(StringTable.GetString(37049));
+                // Written with its count first, like attrCopies; each window value is narrowed to
+                // one byte.
+                store.WriteInteger(floatWindows.Count);
+                for (int i = 0; i < floatWindows.Count; i++)
+                {
+                    store.WriteByte((byte)(int)floatWindows[i]);
+                }
+                // A last label after the final value, with no value of its own following it.
+                store.WriteEString(StringTable.GetString(37068));
+            }
+            catch (System.Exception ex)
+            {
+                // Any exception raised while writing, including the one thrown when Create fails,
+                // ends writing at that point. Entries already written stay in the store, and only
+                // the message text is kept.
+                lastErrorMessage = ex.Message;
+                result = false;
+            }
+            // Close runs whether the save succeeded or failed, because the catch handles the
+            // exception. If Close itself throws, the exception reaches the caller rather than
+            // producing a false result.
+            store.Close();
+            return result;
+        }
+    }
+}

@@ -1,0 +1,188 @@
+using System;
+
+namespace SyvoTo
+{
+    public partial class Stamp
+    {
+        /// <summary>
+        /// Deletes every row keyed by the current master's Minkus and SeqNum across the linked
+        /// tables. Returns false and sets lastError if anything throws, and rows already deleted
+        /// stay deleted.
+        /// </summary>
+        public bool FADeleteAll()
+        {
+            bool flag = true;
+            lastError = string.Empty;
+            // The key is captured before any deletion so that every table is searched with the
+            // same values.
+            string minkus = master.Minkus;
+            int seqNum = master.SeqNum;
+            // The caller's access mode is saved here and restored after the try block, on both the
+            // success and the failure path.
+            Database.DataAccess dataAccess = database.Mode;
+            try
+            {
+                if (!database.Opened)
+                {
+                    throw new Exception(Embedded.StringTable.GetString(53987));
+                }
+                int num;
+                // Every slot must have a valid table index before any row is touched, so a
+                // half-configured table set fails without deleting anything.
+                for (num = 0; num < SlotCount; num++)
+                {
+                    if (TableIndexes[num] < 0)
+                    {
+                        throw new Exception(Embedded.StringTable.GetString(54687));
+                    }
+                }
+                database.Mode = Database.DataAccess.Direct;
+                FASetTable(Stamp.DTACommands.UDMaster);
+                object[] keyValues = new object[]
+                {
+                    minkus,
+                    seqNum
+                };
+                // The UDMaster row must exist. Otherwise nothing is deleted and the call fails.
+                if (!database.DAFindKey(keyValues))
+                {
+                    throw new Exception(Embedded.StringTable.GetString(54808));
+                }
+                FASetTable(Stamp.DTACommands.Comments);
+                // Comments is the only table where a single row is removed. Any further rows with
+                // the same key are left in place.
+                if (database.DAFindKey(keyValues) && database.GetString(0).Equals(minkus) && database.GetInt(1).Equals(seqNum))
+                {
+                    database.DADelete();
+                }
+                FASetTable(Stamp.DTACommands.FDC);
+                bool flag2;
+                // DAFindKey positions on the first matching key. The loop re-checks both key
+                // columns on each row and stops at the first row belonging to another stamp or at
+                // the end of the table.
+                if (database.DAFindKey(keyValues))
+                {
+                    flag2 = true;
+                    while (flag2)
+                    {
+                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        {
+                            break;
+                        }
+                        database.DADelete();
+                        flag2 = database.DANextKey();
+                    }
+                }
+                FASetTable(Stamp.DTACommands.UDPNC);
+                if (database.DAFindKey(keyValues))
+                {
+                    flag2 = true;
+                    while (flag2)
+                    {
+                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        {
+                            break;
+                        }
+                        database.DADelete();
+                        flag2 = database.DANextKey();
+                    }
+                }
+                FASetTable(Stamp.DTACommands.UDPNB);
+                if (database.DAFindKey(keyValues))
+                {
+                    flag2 = true;
+                    while (flag2)
+                    {
+                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        {
+                            break;
+                        }
+                        database.DADelete();
+                        flag2 = database.DANextKey();
+                    }
+                }
+                FASetTable(Stamp.DTACommands.PWL);
+                if (database.DAFindKey(keyValues))
+                {
+                    flag2 = true;
+                    while (flag2)
+                    {
+                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        {
+                            break;
+                        }
+                        database.DADelete();
+                        flag2 = database.DANextKey();
+                    }
+                }
+                FASetTable(Stamp.DTACommands.PSL);
+                if (database.DAFindKey(keyValues))
+                {
+                    flag2 = true;
+                    while (flag2)
+                    {
+                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        {
+                            break;
+                        }
+                        database.DADelete();
+                        flag2 = database.DANextKey();
+                    }
+                }
+                FASetTable(Stamp.DTACommands.GradeData);
+                if (database.DAFindKey(keyValues))
+                {
+                    flag2 = true;
+                    while (flag2)
+                    {
+                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        {
+                            break;
+                        }
+                        database.DADelete();
+                        flag2 = database.DANextKey();
+                    }
+                }
+                // UDMaster is cleared after the child tables, so the existence check above still
+                // held while they were being emptied.
+                FASetTable(Stamp.DTACommands.UDMaster);
+                if (database.DAFindKey(keyValues))
+                {
+                    flag2 = true;
+                    while (flag2)
+                    {
+                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        {
+                            break;
+                        }
+                        database.DADelete();
+                        flag2 = database.DANextKey();
+                    }
+                }
+                FASetTable(Stamp.DTACommands.UDCustom);
+                if (database.DAFindKey(keyValues))
+                {
+                    flag2 = true;
+                    while (flag2)
+                    {
+                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        {
+                            break;
+                        }
+                        database.DADelete();
+                        flag2 = database.DANextKey();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                flag = false;
+                // The message from GetString(55026) is placed in front of the exception text, and
+                // false is returned rather than rethrowing.
+                lastError = Embedded.StringTable.GetString(55026) + ex.Message;
+            }
+            database.Mode = dataAccess;
+            return flag;
+        }
+    }
+}
