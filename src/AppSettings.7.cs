@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Xml.Xsl;
 using System.Data.SqlServerCe;
-using ReportLib;
 
 namespace SyvoTo
 {
@@ -23,7 +22,7 @@ namespace SyvoTo
 
             // The reader is created before the existence check so that reader.Close() at the end
             // always has an object to act on, including when the file is missing.
-            ReportLib.DataStore reader = new DataStore(fileName, DataStore.StorageType.Configuration);
+            DataStore reader = new DataStore(fileName, DataStore.StorageType.Configuration);
             reader.SetVec(pnbSum, pncSum, false);
 
             String tagID;
@@ -111,9 +110,9 @@ namespace SyvoTo
                         case "AttrEDIT_FDCArial_AcquirePath": cdImageFolder = reader.ReadPString(); break;
                         case "AttrEDIT_FDCArial_FinalPath": watermarkText = reader.ReadPString(); break;
                         case "AttrEDIT_FDCArial_ImagesFilters": primaryImagePath = reader.ReadPString(); break;
-                        case "AttrEDIT_FTWBox_Color": markColor = reader.ReadColor(); break;
+                        case "AttrEDIT_FTWBox_Color": colorSelectedText = reader.ReadColor(); break;
                         case string _ when tagID == Embedded.StringTable.GetString(35594): checkUpdates = reader.ReadBool(); break;
-                        case "AttrEDIT_SAppBox_Color": overlayColor = reader.ReadColor(); break;
+                        case "AttrEDIT_SAppBox_Color": colorSelected = reader.ReadColor(); break;
                         case string _ when tagID == Embedded.StringTable.GetString(34487): marginScale = reader.ReadDecimal(); break;
                         case "AttrIMGFullQuality": zoomPercent = reader.ReadInteger(); break;
                         case "AttrIMGAllowNonRectangular": useHighDpi = reader.ReadBool(); break;
@@ -447,18 +446,18 @@ namespace SyvoTo
                                 thumbHighlightColor = reader.ReadColor();
                                 break;
                             }
-                        case string _ when tagID == Embedded.StringTable.GetString(33584): paletteColor1 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33611): paletteColor2 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33638): paletteColor3 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33665): paletteColor4 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33692): paletteColor5 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33719): paletteColor6 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33746): paletteColor7 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33773): paletteColor8 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33800): paletteColor9 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33827): paletteColor10 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33854): paletteColor11 = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(33881): paletteColor12 = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33584): colorIETFace = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33611): colorIETRequired = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33638): colorRequireList = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33665): colorIETOptional = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33692): colorIETAlert = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33719): colorIETError = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33746): qstatsColorText = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33773): qstatsColorLabel = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33800): qstatsColorCatalog = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33827): qstatsColorAttributes = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33854): qstatsColorGCGrade = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33881): qstatsColorPrices = reader.ReadColor(); break;
                         case "dgvCheckBoxAltCatBackColorOdd":
                             {
                                 openLastFile = reader.ReadBool();
@@ -515,11 +514,9 @@ namespace SyvoTo
                                 ezBrowseSmoValue = reader.ReadBool();
                                 break;
                             }
-                        // The three tags listed here all set the same field. When more than one
-                        // appears in a file, the last one read wins.
+                        case string _ when tagID == Embedded.StringTable.GetString(36307): agexCat1Value = (Searcher.KeyType)reader.ReadByte(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(36324): agexCat2Value = (Searcher.KeyType)reader.ReadByte(); break;
                         case string _ when tagID == Embedded.StringTable.GetString(36341):
-                        case string _ when tagID == Embedded.StringTable.GetString(36307):
-                        case string _ when tagID == Embedded.StringTable.GetString(36324):
                             agexImageTypeValue = (Constants.TVImageType)reader.ReadByte();
                             break;
 
@@ -571,14 +568,14 @@ namespace SyvoTo
                         case "gsCopyPriceInCents": gradeSortAscValue = reader.ReadBool(); break;
                         case "gsPM6Id6": multiSaveValue = reader.ReadBool(); break;
                         case "gsGRDFormat": gradeSortColumnValue = (Stamp.FieldsGRD)reader.ReadInteger(); break;
-                        case "gsGRDHeaderRow": gridHeaderRow = reader.ReadEString(); break;
-                        case "gsGRDRow1Row": gridRow1 = reader.ReadEString(); break;
+                        case "gsGRDHeaderRow": nRows = reader.ReadEString(); break;
+                        case "gsGRDRow1Row": nCols = reader.ReadEString(); break;
                         case "gsGRDRow2Row": cfmCurrencyValue = reader.ReadEString(); break;
-                        case "gsGRDRow3Row": gridRow3 = reader.ReadEString(); break;
-                        case "gsGRDRow4Row": gridRow4 = reader.ReadEString(); break;
-                        case "gsGRDCatalogRow": gridCatalogRow = reader.ReadEString(); break;
-                        case "gsGRDPriceRow": gridPriceRow = reader.ReadEString(); break;
-                        case "gsGRDQuantityRow": gridQuantityRow = reader.ReadEString(); break;
+                        case "gsGRDRow3Row": spaceV = reader.ReadEString(); break;
+                        case "gsGRDRow4Row": nHoriz = reader.ReadEString(); break;
+                        case "gsGRDCatalogRow": nVert = reader.ReadEString(); break;
+                        case "gsGRDPriceRow": nWide = reader.ReadEString(); break;
+                        case "gsGRDQuantityRow": nHigh = reader.ReadEString(); break;
                         // The count decides how many name and description pairs follow. Entry i is
                         // written into slot i of the existing arrays, which are not resized. A
                         // count larger than the array length throws and ends the load with an

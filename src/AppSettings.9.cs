@@ -90,7 +90,7 @@ namespace SyvoTo {
 				aGenPathValue = string.Empty;
 				subFolder = string.Empty;
 				columnWidth = 2;
-				outputFolder = 120;
+				outputFolder = string.Empty;
 
 				scaleFactor = 1.0M;
 				rowHeight = -1;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 
-using ReportLib;
 using Xceed.Zip;
 using Xceed.FileSystem;
 
@@ -90,6 +89,9 @@ namespace SyvoTo {
 		private string lastErrorMessage;
 		private string ezUpdUrlValue, ezEmailValue, ezSubjectValue, ezUrlValue, ezContactPhoneValue;
 		private string ftpPasswordValue, ftpFolderValue, ftpSourceValue;
+		private Color colorIETFace, colorIETRequired, colorRequireList, colorIETOptional, colorIETAlert, colorIETError, colorSelected, colorSelectedText;
+		private Color qstatsColorText, qstatsColorLabel, qstatsColorCatalog, qstatsColorAttributes, qstatsColorGCGrade, qstatsColorPrices;
+		private string nRows, nCols, spaceV, nHoriz, nVert, nWide, nHigh;
 		private string cfmCurrencyValue, mCfmText, mCfmUpper, mCfmDouble, mCfmDate, mCfmInt, mCfmBool, mCfmCategory;
 		private decimal marginScale;
 		private bool useHighDpi;

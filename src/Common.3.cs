@@ -3,9 +3,9 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using SyvoTo;
-using SyvoTo.Constants;
-using SyvoTo.Structures;
-using SyvoTo.Searcher;
+using static SyvoTo.Constants;
+using static SyvoTo.Structures;
+using static SyvoTo.Searcher;
 using Xceed.Zip;
 using Xceed.FileSystem;
 
@@ -210,12 +210,12 @@ namespace SyvoTo
 		}
 
 		/// <summary>
-		/// Same labels as the other overload, for the VQ operator set. ALL takes no value, and
+		/// Same labels as the other overload, for the VQ operator set. All takes no value, and
 		/// unlisted operators yield an empty string.
 		/// </summary>
 		static public string ShortOperatorText(Searcher.VQOperator op, string value1, string value2)
 		{
-			if (op == Searcher.VQOperator.ALL)
+			if (op == Searcher.VQOperator.All)
 			{
 				return Embedded.StringTable.GetString(19180);
 			}

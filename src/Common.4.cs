@@ -5,7 +5,7 @@ namespace SyvoTo
 	/// <summary>
 	/// Static helpers that classify user commands and map master-table fields to column positions.
 	/// </summary>
-	public static class Common
+	public static partial class Common
 	{
 		public static bool IsQStatsCmd(Constants.EzCommand command)
 		{

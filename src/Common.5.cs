@@ -4,7 +4,7 @@ namespace SyvoTo
     /// Maps a column name to its MFI field for a given table. It holds no state, so it can be
     /// called from any thread as long as Embedded.StringTable.GetString can.
     /// </summary>
-    public static class Common
+    public static partial class Common
     {
         /// <summary>
         /// name is compared with String.Equals, which is ordinal and case-sensitive, so

@@ -11,7 +11,7 @@ using System.Data.SqlServerCe;
 namespace SyvoTo
 {
     // these are global functions to all of the program
-    public static class Common
+    public static partial class Common
     {
         /// <summary>
         /// Maps a stored price name to its PriceSource. Any name not listed here throws, with the
@@ -967,5 +967,37 @@ namespace SyvoTo
                 }
                 return true;
         } // end SafeDelete
+
+        /// <summary>The extension with its dot, e.g. ".ez777"; empty when there is none.</summary>
+        public static string GetFileExt(string fileName)
+        {
+            return Path.GetExtension(fileName);
+        }
+
+        /// <summary>
+        /// Deletes every file in path through SafeDelete; with subDirs the folders below it go too.
+        /// False when anything is left.
+        /// </summary>
+        public static bool ClearDir(string path, bool subDirs)
+        {
+            try
+            {
+                foreach (string file in Directory.GetFiles(path))
+                {
+                    if (!SafeDelete(file))
+                        return false;
+                }
+                if (subDirs)
+                {
+                    foreach (string dir in Directory.GetDirectories(path))
+                        Directory.Delete(dir, true);
+                }
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
     } // class Common
 }

@@ -1136,5 +1136,24 @@ namespace SyvoTo
 			return sb.ToString();
 		} // end OnlyNumbers //
 		#endregion
+
+		/// <summary>
+		/// Loads an image through a memory copy of the file, so the file is not kept locked.
+		/// </summary>
+		public static Image ImageFromFile(string fileName, bool useEmbeddedColorManagement)
+		{
+			return Image.FromStream(new MemoryStream(File.ReadAllBytes(fileName)), useEmbeddedColorManagement);
+		}
+
+		/// <summary>The image quality as stored in a report profile, and back.</summary>
+		public static System.Drawing.Drawing2D.InterpolationMode ImageQuality(int quality)
+		{
+			return (System.Drawing.Drawing2D.InterpolationMode)quality;
+		}
+
+		public static int ImageQuality(System.Drawing.Drawing2D.InterpolationMode mode)
+		{
+			return (int)mode;
+		}
 	} // end Common //
 } // end SyvoTo //

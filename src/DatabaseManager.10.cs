@@ -14,8 +14,8 @@ namespace SyvoTo
     {
         #region Public Declarations
 
-        public enum DataAccess { Query, Dataset, Direct }
-        public enum TableCopyRef { Master, Grades, PNB, PNC, GradeBackup }
+        public enum DataAccess { Query, Dataset, Direct, Reader = Query, SQLCEDataReader = Query }
+        public enum TableCopyRef { Master, Grades, PNB, PNC, GradeBackup, Items = Master }
 
         /// <summary>
         /// The explicit numbers fix each type's value independently of declaration order.
@@ -116,14 +116,14 @@ namespace SyvoTo
 
             // try the formats YYYYMMDD or YYYY-MM-DD
 
-            if (sDate.Length == "yyyymmdd".Length)
+            if (sDate.Length == "yyyyMMdd".Length)
             {
-                if (DateTime.TryParseExact(sDate, "yyyymmdd", null, DateTimeStyles.None, out Result))
+                if (DateTime.TryParseExact(sDate, "yyyyMMdd", null, DateTimeStyles.None, out Result))
                     { return Result; }
             }
-            else if (sDate.Length == "yyyy-mm-dd".Length)
+            else if (sDate.Length == "yyyy-MM-dd".Length)
             {
-                if (DateTime.TryParseExact(sDate, "yyyy-mm-dd", null, DateTimeStyles.None, out Result))
+                if (DateTime.TryParseExact(sDate, "yyyy-MM-dd", null, DateTimeStyles.None, out Result))
                     { return Result; }
             }
             else if (sDate.Length == "dd-MMM-yyyy".Length)
@@ -221,8 +221,8 @@ namespace SyvoTo
                         // The true characters are tested before the false ones, so a field
                         // matching both sets is stored as true. An empty field is stored as false
                         // rather than null.
-                        if (Common.ContainsAny(sField, "1yYtT")) { curSchemaRecord.SetBoolean(iRecord, true); }
-                        else if (Common.ContainsAny(sField, "0nNfF")) { curSchemaRecord.SetBoolean(iRecord, false); }
+                        if (sField.IndexOfAny("1yYtT".ToCharArray()) >= 0) { curSchemaRecord.SetBoolean(iRecord, true); }
+                        else if (sField.IndexOfAny("0nNfF".ToCharArray()) >= 0) { curSchemaRecord.SetBoolean(iRecord, false); }
                         else throw new Exception("No valid boolean found!");
                     }
                     break;

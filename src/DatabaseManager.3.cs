@@ -53,7 +53,7 @@ namespace SyvoTo
                             commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Bit)).Value = fieldChanged[c];
                             break;
                         case DataType.DateTime:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.DateTime)).Value = dateValues[c];
+                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.DateTime)).Value = dateValues[c] == Common.NoDate() ? (object)DBNull.Value : dateValues[c];
                             break;
                         case DataType.Double:
                             commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Float)).Value = doubleValues[c];

@@ -64,7 +64,8 @@ namespace SyvoTo {
 			sf = default(DatabaseManager.SchemaField);
 			// The schema type found here decides which typed getter is called below; if it
 			// disagrees with the stored column type, the getter throws rather than converting.
-			DBFindField(tableName, field, ref sf);
+			// A table cursor takes it from its own table.
+			DBFindField(accessMode == DatabaseManager.DataAccess.Direct ? commands[commandIndex2].CommandText : tableName, field, ref sf);
 
 			if (accessMode == DatabaseManager.DataAccess.SQLCEDataReader) {
 				sourceName = tableName;

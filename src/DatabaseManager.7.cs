@@ -281,8 +281,8 @@ namespace SyvoTo {
           sf.Precision = ds.ReadInteger();
           sf.Nullable = ds.ReadBool();
           this.schemaFields[i] = sf;
-          // Keys take the form Table_Field, and index keys the form Table_Index.
-          this.fieldKeys.Add(sf.Table + "_" + sf.Field);
+          // Keys take the form Table.Field, and index keys the form Table.Index.
+          this.fieldKeys.Add(sf.Table + "." + sf.Field);
         }
         for (i = 0; i < indexes; i++) {
           this.schemaIndexes.Add(new SchemaIndex());
@@ -301,7 +301,7 @@ namespace SyvoTo {
           sx.Unique = ds.ReadBool();
           sx.Primary = ds.ReadBool();
           this.schemaIndexes[i] = sx;
-          this.directAccessKeys.Add(sx.Table + "_" + sx.Index);
+          this.directAccessKeys.Add(sx.Table + "." + sx.Index);
         }
         this.schemaLoaded = true;
       } catch (Exception ex) {
@@ -396,7 +396,7 @@ namespace SyvoTo {
               sb.Append("DateTime ");
               break;
             case DataType.Double:
-              sb.Append("real ");
+              sb.Append("float ");
               break;
             case DataType.Int8:
               sb.Append("tinyint ");
@@ -424,7 +424,7 @@ namespace SyvoTo {
               sb.Append(string.Format("nvarchar({0}) ", sf.Size));
               break;
             case DataType.FString:
-              sb.Append(string.Format("ntext({0}) ", sf.Size));
+              sb.Append(string.Format("nchar({0}) ", sf.Size));
               break;
             case DataType.Char:
               sb.Append("nchar(1) ");

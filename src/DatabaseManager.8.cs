@@ -68,7 +68,7 @@ namespace SyvoTo
                             switch (tempSch.Type)
                             {
                                 case DataType.Bool:                         query.Append("BIT ");               break;
-                                case DataType.Char:                         query.Append("VARCHAR(1)");         break;
+                                case DataType.Char:                         query.Append("NCHAR(1)");           break;
                                 case DataType.DateTime:                     query.Append("DATETIME");           break;
                                 case DataType.Double:                       query.Append("FLOAT");              break;
                                 case DataType.Int8:                         query.Append("TINYINT");            break;
@@ -126,7 +126,7 @@ namespace SyvoTo
                                 case DataType.Memo:                         
                                 case DataType.Hlink:                        query.Append(String.Format(Resources.VarcharSize, tempSch.Size)); break;
                                 case DataType.FString:                      query.Append(String.Format(Resources.CharSize, tempSch.Size)); break;
-                                case DataType.Char:                         query.Append("VARCHAR(1)"); break;
+                                case DataType.Char:                         query.Append("NCHAR(1)"); break;
                                 default:                                    break;
                             }
                             if (!tempSch.Nullable) query.Append(" NOT NULL");
@@ -199,7 +199,7 @@ namespace SyvoTo
                             break;
                         case AlterCommand.CreateIndex:
                             // Arguments are: index name, comma-separated field list, one A/D order
-                            // character per field, an "L" flag that selects the ALTER TABLE form,
+                            // character per field, an "L" flag that makes it the primary key,
                             // and an "L" flag for UNIQUE.
                             if (idx != 5) throw new Exception("DBSM.AlterTableDB: Wrong number of parameters.");
                             first = true;
@@ -211,9 +211,9 @@ namespace SyvoTo
                             {
                                 query.Append("ALTER TABLE " + tableName);
                                 query.Append(Environment.NewLine);
-                                query.Append("   ON " + subs[0]);
+                                query.Append("   ADD CONSTRAINT " + subs[0]);
                                 query.Append(Environment.NewLine);
-                                query.Append("   WITH ");
+                                query.Append("   PRIMARY KEY (");
                                 foreach (string field in fields)
                                 {
                                     if (!first) query.Append(", ");
@@ -259,19 +259,19 @@ namespace SyvoTo
                         case AlterCommand.DeleteIndex:
                             if (idx != 2) throw new Exception("DBSM.AlterTableDB: Wrong number of parameters.");
 
-                            // An "L" in the second argument selects the ALTER TABLE form.
+                            // An "L" in the second argument drops a primary key constraint.
                             // Otherwise a DROP INDEX statement is built from the table and index
                             // names.
                             if (subs[1].Equals("L"))
                             {
                                 query.Append("ALTER TABLE " + tableName);
-                                query.Append("." + subs[0]);
+                                query.Append(" DROP CONSTRAINT " + subs[0]);
                             }
                             else
                             {
                                 query.Append("DROP INDEX ");
                                 query.Append(tableName);
-                                query.Append(" ON ");
+                                query.Append(".");
                                 query.Append(subs[0]);
                             }
 

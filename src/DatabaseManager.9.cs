@@ -36,7 +36,7 @@ namespace SyvoTo
 				SetNullableString(vrec, 9, vudm.DOI);
 				SetNullableString(vrec, 32, vudm.FDCImage);
 				vrec.SetSqlMoney(14, ToSqlMoney(vudm.FDCValue));
-				SetNullableString(vrec, 26, vudm.Watermark);
+				SetNullableString(vrec, 26, vudm.H2O);
 				vrec.SetDouble(34, vudm.Height);
 				SetNullableString(vrec, 28, vudm.Image1);
 				SetNullableString(vrec, 29, vudm.Image2);
@@ -102,7 +102,7 @@ namespace SyvoTo
 				SetNullableString(vrec, 49, vudm.XRef);
 				SetNullableString(vrec, 8, vudm.Year);
 				vrec.SetInt16(39, vudm.MNHReducer);
-				vrec.SetBoolean(40, vudm.NoHingeValueSuppressed);
+				vrec.SetBoolean(40, vudm.NoNHV);
 				vrec.SetBoolean(79, vudm.Modified);
 				vrec.SetInt32(92, vudm.PriceMod);
 				vrec.SetSqlMoney(80, ToSqlMoney(vudm.NPPFDC));

@@ -17,6 +17,8 @@ namespace SyvoTo
 		/// </summary>
 		private const string ProtectedValueA = "wOx9EHLOnF0K1SDO/YGMbbqlotdKnYJkL2SwIXMQpTENeOsh+vsLov4q9KQC7g+o7piYQrzkK/H+G0qXINfZh0P4oYyvoPA3kQMZhuRCVy2NjWySLkZ7vA==";
 		private const string ProtectedValueB = "wOx9EHLOnF3dMOAPk4tBj/hXSl9muHA3pLMMG61Aq8EXDERvKkDre4tkwc9kcMYPwgkjRSBrN5jwwoC4ms80Rg==";
+		// Connection-string template, encoded for DataStore.ES2NS: {0} = database path, {1} = password.
+		private const string dss_1 = "G9C6bdSNAKDnh1npnJzy0gZZKC3bpHEdxDemFalPDXc=";
 		public const int CommandError = -99999;
 		private bool schemaLoaded;
 		private int directAccessCount;
@@ -571,9 +573,9 @@ namespace SyvoTo
 			try
 			{
 				// A direct cursor may only be opened on a table and index pair already registered
-				// in directAccessKeys as "table|key"; an unknown pair fails with -1 and lastError
+				// in directAccessKeys as "table.key"; an unknown pair fails with -1 and lastError
 				// set.
-				int num = this.directAccessKeys.IndexOf(tableName + "|" + keyName);
+				int num = this.directAccessKeys.IndexOf(tableName + "." + keyName);
 				if (num < 0)
 				{
 					throw new Exception("Index ends up negative for table " + tableName + " and primary key " + keyName);

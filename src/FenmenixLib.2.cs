@@ -4,7 +4,9 @@ namespace SyvoTo
 {
 	public partial class FenmenixLib
 	{
+#if REPEATED_MEMBERS // repeats the field that FenmenixLib.cs holds; that copy is built
 		private string lastResult;
+#endif
 		/// <summary>
 		/// Holds the input plus a fixed suffix from the string table, and is only set when
 		/// FormatSegments finds no rule for the given length and pattern. A formatted return leaves

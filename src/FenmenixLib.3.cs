@@ -17,7 +17,9 @@ namespace SyvoTo
         /// Set only when no layout matched, to DNSname plus the error text. A successful format
         /// never clears it, so it can still hold a note from an earlier call.
         /// </summary>
+#if REPEATED_MEMBERS // repeats the field that FenmenixLib.cs holds; that copy is built
         String lastResult;
+#endif
         /// <summary>
         /// Picks the output layout from qty and from which reference pattern CDSM carries after its
         /// first two characters. Within each qty case the checks run in a fixed order and the first

@@ -30,26 +30,24 @@ namespace SyvoTo {
         public string TranslateCatalogID(CustomCat cat) {
 
             // This produces the enum name followed by the three lengths, for example
-            // "Numeric-5-0-0". The parser reads the type by comparing this prefix with its own
-            // names.
+            // "Numeric-5-0-0", the form the overload below parses.
             return cat.Type.ToString() + "-" + cat.Length1.ToString() + "-" + cat.Length2.ToString() + "-" + cat.Length3.ToString();
         }
 
         /// <summary>
-        /// The type prefix is taken only from the text before the first '-', so the multi-part
-        /// names such as "N-A" can never match. The three lengths are then read from the next three
-        /// fields, and a missing or non-numeric field throws an exception.
+        /// The type is the enum name before the first '-'. The three lengths are then read from the
+        /// next three fields, and a missing or non-numeric field throws an exception.
         /// </summary>
         public void TranslateCatalogID(ref CustomCat cat, string value) {
             string[] parts = value.Split('-');
 
             if (parts[0].Equals("SyvoTo")) cat.Type = CatalogType.SyvoTo;
-            if (parts[0].Equals("N")) cat.Type = CatalogType.Numeric;
-            if (parts[0].Equals("N-A")) cat.Type = CatalogType.NumericAlpha;
-            if (parts[0].Equals("A-N")) cat.Type = CatalogType.AlphaNumeric;
-            if (parts[0].Equals("N-A-N")) cat.Type = CatalogType.NumericAlphaNumeric;
-            if (parts[0].Equals("A-N-A")) cat.Type = CatalogType.AlphaNumericAlpha;
-            if (parts[0].Equals("A")) cat.Type = CatalogType.Alpha;
+            if (parts[0].Equals("Numeric")) cat.Type = CatalogType.Numeric;
+            if (parts[0].Equals("NumericAlpha")) cat.Type = CatalogType.NumericAlpha;
+            if (parts[0].Equals("AlphaNumeric")) cat.Type = CatalogType.AlphaNumeric;
+            if (parts[0].Equals("NumericAlphaNumeric")) cat.Type = CatalogType.NumericAlphaNumeric;
+            if (parts[0].Equals("AlphaNumericAlpha")) cat.Type = CatalogType.AlphaNumericAlpha;
+            if (parts[0].Equals("Alpha")) cat.Type = CatalogType.Alpha;
             
 
             cat.Length1 = int.Parse(parts[1]);
@@ -91,7 +89,7 @@ namespace SyvoTo {
             // have run first, because lastResult starts out null.
             lastResult = string.Empty;
 
-            if (template.Type == CatalogType.SyvoToOriginal) {
+            if (template.Type == CatalogType.SyvoTo) {
                 return this.FormatFenmenix( value, true );
             }
 
@@ -577,6 +575,29 @@ namespace SyvoTo {
             // is stored in lastResult.
             lastResult = inStr + " is not valid, inconsistent duplex notation";
             return inStr;
+        }
+
+        // The helpers lay the key out as the other formatters do, in three five-character
+        // blocks: the first head characters right-aligned, the run of digits after them
+        // right-aligned, and the rest left-aligned.
+        string Handle_AA_A_(string inStr, string criteria, int slen) { return FormatBlocks(inStr, criteria, 2); }
+        string Handle_AA_A(string inStr, string criteria, int slen) { return FormatBlocks(inStr, criteria, 2); }
+        string Handle_A(string inStr, string criteria, int slen) { return FormatBlocks(inStr, criteria, 1); }
+        string Handle_SLen_Gt5(string inStr, string criteria, int slen) { return FormatBlocks(inStr, criteria, 5); }
+        string Handle_SLen_Gt4(string inStr, string criteria, int slen) { return FormatBlocks(inStr, criteria, 4); }
+        string Handle_slen_Gt1(string inStr, string criteria, int slen) { return FormatBlocks(inStr, criteria, 0); }
+
+        string FormatBlocks(string inStr, string criteria, int head) {
+            int digits = 0;
+            while (head + digits < inStr.Length && criteria[head + digits] == '#') {
+                ++digits;
+            }
+            int rest = inStr.Length - head - digits;
+            if (digits > 5 || rest > 5) {
+                lastResult = inStr + " is not valid, inconsistent duplex notation";
+                return inStr;
+            }
+            return inStr.Substring(0, head).PadLeft(5) + inStr.Substring(head, digits).PadLeft(5) + inStr.Substring(head + digits).PadRight(5);
         }
             
             

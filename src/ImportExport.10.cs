@@ -24,7 +24,7 @@ namespace SyvoTo
 			int j = 0;
 			try
 			{
-				OnImpExpEvent(ImportExportEventArgs.ImpExpEventType.Init, "Importing Prices");
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Importing Prices");
 				if (!database.Opened)
 				{
 					throw new System.Exception("DBSM not opened");
@@ -59,7 +59,7 @@ namespace SyvoTo
 					}
 
 					if (currentRecord % 100 == 0)
-						OnImpExpEvent(currentRecord, Embedded.StringTable.GetString(44465));
+						indicateProgress(currentRecord, Embedded.StringTable.GetString(44465));
 
 					if (cancelRequested)
 					{
@@ -79,7 +79,7 @@ namespace SyvoTo
 
 				database.EndLoad();
 
-				OnImpExpEvent(ImportExportEventArgs.ImpExpEventType.Init, "Total Records:" + j.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Total Records:" + j.ToString());
 			}
 			catch (System.Exception e)
 			{
@@ -104,7 +104,7 @@ namespace SyvoTo
 			int j = 0;
 			try
 			{
-				OnImpExpEvent(ImportExportEventArgs.ImpExpEventType.Init, "Importing ValueBooks");
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Importing ValueBooks");
 				if (!database.Opened)
 				{
 					throw new System.Exception("DBSM not opened");
@@ -135,7 +135,7 @@ namespace SyvoTo
 					}
 
 					if (currentRecord % 100 == 0)
-						OnImpExpEvent(currentRecord, Embedded.StringTable.GetString(44748));
+						indicateProgress(currentRecord, Embedded.StringTable.GetString(44748));
 
 					if (cancelRequested)
 					{
@@ -182,7 +182,7 @@ namespace SyvoTo
 
 				database.EndLoad();
 
-				OnImpExpEvent(ImportExportEventArgs.ImpExpEventType.Init, "Total Records:" + j.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Total Records:" + j.ToString());
 			}
 			catch (System.Exception e)
 			{
@@ -204,7 +204,7 @@ namespace SyvoTo
 			int j = 0;
 			try
 			{
-				OnImpExpEvent(ImportExportEventArgs.ImpExpEventType.Init, "Importing MasterGrades");
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Importing MasterGrades");
 				if (!database.Opened)
 				{
 					throw new System.Exception("DBSM not opened");
@@ -232,7 +232,7 @@ namespace SyvoTo
 					j++;
 
 					if (currentRecord % 100 == 0)
-						OnImpExpEvent(currentRecord, Embedded.StringTable.GetString(43355));
+						indicateProgress(currentRecord, Embedded.StringTable.GetString(43355));
 
 					if (cancelRequested)
 					{
@@ -285,7 +285,7 @@ namespace SyvoTo
 
 				database.EndLoad();
 
-				OnImpExpEvent(ImportExportEventArgs.ImpExpEventType.Init, "Total Records:" + j.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Total Records:" + j.ToString());
 			}
 			catch (System.Exception e)
 			{
@@ -310,7 +310,7 @@ namespace SyvoTo
 			FenmenixLib sl = new FenmenixLib(locatorString);
 			try
 			{
-				OnImpExpEvent(ImportExportEventArgs.ImpExpEventType.Init, "Importing 2 image MasterStamps");
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Importing 2 image MasterStamps");
 				if (!database.Opened)
 				{
 					throw new System.Exception("DBSM not opened");
@@ -439,7 +439,7 @@ namespace SyvoTo
 					// Progress fires only on record numbers that divide by 100, e.g. 100, 200 and
 					// 300, so short tables or sparse numbering may report nothing until the total.
 					if (currentRecord % 100 == 0)
-						OnImpExpEvent(currentRecord, Embedded.StringTable.GetString(62464));
+						indicateProgress(currentRecord, Embedded.StringTable.GetString(62464));
 
 					// Cancelling is checked once per record after that record's fields are read;
 					// throwing sends it through the same error path, so lastError names the row
@@ -514,7 +514,7 @@ namespace SyvoTo
 
 				database.EndLoad();
 
-				OnImpExpEvent(ImportExportEventArgs.ImpExpEventType.Init, "Total Records:" + j.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Total Records:" + j.ToString());
 			}
 			catch (System.Exception e)
 			{

@@ -31,7 +31,7 @@ namespace SyvoTo
 			try
 			{
 				// Send a event to notify the operation has started...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(71635));
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(71635));
 
 				if (! database.Opened)
 				{
@@ -72,7 +72,7 @@ namespace SyvoTo
 
 					// Update Statics
 					if ((currentRecord % 100) == 0)
-						NotifyEvent(currentRecord, StringTable.GetString(44216));
+						indicateProgress(currentRecord, StringTable.GetString(44216));
 
 					// Cancel...
 					if (cancelRequested)
@@ -107,7 +107,7 @@ namespace SyvoTo
 				database.EndLoad();
 
 				// Send a event to notify the operation has Stopped...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + recordCount.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + recordCount.ToString());
 			}
 			catch(Exception cerx)
 			{
@@ -138,7 +138,7 @@ namespace SyvoTo
 			try
 			{
 				// Send a event to notify the operation has started...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(71737));
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(71737));
 
 				if (! database.Opened)
 				{
@@ -174,7 +174,7 @@ namespace SyvoTo
 
 					// Update Statics
 					if ((currentRecord % 100) == 0)
-						NotifyEvent(currentRecord, StringTable.GetString(71770));
+						indicateProgress(currentRecord, StringTable.GetString(71770));
 
 					// Cancel...
 					if (cancelRequested)
@@ -210,7 +210,7 @@ namespace SyvoTo
 				database.EndLoad();
 
 				// Send a event to notify the operation has Stopped...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + recordCount.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + recordCount.ToString());
 
 			}
 			catch(Exception cerx)
@@ -243,7 +243,7 @@ namespace SyvoTo
 			try
 			{
 				// Send a event to notify the operation has started...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(71834));
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(71834));
 
 				if (! database.Opened)
 				{
@@ -279,7 +279,7 @@ namespace SyvoTo
 
 					// Update Statics
 					if ((currentRecord % 100) == 0)
-						NotifyEvent(currentRecord, StringTable.GetString(71867));
+						indicateProgress(currentRecord, StringTable.GetString(71867));
 
 					// Cancel...
 					if (cancelRequested)
@@ -309,7 +309,7 @@ namespace SyvoTo
 
 				database.EndLoad();
 				// Send a event to notify the operation has Stopped...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + recordCount.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + recordCount.ToString());
 
 			}
 			catch(Exception cerx)
@@ -343,7 +343,7 @@ namespace SyvoTo
 			try
 			{
 				// Send a event to notify the operation has started...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(71931));
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(71931));
 
 				if (! database.Opened)
 				{
@@ -423,7 +423,7 @@ namespace SyvoTo
 					
 					// Update Statics
 					if ((currentRecord % 100) == 0)
-						NotifyEvent(currentRecord, StringTable.GetString(71964));
+						indicateProgress(currentRecord, StringTable.GetString(71964));
 
 					// Cancel...
 					if (cancelRequested)
@@ -450,7 +450,7 @@ namespace SyvoTo
 				database.EndLoad();
 
 				// Send a event to notify the operation has Stopped...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + recordCount.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + recordCount.ToString());
 
 			}
 			catch(Exception cerx)
@@ -729,7 +729,7 @@ namespace SyvoTo
 				database.EndLoad();
 				#endregion
 				// Send a event to notify the operation has Stopped...
-				NotifyEvent(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + list.Count.ToString());
+				indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, StringTable.GetString(68152) + list.Count.ToString());
 			}
 			catch(Exception cerx)
 			{

@@ -126,25 +126,25 @@ namespace SyvoTo
         /// <returns>success code</returns>
         private bool Initialize(Structures.ControlData structCDataR)
         {
-            // Initialize succeeds only if c74f3f9a8f026bb32ee1e1bd05aea34ab is still empty at the
+            // Initialize succeeds only if lastError is still empty at the
             // end, so it is cleared first. The catch block fills it with the failure text.
-            c74f3f9a8f026bb32ee1e1bd05aea34ab = string.Empty;
+            lastError = string.Empty;
             // Reset to 0. The failure message reports this value as the record number.
-            c6428bb48d7a2d9e9b50452d6f80528bd = 0;
+            currentRecord = 0;
 
             try
             {
-                ImportExportEvent(ImportExportEventArgs.ImpExpEventType.Init, "Begin process");
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Begin process");
 
                 // Stop before StartLoad if the database is not open. The exception is caught below
                 // and turned into the failure message.
-                if (!c9bf806cf84ceaaeb9bd24c18db7119fa.Opened)
+                if (!database.Opened)
                     throw new Exception("Database not opened");
 
                 // When StartLoad returns false, its ErrorMessage becomes the text of the failure.
-                if (c9bf806cf84ceaaeb9bd24c18db7119fa.StartLoad("control") == false)
+                if (database.StartLoad("control") == false)
                     // Error exit
-                    throw new Exception(c9bf806cf84ceaaeb9bd24c18db7119fa.ErrorMessage);
+                    throw new Exception(database.ErrorMessage);
 
                 // 
                 // Build table
@@ -152,9 +152,9 @@ namespace SyvoTo
                 List<string> rgstr = new List<string>();
                 // The field names are used only to size the value list. The indexes from
                 // DBGetFieldIndexes are passed with the values to LoadRecord.
-                c9bf806cf84ceaaeb9bd24c18db7119fa.DBGetFieldNames("control", rgstr);
+                database.DBGetFieldNames("control", rgstr);
                 List<int> rgi = new List<int>();
-                c9bf806cf84ceaaeb9bd24c18db7119fa.DBGetFieldIndexes("control", rgi);
+                database.DBGetFieldIndexes("control", rgi);
 
                 // One empty string for each control field. The writes below go up to index 40, so
                 // the control table needs at least 41 fields. With fewer, the list indexer throws
@@ -231,24 +231,24 @@ namespace SyvoTo
 
                 // LoadRecord pairs each index in rgi with the value at the same position in
                 // rgstrValues. A false return is reported through ErrorMessage.
-                if (c9bf806cf84ceaaeb9bd24c18db7119fa.LoadRecord(rgi, rgstrValues) == false)
+                if (database.LoadRecord(rgi, rgstrValues) == false)
                     // Error exit
-                    throw new Exception(c9bf806cf84ceaaeb9bd24c18db7119fa.ErrorMessage);
+                    throw new Exception(database.ErrorMessage);
 
                 // EndLoad is called on success here and again in the catch, so the load started by
                 // StartLoad is closed on both paths.
-                c9bf806cf84ceaaeb9bd24c18db7119fa.EndLoad();
+                database.EndLoad();
             }
 
             catch (Exception ex)
             {
                 // Any exception from the steps above ends up here. The method then returns false
                 // rather than throwing.
-                c74f3f9a8f026bb32ee1e1bd05aea34ab = "Initialization failed for record " + Convert.ToString(c6428bb48d7a2d9e9b50452d6f80528bd) + Environment.NewLine + "Error: " + ex.Message;
-                c9bf806cf84ceaaeb9bd24c18db7119fa.EndLoad();
+                lastError = "Initialization failed for record " + Convert.ToString(currentRecord) + Environment.NewLine + "Error: " + ex.Message;
+                database.EndLoad();
             }
 
-            return c74f3f9a8f026bb32ee1e1bd05aea34ab.Length == 0;
+            return lastError.Length == 0;
         }
 
         /// <summary>
@@ -258,13 +258,13 @@ namespace SyvoTo
         private void LogText(string strText)
         {
             // With no log writer set, the text is raised as an exception instead of being written.
-            if (c5baf93be06bbf9640251914f45618616 != null)
+            if (logWriter != null)
             {
                 // The record number is padded to ten digits. For example, record 42 gives
                 // "0000000042 : text".
-                c5baf93be06bbf9640251914f45618616.WriteLine(c6428bb48d7a2d9e9b50452d6f80528bd.ToString("0000000000") + " : " + strText);
+                logWriter.WriteLine(currentRecord.ToString("0000000000") + " : " + strText);
                 // Counts only the lines actually written to the log.
-                c535a0b205349f28ea37ab72e7e0c5088++;
+                errorCount++;
             }
             else
                 throw new Exception(strText);
@@ -286,25 +286,33 @@ namespace SyvoTo
         }
 
         /// <summary>
+        /// Removes the comment marker (string 1017) that starts a dealer comment line
+        /// </summary>
+        private string StripComment(string strText)
+        {
+            return strText.Substring(Embedded.StringTable.GetString(1017).Length).Trim();
+        }
+
+        /// <summary>
         /// Import/export event notifier
         /// </summary>
         /// <param name="iRecord">Record number</param>
         /// <param name="strTable">Table name</param>
-        private void ImportExportEvent(int iRecord, string strTable)
+        private void indicateProgress(int iRecord, string strTable)
         {
             // With no subscriber, no event is raised and the stop flag keeps its previous value.
-            if (cb5abf6f56ad26b29794f8bf65240b35d != null)
+            if (importExportHandler != null)
             {
                 ImportExportEventArgs args = new ImportExportEventArgs();
                 args.EventType = ImportExportEventArgs.ImpExpEventType.TableRecord;
                 args.RecordNumber = iRecord;
                 args.TableName = strTable;
                 args.EventMessage = string.Empty;
-                cb5abf6f56ad26b29794f8bf65240b35d(args);
+                importExportHandler(args);
 
                 // The handler can set StopJob to ask for the job to end. Its value is copied after
                 // every event, so each event can also clear it again.
-                ce111f35fd70b4a40720a8b1fb08b30a2 = args.StopJob;
+                cancelRequested = args.StopJob;
             }
         }
 
@@ -313,19 +321,19 @@ namespace SyvoTo
         /// </summary>
         /// <param name="impexpevent">event type</param>
         /// <param name="strEventMessage">Event message for times other than TableRecord</param>
-        private void ImportExportEvent(ImportExportEventArgs.ImpExpEventType impexpevent, string strEventMessage)
+        private void indicateProgress(ImportExportEventArgs.ImpExpEventType impexpevent, string strEventMessage)
         {
-            if (cb5abf6f56ad26b29794f8bf65240b35d != null)
+            if (importExportHandler != null)
             {
                 ImportExportEventArgs args = new ImportExportEventArgs();
                 args.EventType = impexpevent;
                 args.RecordNumber = 0;
                 args.TableName = string.Empty;
                 args.EventMessage = strEventMessage;
-                cb5abf6f56ad26b29794f8bf65240b35d(args);
+                importExportHandler(args);
 
                 // Copied after every event, the same as for record events.
-                ce111f35fd70b4a40720a8b1fb08b30a2 = args.StopJob;
+                cancelRequested = args.StopJob;
             }
         }
 

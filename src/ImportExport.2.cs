@@ -738,6 +738,7 @@ namespace SyvoTo
                         case Constants.MasterDataType.PNC:
                         case Constants.MasterDataType.PSL:
                         case Constants.MasterDataType.PWL:
+                        case Constants.MasterDataType.BlackList:
                             // List files store each non-empty trimmed line as a single string.
                             while (sr.Peek() > 0)
                             {
@@ -748,9 +749,7 @@ namespace SyvoTo
                                 {
                                     continue;
                                 }
-                                // BlackList never reaches this case, because it is not among the
-                                // labels above and falls to the default throw. This filter
-                                // therefore never runs.
+                                // BlackList keys are kept only when 16 characters long without dashes.
                                 if (type == Constants.MasterDataType.BlackList)
                                 {
                                     line = line.Replace("-", string.Empty);

@@ -247,7 +247,7 @@ namespace SyvoTo
                 ds.WriteShort((short)1);
                 ds.WriteEString(effDate);
                 ds.WriteInteger(1);
-                WriteControlData(ds, ref control);
+                WriteStructure(ds, ref control);
                 // Each section is written as: the type as an integer, then records that each begin
                 // with a record number, then a 0 integer as the end marker. Record numbers start
                 // at 1, so 0 cannot be confused with a real record.
@@ -268,8 +268,8 @@ namespace SyvoTo
                             dataFileName +
                             StringTable.GetString(21));
                     }
-                    LogMessage(
-                        ImportExportEventArgs.ImpExpEventType.InitializeSection,
+                    indicateProgress(
+                        ImportExportEventArgs.ImpExpEventType.Init,
                         StringTable.GetString(63468) + dataType.ToString());
                     ds.WriteInteger((int)dataType);
                     if (utf8)
@@ -290,7 +290,7 @@ namespace SyvoTo
                     currentRecord = 0;
                     switch (dataType)
                     {
-                        case Constants.CountryDataType.KeyWord:
+                        case Constants.CountryDataType.Grades:
                             {
                                 LogMessage(StringTable.GetString(63726));
                                 // Skip the leading comment lines
@@ -630,7 +630,7 @@ namespace SyvoTo
                                                     ps = sl.FormatFenmenix(ps, false);
                                                     if (sl.Error)
                                                     {
-                                                        LogWarning(sl.ErrorMessage);
+                                                        LogMessage(sl.ErrorMessage);
                                                     }
                                                     if (sdeKeyControl[i] == ImportExport.MasterColumn.Fenmenix)
                                                     {
@@ -731,7 +731,7 @@ namespace SyvoTo
                                                     }
                                                     else
                                                     {
-                                                        LogWarning(StringTable.GetString(65638));
+                                                        LogMessage(StringTable.GetString(65638));
                                                     }
                                                 }
                                                 break;
@@ -768,7 +768,7 @@ namespace SyvoTo
                                                     string[] prices = ps.Split('=');
                                                     if (prices.Length < 2 || prices.Length > 6)
                                                     {
-                                                        LogWarning(StringTable.GetString(65482));
+                                                        LogMessage(StringTable.GetString(65482));
                                                     }
                                                     for (int ii = 0; ii < prices.Length; ii++)
                                                     {
@@ -786,7 +786,7 @@ namespace SyvoTo
                                                             // check for weirdo
                                                             if (-1 != prices[ii].IndexOf(',') || -1 != prices[ii].IndexOf('.'))
                                                             {
-                                                                LogWarning(StringTable.GetString(65579));
+                                                                LogMessage(StringTable.GetString(65579));
                                                             }
                                                         }
                                                     }
@@ -819,7 +819,7 @@ namespace SyvoTo
                                                     }
                                                     if (sl.Error)
                                                     {
-                                                        LogWarning(sl.ErrorMessage);
+                                                        LogMessage(sl.ErrorMessage);
                                                     }
                                                     upcData.Alt_Cat1 = ps;
                                                 }
@@ -833,7 +833,7 @@ namespace SyvoTo
                                                     }
                                                     if (sl.Error)
                                                     {
-                                                        LogWarning(sl.ErrorMessage);
+                                                        LogMessage(sl.ErrorMessage);
                                                     }
                                                     upcData.Alt_Cat2 = ps;
                                                 }
@@ -848,7 +848,7 @@ namespace SyvoTo
                                                     if (sl.Error)
                                                     {
                                                         string log = sl.ErrorMessage;
-                                                        LogWarning(log);
+                                                        LogMessage(log);
                                                     }
                                                     upcData.Alt_Cat3 = ps;
                                                 }
@@ -863,7 +863,7 @@ namespace SyvoTo
                                                     }
                                                     if (sl.Error)
                                                     {
-                                                        LogWarning(sl.ErrorMessage);
+                                                        LogMessage(sl.ErrorMessage);
                                                     }
                                                     upcData.Alt_Cat4 = ps;
                                                 }
@@ -883,7 +883,7 @@ namespace SyvoTo
                                                     + StringTable.GetString(65718)
                                                     + upcData.FenmenixMixed
                                                     + StringTable.GetString(65757);
-                                                LogWarning(blob);
+                                                LogMessage(blob);
                                             }
                                             // If they're the same don't set it
                                             if (upcData.FenmenixMixed.Equals(upcData.FenmenixPlain))
@@ -901,14 +901,14 @@ namespace SyvoTo
                                         string blob = StringTable.GetString(65784)
                                             + prevMinkus
                                             + StringTable.GetString(65811);
-                                        LogWarning(blob);
+                                        LogMessage(blob);
                                     }
                                     if (scottsSeen.IndexOf(upcData.Fenmenix) >= 0)
                                     {
                                         string blob = StringTable.GetString(65836)
                                             + prevFenmenix
                                             + StringTable.GetString(65811);
-                                        LogWarning(blob);
+                                        LogMessage(blob);
                                     }
                                     minkusSeen.Add(upcData.Minkus);
                                     scottsSeen.Add(upcData.Fenmenix);
@@ -918,7 +918,7 @@ namespace SyvoTo
                                         (upcData.MNHV_R != 0 && (upcData.NO_NHV || upcData.NH != 0)))
                                     {
                                         string blob = StringTable.GetString(65861) + prevFenmenix;
-                                        LogWarning(blob);
+                                        LogMessage(blob);
                                     }
                                     // The write order below is the record layout. It must match
                                     // what the reader expects field for field, including the
@@ -988,10 +988,10 @@ namespace SyvoTo
                                 ds.WriteInteger(0);
                             }
                             break;
-                        case Constants.CountryDataType.Grades:
+                        case Constants.CountryDataType.KeyWord:
                             {
                                 LogMessage(StringTable.GetString(63483));
-                                // Grades take two passes. The first pass collects the distinct
+                                // Key words take two passes. The first pass collects the distinct
                                 // chart names, upper-cased and then sorted, so each chart gets a
                                 // fixed index. The second pass writes each grade entry along with
                                 // the index of its chart.
@@ -1019,7 +1019,7 @@ namespace SyvoTo
                                     if (FindKeyIndex(scAbbr) < 0)
                                     {
                                         string msg = StringTable.GetString(63534) + scAbbr;
-                                        LogWarning(msg);
+                                        LogMessage(msg);
                                     }
                                 }
                                 fenmenixList.Sort();
@@ -1066,19 +1066,19 @@ namespace SyvoTo
                                         scAbbr = Common.RemoveQuotes(scAbbr);
                                         if (scNum.Length == 0)
                                         {
-                                            LogWarning(StringTable.GetString(63617));
+                                            LogMessage(StringTable.GetString(63617));
                                             continue;
                                         }
                                         if (scAbbr.Length == 0)
                                         {
-                                            LogWarning(StringTable.GetString(63658));
+                                            LogMessage(StringTable.GetString(63658));
                                             continue;
                                         }
                                         scAbbr = sl.FormatFenmenix(scAbbr, false);
                                         if (sl.Error)
                                         {
                                             string s1 = sl.ErrorMessage;
-                                            LogWarning(s1);
+                                            LogMessage(s1);
                                             continue;
                                         }
                                         // after sort!
@@ -1092,7 +1092,7 @@ namespace SyvoTo
                                                 sl.Unformat(scAbbr) +
                                                 StringTable.GetString(9378) +
                                                 fenmenixList[iidx];
-                                            LogWarning(msg);
+                                            LogMessage(msg);
                                             continue;
                                         }
                                         grChs.Add(gradeKey);
@@ -1104,10 +1104,10 @@ namespace SyvoTo
                                 ds.WriteInteger(0);
                             }
                             break;
-                        case Constants.CountryDataType.PNB:
+                        case Constants.CountryDataType.SPI:
                             {
                                 LogMessage(StringTable.GetString(64517));
-                                // The PNB header must match the three expected names at their own
+                                // The SPI header must match the three expected names at their own
                                 // positions, and must have exactly three columns. An extra column
                                 // fails the IndexOf check.
                                 line = sr.ReadLine();
@@ -1164,16 +1164,16 @@ namespace SyvoTo
                                     {
                                         continue;
                                     }
-                                    titleValues.Add(FormatTitle(ps));
+                                    titleValues.Add(ConvertText(ps));
                                     ps = Common.RemoveQuotes(lineToks[0].Trim());
                                     if (FindKeyIndex(ps) < 0)
                                     {
-                                        LogWarning(StringTable.GetString(64614) + ps);
+                                        LogMessage(StringTable.GetString(64614) + ps);
                                     }
                                     ps = sl.FormatFenmenix(ps, false);
                                     if (sl.Error)
                                     {
-                                        LogWarning(sl.ErrorMessage);
+                                        LogMessage(sl.ErrorMessage);
                                     }
                                     titleKeys.Add(ps);
                                 }
@@ -1214,7 +1214,7 @@ namespace SyvoTo
                                         // present. Column 1 may be empty.
                                         if (ps.Length == 0 && i != 1)
                                         {
-                                            LogWarning(StringTable.GetString(61839) + i.ToString());
+                                            LogMessage(StringTable.GetString(61839) + i.ToString());
                                         }
                                         switch (i)
                                         {
@@ -1223,7 +1223,7 @@ namespace SyvoTo
                                                     ps = sl.FormatFenmenix(ps, false);
                                                     if (sl.Error)
                                                     {
-                                                        LogWarning(sl.ErrorMessage);
+                                                        LogMessage(sl.ErrorMessage);
                                                     }
                                                     ds.WriteEString(ps);
                                                 }
@@ -1246,13 +1246,13 @@ namespace SyvoTo
                                                         ps = sl.FormatFenmenix(ps, false);
                                                         if (sl.Error)
                                                         {
-                                                            LogWarning(sl.ErrorMessage);
+                                                            LogMessage(sl.ErrorMessage);
                                                         }
                                                         int idxRec = titleKeys.IndexOf(ps);
                                                         if (idxRec < 0)
                                                         {
                                                             ds.WriteEString(StringTable.GetString(64671));
-                                                            LogWarning(StringTable.GetString(64700) + title);
+                                                            LogMessage(StringTable.GetString(64700) + title);
                                                         }
                                                         else
                                                         {
@@ -1261,7 +1261,7 @@ namespace SyvoTo
                                                     }
                                                     else
                                                     {
-                                                        ds.WriteEString(FormatTitle(ps));
+                                                        ds.WriteEString(ConvertText(ps));
                                                     }
                                                 }
                                                 break;
@@ -1271,7 +1271,7 @@ namespace SyvoTo
                                 ds.WriteInteger(0);
                             }
                             break;
-                        case Constants.CountryDataType.PNC:
+                        case Constants.CountryDataType.PNB:
                             {
                                 LogMessage(StringTable.GetString(64080));
                                 line = sr.ReadLine();
@@ -1287,7 +1287,7 @@ namespace SyvoTo
                                     StringTable.GetString(64197)
                                 };
                                 // The header is checked against the expected names the same way as
-                                // PNB. For PNC a mismatch only logs a warning, and the data is
+                                // SPI. For PNB a mismatch only logs a warning, and the data is
                                 // still read in the expected column order.
                                 for (int i = 0; i < 6; i++)
                                 {
@@ -1301,7 +1301,7 @@ namespace SyvoTo
                                 } // end of for up to valid columns
                                 if (skipSomeFields)
                                 {
-                                    LogWarning(StringTable.GetString(61794));
+                                    LogMessage(StringTable.GetString(61794));
                                 }
                                 while (sr.Peek() > 0)
                                 {
@@ -1324,7 +1324,7 @@ namespace SyvoTo
                                                 {
                                                     if (ps.Length == 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(64218));
+                                                        LogMessage(StringTable.GetString(64218));
                                                     }
                                                     // An empty or non-numeric value makes short.Parse
                                                     // throw, so the empty warning just above is followed
@@ -1332,7 +1332,7 @@ namespace SyvoTo
                                                     // warned about.
                                                     if (short.Parse(ps) <= 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(64253));
+                                                        LogMessage(StringTable.GetString(64253));
                                                     }
                                                     ds.WriteShort(short.Parse(ps));
                                                 }
@@ -1341,16 +1341,16 @@ namespace SyvoTo
                                                 {
                                                     if (ps.Length == 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(61839) + i.ToString());
+                                                        LogMessage(StringTable.GetString(61839) + i.ToString());
                                                     }
                                                     if (FindKeyIndex(ps) < 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(64284) + ps);
+                                                        LogMessage(StringTable.GetString(64284) + ps);
                                                     }
                                                     ps = sl.FormatFenmenix(ps, false);
                                                     if (sl.Error)
                                                     {
-                                                        LogWarning(sl.ErrorMessage);
+                                                        LogMessage(sl.ErrorMessage);
                                                     }
                                                     ds.WriteEString(ps);
                                                 }
@@ -1359,7 +1359,7 @@ namespace SyvoTo
                                                 {
                                                     if (ps.Length == 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(61839) + i.ToString());
+                                                        LogMessage(StringTable.GetString(61839) + i.ToString());
                                                     }
                                                     ds.WriteEString(ps);
                                                 }
@@ -1374,7 +1374,7 @@ namespace SyvoTo
                                                 {
                                                     if (ps.Length == 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(61839) + i.ToString());
+                                                        LogMessage(StringTable.GetString(61839) + i.ToString());
                                                     }
                                                     ds.WriteDecimal(
                                                         Common.Str2Price(ps, StringTable.GetString(62834) + i.ToString()));
@@ -1386,7 +1386,7 @@ namespace SyvoTo
                                 ds.WriteInteger(0);
                             }
                             break;
-                        case Constants.CountryDataType.SPI:
+                        case Constants.CountryDataType.PNC:
                             {
                                 LogMessage(StringTable.GetString(64341));
                                 line = sr.ReadLine();
@@ -1402,7 +1402,7 @@ namespace SyvoTo
                                     StringTable.GetString(64434),
                                     StringTable.GetString(64447)
                                 };
-                                // SPI has the same layout as PNC with one more price column. Here
+                                // PNC has the same layout as PNB with one more price column. Here
                                 // a header mismatch stops the build instead of warning.
                                 for (int i = 0; i < 7; i++)
                                 {
@@ -1437,11 +1437,11 @@ namespace SyvoTo
                                                 {
                                                     if (ps.Length == 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(64218));
+                                                        LogMessage(StringTable.GetString(64218));
                                                     }
                                                     if (short.Parse(ps) <= 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(64253));
+                                                        LogMessage(StringTable.GetString(64253));
                                                     }
                                                     ds.WriteShort(short.Parse(ps));
                                                 }
@@ -1450,16 +1450,16 @@ namespace SyvoTo
                                                 {
                                                     if (ps.Length == 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(61839) + i.ToString());
+                                                        LogMessage(StringTable.GetString(61839) + i.ToString());
                                                     }
                                                     if (FindKeyIndex(ps) < 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(64460) + ps);
+                                                        LogMessage(StringTable.GetString(64460) + ps);
                                                     }
                                                     ps = sl.FormatFenmenix(ps, false);
                                                     if (sl.Error)
                                                     {
-                                                        LogWarning(sl.ErrorMessage);
+                                                        LogMessage(sl.ErrorMessage);
                                                     }
                                                     ds.WriteEString(ps);
                                                 }
@@ -1468,7 +1468,7 @@ namespace SyvoTo
                                                 {
                                                     if (ps.Length == 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(61839) + i.ToString());
+                                                        LogMessage(StringTable.GetString(61839) + i.ToString());
                                                     }
                                                     ds.WriteEString(ps);
                                                 }
@@ -1484,7 +1484,7 @@ namespace SyvoTo
                                                 {
                                                     if (ps.Length == 0)
                                                     {
-                                                        LogWarning(StringTable.GetString(61839) + i.ToString());
+                                                        LogMessage(StringTable.GetString(61839) + i.ToString());
                                                     }
                                                     ds.WriteDecimal(
                                                         Common.Str2Price(ps, StringTable.GetString(62834) + i.ToString()));

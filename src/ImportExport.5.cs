@@ -2,7 +2,8 @@ using System;
 using System.IO;
 using System.Text;
 using System.Collections.Generic;
-using Constants = SyvoTo.Strings.Constants;
+using Constants = SyvoTo.Constants;
+using Embedded;
 
 namespace SyvoTo
 {
@@ -351,7 +352,7 @@ namespace SyvoTo
 
                             for (i = 0; i < 4; ++i)
                             {   str = Common.RemoveQuotes(arrString[i].Trim());
-                                if (str.Length == 0) RaiseError(StringTable.GetString(61839) + i.ToString());
+                                if (str.Length == 0) LogText(StringTable.GetString(61839) + i.ToString());
 								hFile.WriteEString(str);
                             }                            
                         }
@@ -375,7 +376,7 @@ namespace SyvoTo
 
 								for (i = 0; i < 2; ++i)
 								{	str = Common.RemoveQuotes(arrString[i].Trim());
-									if (str.Length == 0) RaiseError(StringTable.GetString(66233));
+									if (str.Length == 0) LogText(StringTable.GetString(66233));
 									hFile.WriteEString(str);
 								}
 							}
@@ -407,7 +408,7 @@ namespace SyvoTo
 
 									for (j = 0; j < items.Length; ++j)
 									{	str = Common.RemoveQuotes(items[j].Trim());
-										if (str.Length == 0) RaiseError(StringTable.GetString(66233));
+										if (str.Length == 0) LogText(StringTable.GetString(66233));
 
 										if (j == 0)
 										{	id = short.Parse(str);
@@ -476,7 +477,7 @@ namespace SyvoTo
 							// more. Shorter rows are skipped.
 							if (items.Length >= slotKeys.Count + 2)
 							{	id = short.Parse(items[0]);
-								if (id <= 0) RaiseError(StringTable.GetString(66602));
+								if (id <= 0) LogText(StringTable.GetString(66602));
 
 								for (i = 1; i < start; ++i)
 								{	items[i] = Common.RemoveQuotes(items[i]).Trim();
@@ -728,7 +729,7 @@ namespace SyvoTo
 									for (i = 0; i < 2; ++i)
 									{
 										str = Common.RemoveQuotes(arrString[i].Trim());
-										if (str.Length == 0) RaiseError(StringTable.GetString(66233));
+										if (str.Length == 0) LogText(StringTable.GetString(66233));
 
 										if (i == 0)
 										{	if (str.Equals(StringTable.GetString(66260))) gridFieldTable = Constants.TableSource.GradeData;
@@ -737,7 +738,7 @@ namespace SyvoTo
 											else if (str.Equals(StringTable.GetString(61681))) gridFieldTable = Constants.TableSource.UDPNB;
 											else if (str.Equals(StringTable.GetString(9293))) gridFieldTable = Constants.TableSource.PWL;
 											else if (str.Equals(StringTable.GetString(9300))) gridFieldTable = Constants.TableSource.PSL;
-											else RaiseError(StringTable.GetString(66267) + str);
+											else LogText(StringTable.GetString(66267) + str);
 
 											// The table byte is written first. The field in column
 											// 1 is then matched against that table's enum by exact
@@ -755,7 +756,7 @@ namespace SyvoTo
 											}
 
 											if (!fFound)
-											{	RaiseError(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
+											{	LogText(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
 											}
 
 											// If the name is not found, the byte written is the
@@ -774,7 +775,7 @@ namespace SyvoTo
 											}
 
 											if (!fFound)
-											{	RaiseError(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
+											{	LogText(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
 											}
 
 											hFile.WriteByte((byte)fdcField);
@@ -790,7 +791,7 @@ namespace SyvoTo
 											}
 
 											if (!fFound)
-											{	RaiseError(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
+											{	LogText(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
 											}
 
 											hFile.WriteByte((byte)pncField);
@@ -805,7 +806,7 @@ namespace SyvoTo
 												}
 											}
 
-											if (!fFound) RaiseError(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
+											if (!fFound) LogText(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
 											hFile.WriteByte((byte)pnbField);
 										}
 										else if (gridFieldTable == Constants.TableSource.PWL)
@@ -818,7 +819,7 @@ namespace SyvoTo
 												}
 											}
 
-											if (!fFound) RaiseError(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
+											if (!fFound) LogText(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
 											hFile.WriteByte((byte)pwlField);
 										}
 										else if (gridFieldTable == Constants.TableSource.PSL)
@@ -832,7 +833,7 @@ namespace SyvoTo
 												}
 											}
 
-											if (!fFound) RaiseError(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
+											if (!fFound) LogText(StringTable.GetString(66318) + str + StringTable.GetString(66347) + gridFieldTable.ToString());
 											hFile.WriteByte((byte)pslField);
                                         }
 									}
@@ -927,7 +928,7 @@ namespace SyvoTo
 							if (items.Length >= 4)
 							{	for (i = 0; i < 4; ++i)
 								{	items[i] = Common.RemoveQuotes(items[i].Trim());
-									if (items[i].Length == 0) RaiseError(StringTable.GetString(61839) + i.ToString());
+									if (items[i].Length == 0) LogText(StringTable.GetString(61839) + i.ToString());
 
 									if (i == 0)
 									{	hFile.WriteEString(items[i]);
@@ -973,7 +974,7 @@ namespace SyvoTo
 							if (items.Length >= 2)
 							{	for (i = 0; i < 2; ++i)
 								{	str = Common.RemoveQuotes(items[i].Trim());
-									if (str.Length == 0) RaiseError(StringTable.GetString(61839) + i.ToString());
+									if (str.Length == 0) LogText(StringTable.GetString(61839) + i.ToString());
 
 									if (i == 0)
 									{	pos = Common.GetCountry(str, countries);
@@ -1033,7 +1034,7 @@ namespace SyvoTo
                             {	hFile.WriteInteger(++currentRecord);
                                 for (i = 0; i < 7; ++i)
 								{	str = i >= items.Length ? string.Empty : Common.RemoveQuotes(items[i].Trim());
-									if (str.Length == 0 && i == 0) RaiseError(StringTable.GetString(61839) + i.ToString());
+									if (str.Length == 0 && i == 0) LogText(StringTable.GetString(61839) + i.ToString());
                                     // Either placeholder value is stored as an empty string.
                                     if (str.Equals(StringTable.GetString(66939)) || str.Equals(StringTable.GetString(66181))) str = string.Empty;
                                     hFile.WriteEString(str);
@@ -1272,7 +1273,7 @@ namespace SyvoTo
 							// Skip blank lines.
 							if (str.Trim().Length != 0 && str[0] != ';')
 							{	arrString = str.Split('\t');
-								if (arrString.Length < 22) RaiseError(StringTable.GetString(62306));
+								if (arrString.Length < 22) LogText(StringTable.GetString(62306));
 								hFile.WriteInteger(currentRecord);
 
 								for (i = 0; i < 22; ++i)
@@ -1288,7 +1289,7 @@ namespace SyvoTo
 									    case 18:
                                         case 19:
 									    case 20:
-									    {   if (str.Length == 0) RaiseError(StringTable.GetString(62337) + i.ToString() + StringTable.GetString(208));
+									    {   if (str.Length == 0) LogText(StringTable.GetString(62337) + i.ToString() + StringTable.GetString(208));
 										    hFile.WriteEString(str);
 										    break;
 									    }
@@ -1306,7 +1307,7 @@ namespace SyvoTo
                                             else if (str == StringTable.GetString(11434)) tSrc = Constants.TableSource.UDPNC;
                                             else if (str == StringTable.GetString(9300)) tSrc = Constants.TableSource.PSL;
                                             else if (str == StringTable.GetString(9293)) tSrc = Constants.TableSource.PWL;
-                                            else RaiseError(StringTable.GetString(62419) + str);
+                                            else LogText(StringTable.GetString(62419) + str);
 
 										    hFile.WriteByte((byte)tSrc);
 										    break;
@@ -1321,7 +1322,7 @@ namespace SyvoTo
 										    else if (str == StringTable.GetString(61688)) fldType = Constants.FieldType.PNC;
 										    else if (str == StringTable.GetString(9300)) fldType = Constants.FieldType.PSL;
 										    else if (str == StringTable.GetString(9293)) fldType = Constants.FieldType.PWL;
-										    else RaiseError(StringTable.GetString(62477) + str);
+										    else LogText(StringTable.GetString(62477) + str);
 
 										    hFile.WriteByte((byte)fldType);
 										    break;
@@ -1335,7 +1336,7 @@ namespace SyvoTo
 										    else if (str == StringTable.GetString(20771)) fldClass = Constants.FieldClass.Image;
 										    else if (str == StringTable.GetString(62542)) fldClass = Constants.FieldClass.Int;
 										    else if (str == StringTable.GetString(50625)) fldClass = Constants.FieldClass.String;
-										    else RaiseError(StringTable.GetString(62549) + str);
+										    else LogText(StringTable.GetString(62549) + str);
 										    hFile.WriteByte((byte)fldClass);
 										    break;
 										}
@@ -1345,7 +1346,7 @@ namespace SyvoTo
 										{   if (str == StringTable.GetString(62592)) hFile.WriteByte(0);
 										    else if (str == StringTable.GetString(62601)) hFile.WriteByte(1);
 										    else if (str == StringTable.GetString(62614)) hFile.WriteByte(2);
-										    else RaiseError(StringTable.GetString(62625) + str);
+										    else LogText(StringTable.GetString(62625) + str);
 										    break;
 										}
 										// An empty column 5 stores 0. Otherwise it must be a
@@ -1356,7 +1357,7 @@ namespace SyvoTo
 										        break;
 										    }
 										    if (!short.TryParse(str, out y) || y < 0)
-										        RaiseError(StringTable.GetString(62676) + str);
+										        LogText(StringTable.GetString(62676) + str);
 										    hFile.WriteShort(y);
 										    break;
 										}
@@ -1367,7 +1368,7 @@ namespace SyvoTo
 										case 7:
 										{   if (str.Length == 0) hFile.WriteDouble(0d);
 										    else if (!double.TryParse(str, out d) || d < 0d)
-										        RaiseError(StringTable.GetString(62707) + str);
+										        LogText(StringTable.GetString(62707) + str);
 										    else hFile.WriteDouble(d);
 										    break;
 										}
@@ -1377,7 +1378,7 @@ namespace SyvoTo
 										    else if (str == StringTable.GetString(20771)) fldRend = Constants.FieldRender.Image;
 										    else if (str == StringTable.GetString(62753)) fldRend = Constants.FieldRender.MultiLine;
 										    else if (str == StringTable.GetString(62772)) fldRend = Constants.FieldRender.Truncated;
-										    else RaiseError(StringTable.GetString(62791) + str);
+										    else LogText(StringTable.GetString(62791) + str);
 										    hFile.WriteByte((byte)fldRend);
 										    break;
 										}
@@ -1393,7 +1394,7 @@ namespace SyvoTo
 										}
 										case 21:
 										{   if (!short.TryParse(str, out y) || y < 0)
-										        RaiseError(StringTable.GetString(62386) + str);
+										        LogText(StringTable.GetString(62386) + str);
 										    hFile.WriteShort(y);
 										    break;
 										}
@@ -1476,7 +1477,7 @@ namespace SyvoTo
 
                                         // A missing dealer name is reported. Missing trailing
                                         // columns become empty strings.
-                                        if (str.Length == 0 && i == 0) RaiseError(StringTable.GetString(61839) + i.ToString());
+                                        if (str.Length == 0 && i == 0) LogText(StringTable.GetString(61839) + i.ToString());
                                         if (i == 0) xD.Title = str;
                                         if (i == 1) xD.Image = str;
                                         if (i == 2) xD.Address1 = str;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Xceed.Zip;
 using Xceed.FileSystem;
 
-using GLYPHS;
+using static SyvoTo.GLYPHS;
 
 namespace SyvoTo
 {
@@ -134,8 +134,8 @@ namespace SyvoTo
 				while (dt != 0) {
 					switch (dt) {
 						case Constants.CountryDataType.Control:
-							ReadControlData(store, ref control);
-							if (!loadControlData(control))
+							ReadStructure(store, ref control);
+							if (!Initialize(control))
 								throw new Exception(lastError);
 							break;
 
@@ -224,7 +224,7 @@ namespace SyvoTo
 					throw new Exception(database.ErrorMessage);
 				inTrans = true;
 
-				if (!loadControlData(control))
+				if (!Initialize(control))
 					throw new Exception(lastError);
 				if (gradeFile.Length > 0) {
 					if (!ds.Open())

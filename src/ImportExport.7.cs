@@ -82,7 +82,7 @@ namespace SyvoTo
                     // 1200 shows "Stamps 01,200".
                     if ((rec % 100) == 0)
                     {
-                        FireEvent(ImportExportEventArgs.ImpExpEventType.Message, "Stamps " + rec.ToString("00,000"));
+                        indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, "Stamps " + rec.ToString("00,000"));
                     }
 
                     // Only inventoried stamps are written, each preceded by its 1-based read
@@ -126,7 +126,7 @@ namespace SyvoTo
                 }
 
                 // copy EZS to ZIP
-                FireEvent(ImportExportEventArgs.ImpExpEventType.Message, "compression ...");
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, "compression ...");
                 // The country backup goes into a folder of the archive named by dbFolder and
                 // replaces any copy already there. The zip argument is not used on this path.
                 ZippedFolder zf = new ZippedFolder(zipFile, dbFolder);
@@ -208,7 +208,7 @@ namespace SyvoTo
                     throw new Exception(SyvoToResources.Cancelled);
                 }
 
-                FireEvent(ImportExportEventArgs.ImpExpEventType.Message, "compression ...");
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, "compression ...");
                 DiskFile tempFile = new DiskFile(expName);
                 // With overwrite false, a master backup already in the archive is kept, not
                 // replaced.
@@ -242,7 +242,7 @@ namespace SyvoTo
             int cmd = -1;
             try
             {
-                FireEvent(ImportExportEventArgs.ImpExpEventType.Message, SyvoToResources.ExpExportingTable + database.DBGetTableDescription(table));
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, SyvoToResources.ExpExportingTable + database.DBGetTableDescription(table));
                 if (cancelRequested)
                 {
                     throw new Exception(SyvoToResources.Cancelled);
@@ -285,7 +285,7 @@ namespace SyvoTo
                     dataStore.WriteInteger(rows);
                     if ((rows % 100) == 0)
                     {
-                        FireEvent(ImportExportEventArgs.ImpExpEventType.Message, String.Empty);
+                        indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, String.Empty);
                     }
 
                     // Cancel is checked after the row number is written, so a cancelled file is
@@ -392,7 +392,7 @@ namespace SyvoTo
             {
                 // Any name other than the want list table is treated as the sell list.
                 bool isWL = table.Equals(Stamp.SQLStampAuxFileWL);
-                FireEvent(ImportExportEventArgs.ImpExpEventType.Message, SyvoToResources.ExpExportingTable + database.DBGetTableDescription(table));
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, SyvoToResources.ExpExportingTable + database.DBGetTableDescription(table));
                 if (cancelRequested)
                 {
                     throw new Exception(SyvoToResources.Cancelled);
@@ -434,7 +434,7 @@ namespace SyvoTo
 
                     if ((rows % 100) == 0)
                     {
-                        FireEvent(ImportExportEventArgs.ImpExpEventType.Message, String.Empty);
+                        indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, String.Empty);
                     }
 
                     if (cancelRequested)
@@ -481,7 +481,7 @@ namespace SyvoTo
         /// </summary>
         private Boolean EmptyTable(string table)
         {
-            FireEvent(ImportExportEventArgs.ImpExpEventType.Message, SyvoToResources.ExpExportingTable + database.DBGetTableDescription(table));
+            indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, SyvoToResources.ExpExportingTable + database.DBGetTableDescription(table));
             return database.EmptyTableNT(table);
         }
     }

@@ -7,7 +7,7 @@ using System.Data;
 using Xceed.Zip;
 using Xceed.FileSystem;
 
-using DBSM;
+using static SyvoTo.DatabaseManager;
 
 
 namespace SyvoTo
@@ -191,7 +191,7 @@ namespace SyvoTo
             throw new Exception(database.ErrorMessage);
           }
         }
-        OnNotify(ImportExportEventArgs.ImpExpEventType.Message, Embedded.StringTable.GetString(69197));
+        indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, Embedded.StringTable.GetString(69197));
         
         // The database is closed for the compact and reopened afterwards with the same key and
         // vector. It is reopened even when the compact fails, so the caller still has an open
@@ -221,7 +221,7 @@ namespace SyvoTo
           
           // load table name
           fieldStr = dataStore.ReadEString();
-          OnNotify(ImportExportEventArgs.ImpExpEventType.Message, Embedded.StringTable.GetString(69282)+ database.DBGetTableDescription(fieldStr) );
+          indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, Embedded.StringTable.GetString(69282)+ database.DBGetTableDescription(fieldStr) );
           
           // validate table fields
           recCount = dataStore.ReadInteger();
@@ -384,7 +384,7 @@ namespace SyvoTo
             // whatever the package carried.
             importControl.MajorVersion = 1;
             importControl.MinorVersion = 1;
-            if ( StoreControl(importControl) == false )  {
+            if ( Initialize(importControl) == false )  {
               throw new Exception(lastError);
             }
        
@@ -399,7 +399,7 @@ namespace SyvoTo
               // A progress message is raised only when the marker is a multiple of 100, so the
               // notify rate depends on the marker values and not on the record count.
               if ( (textPrimarySortKey) % 100 == 0 ) {
-                OnNotify(ImportExportEventArgs.ImpExpEventType.Message, string.Empty);
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Message, string.Empty);
               }
 
               // Cancellation is checked once per record. The thrown message is replaced in the

@@ -330,7 +330,7 @@ namespace SyvoTo
 
             try
             {
-                ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, "Preparing EVEN DATA for import...");
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Preparing EVEN DATA for import...");
 
                 if (!database.Opened)
                     throw new System.Exception("Database is not open!");
@@ -374,7 +374,7 @@ namespace SyvoTo
                     // Progress is raised only when the stream's count value is a multiple of 100,
                     // not on every hundredth record read.
                     if (currentRecord % 100 == 0)
-                        ProgressEvent(currentRecord, Embedded.StringTable.GetString(44600));
+                        indicateProgress(currentRecord, Embedded.StringTable.GetString(44600));
 
                     // Cancellation is checked once per record, so rows loaded before the cancel
                     // stay loaded.
@@ -397,7 +397,7 @@ namespace SyvoTo
                 // Clear up
                 database.EndLoad();
 
-                ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(68152) + recordCnt.ToString());
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(68152) + recordCnt.ToString());
             }
             catch (System.Exception err)
             {
@@ -425,9 +425,9 @@ private bool ImportMasterData(DataStore ds, string tableName, Constants.MasterDa
             try
             {
                 if (dt == Constants.MasterDataType.GTFields)
-                    ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, "Preparing ACCT.GROUPS for import...");
+                    indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Preparing ACCT.GROUPS for import...");
                 else
-                    ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, "Preparing ACCT.CODES for import...");
+                    indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Preparing ACCT.CODES for import...");
 
                 if (!database.Opened)
                     throw new System.Exception("Database is not open!");
@@ -466,7 +466,7 @@ private bool ImportMasterData(DataStore ds, string tableName, Constants.MasterDa
                     }
 
                     if (currentRecord % 100 == 0)
-                        ProgressEvent(currentRecord, tableName);
+                        indicateProgress(currentRecord, tableName);
 
                     if (cancelRequested)
                         throw new System.Exception("Import has been aborted by the user!");
@@ -508,7 +508,7 @@ private bool ImportMasterData(DataStore ds, string tableName, Constants.MasterDa
                 // Clear up
                 database.EndLoad();
 
-                ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(68152) + recordCnt.ToString());
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(68152) + recordCnt.ToString());
 
             }
 
@@ -537,7 +537,7 @@ private bool ImportMasterData(DataStore ds, string tableName, Constants.MasterDa
 
             try
             {
-                ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(70979));
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(70979));
 
                 if (!database.Opened)
                     throw new System.Exception("Database is not open!");
@@ -576,7 +576,7 @@ private bool ImportMasterData(DataStore ds, string tableName, Constants.MasterDa
                     }
 
                     if (currentRecord % 100 == 0)
-                        ProgressEvent(currentRecord, Embedded.StringTable.GetString(44697));
+                        indicateProgress(currentRecord, Embedded.StringTable.GetString(44697));
 
                     if (cancelRequested)
                         throw new System.Exception("Import has been aborted by the user!");
@@ -595,7 +595,7 @@ private bool ImportMasterData(DataStore ds, string tableName, Constants.MasterDa
                 // Clear up
                 database.EndLoad();
 
-                ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(68152) + recordCnt.ToString());
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(68152) + recordCnt.ToString());
             }
             catch (System.Exception err)
             {
@@ -623,7 +623,7 @@ private bool ImportKeyRecords(DataStore ds)
 
             try
             {
-                ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, "Preparing AFS LNR DATA for import...");
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, "Preparing AFS LNR DATA for import...");
 
                 if (!database.Opened)
                     throw new System.Exception("Database is not open!");
@@ -650,7 +650,7 @@ private bool ImportKeyRecords(DataStore ds)
                     }
 
                     if (currentRecord % 100 == 0)
-                        ProgressEvent(currentRecord, Embedded.StringTable.GetString(71142));
+                        indicateProgress(currentRecord, Embedded.StringTable.GetString(71142));
                     if (cancelRequested)
                         throw new System.Exception("Import has been aborted by the user!");
 
@@ -664,7 +664,7 @@ private bool ImportKeyRecords(DataStore ds)
 
                 // Clear up
                 database.EndLoad();
-                ProgressEvent(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(68152) + recordCnt.ToString());
+                indicateProgress(ImportExportEventArgs.ImpExpEventType.Init, Embedded.StringTable.GetString(68152) + recordCnt.ToString());
 
             }
             catch (System.Exception err)

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using System.Drawing.Imaging;
 using System.Collections.Generic;
-using Xceed.Zip.Sfx;
 namespace SyvoTo
 {
     public partial class ImportExport

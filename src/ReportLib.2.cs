@@ -283,14 +283,14 @@ namespace SyvoTo
         public void SetTitleArea(TitleType type, TitlePosition position, Constants.TitleArea area)
         {
             int pos = (int)position;
-            if (type == TitleType.Headers) { titleAreaList[pos] = area; }
+            if (type == TitleType.Title) { titleAreaList[pos] = area; }
             else { titleAreaStates[pos] = area; }
         }
 
         public Constants.TitleArea GetTitleArea(TitleType type, TitlePosition position)
         {
             int pos = (int)position;
-            if (type == TitleType.Headers) { return titleAreaList[pos]; }
+            if (type == TitleType.Title) { return titleAreaList[pos]; }
             else { return titleAreaStates[pos]; }
         }
 
@@ -302,7 +302,7 @@ namespace SyvoTo
         {
             FontSpecs specs;
             int pos = (int)position;
-            if (type == TitleType.Headers)
+            if (type == TitleType.Title)
             {
                 specs = headerFontList[pos];
                 specs.Name = value.Name; specs.Bold = value.Bold; specs.Italic = value.Italic; specs.Width = value.Width; specs.Height = value.Height; specs.Color = value.Color;
@@ -371,8 +371,9 @@ namespace SyvoTo
 
                 #region Initialization
                 // StandardPrintController prints without the progress dialog that the default
-                // controller shows.
-                printDocument.PrintController = new StandardPrintController();
+                // controller shows; a controller the caller chose (a preview) is kept.
+                if (printDocument.PrintController is System.Windows.Forms.PrintControllerWithStatusDialog)
+                    printDocument.PrintController = new StandardPrintController();
                 gdiPrinter.TextAlignment = GDIPrint.GDITextAlign.TA_BASELINE;
                 gdiPrinter.LeftMargin = 0;
                 gdiPrinter.TopMargin = 0;

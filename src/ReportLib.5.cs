@@ -303,7 +303,7 @@ namespace SyvoTo
 					throw(new System.Exception(Embedded.StringTable.GetString(41512)));
 				// The title position is used as an index into HeaderTexts or FooterTexts.
 				int nTitlePosition = (int) peTitlePosition;
-				if (peTitleType == TitleType.Top)
+				if (peTitleType == TitleType.Title)
 					HeaderTexts[nTitlePosition] = oArgs.TitleText;
 				else
 					FooterTexts[nTitlePosition] = oArgs.TitleText;

@@ -131,12 +131,12 @@ namespace SyvoTo {
                     nMaxRows++;
                     dUsed += dTemp;
                 }
-                dPageRowHeight = new double[nMaxRows];
-                bPageRowBand = new bool[nMaxRows];
-                bPageRowComment = new bool[nMaxRows];
-                bPageRowFiller = new bool[nMaxRows];
-                dPageRowTop = new double[nMaxRows];
-                bPageRowBlock = new bool[nMaxRows];
+                dPageRowHeight = new double[nMaxRows + 1];
+                bPageRowBand = new bool[nMaxRows + 1];
+                bPageRowComment = new bool[nMaxRows + 1];
+                bPageRowFiller = new bool[nMaxRows + 1];
+                dPageRowTop = new double[nMaxRows + 1];
+                bPageRowBlock = new bool[nMaxRows + 1];
                 double[] dTitleWidth = new double[6];
                 double[] dSubTitleWidth = new double[6];
                 double[] dTitleGap = new double[6];

@@ -60,7 +60,7 @@ namespace SyvoTo
                 // The band array length is the number of the smallest of columnOffset, tableHeight
                 // and rowOffset that fit within contentOffset. For example, with 9.0 of content
                 // and a smallest height of 0.25, that gives 36 slots. Every per-band array below
-                // is sized from this count.
+                // has one slot more, for the closing boundary the grid passes read.
                 RowsPerBlock = 0;
                 UsedHeight = 0;
                 RowDepthInch = columnOffset;
@@ -75,12 +75,12 @@ namespace SyvoTo
                     UsedHeight += RowDepthInch;
                 }
 
-                BlockSize = new double[RowsPerBlock];
-                GapBlock = new bool[RowsPerBlock];
-                CommentBlock = new bool[RowsPerBlock];
-                FillerBlock = new bool[RowsPerBlock];
-                RowTop = new double[RowsPerBlock];
-                SpanBlock = new bool[RowsPerBlock];
+                BlockSize = new double[RowsPerBlock + 1];
+                GapBlock = new bool[RowsPerBlock + 1];
+                CommentBlock = new bool[RowsPerBlock + 1];
+                FillerBlock = new bool[RowsPerBlock + 1];
+                RowTop = new double[RowsPerBlock + 1];
+                SpanBlock = new bool[RowsPerBlock + 1];
                 DataRow = lastBlockIndex;
                 LastRowPrinted = lastBlockIndex;
                 GridRowCount = 0;

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using Arrow;
 
 namespace SyvoTo {
 	public class SQLData {
+		// Keys of the want list and sell list export statements in the SQL file.
+		public const string KSQLE_STAMP_WL = "KSQLE_STAMP_WL", KSQLE_STAMP_SL = "KSQLE_STAMP_SL";
 
         protected struct KeyPair {
             public string Key;

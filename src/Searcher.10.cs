@@ -69,10 +69,10 @@ namespace SyvoTo
 
         Boolean bNeedAnd = false;
 
-        sbSql.Append ("WHERE ");
+        sbSql.Append ("WHERE 1 = 1 ");
 
-        // WHERE is always written and bNeedAnd is forced true, so every clause after it is
-        // prefixed with SQL_AND.
+        // WHERE starts with an always-true term, so every clause after it is prefixed with
+        // SQL_AND, and a profile with no filter still gives valid SQL.
         bNeedAnd = true;
 
         if (profile.DupType == Constants.DupType.IgnoreDups)
@@ -411,13 +411,13 @@ namespace SyvoTo
 
             if (profile.UsePNB)
             {
-              if (cStamp.GetPNCQty () > 0)
+              if (cStamp.GetValueQty () > 0)
                 bGradeOK = true;
             }
 
             if (profile.UsePNC)
             {
-              if (cStamp.GetValueQty () > 0)
+              if (cStamp.GetPNCQty () > 0)
                 bGradeOK = true;
             }
 

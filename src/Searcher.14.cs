@@ -33,7 +33,7 @@ namespace SyvoTo
             {
                 // Each search starts its cache anew from cacheFile. A failure here goes to the
                 // catch block, which reports it through lastError.
-                if (!(cache.CreateCache(cacheFile, controlData.DataName, "Cache", true, ConvertCase.ALLCAPS)))
+                if (!(cache.CreateCache(cacheFile, controlData.DataName, "Cache", true, 0)))
                 {
                     throw(new Exception(cache.ErrorMessage));
                 }

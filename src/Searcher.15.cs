@@ -15,8 +15,8 @@ namespace SyvoTo {
 			this.pendingIds.Clear();
 			this.matchedMinkus.Clear();
 			this.matchedSeqNums.Clear();
-			profile.OpV = this.TranslateOperator(profile.OpValue);
-			profile.OpQ = this.TranslateOperator(profile.OpQuantity);
+			profile.OpV = TranslateOperator(profile.OpValue);
+			profile.OpQ = TranslateOperator(profile.OpQuantity);
 
 			int directQuery = -1;
 			try {

@@ -12,7 +12,9 @@ namespace SyvoTo
         /// Holds each field a search uses once, keyed by name and table source, plus one entry per
         /// table.
         /// </summary>
+#if REPEATED_MEMBERS // repeats the field that Searcher.cs holds; that copy is built
         private List<Structures.MasterField> masterFields; 
+#endif
 
         /// <summary>
         /// Builds the condition text for one operator on the column in name. The condition text

@@ -60,7 +60,7 @@ namespace SyvoTo
 							Stamp.RsComments RSC = (Stamp.RsComments)gradeIndexes[I];
 							if (RSC == Stamp.RsComments.Comments)
 							{
-								if (Evaluate(Level.OpString, St.Comments, Level.StrValue1, Level.StrValue1, Level.CaseSensitive))
+								if (Evaluate(Level.OpString, St.Comments, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
 									AllTrue = true;
 									fieldIndexes[I] |= Fields;
@@ -325,7 +325,7 @@ namespace SyvoTo
 							}
 						}
 
-						if (MFD.Source == Constants.TableSource._Master)
+						if (MFD.Source == Constants.TableSource.UDMaster)
 						{
 							Stamp.RsUDMaster RSU = (Stamp.RsUDMaster)gradeIndexes[I];
 							// UD is refilled from the stamp before any master column is read. This
@@ -823,7 +823,7 @@ namespace SyvoTo
 							// custom, which the inner tests do.
 							if (MFD.Source != Constants.TableSource.PSL && MFD.Source != Constants.TableSource.PWL && MFD.Source != Constants.TableSource.SDMaster && MFD.Source != Constants.TableSource.SpecialInfo)
 							{
-								if (MFD.Source == Constants.TableSource._Master)
+								if (MFD.Source == Constants.TableSource.UDMaster)
 								{
 									Stamp.RsUDMaster RSU = (Stamp.RsUDMaster)gradeIndexes[I];
 									St.CopyStamp(ref UD);
@@ -1386,7 +1386,7 @@ namespace SyvoTo
 
 							if (MFD.Source != Constants.TableSource.PSL && MFD.Source != Constants.TableSource.PWL && MFD.Source != Constants.TableSource.SDMaster && MFD.Source != Constants.TableSource.SpecialInfo)
 							{
-								if (MFD.Source == Constants.TableSource._Master)
+								if (MFD.Source == Constants.TableSource.UDMaster)
 								{
 									Stamp.RsUDMaster RSU = (Stamp.RsUDMaster)gradeIndexes[I];
 									St.CopyStamp(ref UD);
@@ -1549,7 +1549,7 @@ namespace SyvoTo
 											{
 												if (MFD.Source != Constants.TableSource.SpecialInfo)
 												{
-													if (MFD.Source == Constants.TableSource._Master)
+													if (MFD.Source == Constants.TableSource.UDMaster)
 													{
 														Stamp.RsUDMaster RSU = (Stamp.RsUDMaster)gradeIndexes[I];
 														St.CopyStamp(ref UD);
@@ -1703,7 +1703,7 @@ namespace SyvoTo
 							// they are excluded here.
 							if (MFD.Source != Constants.TableSource.SDMaster && MFD.Source != Constants.TableSource.SpecialInfo)
 							{
-								if (MFD.Source == Constants.TableSource._Master)
+								if (MFD.Source == Constants.TableSource.UDMaster)
 								{
 									Stamp.RsUDMaster RSU = (Stamp.RsUDMaster)gradeIndexes[I];
 									St.CopyStamp(ref UD);

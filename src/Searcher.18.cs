@@ -7,7 +7,7 @@ namespace SyvoTo {
             if (value.Length == 0) {
                 return false;
             }
-            if (Evaluate(powerLevel.OpString, value, powerLevel.StrValue1, powerLevel.StrValue1, powerLevel.CaseSensitive)) {
+            if (Evaluate(powerLevel.OpString, value, powerLevel.StrValue1, powerLevel.StrValue2, powerLevel.CaseSensitive)) {
                 return true;
             }
             return false;

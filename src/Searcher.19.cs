@@ -37,7 +37,7 @@ namespace SyvoTo
             }
             if (power.Type == PowerSearchType.Primary)
             {
-                if (power.Source == Constants.TableSource.Master)
+                if (power.Source == Constants.TableSource.UDMaster)
                 {
                     // These master-table names are handled by RunSearchLevel instead of a database
                     // query, and return before any command is created.

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using DBSM = SyvoTo.DatabaseManager;
 
 namespace SyvoTo
 {

@@ -85,7 +85,7 @@ namespace SyvoTo
         ///<summary>[IGNORE] The location to search in (either splied, inventoried, all, custom, or
         ///modified only).</summary>
         public enum SearchIn { Supplied, Inventoried, All, Custom, Modified, ModifiedCustom,
-            SuppliedNoInv }
+            SuppliedNoInv, Signed, CommonOnly }
         ///<summary>[IGNORE] The type of key to search on (fenmenix, minkus, or alt)</summary>
         public enum KeyType { Fenmenix, Minkus, AltCat1, AltCat2, AltCat3, AltCat4,
             UserCat1, UserCat2, UserCat3, UserCat4, NONE }

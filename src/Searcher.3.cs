@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Text;
 using System.Data;
 using System.Data.SqlServerCe;
+using DBSM = SyvoTo.DatabaseManager;
 
 namespace SyvoTo
 {
@@ -711,7 +712,7 @@ namespace SyvoTo
                         cur.Sources.Add((Constants.TableSource)input.ReadByte());
                     }
                     // Each level must fit the report profile chosen by SearchIn: All uses the
-                    // mixed profile, SuppliedNoInv and Inventory use the supplied profile, and
+                    // mixed profile, SuppliedNoInv and Supplied use the supplied profile, and
                     // every other value uses the inventory profile. A single level that does not
                     // fit rejects the whole file, and the catch then restores defaults.
                     if (power.SearchIn == SearchIn.All)
@@ -720,7 +721,7 @@ namespace SyvoTo
                             throw new Exception(
                                 Res.GetString("SRCH_ERR_NOT_IN_USE"));
                     }
-                    else if (power.SearchIn == SearchIn.SuppliedNoInv || power.SearchIn == SearchIn.Inventory)
+                    else if (power.SearchIn == SearchIn.SuppliedNoInv || power.SearchIn == SearchIn.Supplied)
                     {
                         if (!MatchesPowerLevel(cur, power.ProfSupplied))
                             throw new Exception(

@@ -11,7 +11,7 @@ namespace SyvoTo
     /// against search conditions. Every Reset method takes its profile by ref so that the caller's
     /// variable is the one reset.
     /// </summary>
-    public class Searcher
+    public partial class Searcher
     {
         /// <summary>
         /// Restores a power-search profile to level L1 across all records, shown as a spreadsheet,
@@ -506,12 +506,12 @@ namespace SyvoTo
         {
             if (op == Searcher.Operator.NotEmpty)
             {
-                if (value1 == Common.NoDate()) return false;
+                if (source == Common.NoDate()) return false;
                 return true;
             }
             if (op == Searcher.Operator.Empty)
             {
-                if (value1 == Common.NoDate()) return true;
+                if (source == Common.NoDate()) return true;
                 return false;
             }
             // For every remaining operator, a value1 equal to Common.NoDate() matches nothing.

@@ -99,7 +99,7 @@ namespace SyvoTo
             isMatch5 = false;
             // List-level strip tests come first. Each one compares a per-size total against the
             // profile range, using the same value type for sizes 1, 3 and 5.
-            if (profile.OpValue != Operator.None)
+            if (profile.OpValue != VQOperator.All)
             {
                 if (profile.ValueType == PNCValueType.StripNetProfit)
                 {
@@ -132,7 +132,7 @@ namespace SyvoTo
             }
             // The quantity test can also set the flag for a size. So a size fails if either its
             // value test or its quantity test fails.
-            if (profile.OpQuantity != Operator.None)
+            if (profile.OpQuantity != VQOperator.All)
             {
                 if (profile.QType == PNCQtyType.StripQuantity)
                 {
@@ -143,7 +143,7 @@ namespace SyvoTo
                 }
             }
 
-            if (profile.OpValue != Operator.None)
+            if (profile.OpValue != VQOperator.All)
             {
                 if (profile.ValueType == PNCValueType.StripNetProfit)
                 {
@@ -174,7 +174,7 @@ namespace SyvoTo
                     }
                 }
             }
-            if (profile.OpQuantity != Operator.None)
+            if (profile.OpQuantity != VQOperator.All)
             {
                 if (profile.QType == PNCQtyType.StripQuantity)
                 {
@@ -185,7 +185,7 @@ namespace SyvoTo
                 }
             }
 
-            if (profile.OpValue != Operator.None)
+            if (profile.OpValue != VQOperator.All)
             {
                 if (profile.ValueType == PNCValueType.StripNetProfit)
                 {
@@ -216,7 +216,7 @@ namespace SyvoTo
                     }
                 }
             }
-            if (profile.OpQuantity != Operator.None)
+            if (profile.OpQuantity != VQOperator.All)
             {
                 if (profile.QType == PNCQtyType.StripQuantity)
                 {
@@ -237,7 +237,7 @@ namespace SyvoTo
             // unlike the per-size tests above.
             if (!totalFail)
             {
-                if (profile.OpValue != Operator.None)
+                if (profile.OpValue != VQOperator.All)
                 {
                     if (profile.ValueType == PNCValueType.TotalBuy)
                     {
@@ -272,7 +272,7 @@ namespace SyvoTo
                 // failed.
                 if (!totalFail)
                 {
-                    if (profile.OpQuantity != Operator.None)
+                    if (profile.OpQuantity != VQOperator.All)
                     {
                         if (profile.QType == PNCQtyType.NetQuantity)
                         {
@@ -438,9 +438,9 @@ namespace SyvoTo
                     // record through.
                     if (profile.StripOf1)
                     {
-                        if (profile.OpValue != Operator.None)
+                        if (profile.OpValue != VQOperator.All)
                         {
-                            if (profile.ValueType == PNCValueType.ItemStripValue)
+                            if (profile.ValueType == PNCValueType.ItemValue)
                             {
                                 if (!Evaluate(profile.OpV, p.StripOf1, profile.ValueFrom, profile.ValueTo))
                                 {
@@ -488,7 +488,7 @@ namespace SyvoTo
                                 }
                             }
                         }
-                        if (profile.OpQuantity != Operator.None)
+                        if (profile.OpQuantity != VQOperator.All)
                         {
                             if (profile.QType == PNCQtyType.StripQuantity)
                             {
@@ -551,9 +551,9 @@ namespace SyvoTo
                 {
                     if (profile.StripOf3)
                     {
-                        if (profile.OpValue != Operator.None)
+                        if (profile.OpValue != VQOperator.All)
                         {
-                            if (profile.ValueType == PNCValueType.ItemStripValue)
+                            if (profile.ValueType == PNCValueType.ItemValue)
                             {
                                 if (!Evaluate(profile.OpV, p.StripOf3, profile.ValueFrom, profile.ValueTo))
                                 {
@@ -598,7 +598,7 @@ namespace SyvoTo
                                 }
                             }
                         }
-                        if (profile.OpQuantity != Operator.None)
+                        if (profile.OpQuantity != VQOperator.All)
                         {
                             if (profile.QType == PNCQtyType.StripQuantity)
                             {
@@ -657,9 +657,9 @@ namespace SyvoTo
                 {
                     if (profile.StripOf5)
                     {
-                        if (profile.OpValue != Operator.None)
+                        if (profile.OpValue != VQOperator.All)
                         {
-                            if (profile.ValueType == PNCValueType.ItemStripValue)
+                            if (profile.ValueType == PNCValueType.ItemValue)
                             {
                                 if (!Evaluate(profile.OpV, p.StripOf5, profile.ValueFrom, profile.ValueTo))
                                 {
@@ -704,7 +704,7 @@ namespace SyvoTo
                                 }
                             }
                         }
-                        if (profile.OpQuantity != Operator.None)
+                        if (profile.OpQuantity != VQOperator.All)
                         {
                             if (profile.QType == PNCQtyType.StripQuantity)
                             {

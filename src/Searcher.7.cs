@@ -68,7 +68,7 @@ namespace SyvoTo
             bVFNH = false;
 
             // all-items combined operator evaluations
-            if (profile.OpValue != Operator.None)
+            if (profile.OpValue != VQOperator.All)
             {
                 if (profile.ValueType == PNBValueType.HNHNetProfit)
                 {
@@ -91,7 +91,7 @@ namespace SyvoTo
                         bVFH = true;
                 }
             }
-            if (profile.OpQuantity != Operator.None)
+            if (profile.OpQuantity != VQOperator.All)
             {
                 if (profile.QType == PNBQtyType.HNHQuantity)
                 {
@@ -100,7 +100,7 @@ namespace SyvoTo
                 }
             }
 
-            if (profile.OpValue != Operator.None)
+            if (profile.OpValue != VQOperator.All)
             {
                 if (profile.ValueType == PNBValueType.HNHNetProfit)
                 {
@@ -123,7 +123,7 @@ namespace SyvoTo
                         bVFNH = true;
                 }
             }
-            if (profile.OpQuantity != Operator.None)
+            if (profile.OpQuantity != VQOperator.All)
             {
                 if (profile.QType == PNBQtyType.HNHQuantity)
                 {
@@ -139,7 +139,7 @@ namespace SyvoTo
 
             // The combined H+NH totals are checked only when the per-side totals did not already
             // reject the record. Each ValueType selects at most one branch here.
-            if (!bHNH && profile.OpValue != Operator.None)
+            if (!bHNH && profile.OpValue != VQOperator.All)
             {
                 if (profile.ValueType == PNBValueType.TotalBuy)
                 {
@@ -163,7 +163,7 @@ namespace SyvoTo
                 }
             }
 
-            if (!bHNH && profile.OpQuantity != Operator.None && profile.QType == PNBQtyType.NetQuantity)
+            if (!bHNH && profile.OpQuantity != VQOperator.All && profile.QType == PNBQtyType.NetQuantity)
             {
                 if (Evaluate(profile.OpQ, (long)(quantityH + quantityNH), (long)profile.QuantityFrom, (long)profile.QuantityTo) == false)
                     bHNH = true;
@@ -331,9 +331,9 @@ namespace SyvoTo
 
                 if (!bHNH && profile.VF_H == true)
                 {
-                    if (profile.OpValue != Operator.None)
+                    if (profile.OpValue != VQOperator.All)
                     {
-                        if (profile.ValueType == PNBValueType.ItemVal)
+                        if (profile.ValueType == PNBValueType.ItemValue)
                         {
                             if (Evaluate(profile.OpV, currPNB.VFHVal, profile.ValueFrom, profile.ValueTo) == false)
                                 bVFH = true;
@@ -369,9 +369,9 @@ namespace SyvoTo
                                 bVFH = true;
                         }
                     }
-                    if (profile.OpQuantity != Operator.None)
+                    if (profile.OpQuantity != VQOperator.All)
                     {
-                        if (profile.QType == PNBQtyType.ItemQuantity)
+                        if (profile.QType == PNBQtyType.Quantity)
                         {
                             if (Evaluate(profile.OpQ, (long)currPNB.VFHQty, (long)profile.QuantityFrom, (long)profile.QuantityTo) == false)
                                 bVFH = true;
@@ -428,9 +428,9 @@ namespace SyvoTo
 
                 if (!bHNH && profile.VF_NH == true)
                 {
-                    if (profile.OpValue != Operator.None)
+                    if (profile.OpValue != VQOperator.All)
                     {
-                        if (profile.ValueType == PNBValueType.ItemVal)
+                        if (profile.ValueType == PNBValueType.ItemValue)
                         {
                             if (Evaluate(profile.OpV, currPNB.VFNHVal, profile.ValueFrom, profile.ValueTo) == false)
                                 bVFNH = true;
@@ -465,9 +465,9 @@ namespace SyvoTo
                                 bVFNH = true;
                         }
                     }
-                    if (profile.OpQuantity != Operator.None)
+                    if (profile.OpQuantity != VQOperator.All)
                     {
-                        if (profile.QType == PNBQtyType.ItemQuantity)
+                        if (profile.QType == PNBQtyType.Quantity)
                         {
                             if (Evaluate(profile.OpQ, (long)currPNB.VFNHQty, (long)profile.QuantityFrom, (long)profile.QuantityTo) == false)
                                 bVFNH = true;
@@ -590,7 +590,7 @@ namespace SyvoTo
             // all-items combined operator evaluations
             if (!bFDC)
             {
-                if (profile.OpValue != Operator.None)
+                if (profile.OpValue != VQOperator.All)
                 {
                     if (profile.ValueType == FDCValueType.TotalBuy)
                     {
@@ -616,7 +616,7 @@ namespace SyvoTo
             }
             if (!bFDC)
             {
-                if (profile.OpQuantity != Operator.None)
+                if (profile.OpQuantity != VQOperator.All)
                 {
                     if (profile.QType == FDCQtyType.NetQuantity)
                     {
@@ -712,9 +712,9 @@ namespace SyvoTo
                 // The value, quantity and date checks below run even when an earlier text or zero
                 // filter has already rejected the cover. They can only set bFDC to true, so the
                 // outcome is the same.
-                if (profile.OpValue != Operator.None)
+                if (profile.OpValue != VQOperator.All)
                 {
-                    if (profile.ValueType == FDCValueType.ItemVal)
+                    if (profile.ValueType == FDCValueType.ItemValue)
                     {
                         if (Evaluate(profile.OpV, currFDC.FDCValue, profile.ValueFrom, profile.ValueTo) == false)
                             bFDC = true;
@@ -748,9 +748,9 @@ namespace SyvoTo
                             bFDC = true;
                     }
                 }
-                if (profile.OpQuantity != Operator.None)
+                if (profile.OpQuantity != VQOperator.All)
                 {
-                    if (profile.QType == FDCQtyType.ItemQuantity)
+                    if (profile.QType == FDCQtyType.Quantity)
                     {
                         if (Evaluate(profile.OpQ, (long)currFDC.Quantity, (long)profile.QuantityFrom, (long)profile.QuantityTo) == false)
                             bFDC = true;
@@ -873,7 +873,7 @@ namespace SyvoTo
 
             bGRD = false;
 
-            if (profile.OpValue != Operator.None)
+            if (profile.OpValue != VQOperator.All)
             {
                 if (profile.ValueType == GRDValueType.TotalNetProfit)
                 {
@@ -916,7 +916,7 @@ namespace SyvoTo
                         bGRD = true;
                 }
             }
-            if (profile.OpQuantity != Operator.None)
+            if (profile.OpQuantity != VQOperator.All)
             {
                 if (profile.QtyType == GRDQtyType.TotalGrade)
                 {
@@ -1018,7 +1018,7 @@ namespace SyvoTo
                     // have not already rejected the grade.
                     if (!bGRD)
                     {
-                        if (profile.OpValue != Operator.None)
+                        if (profile.OpValue != VQOperator.All)
                         {
                             if (profile.ValueType == GRDValueType.ItemBuyPrice)
                             {
@@ -1056,9 +1056,9 @@ namespace SyvoTo
                                     bGRD = true;
                             }
                         }
-                        if (profile.OpQuantity != Operator.None)
+                        if (profile.OpQuantity != VQOperator.All)
                         {
-                            if (profile.QtyType == GRDQtyType.ItemQuantity)
+                            if (profile.QtyType == GRDQtyType.ItemGrade)
                             {
                                 if (Evaluate(profile.OpQ, (long)currGRD.Quantity, (long)profile.QuantityFrom, (long)profile.QuantityTo) == false)
                                     bGRD = true;

@@ -506,9 +506,9 @@ namespace SyvoTo
 
 					if (byPrice)
 					{
-						// In this method, Contains means the chosen price is greater than zero.
+						// In this method, All means the chosen price is greater than zero.
 						// FromValue and ToValue are ignored in that case.
-						if (profile.Operator == Operator.Contains)
+						if (profile.Operator == VQOperator.All)
 						{
 							// Only supplied priced items
 							if (profile.Price == Stamp.SuppliedPrice.Extra1)
@@ -611,7 +611,7 @@ namespace SyvoTo
 								continue;
 							grade = masterGrades[pos];
 							val = stamp.GetMarketValue(ref grade, ref masterGrades);
-							if (profile.Operator == Operator.Contains)
+							if (profile.Operator == VQOperator.All)
 							{
 								if (val > 0M)
 									add = true;

@@ -86,20 +86,18 @@ namespace SyvoTo
                     ds.WriteEString(PL.StrValue1);
                     ds.WriteEString(PL.StrValue2);
 
-                    // The count is written as a short but cast to byte first, so a list of 256 or
-                    // more grades stores a wrong count while every grade string is still written,
-                    // and a reader would lose its place in the file.
-                    ds.WriteShort((byte)(PL.Grades.Count)); 
+                    // The count is written as a short, the width LoadPowerProfile reads.
+                    ds.WriteShort((short)(PL.Grades.Count)); 
 
                     for (int g = 0; g < PL.Grades.Count; g++) 
                     {
                         ds.WriteEString(PL.Grades[g]); 
                     }  
 
-                    // The same byte cast applies to the field count. Each field is followed by its
+                    // The field count is a short too. Each field is followed by its
                     // source, so Sources must have at least as many entries as Fields or the
                     // indexer throws and the save fails.
-                    ds.WriteShort((byte)(PL.Fields.Count)); 
+                    ds.WriteShort((short)(PL.Fields.Count)); 
 
                     for (int f = 0; f < PL.Fields.Count; f++) 
                     {

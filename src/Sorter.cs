@@ -543,9 +543,7 @@ namespace SyvoTo
                 for ( int j = 0; j < mf_Temp.Count; j ++ ) {
                   if ( dba_Datatype[j] == DatabaseManager.DataType.Bool )     AddParameter(j,m_DBCountry.GetBool(ip_Ord[j]));
                   if ( dba_Datatype[j] == DatabaseManager.DataType.Calc )     AddParameter(j,m_DBCountry.GetString(ip_Ord[j]));
-                  // The database path passes the char from GetChar, while the in-memory path uses
-                  // GetCharStr.
-                  if ( dba_Datatype[j] == DatabaseManager.DataType.Char )     AddParameter(j,m_DBCountry.GetChar(ip_Ord[j]));
+                  if ( dba_Datatype[j] == DatabaseManager.DataType.Char )     AddParameter(j,m_DBCountry.GetCharStr(ip_Ord[j]));
                   if ( dba_Datatype[j] == DatabaseManager.DataType.DateTime ) AddParameter(j,m_DBCountry.GetDateTime(ip_Ord[j]));
                   if ( dba_Datatype[j] == DatabaseManager.DataType.Double )   AddParameter(j,m_DBCountry.GetDouble(ip_Ord[j]));
                   if ( dba_Datatype[j] == DatabaseManager.DataType.FString )  AddParameter(j,m_DBCountry.GetString(ip_Ord[j]));
@@ -750,7 +748,7 @@ namespace SyvoTo
                 for ( int j = 0; j < mf_Temp.Count; j ++ ) {
                   if ( dba_Datatype[j] == DatabaseManager.DataType.Bool )     AddParameter(j,m_DBCountry.GetBool(ip_Ord[j]));
                   if ( dba_Datatype[j] == DatabaseManager.DataType.Calc )     AddParameter(j,m_DBCountry.GetString(ip_Ord[j]));
-                  if ( dba_Datatype[j] == DatabaseManager.DataType.Char )     AddParameter(j,m_DBCountry.GetChar(ip_Ord[j]));
+                  if ( dba_Datatype[j] == DatabaseManager.DataType.Char )     AddParameter(j,m_DBCountry.GetCharStr(ip_Ord[j]));
                   if ( dba_Datatype[j] == DatabaseManager.DataType.DateTime ) AddParameter(j,m_DBCountry.GetDateTime(ip_Ord[j]));
                   if ( dba_Datatype[j] == DatabaseManager.DataType.Double )   AddParameter(j,m_DBCountry.GetDouble(ip_Ord[j]));
                   if ( dba_Datatype[j] == DatabaseManager.DataType.FString )  AddParameter(j,m_DBCountry.GetString(ip_Ord[j]));

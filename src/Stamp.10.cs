@@ -51,7 +51,7 @@ namespace SyvoTo
                     Structures.GradeTotal gt = totals[j];
                     database.ClearParameters(Structures.GetGradeTotalTableName());
                     sb.Length = 0;
-                    sb.Append(sqlData.GetSQL(SQLData.SQLType.Update));
+                    sb.Append(sqlData.GetSQL(Constants.SQLStamps.UpdateTotals));
                     sb.Append(' ');
                     // iValue is reused here to count the SET columns so that a comma goes before
                     // every column except the first; the grade name column is left out because it
@@ -69,6 +69,7 @@ namespace SyvoTo
                         }
                     }
                     sb.Append(" WHERE ");
+                    sb.Append(Structures.GRADE_NAME).Append("=@");
                     for (i = 0; i < li.Count; i++)
                     {
                         sValue = li[i];

@@ -36,8 +36,8 @@ namespace SyvoTo {
             // The caller's access mode is saved here and put back just before returning. This
             // happens on both the success and the failure path, because the catch block swallows
             // the exception.
-            Database.DataAccess mode = stamp.database.Mode;
-            stamp.database.Mode = Database.DataAccess.Direct;
+            DatabaseManager.DataAccess mode = stamp.database.Mode;
+            stamp.database.Mode = DatabaseManager.DataAccess.Direct;
 
             // diffStamp receives the stored copy of an existing stamp. That copy serves two
             // purposes: it decides whether each child table must be rewritten, and it supplies the
@@ -159,7 +159,7 @@ namespace SyvoTo {
                     // ASSIGN NEW SERVICE BUREAU NUMBER TO ACCEPTED ENTRY
                     stamp.master.SeqNum = 1;
                     seqNum = 1;
-                    stamp.database.Mode = Database.DataAccess.Direct;
+                    stamp.database.Mode = DatabaseManager.DataAccess.Direct;
                 }
                 else {
                     MinkusString = stamp.master.Minkus;
@@ -202,7 +202,7 @@ namespace SyvoTo {
                         }
                     }
 
-                    stamp.database.Mode = Database.DataAccess.Direct;
+                    stamp.database.Mode = DatabaseManager.DataAccess.Direct;
                     stamp.FASetTable(DTACommands.UDMaster);
 
                     // If no master row exists for this Minkus and sequence, the stamp is inserted
@@ -1008,7 +1008,7 @@ namespace SyvoTo {
                         totals[i] = totalData;
                     } // for
 
-                    stamp.database.Mode = Database.DataAccess.Query;
+                    stamp.database.Mode = DatabaseManager.DataAccess.Query;
                     stamp.database.DBGetFieldNames(Constants.UtilityDBA.Totals, fields);
 
                     // Each total row is written with an UPDATE that has one "=?" per column except
@@ -1087,7 +1087,7 @@ namespace SyvoTo {
                 if (!importMode) {
                     FASetTable(DTACommands.UDMaster);
                     // point to master key index
-                    stamp.database.Mode = Database.DataAccess.Direct;
+                    stamp.database.Mode = DatabaseManager.DataAccess.Direct;
                     stamp.FASetTable(DTACommands.UDMaster);
                     // The sequence list is rebuilt from the first master key at or after (Minkus,
                     // 0). The scan reads sequence numbers while the Minkus matches and sorts them
@@ -1108,7 +1108,7 @@ namespace SyvoTo {
 
                 // The mode is switched back to Query before the command is closed and the
                 // transaction committed.
-                stamp.database.Mode = Database.DataAccess.Query;
+                stamp.database.Mode = DatabaseManager.DataAccess.Query;
 
                 if (!importMode) {
                     // The query and command are closed before FAClose and Commit, in the same

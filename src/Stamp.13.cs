@@ -117,13 +117,13 @@ namespace SyvoTo
                 var success2 = stamp.database.DAFindKey(fieldInfo);
                 if (savePWL)
                 {
-                    stamp.database.SetValue((int)SPItems.UDMasterItems.QCPWL, stamp.master.QCPWL);
-                    stamp.database.SetValue((int)SPItems.UDMasterItems.RCPWL, stamp.master.RCPWL);
+                    stamp.database.SetValue((int)RsUDMaster.QCPWL, stamp.master.QCPWL);
+                    stamp.database.SetValue((int)RsUDMaster.RCPWL, stamp.master.RCPWL);
                 }
                 else
                 {
-                    stamp.database.SetValue((int)SPItems.UDMasterItems.QCPSL, stamp.master.QCPSL);
-                    stamp.database.SetValue((int)SPItems.UDMasterItems.RCPSL, stamp.master.RCPSL);
+                    stamp.database.SetValue((int)RsUDMaster.QCPSL, stamp.master.QCPSL);
+                    stamp.database.SetValue((int)RsUDMaster.RCPSL, stamp.master.RCPSL);
                 }
                 // The summary fields on the master record are written whether or not the list
                 // itself changed.
@@ -148,9 +148,9 @@ namespace SyvoTo
                             var continuing = true;
                             while (continuing)
                             {
-                                if (stamp.database.GetString((int)SPItems.PWLItems.Minkus).Equals(lastMinkus))
+                                if (stamp.database.GetString((int)WantListingColumn.Minkus).Equals(lastMinkus))
                                 {
-                                    if (stamp.database.GetInt((int)SPItems.PWLItems.SeqNum).Equals(lastSeqNum))
+                                    if (stamp.database.GetInt((int)WantListingColumn.SeqNum).Equals(lastSeqNum))
                                     {
                                         stamp.database.DADelete();
                                         // After a delete, the cursor moves on to the next key. The
@@ -172,12 +172,12 @@ namespace SyvoTo
                         {
                             stamp.database.DANewRecord();
                             var pwlEntry = stamp.pwlRecords[b];
-                            stamp.database.AddValue((int)SPItems.PWLItems.Qty, pwlEntry.BuyQty);
-                            stamp.database.AddValue((int)SPItems.PWLItems.Grade, pwlEntry.Grade);
-                            stamp.database.AddValue((int)SPItems.PWLItems.Minkus, lastMinkus);
-                            stamp.database.AddValue((int)SPItems.PWLItems.SeqNum, lastSeqNum);
-                            stamp.database.AddValue((int)SPItems.PWLItems.Type, pwlEntry.TypeToBuy);
-                            stamp.database.AddValue((int)SPItems.PWLItems.LastUpdt, DateTime.Now);
+                            stamp.database.AddValue((int)WantListingColumn.BuyQty, pwlEntry.BuyQty);
+                            stamp.database.AddValue((int)WantListingColumn.Grade, pwlEntry.Grade);
+                            stamp.database.AddValue((int)WantListingColumn.Minkus, lastMinkus);
+                            stamp.database.AddValue((int)WantListingColumn.SeqNum, lastSeqNum);
+                            stamp.database.AddValue((int)WantListingColumn.TypeToBuy, pwlEntry.TypeToBuy);
+                            stamp.database.AddValue((int)WantListingColumn.UpdateTS, DateTime.Now);
                             stamp.database.DAInsert();
                         }
                     }
@@ -198,9 +198,9 @@ namespace SyvoTo
                             var continuing = true;
                             while (continuing)
                             {
-                                if (stamp.database.GetString((int)SPItems.PSLItems.Minkus).Equals(lastMinkus))
+                                if (stamp.database.GetString((int)SaleListingColumn.Minkus).Equals(lastMinkus))
                                 {
-                                    if (stamp.database.GetInt((int)SPItems.PSLItems.SeqNum).Equals(lastSeqNum))
+                                    if (stamp.database.GetInt((int)SaleListingColumn.SeqNum).Equals(lastSeqNum))
                                     {
                                         stamp.database.DADelete();
                                         continuing = stamp.database.DANextKey();
@@ -218,12 +218,12 @@ namespace SyvoTo
                         {
                             stamp.database.DANewRecord();
                             var pslEntry = stamp.pslRecords[b];
-                            stamp.database.AddValue((int)SPItems.PSLItems.Qty, pslEntry.SellQty);
-                            stamp.database.AddValue((int)SPItems.PSLItems.Grade, pslEntry.Grade);
-                            stamp.database.AddValue((int)SPItems.PSLItems.Minkus, lastMinkus);
-                            stamp.database.AddValue((int)SPItems.PSLItems.SeqNum, lastSeqNum);
-                            stamp.database.AddValue((int)SPItems.PSLItems.Type, pslEntry.TypeToSell);
-                            stamp.database.AddValue((int)SPItems.PSLItems.LastUpdt, DateTime.Now);
+                            stamp.database.AddValue((int)SaleListingColumn.SellQty, pslEntry.SellQty);
+                            stamp.database.AddValue((int)SaleListingColumn.Grade, pslEntry.Grade);
+                            stamp.database.AddValue((int)SaleListingColumn.Minkus, lastMinkus);
+                            stamp.database.AddValue((int)SaleListingColumn.SeqNum, lastSeqNum);
+                            stamp.database.AddValue((int)SaleListingColumn.TypeToSell, pslEntry.TypeToSell);
+                            stamp.database.AddValue((int)SaleListingColumn.UpdateTS, DateTime.Now);
                             stamp.database.DAInsert();
                         }
                     }

@@ -144,7 +144,7 @@ namespace SyvoTo
 					this.database.AddValue(22, this.master.Extra3Value, true);
 					// Extra4Value goes to the column given by SlotCount rather than a literal
 					// index, on both insert and update.
-					this.database.AddValue(this.SlotCount, this.master.Extra4Value, true);
+					this.database.AddValue(SlotCount, this.master.Extra4Value, true);
 					this.database.AddValue(1, this.master.SeqNum);
 					this.database.AddValue(25, this.master.SHSize);
 					this.database.AddValue(17, this.master.SHValue, true);
@@ -253,7 +253,7 @@ namespace SyvoTo
 					this.database.SetValue(20, this.master.Extra1Value, true);
 					this.database.SetValue(21, this.master.Extra2Value, true);
 					this.database.SetValue(22, this.master.Extra3Value, true);
-					this.database.SetValue(this.SlotCount, this.master.Extra4Value, true);
+					this.database.SetValue(SlotCount, this.master.Extra4Value, true);
 					this.database.SetValue(25, this.master.SHSize);
 					this.database.SetValue(17, this.master.SHValue, true);
 					if (updateTS)

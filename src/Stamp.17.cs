@@ -9,6 +9,8 @@ namespace SyvoTo
 {
     public partial class Stamp
     {
+        // Lines to the #endif repeat members that Stamp.cs and Stamp.2.cs hold more fully; those copies are built.
+#if REPEATED_MEMBERS
         const int SlotCount = 23; //Number of field indexes that must be present in the open database
 
         private DatabaseManager database;       //To the open database
@@ -80,6 +82,7 @@ namespace SyvoTo
         public string DesignType        { get; set; }
         public string Location          { get; set; }
         #endregion
+#endif
 
         #region Database function calls
 

@@ -19,7 +19,7 @@ namespace SyvoTo
             int seqNum = master.SeqNum;
             // The caller's access mode is saved here and restored after the try block, on both the
             // success and the failure path.
-            Database.DataAccess dataAccess = database.Mode;
+            DatabaseManager.DataAccess dataAccess = database.Mode;
             try
             {
                 if (!database.Opened)
@@ -36,7 +36,7 @@ namespace SyvoTo
                         throw new Exception(Embedded.StringTable.GetString(54687));
                     }
                 }
-                database.Mode = Database.DataAccess.Direct;
+                database.Mode = DatabaseManager.DataAccess.Direct;
                 FASetTable(Stamp.DTACommands.UDMaster);
                 object[] keyValues = new object[]
                 {

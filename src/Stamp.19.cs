@@ -14,7 +14,7 @@ namespace SyvoTo {
             lastError = string.Empty;
             // Captured before the try so the restore below runs whether the write succeeds or
             // throws.
-            Database.DataAccess FOldMode = database.Mode;
+            DatabaseManager.DataAccess FOldMode = database.Mode;
             int oldIndex = database.DTAIndex;
             try
             {
@@ -33,7 +33,7 @@ namespace SyvoTo {
                 }
 
                 // Direct mode is forced for the whole write and only reset after the catch block.
-                database.Mode = Database.DataAccess.Direct;
+                database.Mode = DatabaseManager.DataAccess.Direct;
 
                 FASetTable(DTACommands.UDMaster);
 

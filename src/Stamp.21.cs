@@ -27,7 +27,7 @@ namespace SyvoTo
 
                     // The copy path hands all field contents to Copy, including any timestamp it
                     // carries, instead of stamping a new UpdateTS.
-                    this.Copy(data, ref tmp);
+                    Copy(data, ref tmp);
                 }
                 else
                 {

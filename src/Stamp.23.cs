@@ -5,8 +5,11 @@ namespace SyvoTo
 {
 	public partial class Stamp
     {
+        // The next two lines repeat fields that Stamp.cs holds; that copy is built.
+#if REPEATED_MEMBERS
         private List<BuyListEntry> pwlRecords;
         private List<SellList> pslRecords;
+#endif
         /// <summary>
         /// Buy wishes match when both lists hold the same multiset of quantity, grade and type, in
         /// any order; with two empty lists the result is true.

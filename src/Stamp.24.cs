@@ -1,5 +1,3 @@
-using AccessCatalogs;
-using Security;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -52,8 +50,8 @@ namespace SyvoTo
             // The caller's access mode is saved here and restored just before returning. Every
             // exception is caught below, so the restore runs on both the success and the failure
             // path.
-            Database.DataAccess lcDataAccess = database.Mode;
-            database.Mode = Database.DataAccess.Direct;
+            DatabaseManager.DataAccess lcDataAccess = database.Mode;
+            database.Mode = DatabaseManager.DataAccess.Direct;
             try
             {
                 if (byFenmenix)

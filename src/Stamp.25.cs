@@ -25,8 +25,8 @@ namespace SyvoTo
       // The access mode is switched to Direct for this load. It is restored after the try/catch,
       // and because every exception is caught here, that restore runs whether the load succeeds or
       // fails.
-      Database.DataAccess origMode = database.Mode;
-      database.Mode = Database.DataAccess.Direct;
+      DatabaseManager.DataAccess origMode = database.Mode;
+      database.Mode = DatabaseManager.DataAccess.Direct;
 
       try
       {
@@ -118,8 +118,8 @@ namespace SyvoTo
         return true;
       }
 
-      Database.DataAccess origMode = database.Mode;
-      database.Mode = Database.DataAccess.Direct;
+      DatabaseManager.DataAccess origMode = database.Mode;
+      database.Mode = DatabaseManager.DataAccess.Direct;
 
       try
       {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EzData;
 
 namespace SyvoTo
 {
@@ -135,7 +134,8 @@ namespace SyvoTo
         public enum AccessMode
         {
             Supplied,
-            User
+            User,
+            Combined = Supplied // Stamp.2's name for the same routing as Stamp.cs: supplied record when loaded
         }
 
         public enum DTACommands
@@ -164,6 +164,9 @@ namespace SyvoTo
             SDMasterFenmenix,
             UDMasterFenmenix
         }
+
+        /// <summary>Want list and sell list table names (ImportExport), as FAOpen names the PWL and PSL tables.</summary>
+        public const string SQLStampAuxFileWL = nameof(DTACommands.PWL), SQLStampAuxFileSL = nameof(DTACommands.PSL);
 
         public enum DiffField
         {
@@ -371,6 +374,12 @@ namespace SyvoTo
             SellQty,
             TypeToSell,
             UpdateTS
+        }
+
+        /// <summary>Want (PWL) and sell (PSL) list column numbers, as in WantListingColumn and SaleListingColumn.</summary>
+        public static class FieldsWNT
+        {
+            public const int Minkus = 0, SequenceNum = 1, Grade = 2, Quantity = 3, TypeToBuy = 4, TypeToSell = 4, UpdateTS = 5;
         }
 
         public enum WantListingColumn

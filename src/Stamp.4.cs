@@ -1,8 +1,7 @@
 #pragma warning disable 1591
 using System;
 using Embedded;
-using EzDB;
-using Z = EzDB.Constants;
+using Z = SyvoTo.Constants;
 
 namespace SyvoTo
 {

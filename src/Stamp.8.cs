@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Structures;
+using static SyvoTo.Structures;
 using Xceed.Zip;
 using Xceed.FileSystem;
 using System.Windows.Forms;

@@ -790,7 +790,7 @@ namespace SyvoTo
                         standardMaster.DOI = database.GetString(9);
                         standardMaster.FDCImage = database.GetString(32);
                         standardMaster.FDCValue = database.GetMoney(14);
-                        standardMaster.Watermark = database.GetString(26);
+                        standardMaster.H2O = database.GetString(26);
                         standardMaster.Height = database.GetDouble(34);
                         standardMaster.Image1 = database.GetString(28);
                         standardMaster.Image2 = database.GetString(29);
@@ -823,7 +823,7 @@ namespace SyvoTo
                         standardMaster.Width = database.GetDouble(33);
                         standardMaster.Year = database.GetString(8);
                         standardMaster.MNHReducer = database.GetShort(39);
-                        standardMaster.NoHingeValueSuppressed = database.GetBool(40);
+                        standardMaster.NoNHV = database.GetBool(40);
                         // PWL and PSL rows are not deleted in the reset path; the entry stays and
                         // only its priced data is replaced.
                         FASetTable(DTACommands.Comments);
@@ -988,7 +988,7 @@ namespace SyvoTo
                         database.SetValue(9, standardMaster.DOI);
                         database.SetValue(32, string.Empty);
                         database.SetValue(14, standardMaster.FDCValue, true); // 14 ;
-                        database.SetValue(26, standardMaster.Watermark);
+                        database.SetValue(26, standardMaster.H2O);
                         database.SetValue(34, standardMaster.Height);
                         database.SetValue(28, string.Empty);
                         database.SetValue(29, string.Empty);
@@ -1004,7 +1004,7 @@ namespace SyvoTo
                         database.SetValue(12, standardMaster.MintValue, true); // 12 ;
                         database.SetValue(39, standardMaster.MNHReducer);
                         database.SetValue(35, standardMaster.NHPercent);
-                        database.SetValue(40, standardMaster.NoHingeValueSuppressed);
+                        database.SetValue(40, standardMaster.NoNHV);
                         database.SetValue(24, standardMaster.PBSize);
                         database.SetValue(15, standardMaster.PBMintValue, true); // 15 ;
                         database.SetValue(16, standardMaster.PBUsedValue, true); // 16 ;

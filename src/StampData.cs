@@ -2,7 +2,6 @@ namespace SyvoTo {
    using System;
    using System.Collections.Generic;
 
-   using EzGblCode;
 
    /// <summary>
    /// Grades, buy list, sale list, first day covers, plate numbers and custom fields held for a stamp.
@@ -633,7 +632,7 @@ namespace SyvoTo {
          // The table must be selected before DAFindKey, which searches the current table.
          FASetTable(DTACommands.PWL);
          int j = 0;
-         if (database.DAFindKey(minkus, seqNum)) {
+         if (database.DAFindKey(new object[] { minkus, seqNum })) {
             bool doLoop = true;
             do {
                if (database.GetString(0).Equals(minkus)) {
@@ -831,7 +830,7 @@ namespace SyvoTo {
          pslData.Clear();
          FASetTable(DTACommands.PSL);
          int j = 0;
-         if (database.DAFindKey(minkus, seqNum)) {
+         if (database.DAFindKey(new object[] { minkus, seqNum })) {
             bool doLoop = true;
             do {
                if (database.GetString(0).Equals(minkus)) {

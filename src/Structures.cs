@@ -1071,5 +1071,15 @@ namespace SyvoTo
                 tar.Sizes[I] = tarPS;
             }
         }
+
+        /// <summary>The grade-total table and its columns, as Stamp.11 names them in Constants.</summary>
+        public const string GRADE_NAME = Constants.GradeTotal.GradeName, RECORDS = Constants.GradeTotal.Records,
+            ITEMQTY = Constants.GradeTotal.ItemQty, STAMPQTY = Constants.GradeTotal.StampQty, NET = Constants.GradeTotal.NetValue,
+            TOTBUY = Constants.GradeTotal.TotalBuy, TOTSELL = Constants.GradeTotal.TotalSell, ANP = Constants.GradeTotal.ANP;
+
+        public static string GetGradeTotalTableName()
+        {
+            return Constants.UtilityDBA.Totals;
+        }
     }
 }

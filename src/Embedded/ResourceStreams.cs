@@ -1,0 +1,22 @@
+namespace Embedded
+{
+    using System.IO;
+
+    /// <summary>
+    /// Reads the manifest resources that AssemblyLoader and StringTable load.
+    /// </summary>
+    internal static class ResourceStreams
+    {
+        /// <summary>
+        /// Returns the stream's bytes as they are.
+        /// </summary>
+        internal static byte[] cb9148ff799913dee6244164d431512c4(Stream stream)
+        {
+            using (MemoryStream buffer = new MemoryStream())
+            {
+                stream.CopyTo(buffer);
+                return buffer.ToArray();
+            }
+        }
+    }
+}
