@@ -1315,10 +1315,11 @@ namespace SyvoTo {
 				this.selFolders		= 0;
 				// create a search handle to get the correct list
 				WinAPI.WIN32_FIND_DATA structFindData = new WinAPI.WIN32_FIND_DATA();
-				// Early return with an empty list when the find handle is invalid. This return
-				// skips the restore of the working directory at the end of the method.
+				// Early return with an empty list when the find handle is invalid, after the
+				// working directory is restored as at the end of the method.
 				handle = WinAPI.FindFirstFile(Embedded.StringTable.GetString(962), ref structFindData);
 				if (handle == invalidHandle) {
+					Directory.SetCurrentDirectory(currentDirName);
 					return true;
 				}
         do {

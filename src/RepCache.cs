@@ -180,6 +180,7 @@ namespace SyvoTo {
 						if (!this.store.Open(true, true)) {
 							throw new Exception(this.store.ErrorMessage);
 						}
+						this.entryCount -= list.Count;
 						list.Clear();
 					}
 				}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Globalization;
@@ -70,6 +71,96 @@ namespace SyvoTo.Tests
                 for (int x = 0; x < bmp.Width; x += 2)
                     if (bmp.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
             Assert.True(dark > 500, "page 1 has " + dark + " dark pixels");
+        }
+    
+
+        private static Reporter NewReporter(string k1, string k2, List<Structures.MasterField> fields)
+        {
+            var grades = new List<Structures.MasterGrade>();
+            return new Reporter(k1, k2, false, ref grades, ref fields, Reporter.ProfileType.Standard);
+        }
+
+        private static List<Structures.MasterField> Fields()
+        {
+            return new List<Structures.MasterField> { new Structures.MasterField { Name = "Catalog", Source = Constants.TableSource.UDMaster } };
+        }
+
+        // Job 2: a report profile's field columns set, copied and compared, and a change noticed
+        [Fact]
+        public void ReportProfilesCopyAndCompare()
+        {
+            var fields = Fields();
+            Reporter a = NewReporter("k1", "k2", fields);
+            var fp = new Reporter.FieldProfile();
+            a.GetFieldProfile(ref fp);
+            fp.Columns.Add(new Reporter.Column { Name = "Catalog", Source = Constants.TableSource.UDMaster, Type = Reporter.ColumnType.Field });
+            a.SetFieldProfile(ref fp);
+            a.Description = "Mint stamps";
+            Reporter b = NewReporter("k1", "k2", fields);
+            Assert.False(a.CompareReport(b));
+            a.CopyReport(ref b);
+            Assert.True(a.CompareReport(b));
+            var fb = new Reporter.FieldProfile();
+            b.GetFieldProfile(ref fb);
+            Assert.True(a.IsMasterInColumns(fields[0], fb.Columns));
+            fb.Columns[fb.Columns.Count - 1] = new Reporter.Column { Name = "Catalog", Source = Constants.TableSource.UDMaster, Type = Reporter.ColumnType.GradeValues };
+            b.SetFieldProfile(ref fb);
+            Assert.False(a.CompareReport(b));
+        }
+
+        // Job 3: a profile saved, listed by CheckReport and loaded back unchanged
+        [Fact]
+        public void ReportProfileSavesChecksAndLoads()
+        {
+            var app = new AppSettings();
+            var fields = Fields();
+            Reporter a = NewReporter(app.PnbkCode, app.PnckCode, fields);
+            a.Description = "Used singles";
+            var fp = new Reporter.FieldProfile();
+            a.GetFieldProfile(ref fp);
+            fp.Columns.Clear();
+            fp.Columns.Add(new Reporter.Column { Name = "Catalog", Source = Constants.TableSource.UDMaster, Type = Reporter.ColumnType.Field });
+            a.SetFieldProfile(ref fp);
+            string file = Path.Combine(dir, "used.rpt");
+            Assert.True(a.SaveReport(file, new DateTime(2024, 5, 1)), a.ErrorMessage);
+            var profile = new Structures.ProfileData();
+            string err;
+            Assert.True(Reporter.CheckReport(file, ref profile, ref app, Reporter.ProfileType.Standard, out err), err);
+            Assert.Equal("Used singles", profile.Description);
+            Assert.Equal("used.rpt", profile.Name);
+            Reporter b = NewReporter(app.PnbkCode, app.PnckCode, fields);
+            Assert.True(b.LoadReport(file), b.ErrorMessage);
+            Assert.True(a.CompareReport(b));
+            Assert.False(NewReporter("other", "keys", fields).LoadReport(Path.Combine(dir, "missing.rpt")));
+        }
+
+        // Job 4: the report cache written, ended, reopened and read back
+        [Fact]
+        public void ReportCacheRoundTrip()
+        {
+            string file = Path.Combine(dir, "rep.cache");
+            var cache = new RepCache(dir);
+            Assert.True(cache.CreateCache(file, "US.dat", false), cache.ErrorMessage);
+            for (int i = 0; i < 3; i++)
+                Assert.True(cache.AddCache(new RepCache.CacheEntry { Minkus = ("M" + i).PadRight(15), SeqNum = i + 10, DataRows = (short)(i + 1), Inventoried = i == 1 }), cache.ErrorMessage);
+            Assert.True(cache.WriteCache(2, new RepCache.CacheEntry { Minkus = "CHANGED".PadRight(15), SeqNum = 99, PriceLock = true }), cache.ErrorMessage);
+            Assert.True(cache.EndCache(), cache.ErrorMessage);
+            Assert.True(cache.CloseCache(false));
+            DatabaseManager country = null;
+            Assert.False(cache.OpenCache(file, "FR.dat", ref country, true));
+            Assert.Contains("US.dat", cache.ErrorMessage);
+            Assert.True(cache.OpenCache(file, "us.DAT", ref country, true), cache.ErrorMessage);
+            Assert.Equal(3, cache.Entries);
+            var e = new RepCache.CacheEntry();
+            Assert.True(cache.ReadCache(1, ref e));
+            Assert.Equal(11, e.SeqNum);
+            Assert.True(e.Inventoried);
+            Assert.True(cache.ReadCache(2, ref e));
+            Assert.Equal("CHANGED", e.Minkus.Trim());
+            Assert.True(e.PriceLock);
+            Assert.False(cache.ReadCache(3, ref e));
+            Assert.True(cache.CloseCache(true));
+            Assert.False(File.Exists(file));
         }
     }
 }
