@@ -258,10 +258,14 @@ namespace SyvoTo
 						bg.InterpolationMode = g.InterpolationMode;
 						bg.DrawImage(img, 0, 0, bmp.Width, bmp.Height);
 					}
-					GraphicsUnit unit = g.PageUnit;
+					// Clipped to the box, because a copying compositing mode may otherwise clear
+					// the page around the image.
+					GraphicsState state = g.Save();
 					g.PageUnit = GraphicsUnit.Display;
-					g.DrawImage(bmp, X(x), Y(y), (float)(w * Unit), (float)(h * Unit));
-					g.PageUnit = unit;
+					RectangleF r = new RectangleF(X(x), Y(y), (float)(w * Unit), (float)(h * Unit));
+					g.SetClip(r);
+					g.DrawImage(bmp, r);
+					g.Restore(state);
 				}
 			}
 		}
