@@ -64,7 +64,6 @@ namespace SyvoTo.Tests
             Assert.True(rep.PrintReport(true), rep.ErrorMessage);
             PreviewPageInfo[] pages = preview.GetPreviewPageInfo();
             Assert.True(pages.Length > 1);
-            pages[0].Image.Save(Path.Combine(Path.GetTempPath(), "syvoto-report-page1.png"));
             var bmp = (Bitmap)pages[0].Image;
             int dark = 0;
             for (int y = 0; y < bmp.Height; y += 2)
