@@ -64,12 +64,12 @@ namespace SyvoTo
                             if (iValue > 0)
                                 sb.Append(',');
                             sb.Append(li[i]);
-                            sb.Append("=@");
+                            sb.Append("=?");
                             iValue++;
                         }
                     }
                     sb.Append(" WHERE ");
-                    sb.Append(Structures.GRADE_NAME).Append("=@");
+                    sb.Append(Structures.GRADE_NAME).Append("=?");
                     for (i = 0; i < li.Count; i++)
                     {
                         sValue = li[i];

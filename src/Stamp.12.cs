@@ -339,7 +339,7 @@ namespace SyvoTo
 						if (Fields[j].Equals("GRADE_NAME")) continue;
 						if (index > 0) SQL.Append(',');
 						SQL.Append(Fields[j]);
-						SQL.Append("= :");
+						SQL.Append("=?");
 						index++;
 
 					}

@@ -52,6 +52,8 @@ namespace SyvoTo.Tests
             }
             lines.Add("UDMaster." + Constants.FUDMinkus + ": Minkus");
             lines.Add("UDMaster." + Constants.FUDFenmenix + ": Fenmenix");
+            lines.Add(Constants.UtilityDBA.Totals + ": GRADE_NAME String 50, RECORDS Int32, QTY Int32, SQTY Int32, NVALUE Money, "
+                + "TBUY Money, TSELL Money, APROFIT Money");
             string sd = Path.Combine(dir, "stamp.sd"), db = Path.Combine(dir, "stamp.sdf");
             TestSchema.Write(sd, lines.ToArray());
             DatabaseManager dm = new DatabaseManager();
@@ -235,6 +237,43 @@ namespace SyvoTo.Tests
             totals.Add(new Structures.GradeTotal { GradeName = "Plate Wheel Strips" });
             s.UpdatePWLPSLTotals(ref totals, true);
             Assert.Equal(2, totals[2].ItemQty);
+        }
+
+        // Job 4: UpdateTotals writes each grade total back to its grdtotal row, values bound by position.
+        [Fact]
+        public void UpdateTotalsWritesEachGradeRow()
+        {
+            InDatabase(db => {
+                int c = db.CreateCommand();
+                foreach (string grade in new[] { "VF", "U" })
+                    Assert.Equal(1, db.ExecCommand("INSERT INTO grdtotal (GRADE_NAME, RECORDS, QTY, SQTY, NVALUE, TBUY, TSELL, APROFIT) "
+                        + "VALUES ('" + grade + "', 0, 0, 0, 0, 0, 0, 0)"));
+                db.DeleteCommand(c);
+                string file = Path.GetTempFileName();
+                File.WriteAllLines(file, new[] { "GradeTotalSave1", "UPDATE grdtotal SET", "~", "GradeTotalSave2", " WHERE GRADE_NAME=?", "~" });
+                SQLData sql = new SQLData(TestSchema.Key, TestSchema.Vec);
+                Assert.True(sql.LoadSQL(file, true), sql.ErrorMessage);
+                File.Delete(file);
+                List<Structures.GradeTotal> totals = new List<Structures.GradeTotal> {
+                    new Structures.GradeTotal { GradeName = "U", Records = 2, ItemQty = 5, StampQty = 6, NetValue = 1.25m,
+                        TotalBuy = 3m, TotalSell = 4.5m, ANP = 1.5m } };
+                Stamp s = NewStamp(db);
+                Assert.True(s.UpdateTotals(ref totals, ref sql), s.ErrorMessage);
+
+                c = db.CreateCommand();
+                Assert.True(db.ExecQuery("SELECT GRADE_NAME, RECORDS, QTY, SQTY, NVALUE, TBUY, TSELL, APROFIT FROM grdtotal ORDER BY GRADE_NAME"), db.ErrorMessage);
+                Assert.True(db.NextRow());
+                Assert.Equal("U 2 5 6 1.2500 3.0000 4.5000 1.5000", string.Join(" ", Enumerable.Range(0, 8).Select(i => db.GetString(i))));
+                Assert.True(db.NextRow());
+                Assert.Equal("VF 0 0", db.GetString(0) + " " + db.GetString(1) + " " + db.GetString(2));
+                db.CloseQuery();
+                db.DeleteCommand(c);
+
+                // a grade with no row stops the update with an error
+                totals[0] = new Structures.GradeTotal { GradeName = "XF" };
+                Assert.False(s.UpdateTotals(ref totals, ref sql));
+                Assert.StartsWith("Grade Total Save Failure - UpdateTotals.", s.ErrorMessage);
+            });
         }
 
         // Jobs 10 and 12: copy, compare, cache.
