@@ -202,7 +202,8 @@ namespace System.Data.SqlServerCe
         internal static readonly Regex NotNull = new Regex(@"\bNOT\s+NULL\b", Rx);
         static readonly Regex InfoIndexes = new Regex(@"\bINFORMATION_SCHEMA\.INDEXES\b", Rx);
         const string PkMark = "/*sqlce primary key*/";
-        static readonly Regex DropIndex = new Regex(@"^\s*(?:DROP\s+INDEX\s+\S+?\.|ALTER\s+TABLE\s+\S+\s+DROP\s+CONSTRAINT\s+)(\S+?)[\s;]*$", Rx);
+        static readonly Regex DropIndex = new Regex(@"^\s*(?:DROP\s+INDEX\s+(\S+?)\.|ALTER\s+TABLE\s+(\S+)\s+DROP\s+CONSTRAINT\s+)(\S+?)[\s;]*$", Rx);
+        static readonly Regex CreateIndex = new Regex(@"^\s*CREATE\s+(UNIQUE\s+)?INDEX\s+(\S+)\s+ON\s+([^\s(]+)", Rx);
 
         internal static string DataSource(string connectionString)
         {
@@ -227,17 +228,22 @@ namespace System.Data.SqlServerCe
         // SQL Server Compact compares text case-insensitively by default; NOCASE keeps that.
         static string Nocase(string sql) { return TextType.Replace(sql, "$0 COLLATE NOCASE"); }
 
+        // An index name need only be unique within its table, so SQLite keeps index I of table T as [T.I].
+        internal static string IndexName(string table, string index) { return table.Trim('[', ']') + "." + index.Trim('[', ']'); }
+
         // SQLite has no ADD CONSTRAINT: the primary key is kept as a unique index of the same name,
         // marked so that INFORMATION_SCHEMA.INDEXES (one row per index column) can tell it apart;
         // DROP INDEX T.I and DROP CONSTRAINT drop that index.
         internal static string Translate(string sql)
         {
             Match m = PrimaryKey.Match(sql);
-            if (m.Success) return "CREATE UNIQUE INDEX " + m.Groups[2].Value + " ON " + m.Groups[1].Value + " " + PkMark + " " + m.Groups[3].Value;
+            if (m.Success) return "CREATE UNIQUE INDEX [" + IndexName(m.Groups[1].Value, m.Groups[2].Value) + "] ON " + m.Groups[1].Value + " " + PkMark + " " + m.Groups[3].Value;
+            m = CreateIndex.Match(sql);
+            if (m.Success) return "CREATE " + m.Groups[1].Value + "INDEX [" + IndexName(m.Groups[3].Value, m.Groups[2].Value) + "] ON " + m.Groups[3].Value + sql.Substring(m.Length);
             m = DropIndex.Match(sql);
-            if (m.Success) return "DROP INDEX " + m.Groups[1].Value;
+            if (m.Success) return "DROP INDEX [" + IndexName(m.Groups[1].Value + m.Groups[2].Value, m.Groups[3].Value) + "]";
             if (InfoIndexes.IsMatch(sql))
-                return InfoIndexes.Replace(sql, "(SELECT m.tbl_name AS TABLE_NAME, m.name AS INDEX_NAME, i.name AS COLUMN_NAME, i.seqno + 1 AS ORDINAL_POSITION, "
+                return InfoIndexes.Replace(sql, "(SELECT m.tbl_name AS TABLE_NAME, substr(m.name, length(m.tbl_name) + 2) AS INDEX_NAME, i.name AS COLUMN_NAME, i.seqno + 1 AS ORDINAL_POSITION, "
                     + "instr(m.sql, '" + PkMark + "') > 0 AS PRIMARY_KEY FROM sqlite_master m, pragma_index_info(m.name) i WHERE m.type = 'index')");
             return TableDdl.IsMatch(sql) ? Nocase(sql) : sql;
         }

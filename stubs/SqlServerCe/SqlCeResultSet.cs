@@ -76,11 +76,12 @@ namespace System.Data.SqlServerCe
             if (names.Count == 0) throw new InvalidOperationException("The specified table does not exist. [ " + table + " ]");
             if (string.IsNullOrEmpty(index)) return;
             bool found = false;
+            string stored = SqlCe.IndexName(table, index);
             using (var c = new SqliteCommand("PRAGMA index_list([" + table + "])", conn.Db))
             using (SqliteDataReader r = c.ExecuteReader())
-                while (r.Read()) found |= string.Equals(r.GetString(1), index, StringComparison.OrdinalIgnoreCase);
+                while (r.Read()) found |= string.Equals(r.GetString(1), stored, StringComparison.OrdinalIgnoreCase);
             if (!found) throw new InvalidOperationException("The specified index does not exist. [ " + index + " ]");
-            using (var c = new SqliteCommand("PRAGMA index_xinfo([" + index + "])", conn.Db))
+            using (var c = new SqliteCommand("PRAGMA index_xinfo([" + stored + "])", conn.Db))
             using (SqliteDataReader r = c.ExecuteReader())
                 while (r.Read())
                     if (Convert.ToInt32(r.GetValue(5)) == 1)

@@ -472,6 +472,60 @@ namespace SyvoTo.Tests
             country.CloseDatabase();
         }
 
+        // Both grade-group sorts read UDMaster and UDMast2 through an index named MinkusNumber on each table.
+        [Fact]
+        public void CachesAreSortedByGradeGroupValue()
+        {
+            string db = P("country.db");
+            string schema = MakeDb(db, "UDMaster: Minkus String 15, SeqNum Int32, "
+                    + string.Join(", ", Enumerable.Range(2, 22).Select(i => "C" + i + (i < 12 ? " String 5 null" : " Money null"))),
+                "UDMaster.MinkusNumber primary: Minkus, SeqNum",
+                "UDMast2: Minkus String 15, SeqNum Int32, GradeName String 10, Quantity Int32, UserValue Money, PurchaseDate DateTime, "
+                    + "PurchasePrice Money, SellDate DateTime, SellPrice Money, StampsPerGrade Int16, UpdateTS DateTime, MarketValue Money, "
+                    + "NetValue Money, StampQty Int32, Comments String 50 null, Location String 50 null",
+                "UDMast2.MinkusNumber primary: Minkus, SeqNum, GradeName");
+            DatabaseManager country = new DatabaseManager();
+            Assert.True(country.LoadSchema(schema, TestSchema.Key, TestSchema.Vec), country.ErrorMessage);
+            Assert.True(country.OpenDatabase(db, TestSchema.Key, TestSchema.Vec), country.ErrorMessage);
+            List<int> idx = new List<int>();
+            Assert.True(country.StartLoad("UDMaster"), country.ErrorMessage);
+            country.DBGetFieldIndexes("UDMaster", idx);
+            foreach (string k in new[] { "K1", "K2", "K3" })
+                Assert.True(country.LoadRecord(idx, new[] { Key15(k), "1" }.Concat(Enumerable.Repeat("", 10)).Concat(Enumerable.Repeat("0", 12)).ToList()), country.ErrorMessage);
+            country.EndLoad();
+            Assert.True(country.StartLoad("UDMast2"), country.ErrorMessage);
+            idx.Clear();
+            country.DBGetFieldIndexes("UDMast2", idx);
+            // quantities in the group: K1 5, K2 2 (its U is not in the group), K3 3 + 4
+            foreach (string[] g in new[] { new[] { "K1", "VF", "5" }, new[] { "K2", "VF", "2" }, new[] { "K2", "U", "7" },
+                new[] { "K3", "VF", "3" }, new[] { "K3", "XF", "4" } })
+                Assert.True(country.LoadRecord(idx, new List<string> { Key15(g[0]), "1", g[1], g[2], "0", "2020-01-01", "0", "2020-01-01", "0",
+                    "1", "2020-01-01", "0", "0", g[2], "", "" }), country.ErrorMessage);
+            country.EndLoad();
+
+            Reporter.GradeGroup group = new Reporter.GradeGroup { Grades = new List<string> { "VF", "XF" }, Format = Reporter.GradeFormat.GradeQuantity };
+            List<Structures.MasterGrade> grades = new List<Structures.MasterGrade>();
+            FenmenixLib lib = new FenmenixLib("FRE");
+            RepCache rep = new RepCache(dir);
+            Assert.True(rep.CreateCache(P("sort.rc"), "US.dat", false), rep.ErrorMessage);
+            foreach (string k in new[] { "K1", "K2", "K3" })
+                Assert.True(rep.AddCache(new RepCache.CacheEntry { Minkus = Key15(k), SeqNum = 1 }), rep.ErrorMessage);
+            Sorter sorter = new Sorter(ref country, ref lib, 2, 1m, false, false, false);
+            Assert.True(sorter.Execute(ref group, ref grades, false, true, rep), sorter.ErrorMessage);
+            RepCache.CacheEntry e = new RepCache.CacheEntry();
+            Assert.Equal(new[] { "K2", "K1", "K3" }, Enumerable.Range(0, 3).Select(i => { Assert.True(rep.ReadCache(i, ref e)); return e.Minkus.Trim(); }));
+            rep.CloseCache(true);
+
+            MakeCache(P("sort.lc"), "K1", "K2", "K3");
+            ListCache list = new ListCache();
+            Assert.True(list.OpenCache(P("sort.lc"), "FRE"), list.ErrorMessage);
+            sorter = new Sorter(ref country, ref lib, 2, 1m, false, false, false);
+            Assert.True(sorter.Execute(ref group, ref grades, false, false, list), sorter.ErrorMessage);
+            list.CloseCache(false);
+            Assert.Equal(new[] { "K3", "K1", "K2" }, ReadKeys(P("sort.lc")));
+            country.CloseDatabase();
+        }
+
         [Fact]
         public void NameListIsEditedSortedAndCopied()
         {
