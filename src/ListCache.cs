@@ -721,6 +721,7 @@ namespace SyvoTo
         public bool CreateCache(string fileName, string country, string description, bool overWrite, int entries)
         {
             bool success = false;
+            bool created = false;
 
             // Clear any error condition
             errorText = String.Empty;
@@ -756,6 +757,7 @@ namespace SyvoTo
                 }
 
                 m_cache = new DataStore(fileName, DataStore.StorageType.ListCache);
+                created = true;
                 m_cache.EnableCRC = false;
                 if (!m_cache.Create(true))
                     throw new Exception(m_cache.ErrorMessage);
@@ -789,8 +791,9 @@ namespace SyvoTo
                 if (null != m_cache)
                 {
                     m_cache.Close();
-                    // A failed create removes the partly written file.
-                    Common.SafeDelete(fileName);
+                    // A failed create removes the partly written file, but no file it did not make.
+                    if (created)
+                        Common.SafeDelete(fileName);
                 }
 
                 errorText = "CreatedCache error:" + x.Message;

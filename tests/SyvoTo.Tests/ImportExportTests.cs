@@ -420,6 +420,22 @@ namespace SyvoTo.Tests
             Assert.Equal(new[] { "A1", "Z9" }, ReadKeys(file));
         }
 
+        // Rule: a create that refuses to replace a cache leaves that file as it was.
+        [Fact]
+        public void ListCacheCreateKeepsTheFileItRefusedToReplace()
+        {
+            string file = P("kept.lc");
+            ListCache c = new ListCache();
+            Assert.True(c.CreateCache(file, "FRE", "first", false, 0), c.ErrorMessage);
+            Assert.True(c.AddCache(Key15("A1"), 1), c.ErrorMessage);
+            Assert.True(c.EndCache(), c.ErrorMessage);
+            c.CloseCache(false);
+            byte[] before = File.ReadAllBytes(file);
+            Assert.False(c.CreateCache(file, "FRE", "second", false, 0));
+            Assert.Equal("CreatedCache error:A cache file by the same name already exists", c.ErrorMessage);
+            Assert.Equal(before, File.ReadAllBytes(file));
+        }
+
         [Fact]
         public void ListCachesMergeInEachMethod()
         {
