@@ -120,7 +120,8 @@ namespace SyvoTo
                 r = new BinaryReader(fs);
                 if (fs.Length < HeaderSize || r.ReadInt32() != Magic)
                     throw new InvalidDataException(FileName + " is not a data store file");
-                r.ReadInt32();  // the type it was made as
+                if (r.ReadInt32() != (int)type)
+                    throw new InvalidDataException(FileName + " is not a " + type + " file");
                 Version = r.ReadInt32();
                 date = DateTime.FromBinary(r.ReadInt64());
                 bool hasCrc = r.ReadBoolean();

@@ -203,7 +203,7 @@ namespace SyvoTo {
                 string FenmenixRecord = Common.StringOfChar('z', 15);
                 stCountryName = countryName;
 
-                oFenmenixStore = new DataStore(fileName, DataStore.StorageType.ListCache);
+                oFenmenixStore = new DataStore(fileName, DataStore.StorageType.FenmenixCache);
                 oFenmenixStore.EnableCRC = false;
                 if (!oFenmenixStore.Open(mustExist: true, readOnly: true)) {
                     throw new Exception(oFenmenixStore.ErrorMessage);
@@ -275,7 +275,7 @@ namespace SyvoTo {
                     }
                 }
 
-                oFenmenixStore = new DataStore(fileName, DataStore.StorageType.ListCache);
+                oFenmenixStore = new DataStore(fileName, DataStore.StorageType.FenmenixCache);
                 oFenmenixStore.EnableCRC = false;
                 // If creation or any header write fails, the catch below closes the store and
                 // deletes the half-written file.

@@ -127,6 +127,9 @@ namespace SyvoTo.Tests
             Assert.True(Reporter.CheckReport(file, ref profile, ref app, Reporter.ProfileType.Standard, out err), err);
             Assert.Equal("Used singles", profile.Description);
             Assert.Equal("used.rpt", profile.Name);
+            // a standard profile is not a grand totals report
+            Assert.False(Reporter.CheckReport(file, ref profile, ref app, Reporter.ProfileType.GrandTotals, out err));
+            Assert.Contains(file, err);
             Reporter b = NewReporter(app.PnbkCode, app.PnckCode, fields);
             Assert.True(b.LoadReport(file), b.ErrorMessage);
             Assert.True(a.CompareReport(b));
