@@ -194,7 +194,7 @@ namespace System.Data.SqlServerCe
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
         const RegexOptions Rx = RegexOptions.IgnoreCase | RegexOptions.Singleline;
-        static readonly Regex PrimaryKey = new Regex(@"^\s*ALTER\s+TABLE\s+(\S+)\s+ADD\s+CONSTRAINT\s+(\S+)\s+PRIMARY\s+KEY\s*(\(.*\))[\s;]*$", Rx);
+        static readonly Regex PrimaryKey = new Regex(@"^\s*ALTER\s+TABLE\s+(\S+)\s+ADD\s+CONSTRAINT\s+(\[[^\]]+\]|\S+)\s+PRIMARY\s+KEY\s*(\(.*\))[\s;]*$", Rx);
         static readonly Regex TableDdl = new Regex(@"^\s*(CREATE|ALTER)\s+TABLE\b", Rx);
         static readonly Regex TextType = new Regex(@"\b(n?varchar|n?char|ntext)\s*\(\s*\d+\s*\)", Rx);
         internal static readonly Regex AddColumn = new Regex(@"^\s*ALTER\s+TABLE\s+(\S+)\s+ADD\s+(?!CONSTRAINT\b)(?:COLUMN\s+)?(.+?)[\s;]*$", Rx);
@@ -202,8 +202,8 @@ namespace System.Data.SqlServerCe
         internal static readonly Regex NotNull = new Regex(@"\bNOT\s+NULL\b", Rx);
         static readonly Regex InfoIndexes = new Regex(@"\bINFORMATION_SCHEMA\.INDEXES\b", Rx);
         const string PkMark = "/*sqlce primary key*/";
-        static readonly Regex DropIndex = new Regex(@"^\s*(?:DROP\s+INDEX\s+(\S+?)\.|ALTER\s+TABLE\s+(\S+)\s+DROP\s+CONSTRAINT\s+)(\S+?)[\s;]*$", Rx);
-        static readonly Regex CreateIndex = new Regex(@"^\s*CREATE\s+(UNIQUE\s+)?INDEX\s+(\S+)\s+ON\s+([^\s(]+)", Rx);
+        static readonly Regex DropIndex = new Regex(@"^\s*(?:DROP\s+INDEX\s+(\S+?)\.|ALTER\s+TABLE\s+(\S+)\s+DROP\s+CONSTRAINT\s+)(\[[^\]]+\]|\S+?)[\s;]*$", Rx);
+        static readonly Regex CreateIndex = new Regex(@"^\s*CREATE\s+(UNIQUE\s+)?INDEX\s+(\[[^\]]+\]|\S+)\s+ON\s+([^\s(]+)", Rx);
 
         internal static string DataSource(string connectionString)
         {
@@ -229,6 +229,7 @@ namespace System.Data.SqlServerCe
         static string Nocase(string sql) { return TextType.Replace(sql, "$0 COLLATE NOCASE"); }
 
         // An index name need only be unique within its table, so SQLite keeps index I of table T as [T.I].
+        // Either name may be bracketed, as SQL Server Compact quotes a name with spaces.
         internal static string IndexName(string table, string index) { return table.Trim('[', ']') + "." + index.Trim('[', ']'); }
 
         // SQLite has no ADD CONSTRAINT: the primary key is kept as a unique index of the same name,
