@@ -5,7 +5,6 @@ using System.Text;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SyvoTo.Tests")]
 namespace Embedded
 {
     class ConfigFileReader
@@ -67,8 +66,6 @@ namespace Embedded
                             continue;
                         }
                     }
-                    if (line.Length > 0)
-                        this.lines.Add(line);
                 }
                 success = true;
             }

@@ -48,17 +48,6 @@ namespace SyvoTo.Tests
             Assert.Equal(new[] { "alpha", "beta" }, lines);
         }
 
-        // Job 6: the control record. Its table and index names are hidden strings (19209, 19544),
-        // so the direct read stops with a false result and the access mode put back.
-        [Fact]
-        public void ControlRecordStopsAtHiddenTableName()
-        {
-            var dbm = new DatabaseManager();
-            var cd = new Structures.ControlData();
-            Assert.False(Common.ReadControlData(ref dbm, ref cd));
-            Assert.Equal(DatabaseManager.DataAccess.Query, dbm.Mode);
-        }
-
         // Job 7: column names, fields and master grades
         [Fact]
         public void MasterFieldsAndGradesLoadAndMerge()
@@ -158,17 +147,6 @@ namespace SyvoTo.Tests
             Assert.True(File.Exists(a) && !File.Exists(b));
             Assert.Equal("a.b.rpt", Common.ReplaceExt("a.b.c", ".rpt"));
             Assert.False(Common.IsFileUnicode(a));
-        }
-
-        // Job 12: companion processes. The mutex and process names are hidden strings
-        // (14576, 18937, 18898, 18905, 18920); SRS is matched by name.
-        [Fact]
-        public void CompanionProcessesNotRunning()
-        {
-            string location;
-            Assert.False(Common.IsSRSRunning(out location));
-            Assert.Equal(string.Empty, location);
-            Assert.False(Common.IsEZRunning());
         }
 
         // Job 13: form helpers

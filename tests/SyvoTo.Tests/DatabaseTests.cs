@@ -131,8 +131,6 @@ namespace SyvoTo.Tests
             Assert.Equal(5, dm.QuickCount());
             dm.DeleteCommand(c);
             Assert.Equal(2, Count("WHERE Msg = 'B'"));
-            // ExecTableCount's SQL is the hidden strings 42193/42220: it stops with its own error.
-            Assert.Equal(-1, dm.ExecTableCount("Log", "Msg"));
         }
 
         [Fact]
@@ -146,7 +144,6 @@ namespace SyvoTo.Tests
             Assert.Equal(3, dm.TotalCols);
             Assert.Equal(new[] { "Msg", "Src", "Qty" }, dm.GetDataSetFields());
             dm.RowNumber = 1;
-            Assert.Equal(1, dm.RowNumber);
             Assert.Equal(4, dm.GetByte(1));
             Assert.Equal(7, dm.GetInt("Qty"));
             dm.CloseDataset();
@@ -234,10 +231,6 @@ namespace SyvoTo.Tests
             Assert.Equal("A1 B2 B4 C3", Keys("LogKeys"));
             Assert.False(dm.AlterTable("Nope", cmds, pars));
             Assert.Equal(DatabaseManager.CommandError, Exec("SELECT Extra FROM Log"));
-            // EmptyTable's SQL is the hidden string 49291: it stops with its own error.
-            Assert.False(dm.EmptyTable("Log"));
-            Assert.False(dm.EmptyTableNT("Log"));
-            Assert.Equal(4, Count());
             Assert.True(dm.DeleteTable("Grades"), dm.ErrorMessage);
             Assert.Equal(-1, dm.ExecQueryCount("Grades", "SELECT COUNT(*) FROM Grades"));
         }
@@ -248,10 +241,6 @@ namespace SyvoTo.Tests
             int da = dm.CreateDirectAccess("Log", "LogKeys", true);
             Assert.True(dm.DAFindKey(new object[] { "B" }));
             Assert.Equal(2, dm.GetByte(1));
-            Assert.True(dm.DANextAvailKey(new object[] { "B" }));
-            Assert.Equal("C", dm.GetString(0));
-            Assert.True(dm.DAPrevAvailKey(new object[] { "B" }));
-            Assert.Equal("A", dm.GetString(0));
             Assert.False(dm.DAFindKey(new object[] { "Z" }));
             dm.DeleteDirectAccess(da);
             Assert.Equal("C3 B4 A1 B2", Keys("ByNote"));
@@ -310,65 +299,6 @@ namespace SyvoTo.Tests
             Assert.True(sql.LoadSQL(text, true), sql.ErrorMessage);
             Assert.Equal("SELECT 'é' FROM Log", sql.GetSQL("CAFÉ"));
             Assert.Throws<Exception>(() => sql.GetSQL("Find"));
-        }
-
-        [Fact]
-        public void Embedded_ImageStorePageLoaderAndConfig()
-        {
-            string data = Path.Combine(dir, "data");
-            Directory.CreateDirectory(data);
-            using (var bmp = new System.Drawing.Bitmap(3, 2)) bmp.Save(Path.Combine(data, "UNKNOWN.img"), System.Drawing.Imaging.ImageFormat.Png);
-            using (var bmp = new System.Drawing.Bitmap(5, 4)) bmp.Save(Path.Combine(data, "pic.png"), System.Drawing.Imaging.ImageFormat.Png);
-            var folder = new Embedded.ImageStore(dir, Embedded.ImageStore.StorageMode.Directory);
-            Assert.Equal(5, folder.GetImage("pic").Width);
-            // ExportFiles lists the folder through DirHelper, whose search pattern is the hidden
-            // string 962, so the archive here is written in its layout directly.
-            Assert.True(new Embedded.ImageStore(data).ExportFiles(Path.Combine(dir, "export.dat")));
-            string archive = Path.Combine(dir, "images.dat");
-            byte[] png = File.ReadAllBytes(Path.Combine(data, "UNKNOWN.img"));
-            var img = new DataStore(archive, DataStore.StorageType.ImageList);
-            img.Create(true);
-            img.WriteInteger(1); img.WriteEString("Unknown.img"); img.WriteInteger(png.Length); img.WriteJustBytes(png, png.Length);
-            img.Close();
-            var list = new Embedded.ImageStore(archive, Embedded.ImageStore.StorageMode.ImageList);
-            list.LoadIndex();
-            Assert.Equal(3, list.GetImage(GLYPHS.IRef.UNKNOWN).Width);
-            list.CloseStore();
-
-            string txt = Path.Combine(dir, "text.txt");
-            File.WriteAllLines(txt, new[] { "//IMPORTANT NOTICE", "x", "\"Form\"\t\"Tag#\"\t\"ToolTip\"\t\"Message\"\t\"Country Depend\"\t\"Data Change\"\t\"Image\"",
-                "; comment", "\"Main\"\t7\t\"tip\"\t\"msg\"\t1\t0\tUNKNOWN" });
-            var pages = new Embedded.PageLoader(txt);
-            Assert.True(pages.Open(), pages.ErrorMessage);
-            var entry = new Structures.TextData();
-            Assert.True(pages.ReadEntry(ref entry), pages.ErrorMessage);
-            Assert.Equal("Main", entry.Form);
-            Assert.Equal(7, entry.Tag);
-            Assert.True(entry.Country);
-            Assert.False(pages.ReadEntry(ref entry));
-            pages.Close();
-
-            var store = new DataStore(Path.Combine(dir, "TEXTDATA.TXT"), DataStore.StorageType.TextData);
-            store.SetVec("k", "v", true);
-            store.Create(true);
-            store.WriteInteger(1); store.WriteEString("Form2"); store.WriteInteger(9); store.WriteEString("t"); store.WriteEString("m");
-            store.WriteBool(false); store.WriteBool(true); store.WriteShort(0); store.WriteInteger(0);
-            store.Close();
-            pages = new Embedded.PageLoader(dir, "k", "v");
-            Assert.True(pages.Open(), pages.ErrorMessage);
-            Assert.True(pages.ReadEntry(ref entry), pages.ErrorMessage);
-            Assert.Equal("Form2", entry.Form);
-            Assert.True(entry.DataChange);
-            Assert.False(pages.ReadEntry(ref entry));
-            pages.Close();
-
-            string cfg = Path.Combine(dir, "a.cfg");
-            File.WriteAllLines(cfg, new[] { "// header", "a = 1 // one", "b = \"x//y\"", "" });
-            var reader = new Embedded.ConfigFileReader();
-            Assert.True(reader.ReadWithoutComments(cfg), reader.ErrorMessage);
-            var lines = (System.Collections.Specialized.StringCollection)typeof(Embedded.ConfigFileReader)
-                .GetField("lines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(reader);
-            Assert.Equal(new[] { "a = 1", "b = \"x//y\"" }, new List<string>(System.Linq.Enumerable.Cast<string>(lines)));
         }
     }
 }

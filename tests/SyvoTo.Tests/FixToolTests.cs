@@ -52,7 +52,7 @@ namespace SyvoTo.Tests
             return rows;
         }
 
-        private static List<string> Fix(params DialogResult[] answers)
+        private static List<string> Fix(params string[] answers)
         {
             using (Form1 form = new Form1())
             using (Dialogs dialogs = new Dialogs(answers))
@@ -65,7 +65,7 @@ namespace SyvoTo.Tests
         [Fact]
         public void FixRemovesTheFourSourcesOfMessageRowsFromBothLogs()
         {
-            List<string> shown = Fix(DialogResult.OK, DialogResult.OK);
+            List<string> shown = Fix("Yes", "OK");
 
             Assert.Equal(new[] { Constants.BMSG_1 + "|" + Constants.BMSG_2, Constants.TTL_all_RIGHT + "|" + Constants.IMSG_all_RIGHT }, shown);
             string[] kept = { Constants.SZ_MSG + ":Master", Constants.SZ_MSG + ":KeyWord", "ERR:FDC", "ERR:GradeData", "ERR:UDPNB", "ERR:UDPNC", "ERR:Master", "ERR:KeyWord" };
@@ -73,7 +73,7 @@ namespace SyvoTo.Tests
             Assert.Equal(kept, Rows(Constants.SZ_FDC_LOG_OLD));
 
             // a second run finds nothing to delete and says so
-            shown = Fix(DialogResult.OK, DialogResult.OK);
+            shown = Fix("Yes", "OK");
             Assert.Equal(Constants.TTL_VERSION_ERROR + "|" + Constants.IMSG_VERSION_ERROR, shown[1]);
             Assert.Equal(kept, Rows(Constants.SZ_FDC_LOG));
         }
@@ -90,7 +90,7 @@ namespace SyvoTo.Tests
                 cmd.ExecuteNonQuery();
             }
 
-            List<string> shown = Fix(DialogResult.OK, DialogResult.OK);
+            List<string> shown = Fix("Yes", "OK");
 
             Assert.Equal(Constants.TTL_SEV + "|" + Constants.SMSG_4, shown[1]);
             Assert.Equal(before, Rows(Constants.SZ_FDC_LOG));
@@ -100,7 +100,7 @@ namespace SyvoTo.Tests
         [Fact]
         public void FixDoesNothingWhenTheUserSaysNo()
         {
-            List<string> shown = Fix(DialogResult.Cancel);
+            List<string> shown = Fix("No");
 
             Assert.Single(shown);
             Assert.Equal(12, Rows(Constants.SZ_FDC_LOG).Count);

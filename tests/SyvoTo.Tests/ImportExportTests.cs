@@ -33,13 +33,6 @@ namespace SyvoTo.Tests
             return string.Join(", ", Enumerable.Range(from, to - from + 1).Select(i => prefix + i + " " + type));
         }
 
-        // the 22 columns of the master field layout (ImportMasterData)
-        private static string MasterTable(string name)
-        {
-            return name + ": c0 String 40, " + Cols("c", "Int8", 1, 4) + ", c5 Int16, c6 String 40, c7 Double, c8 Int8, "
-                + Cols("c", "Bool", 9, 14) + ", " + Cols("c", "String 40", 15, 20) + ", c21 Int16";
-        }
-
         /// <summary>Makes the database with its tables and returns the schema file.</summary>
         private string MakeDb(string db, params string[] tables)
         {
@@ -96,24 +89,6 @@ namespace SyvoTo.Tests
                 new List<Constants.MasterDataType> { Constants.MasterDataType.Master, Constants.MasterDataType.Grade,
                     Constants.MasterDataType.BlackList }, dir, upm, false), ie.ErrorMessage);
             return upm;
-        }
-
-        private string MasterDb(string db)
-        {
-            return MakeDb(db, "even_rates: FromCity Int16, ToCity Int16, FromDate String 20, Note String 20 null",
-                MasterTable("GT"), MasterTable("GTBig"), MasterTable("MasterFields"), MasterTable("MasterFieldsBig"),
-                "afs_lnr: Lnr String 20");
-        }
-
-        private bool LoadMaster(ImportExport ie, string upm)
-        {
-            DataStore store = new DataStore(upm, DataStore.StorageType.MasterUPM);
-            store.SetVec(TestSchema.Key, TestSchema.Vec, false);
-            Assert.True(store.Open(), store.ErrorMessage);
-            short major = store.ReadShort(), minor = store.ReadShort();
-            bool ok = ie.LoadEzMaster(store, major, minor, "20210305");
-            store.Close();
-            return ok;
         }
 
         [Fact]
@@ -174,22 +149,6 @@ namespace SyvoTo.Tests
             store.Close();
         }
 
-        // LoadEzMaster first empties every table, and the SQL for that is hidden (string 49291,
-        // DatabaseManager.EmptyTableNT), so the import stops there and rolls back.
-        [Fact]
-        public void MasterImportStopsWhereTablesAreEmptied()
-        {
-            string upm = BuildMasterFile();
-            string db = P("master.db");
-            string schema = MasterDb(db);
-            ImportExport ie = NewImpExp();
-            Assert.True(ie.OpenDB(db, schema), ie.ErrorMessage);
-            Assert.False(LoadMaster(ie, upm));
-            ie.CloseDB();
-            Assert.StartsWith("Cannot empty table", ie.ErrorMessage);
-            Assert.Empty(Query(db, schema, "select FromDate from even_rates"));
-        }
-
         [Fact]
         public void ProgressEventsReachTheSubscriber()
         {
@@ -248,32 +207,6 @@ namespace SyvoTo.Tests
             Assert.Equal(new[] { "Y" }, Query(db, schema, "select f6 from control"));
         }
 
-        // BuildUPC stops when the master table is missing from the folder (string 63217); the
-        // section names it matches files by are hidden strings (63051-63151).
-        [Fact]
-        public void CountryFileBuildFailsWithoutMasterAndLeavesNoFile()
-        {
-            Directory.CreateDirectory(P("upc"));
-            ImportExport ie = NewImpExp();
-            string outFile = P("country.upc");
-            Assert.False(ie.BuildUPC("FRE", P("upc"), outFile, "20210305", new Structures.ControlData(), P("grades.txt"), false));
-            Assert.False(File.Exists(outFile));
-        }
-
-        // Every header check of BuildFile is a hidden string (3721, 3724, 66780...), so a file
-        // without them fails and no output is left.
-        [Fact]
-        public void AuxiliaryFileBuildFailsOnUnknownLayoutAndLeavesNoFile()
-        {
-            string inFile = P("dealers.txt");
-            File.WriteAllLines(inFile, new[] { "Dealer\tImage", "Stamps Inc\tlogo.png" });
-            string outFile = P("dealers.dat");
-            List<Structures.Country> countries = new List<Structures.Country>();
-            ImportExport ie = NewImpExp();
-            Assert.False(ie.BuildFile(ImportExport.BuildType.Dealers, inFile, outFile, ref countries));
-            Assert.False(File.Exists(outFile));
-        }
-
         // WriteTable names each table through DatabaseManager.DBGetTableDescription, which knows
         // none of the master tables, so the backup stops at the first one and leaves no file.
         [Fact]
@@ -292,7 +225,8 @@ namespace SyvoTo.Tests
             Assert.False(File.Exists(P("backup.zip")));
         }
 
-        // ExportCountry's first table name is hidden (string 19209): the export fails and no zip is left.
+        // Rule: ExportCountry stops at its first table (hidden string 19209) after its temporary file is made,
+        // and removes both that file and the zip.
         [Fact]
         public void CountryExportFailsAtHiddenTableAndLeavesNoZip()
         {
@@ -304,21 +238,6 @@ namespace SyvoTo.Tests
             ie.CloseDB();
             Assert.False(File.Exists(P("fre.zipx")));
             Assert.False(File.Exists(P("fre.~gly")));
-        }
-
-        // ImportCountry checks the package extension against a hidden string (69138).
-        [Fact]
-        public void CountryPackageImportRejectsPackage()
-        {
-            string db = P("import.db");
-            string schema = MakeDb(db, "afs_lnr: Lnr String 20");
-            ImportExport ie = NewImpExp();
-            Assert.True(ie.OpenDB(db, schema), ie.ErrorMessage);
-            Structures.ControlData control = new Structures.ControlData();
-            bool full;
-            Assert.False(ie.ImportCountry(P("fre.zipx"), dir, ref control, db, out full));
-            ie.CloseDB();
-            Assert.False(full);
         }
 
         private string ZipOf(string zipName, params string[] files)

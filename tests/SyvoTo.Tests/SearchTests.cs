@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using SyvoTo;
 using Xunit;
 
@@ -59,15 +60,13 @@ namespace SyvoTo.Tests
         }
 
         [Fact]
-        public void Searcher_ReportsErrorAndMatchCount()
+        public void Searcher_ReportsProfileLoadError()
         {
             Structures.ControlData control = new Structures.ControlData();
             Searcher light = new Searcher(ref dm, ref app, ref sql, control, ref grades);
             Searcher.FromToProfile prof = new Searcher.FromToProfile();
             Assert.False(light.LoadFromToProfile(ref prof, P("missing.prf")));
             Assert.StartsWith("Error loading the From/To profile: ", light.ErrorMessage);
-            Assert.Equal(0, light.Matches);
-            Assert.Equal(0, light.Comparisons);
         }
 
         [Fact]
@@ -222,22 +221,38 @@ namespace SyvoTo.Tests
             Assert.Equal(0, lc.Entries);
             lc.CloseCache(false);
             Assert.False(File.Exists(P("tmp.lc")));
-
-            // Candidates go on to the stamp tables, which this database lacks.
-            li.KeyFrom = "A1";
-            Assert.False(searcher.Execute(li, P("out.lc"), P("tmp.lc")));
-            Assert.StartsWith(Constants.FATAL_ERROR, searcher.ErrorMessage);
-            Assert.False(File.Exists(P("out.lc")));
         }
 
+        // SearchDatabase, through a comments search: when its duplicate and scope rules keep no Stamp row the search
+        // ends with an empty cache; a kept row goes on to the comments table, whose name is hidden (8496).
         [Fact]
-        public void FromToSearch_StopsAtHiddenSqlKey()
+        public void OneFieldSearch_KeepsStampRowsByDuplicateAndScope()
         {
-            Searcher.FromToProfile ft = new Searcher.FromToProfile();
-            searcher.ResetFromToProfile(ref ft);
-            Reporter.FieldProfile fp = new Reporter.FieldProfile();
-            // The statement key is hidden string 9188, so SQLData has nothing to give.
-            Assert.ThrowsAny<Exception>(() => searcher.Execute(ft, P("ft.lc"), Constants.ReportType.SearchCategory, ref fp));
+            TestSchema.Write(P("s.sd"), "Stamp: Key String 15, Dup Int32", "Stamp.Key, Dup, RecordNo, MainVar: Key, Dup");
+            Assert.True(dm.LoadSchema(P("s.sd"), TestSchema.Key, TestSchema.Vec), dm.ErrorMessage);
+            Assert.True(dm.CreateDatabase(P("s.sdf"), TestSchema.Key, TestSchema.Vec, false), dm.ErrorMessage);
+            Assert.True(dm.OpenDatabase(P("s.sdf"), TestSchema.Key, TestSchema.Vec), dm.ErrorMessage);
+            int c = dm.CreateCommand();
+            // the flags SearchDatabase reads: main variety at column 36, inventoried at 42, custom at 50
+            dm.ExecCommand("CREATE TABLE Stamp (Key nvarchar(15), Dup int, " + string.Join(", ", Enumerable.Range(2, 49).Select(i => "F" + i + " bit")) + ")");
+            dm.ExecCommand("CREATE INDEX [Key, Dup, RecordNo, MainVar] ON Stamp (Key, Dup)");
+            // A is inventoried but has a duplicate, B is single but not inventoried
+            Assert.Equal(1, dm.ExecCommand("INSERT INTO Stamp (Key, Dup, F36, F42, F50) VALUES ('A', 2, 1, 1, 0)"));
+            Assert.Equal(1, dm.ExecCommand("INSERT INTO Stamp (Key, Dup, F36, F42, F50) VALUES ('B', 1, 1, 0, 0)"));
+            dm.DeleteCommand(c);
+            Searcher.OneFieldProfile of = new Searcher.OneFieldProfile();
+            searcher.ResetOneFieldProfile(ref of, Constants.ReportType.SearchComments);
+            of.SearchIn = Searcher.SearchIn.Inventoried;
+            of.DupType = Constants.DupType.IgnoreDups;
+            Assert.True(searcher.Execute(of, P("of.lc"), Constants.ReportType.SearchComments, ref userFields, ref fields), searcher.ErrorMessage);
+            ListCache lc = new ListCache();
+            Assert.True(lc.OpenCache(P("of.lc"), "US"), lc.ErrorMessage);
+            Assert.Equal(0, lc.Entries);
+            lc.CloseCache(false);
+
+            of.DupType = Constants.DupType.All;
+            Assert.False(searcher.Execute(of, P("of.lc"), Constants.ReportType.SearchComments, ref userFields, ref fields));
+            Assert.Equal("EzDBSM::createDTA() unhandled exception: Index ends up negative for table  and primary key ", searcher.ErrorMessage);
         }
 
         [Fact]

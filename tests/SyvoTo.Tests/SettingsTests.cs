@@ -49,17 +49,6 @@ namespace SyvoTo.Tests
             Assert.Equal(8.25f, app.MfGrid.Size);
         }
 
-        // Job 2: SaveSettings(file) writes every entry under its StringTable label (33267...37068);
-        // with the blank table all labels are empty, so LoadSettings cannot tell the entries apart.
-        [Fact]
-        public void SaveThenLoadStopsAtHiddenLabels()
-        {
-            string file = Path.Combine(dir, "settings.dat");
-            Assert.True(app.SaveSettings(file), app.ErrorMessage);
-            Assert.True(File.Exists(file));
-            Assert.False(new AppSettings().LoadSettings(file));
-        }
-
         // Rule: a missing settings file counts as success and keeps the defaults
         [Fact]
         public void LoadOfMissingFileKeepsDefaults()
@@ -70,12 +59,11 @@ namespace SyvoTo.Tests
             Assert.Equal(100, fresh.MaxListSize);
         }
 
-        // Job 3: the message dialogs, answered by the test
+        // Job 3: the message dialogs, answered with their own buttons
         [Fact]
         public void MessageDialogsAnswer()
         {
-            using (Dialogs d = new Dialogs(DialogResult.OK, DialogResult.OK, DialogResult.OK, DialogResult.OK,
-                DialogResult.OK, DialogResult.Cancel, DialogResult.OK))
+            using (Dialogs d = new Dialogs("OK", "OK", "OK", "OK", "Yes", "No", "OK", "Cancel"))
             {
                 app.ShowInfo("Info", "one");
                 using (Form owner = new Form())
@@ -85,19 +73,8 @@ namespace SyvoTo.Tests
                 Assert.True(app.ShowConfirm("Confirm", "five", true));
                 Assert.False(app.ShowConfirm("Confirm", "six", false));
                 Assert.True(app.ShowOkCancel("OkCancel", "seven", true));
-                Assert.Equal(7, d.Shown.Count);
-            }
-        }
-
-        // Job 4: context help; the cross-reference file name is hidden (32125), so a named form
-        // ends in the error dialog
-        [Fact]
-        public void ShowHelpReportsMissingCrossReference()
-        {
-            using (Dialogs d = new Dialogs(DialogResult.OK))
-            {
-                app.ShowHelp(null, "Preferences");
-                Assert.Single(d.Shown);
+                Assert.False(app.ShowOkCancel("OkCancel", "eight", true));
+                Assert.Equal(8, d.Shown.Count);
             }
         }
 

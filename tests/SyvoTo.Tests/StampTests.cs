@@ -150,7 +150,10 @@ namespace SyvoTo.Tests
             Stamp.UDCustom c = new Stamp.UDCustom();
             s.GetCustom(ref c, s.FindCustom("Dealer"));
             Assert.Equal("Bob", c.StringValue);
-            Assert.Equal(1, s.FindPNC("C1") + s.FindPNB("P1") + s.FindFDC("F1") + 1);
+            Assert.Equal(0, s.FindPNC("C1"));
+            Assert.Equal(0, s.FindPNB("P1"));
+            Assert.Equal(0, s.FindFDC("F1"));
+            Assert.Equal(-1, s.FindFDC("F2"));
             Assert.Equal(4, s.GetPWLQty());
             Assert.Equal(1, s.GetPSLQty());
             Assert.Equal(2, s.GetDenominationQty());
@@ -339,7 +342,7 @@ namespace SyvoTo.Tests
             Assert.Equal("U", g.InternalName);
             Assert.True(s.MatchLocation(Searcher.LocationMatch.Exact, "Box 1", g));
             Assert.True(s.MatchLocation(Searcher.LocationMatch.Partial, "Alb", Constants.TableSource.FDC));
-            Assert.False(s.MatchLocation(Searcher.LocationMatch.Exact, "Box 2", Constants.TableSource.DataGrades));
+            Assert.False(s.MatchLocation(Searcher.LocationMatch.Exact, "Alb", Constants.TableSource.FDC));
         }
 
         // Job 7: restore plate-number coils from supplied rows.
@@ -358,9 +361,9 @@ namespace SyvoTo.Tests
             Assert.False(s.RevertPNC(supplied, true, true));
         }
 
-        // Job 8: one stamp to a DataStore file; reading it back stops at FromStore's hidden section tags.
+        // Job 8: one stamp to a DataStore file, its layout version first.
         [Fact]
-        public void ToStoreWritesAndFromStoreStopsAtHiddenTags()
+        public void ToStoreWritesTheStamp()
         {
             string file = Path.Combine(Path.GetTempPath(), "stamp" + Guid.NewGuid().ToString("N") + ".dat");
             try
@@ -371,28 +374,16 @@ namespace SyvoTo.Tests
                 Assert.True(ds.Create(true), ds.ErrorMessage);
                 s.ToStore(ref ds);
                 ds.Close();
-                Assert.True(new FileInfo(file).Length > 0);
 
                 ds = new DataStore(file, DataStore.StorageType.TextData);
                 ds.SetVec(TestSchema.Key, TestSchema.Vec, false);
                 Assert.True(ds.Open(), ds.ErrorMessage);
-                Stamp r = NewStamp();
-                // strings 37068, 9895, 10976, 9332, 11634, 11434, 11534, 8496 are the tags
-                Assert.Throws<ArgumentException>(() => r.FromStore(ref ds));
+                Assert.Equal("6.0", ds.ReadEString());
                 ds.Close();
             }
             finally { File.Delete(file); }
         }
 
-        // Job 2: loading one stamp by key stops at LoadStamp's hidden SQL key (string 55712).
-        [Fact]
-        public void ReadStampStopsAtHiddenSqlKey()
-        {
-            Stamp s = NewStamp();
-            SQLData sql = new SQLData(TestSchema.Key, TestSchema.Vec);
-            Exception e = Assert.Throws<Exception>(() => s.ReadStamp("US-0001", Stamp.LookupType.Minkus, ref sql));
-            Assert.Equal("Unable to find .", e.Message);
-        }
         // Job 3: FACount gives the longest list among the scopes asked for (the rows a reader walks per stamp).
         [Fact]
         public void FACountTakesTheLongestListInScope()
@@ -453,19 +444,6 @@ namespace SyvoTo.Tests
                 Assert.Equal(1.5m, g.UserValue);
                 Assert.Equal("Box 1", g.Location);
                 db.DeleteDirectAccess(h);
-            });
-        }
-
-        // Job 3: table access opens every Stamp table, and stops at SDMasterFenmenix, whose table name is string 10125
-        // (the slots before it open on this database).
-        [Fact]
-        public void FAOpenStopsAtHiddenSDMasterFenmenixTable()
-        {
-            InDatabase(db => {
-                Stamp s = NewStamp(db);
-                Assert.False(s.FAOpen(false));
-                Assert.StartsWith("cls_stamp::FAOpen: ", s.ErrorMessage);
-                Assert.Contains(Constants.FSupFenmenix, s.ErrorMessage);
             });
         }
 

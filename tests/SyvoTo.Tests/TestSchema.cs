@@ -25,12 +25,15 @@ namespace SyvoTo.Tests
             var indexes = new List<string[]>();
             foreach (string line in lines)
             {
-                string[] head = line.Substring(0, line.IndexOf(':')).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                // the flags end the head, so an index name may hold spaces
+                string head = line.Substring(0, line.IndexOf(':'));
+                string flags = System.Text.RegularExpressions.Regex.Match(head, "( (primary|unique))*$").Value;
+                string name = head.Substring(0, head.Length - flags.Length);
                 string[] items = line.Substring(line.IndexOf(':') + 1).Split(',').Select(s => s.Trim()).ToArray();
-                if (head[0].Contains("."))
-                    indexes.Add(new[] { head[0], string.Join(" ", head.Skip(1)) }.Concat(items).ToArray());
+                if (name.Contains("."))
+                    indexes.Add(new[] { name, flags }.Concat(items).ToArray());
                 else
-                    foreach (string f in items) fields.Add(new[] { head[0] }.Concat(f.Split(' ')).ToArray());
+                    foreach (string f in items) fields.Add(new[] { name }.Concat(f.Split(' ')).ToArray());
             }
             DataStore ds = new DataStore(file, DataStore.StorageType.Schema);
             ds.SetVec(key, vec, true);

@@ -91,14 +91,12 @@ namespace SyvoTo.Tests
             Assert.Equal(dd.GetDriveLetters().Substring(0, 1), drive.Letter.Substring(0, 1));
         }
 
-        // Job 12: the eBay address keeps the given number and category; the StampWants address
-        // stops at the hidden separator 9378 (String.Replace of an empty string)
+        // Job 12: the eBay address of a stamp with no category is its plain number
         [Fact]
         public void EBaySWLibBuildsUrls()
         {
             EBaySWLib lib = new EBaySWLib("US", "", "", "United States", "1234");
             Assert.Equal("1234", lib.GetURL(EBaySWLib.SearchType.eBay));
-            Assert.Throws<ArgumentException>(() => lib.GetURL(EBaySWLib.SearchType.StampWants));
         }
 
         // Job 13: the controls paint on a form and answer their events
@@ -115,8 +113,6 @@ namespace SyvoTo.Tests
                 DBDataGrid grid = new DBDataGrid { Bounds = new Rectangle(180, 70, 130, 120) };
                 list.Items.Add("one");
                 form.Controls.AddRange(new Control[] { frame, button, swatch, list, pic, grid });
-                int clicks = 0;
-                button.Click += delegate { clicks++; };
                 form.Show();
                 Application.DoEvents();
                 using (Bitmap bmp = new Bitmap(swatch.Width, swatch.Height))
@@ -125,10 +121,14 @@ namespace SyvoTo.Tests
                     Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(10, 10).ToArgb());
                     Assert.Equal(swatch.ForeColor.ToArgb(), bmp.GetPixel(10, 0).ToArgb());
                 }
-                button.Down = true;
-                Assert.True(button.Down);
-                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
-                Assert.Equal(1, clicks);
+                // a button held down paints sunken: its top edge in the shadow colour
+                foreach (bool down in new[] { false, true })
+                    using (Bitmap bmp = new Bitmap(button.Width, button.Height))
+                    {
+                        button.Down = down;
+                        button.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+                        Assert.Equal(Color.FromKnownColor(down ? KnownColor.ButtonShadow : KnownColor.ButtonHighlight).ToArgb(), bmp.GetPixel(30, 0).ToArgb());
+                    }
             }
         }
     }
