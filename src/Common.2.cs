@@ -50,8 +50,11 @@ namespace SyvoTo
             {
                 return false;
             }
-            // Only the upper day bound is checked per month here. The 31-day limit for the other
-            // months is left to the DateTime constructor below.
+            // The day must lie within the month's length for that year, leap years included.
+            if ((num3 < 1) || (num3 > DateTime.DaysInMonth(year, month)))
+            {
+                return false;
+            }
             if (((((month == 4) || (month == 6)) || (month == 9)) || (month == 11)) && (num3 > 30))
             {
                 return false;
@@ -151,6 +154,10 @@ namespace SyvoTo
             }
             // Always true after the name lookup above. It is kept so the checks match ValYMD.
             if ((month < 1) || (month > 12))
+            {
+                return false;
+            }
+            if ((num3 < 1) || (num3 > DateTime.DaysInMonth(year, month)))
             {
                 return false;
             }
