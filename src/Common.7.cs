@@ -913,7 +913,7 @@ namespace SyvoTo
                     }
                     if ((fA & System.IO.FileAttributes.Hidden) != 0)
                     {
-                        System.IO.File.SetAttributes(fileName, fA & (~System.IO.FileAttributes.Hidden));
+                        System.IO.File.SetAttributes(fileName, fA & ~(System.IO.FileAttributes.Hidden | System.IO.FileAttributes.ReadOnly));
                     }
 
                     System.IO.File.Delete(fileName);
@@ -953,7 +953,7 @@ namespace SyvoTo
                         }
                         if ((fA & System.IO.FileAttributes.Hidden) != 0)
                         {
-                            System.IO.File.SetAttributes(fileName, fA & (~System.IO.FileAttributes.Hidden));
+                            System.IO.File.SetAttributes(fileName, fA & ~(System.IO.FileAttributes.Hidden | System.IO.FileAttributes.ReadOnly));
                         }
 
                         System.IO.File.Delete(fileName);
