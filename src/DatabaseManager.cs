@@ -626,6 +626,7 @@ namespace SyvoTo
 					this.commands.Add(new SqlCeCommand());
 					this.commandValid2.Add(true);
 					this.directUpdateable.Add(false);
+					this.resultSets.Add(null);
 					this.commands[num].CommandText = tableName;
 					this.commands[num].CommandType = CommandType.TableDirect;
 					this.commands[num].IndexName = keyName;
@@ -634,16 +635,26 @@ namespace SyvoTo
 					{
 						this.commands[num].Transaction = this.activeTransaction;
 					}
-					if (updateable)
+					try
 					{
-						// In the append branch the result set is added only after ExecuteResultSet
-						// succeeds; if it throws, commands, commandValid2 and directUpdateable are
-						// already one longer than resultSets.
-						this.resultSets.Add(this.commands[num].ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable));
+						if (updateable)
+						{
+							// In the append branch every list gets its entry before ExecuteResultSet
+							// runs; if it throws, the command is disposed and the slot is released.
+							this.resultSets[num] = this.commands[num].ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable);
+						}
+						else
+						{
+							this.resultSets[num] = this.commands[num].ExecuteResultSet(ResultSetOptions.Scrollable);
+						}
 					}
-					else
+					catch
 					{
-						this.resultSets.Add(this.commands[num].ExecuteResultSet(ResultSetOptions.Scrollable));
+						this.commands[num].Dispose();
+						this.commands[num] = null;
+						this.commandValid2[num] = false;
+						this.directAccessCount--;
+						throw;
 					}
 				}
 				// The new slot becomes the current direct cursor only on success; on failure
