@@ -1716,8 +1716,8 @@ namespace SyvoTo {
 			string fnameExt;
 			string filename;
 			if (rPos < 0) {
-				// filename equals pattern
-				return (text.CompareTo(pattern) == 0);
+				// filename matches pattern
+				return filenamefilter(text, pattern);
 			} else {
 				if (rPos == 0) {
 					filename = string.Empty;
