@@ -66,6 +66,7 @@ namespace Embedded
                             continue;
                         }
                     }
+                    this.lines.Add(line);
                 }
                 success = true;
             }
@@ -215,6 +216,7 @@ namespace Embedded
                             stream.Write(buffer, 0, chunk);
                             remaining -= chunk;
                         }
+                        stream.Position = 0;
                         Image source = Image.FromStream(stream);
                         // The decoded image is redrawn onto a new 24-bit bitmap so the result no
                         // longer depends on the memory stream, which is disposed just below.
