@@ -484,7 +484,7 @@ namespace SyvoTo
 						return Embedded.StringTable.GetString(6051) + value.Substring(0, 3) + ' ' + value.Substring(3) + ' ';
 					}
 				}
-				if (pattern.Substring(3, 4).Equals(Embedded.StringTable.GetString(5894)))
+				if (pattern.Substring(3, 3).Equals(Embedded.StringTable.GetString(5894)))
 				{
 					if (!IsWithoutHyphen(pattern.Substring(6, 5)))
 					{
