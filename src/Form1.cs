@@ -36,8 +36,8 @@ namespace SyvoTo
     private void OnLoad( object sender, EventArgs e )
     {
       bool createdNew;
-      // Holding the named mutex only detects a second copy; it is released and closed at once, so
-      // it does not keep other copies out during the run.
+      // The named mutex is held until the run ends, so a second copy is kept out while the
+      // database work is in progress.
       System.Threading.Mutex mutex = new System.Threading.Mutex( true, Constants.SZ_MUTEX, out createdNew );
       if( !createdNew )
       {
@@ -45,8 +45,6 @@ namespace SyvoTo
         DialogResult _m = MessageBox.Show( Constants.WMSG_ALREADYRUNNING );
         return;
       }
-      mutex.ReleaseMutex();
-      mutex.Close();
       DatabaseManager dbsm = new DatabaseManager();	// database manager object
       AppSettings appSett = new AppSettings();// application settings
       int dacc = -1;							// if not -1 - direct access object to save
@@ -266,6 +264,11 @@ namespace SyvoTo
         m_isRunning = false;
         Cursor = Cursors.Default;
         appSett.ShowError( Constants.TTL_SEV, ex.Message );
+      }
+      finally
+      {
+        mutex.ReleaseMutex();
+        mutex.Close();
       }
     }
 
