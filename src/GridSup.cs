@@ -453,7 +453,7 @@ namespace SyvoTo
                 
                 
                 // align column widths
-                for (int i = 0; i < text.Count; i++)
+                for (int i = 0; i < align.Length; i++)
                 {
                     if (text[0].Length == 0)
                     {
@@ -536,7 +536,7 @@ namespace SyvoTo
                 DataGridViewRow template = this.grid.RowTemplate;
                 // The rebuild runs only when the template height would change, either to the new
                 // text height or to a larger icon height.
-                if (template.Height != rowHeight || (template.Height != imageHeight && imageHeight > rowHeight))
+                if ((imageHeight > rowHeight) ? template.Height != imageHeight : template.Height != rowHeight)
                 {
                     // save info to be restored, we cannot touch many things while rows exist
                     int rc = this.grid.RowCount;
