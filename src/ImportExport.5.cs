@@ -345,6 +345,7 @@ namespace SyvoTo
                         {   upperStr = reader.ReadLine();
                             str = upperStr;
                             ++currentRecord;
+                            if (str.Trim().Length == 0) continue;
 							// A record number is written even for a row that then fails, because
 							// the empty-field check comes after it.
 							hFile.WriteInteger(currentRecord);
@@ -921,12 +922,12 @@ namespace SyvoTo
 						{	upperStr = reader.ReadLine();
 							str = upperStr;
 							++currentRecord;
-                            hFile.WriteInteger(currentRecord);
 							arrString = str.Split('\t');
 							items = arrString;
 
 							if (items.Length >= 4)
-							{	for (i = 0; i < 4; ++i)
+							{	hFile.WriteInteger(currentRecord);
+								for (i = 0; i < 4; ++i)
 								{	items[i] = Common.RemoveQuotes(items[i].Trim());
 									if (items[i].Length == 0) LogText(StringTable.GetString(61839) + i.ToString());
 
@@ -968,11 +969,11 @@ namespace SyvoTo
 						while (reader.Peek() > 0)
 						{	upperStr = reader.ReadLine();
 							++currentRecord;
-							hFile.WriteInteger(currentRecord);
 							items = upperStr.Split('\t');
 
 							if (items.Length >= 2)
-							{	for (i = 0; i < 2; ++i)
+							{	hFile.WriteInteger(currentRecord);
+								for (i = 0; i < 2; ++i)
 								{	str = Common.RemoveQuotes(items[i].Trim());
 									if (str.Length == 0) LogText(StringTable.GetString(61839) + i.ToString());
 
@@ -1222,6 +1223,7 @@ namespace SyvoTo
 								{	items[i] = Common.RemoveQuotes(items[i]).Trim();
 								}
 								
+								if (items.Length < 4) continue;
 								// Column 3 may hold several comma-separated keys. Each key becomes
 								// its own record paired with the column 2 text, and a blank column
 								// 3 writes nothing.
