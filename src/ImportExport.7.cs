@@ -19,6 +19,7 @@ namespace SyvoTo
             cancelRequested = false;
 
             Stamp s = null;
+            bool storeOwned = false;
             try
             {
                 // An existing file at expName must be removable, otherwise the new backup could
@@ -36,6 +37,7 @@ namespace SyvoTo
                 }
 
                 // Create EZS    
+                storeOwned = true;
                 dataStore.FileName = expName;
                 // The key and vector must be set before Create so that everything written is
                 // encrypted.
@@ -143,7 +145,10 @@ namespace SyvoTo
             {
                 // The store is closed before deleting so the half-written file is no longer held
                 // open; the delete that follows discards it.
-                dataStore.Close();
+                if (storeOwned)
+                {
+                    dataStore.Close();
+                }
 
                 Common.SafeDelete(expName);
                 // A cancel keeps the plain cancellation message; any other failure gets the export
@@ -169,6 +174,7 @@ namespace SyvoTo
         {
             lastError = String.Empty;
             cancelRequested = false;
+            bool storeOwned = false;
 
             try
             {
@@ -182,6 +188,7 @@ namespace SyvoTo
                     throw new Exception(SyvoToResources.ExpAlreadyOpened);
                 }
 
+                storeOwned = true;
                 dataStore.FileName = expName;
                 dataStore.SetVec(encryptionKey, initVector, true);
                 if (!dataStore.Create(true))
@@ -218,7 +225,10 @@ namespace SyvoTo
             }
             catch (Exception e)
             {
-                dataStore.Close();
+                if (storeOwned)
+                {
+                    dataStore.Close();
+                }
                 Common.SafeDelete(expName);
                 if (cancelRequested)
                 {
