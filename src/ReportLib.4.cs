@@ -25,6 +25,7 @@ namespace SyvoTo
                     used = RowHeight * LineCount;
                     i = 0;
                     bool newStamp = false;
+                    int stampStart = 0;
 
                     while (i < columnCount)
                     {
@@ -32,12 +33,13 @@ namespace SyvoTo
                         {
                             position = leftMargin + cellPaddingX + Gap + RowHeight * LineCount;
                             used = Gap + RowHeight * LineCount;
+                            stampStart = i;
                             newStamp = false;
                         }
                         // On overflow i is not advanced; the same line is tried again at the top
                         // of the next stamp. A line wider than MaxHeight minus the fixed part
-                        // would loop forever here.
-                        if (used + columnWidths[i] > MaxHeight)  // Ran over bottom of stamp
+                        // is placed alone on its own stamp.
+                        if ((i > stampStart) && (used + columnWidths[i] > MaxHeight))  // Ran over bottom of stamp
                         {
                             newStamp = true;
                         }
