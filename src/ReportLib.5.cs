@@ -61,9 +61,8 @@ namespace SyvoTo
 					}
 					else
 					{
-						// A forced break starts a new page for this entry but does not add its
-						// height to dPageHeight, so the next entry is measured as if this one took
-						// no space.
+						// A forced break starts a new page for this entry and adds its height to
+						// dPageHeight, so the next entry is measured below it.
 						if (ForceBreak[nLine])
 						{
 							CurrentPage++		;
@@ -75,6 +74,7 @@ namespace SyvoTo
 							{
 								throw(new System.Exception(Embedded.StringTable.GetString(41297)));
 							}
+							dPageHeight			+= columnWidths[nLine];
 							nLine++			;
 
 						}
