@@ -1957,9 +1957,13 @@ namespace SyvoTo {
                         gdiPrinter.PrinterDC = IntPtr.Zero;
                         RaiseIdle();
                         nLinesLeft = 0;
-                        // Block paging uses lastBlockIndex directly; no lines carry over in this
-                        // layout.
-                        nLastDataRow = lastBlockIndex;
+                        // Block paging takes the last record placed from lastBlockIndex; no lines
+                        // carry over in this layout.
+                        nLastDataRow = lastBlockIndex - 1;
+                        // Block layout prints no totals rows, so the last record placed ends the
+                        // report.
+                        if (lastBlockIndex >= dataRowCount)
+                            bTotalsPrinted = true;
                         if (StopPrinting) {
                             ev.HasMorePages = false;
                             return;
@@ -1991,7 +1995,7 @@ namespace SyvoTo {
                         copyCount = 1;
                     // The job ends after totals print on the last copy, or once every data and
                     // total row has passed on the final copy.
-                    if (bTotalsPrinted && bLastCopy || lastBlockIndex >= dataRowCount + footerRowCount && copyCount == blockSizeLimit) {
+                    if (bTotalsPrinted && bLastCopy || lastBlockIndex >= dataRowCount + footerRowCount && bLastCopy) {
                         bRunning = false;
                     }
                     else if (StopPrinting) {
@@ -2009,7 +2013,7 @@ namespace SyvoTo {
                     else if (currentPageNumber > pageRangeStart) {
                         bRunning = false;
                     }
-                    if (bTotalsPrinted && bLastCopy || lastBlockIndex >= dataRowCount + footerRowCount && copyCount == blockSizeLimit) {
+                    if (bTotalsPrinted && bLastCopy || lastBlockIndex >= dataRowCount + footerRowCount && bLastCopy) {
                         ev.HasMorePages = false;
                     }
                     else if (showGridLines && currentPageNumber > pageColumns) {

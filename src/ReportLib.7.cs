@@ -1351,9 +1351,14 @@ namespace SyvoTo
                     }
                     RaiseIdle();
                     // Block layout never leaves lines pending, so the shared end-of-page code
-                    // always moves past LastRowPrinted.
+                    // always moves past LastRowPrinted, the last record placed.
                     LinesLeft = 0;
-                    LastRowPrinted = lastBlockIndex;
+                    LastRowPrinted = lastBlockIndex - 1;
+                    // Block layout prints no footer rows, so the last record placed ends the
+                    // report.
+                    if (lastBlockIndex >= dataRowCount) {
+                        FooterPrinted = true;
+                    }
                 }
 
                 // When no lines are pending, the last row is complete, and LastRowPrinted moves on
@@ -1387,8 +1392,8 @@ namespace SyvoTo
                     copyCount = 1;
                 }
                 // The report ends once the footer has gone out on the last copy, or once every
-                // data and footer row is consumed and the copy counter has reached blockSizeLimit.
-                if ((FooterPrinted && LastCopy) || (lastBlockIndex >= dataRowCount + footerRowCount && copyCount == blockSizeLimit)) {
+                // data and footer row is consumed on the last copy.
+                if ((FooterPrinted && LastCopy) || (lastBlockIndex >= dataRowCount + footerRowCount && LastCopy)) {
                     Result = false;
                 } else {
                     Result = true;
