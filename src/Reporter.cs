@@ -2610,6 +2610,14 @@ namespace SyvoTo {
             if (orpMaxPixels != rep.orpMaxPixels) {
                 return false;
             }
+
+            if (orpPrinterName != rep.orpPrinterName) {
+                return false;
+            }
+
+            if (orpPaperPageSize.Name != rep.orpPaperPageSize.Name || orpPaperPageSize.Width != rep.orpPaperPageSize.Width || orpPaperPageSize.Height != rep.orpPaperPageSize.Height || orpPaperPageSize.Kind != rep.orpPaperPageSize.Kind) {
+                return false;
+            }
 			
             if (orpReportTitle != rep.orpReportTitle) {
                 return false;
