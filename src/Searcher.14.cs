@@ -159,7 +159,7 @@ namespace SyvoTo
 
                     // The status condition is always added first, so every later filter is joined
                     // with AND.
-                    builder.Append("(Status Is Null) OR (UPPER(Status) Like 'AC%')");
+                    builder.Append("((Status Is Null) OR (UPPER(Status) Like 'AC%'))");
                     started = true;
 
                     if (profile.IgnoreDups)
