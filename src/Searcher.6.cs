@@ -761,10 +761,10 @@ namespace SyvoTo
                 }
                 if (!totalFail)
                 {
-                    // A record that reaches this point is rejected only when every strip size
-                    // failed a test. If one size passes, or is deselected, the record stays a
+                    // A record that reaches this point is rejected only when every selected
+                    // strip size failed a test. If one selected size passes, the record stays a
                     // match.
-                    if (isMatch1 && isMatch3 && isMatch5)
+                    if ((isMatch1 || !profile.StripOf1) && (isMatch3 || !profile.StripOf3) && (isMatch5 || !profile.StripOf5) && (isMatch1 || isMatch3 || isMatch5))
                     {
                         totalFail = true;
                     }

@@ -522,10 +522,10 @@ namespace SyvoTo
                     bHNH = bSuppVFH == true ? false : bSuppVFNH;
                 }
 
-                // A per-item check fails only when both sides failed. Example: the H value is out
+                // A per-item check fails only when every searched side failed. Example: the H value is out
                 // of range but the NH value is in range, so the block still matches. A side that
-                // was not searched leaves its flag false, so it can never cause this rejection.
-                if (bVFH == true && bVFNH == true) {
+                // was not searched counts as failed only when the searched side failed.
+                if ((bVFH || !profile.VF_H) && (bVFNH || !profile.VF_NH) && (bVFH || bVFNH)) {
                     bHNH = true;
                 }
                 if (bHNH == true)
