@@ -401,6 +401,8 @@ namespace SyvoTo
     /// </summary>
     public bool Execute(SortList list, List<Structures.MasterField> masterFields,  RepCache cache) {
         errorText = String.Empty;
+        mc_SortFields.Clear();
+        mb_AscList.Clear();
         int     id_DT = -1;
         m_Stamp = new Stamp(ref m_DBCountry, ref m_FenmenixLib, mi_Decimals, md_Factor, 
                             mb_CalcNH, mb_OmitCalcs, mb_PreventOverrides);
@@ -621,6 +623,8 @@ namespace SyvoTo
     /// </summary>
     public bool Execute(SortList list, List<Structures.MasterField> masterFields,  ListCache cache) {
         errorText = String.Empty;
+        mc_SortFields.Clear();
+        mb_AscList.Clear();
         int     id_DT = -1;
         m_Stamp = new Stamp(ref m_DBCountry, ref m_FenmenixLib, mi_Decimals, md_Factor, 
                             mb_CalcNH, mb_OmitCalcs, mb_PreventOverrides);
@@ -823,6 +827,8 @@ namespace SyvoTo
     /// </summary>
     public bool Execute(ref Reporter.GradeGroup gradeGroup, ref List<Structures.MasterGrade> masterGrades, 
                         bool vfOnly, bool ascOrder, RepCache cache) {
+        mc_SortFields.Clear();
+        mb_AscList.Clear();
         mg_GradeGroup = gradeGroup;
         mm_MasterGrades = masterGrades;
         mb_VFOnly = vfOnly;
@@ -999,6 +1005,8 @@ namespace SyvoTo
     /// </summary>
     public bool Execute(ref Reporter.GradeGroup gradeGroup, ref List<Structures.MasterGrade> masterGrades, 
                         bool vfOnly, bool ascOrder, ListCache cache) {
+        mc_SortFields.Clear();
+        mb_AscList.Clear();
         mg_GradeGroup = gradeGroup;
         mm_MasterGrades = masterGrades;
         mb_VFOnly = vfOnly;
