@@ -54,12 +54,12 @@ namespace SyvoTo
                     sb.Append(sqlData.GetSQL(Constants.SQLStamps.UpdateTotals));
                     sb.Append(' ');
                     // iValue is reused here to count the SET columns so that a comma goes before
-                    // every column except the first; the grade name column is left out because it
-                    // identifies the row.
+                    // every column except the first; only the total columns bound below are set, and
+                    // the grade name column identifies the row.
                     iValue = 0;
                     for (i = 0; i < li.Count; i++)
                     {
-                        if (li[i].Equals(Structures.GRADE_NAME) == false)
+                        if (Constants.SqlGtNames.ContainsKey(li[i]))
                         {
                             if (iValue > 0)
                                 sb.Append(',');

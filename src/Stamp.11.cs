@@ -1027,7 +1027,7 @@ namespace SyvoTo {
 
                         j = 0;
                         for (i = 0; i < fields.Count; i++) {
-                            if (!fields[i].Equals(Constants.GradeTotal.GradeName)) {
+                            if (Constants.SqlGtNames.ContainsKey(fields[i])) {
                                 if (j > 0)
                                     sqlDelete.Append(',');
 

@@ -336,7 +336,7 @@ namespace SyvoTo
 					// Create the first assignment without ","
 					for (j = 0, index = 0; j < Fields.Count; j++)
 					{
-						if (Fields[j].Equals("GRADE_NAME")) continue;
+						if (!Constants.SqlGtNames.ContainsKey(Fields[j])) continue;
 						if (index > 0) SQL.Append(',');
 						SQL.Append(Fields[j]);
 						SQL.Append("=?");
