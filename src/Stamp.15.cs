@@ -185,9 +185,12 @@ namespace SyvoTo
 				}
 				else
 				{
-					// An update always stores the entry as not custom, even if Custom was set on
-					// master before the call. Only the insert path can write a custom row.
-					this.master.Custom = false;
+					// An update stores the entry as not custom, even if Custom was set on master
+					// before the call, unless its Minkus starts with the embedded custom prefix.
+					if (!this.master.Minkus.StartsWith(Embedded.StringTable.GetString(53268)))
+					{
+						this.master.Custom = false;
+					}
 					this.database.SetValue(4, this.master.AltCat1);
 					this.database.SetValue(5, this.master.AltCat2);
 					this.database.SetValue(6, this.master.AltCat3);
