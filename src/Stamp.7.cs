@@ -315,11 +315,10 @@ namespace SyvoTo
                             return Common.DiffString(p1.Notes, p2.Notes,
                                 s1, s2);
 
-                        // Sorting by plate number compares only the s1/s2 strings through DiffNum.
-                        // In descending order s1 belongs to row iLocX, so this case is not
-                        // reversed by the row swap above.
+                        // Sorting by plate number compares the plate numbers of p1 and p2 through
+                        // DiffNum, so this case is reversed by the row swap above like the others.
                         case FieldsPNB.PlateNumber:
-                            return Common.DiffNum(s1, s2);
+                            return Common.DiffNum(p1.PlateNumber, p2.PlateNumber);
 
                         case FieldsPNB.PNBNet:
                             return Common.DiffDecimal(p1.PNBNet, p2.PNBNet,
@@ -515,10 +514,10 @@ namespace SyvoTo
                             return Common.DiffString(pn1.Notes, pn2.Notes,
                                 s1, s2);
 
-                        // Like blocks, the coil plate number compares only s1 and s2, so the row
-                        // swap does not reverse it.
+                        // Like blocks, the coil plate number compares the plate numbers of pn1 and
+                        // pn2, so the row swap reverses it.
                         case FieldsPNC.PlateNumber:
-                            return Common.DiffNum(s1, s2);
+                            return Common.DiffNum(pn1.PlateNumber, pn2.PlateNumber);
 
                         case FieldsPNC.PNCNet:
                             return Common.DiffDecimal(pn1.PNCNet, pn2.PNCNet,
