@@ -744,6 +744,7 @@ namespace SyvoTo
             tar.SourceValue = src.SourceValue;
             tar.StampsPerGrade = src.StampsPerGrade;
             tar.Visible = src.Visible;
+            tar.SourceDerived = src.SourceDerived;
         }
         /// <summary>
         /// Same pattern as the MasterField version: clear, append, copy into a local, then store it
@@ -805,6 +806,7 @@ namespace SyvoTo
             tar.LastCompacted = src.LastCompacted ;
             tar.CurrentPricing = src.CurrentPricing;
             tar.Pending = src.Pending;
+            tar.CurSymbol = src.CurSymbol;
 
         }
         /// <summary>
@@ -827,6 +829,7 @@ namespace SyvoTo
             tar.Searchable = src.Searchable;
             tar.Reportable = src.Reportable;
             tar.DisplayMask = src.DisplayMask;
+            tar.SortOrder = src.SortOrder;
         }
         public static void CopyList(ref List<UserField> srcList, ref List<UserField> tarList)
         {
