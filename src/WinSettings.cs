@@ -181,7 +181,9 @@ namespace SyvoTo
 		public void GetFileNames(FormType type, List<string> fileNames)
 		{
 			fileNames.Clear();
-			// DecodeName is called for each window here, which rewrites FormKey on this instance.
+			// DecodeName is called for each window here, which rewrites FormKey on this instance,
+			// so the key is saved first and put back afterwards.
+			string savedKey = FormKey;
 			foreach (FormName name in Enum.GetValues(typeof(FormName)))
 			{
 				FormType temp = DecodeName(name);
@@ -190,6 +192,7 @@ namespace SyvoTo
 					fileNames.Add(System.IO.Path.Combine(mApp.GetAppSubfolder(Embedded.StringTable.GetString(50675)), FormKey + Embedded.StringTable.GetString(50682)));
 				}
 			}
+			FormKey = savedKey;
 		}
 
 		/// <summary>
