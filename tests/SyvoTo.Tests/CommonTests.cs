@@ -269,6 +269,10 @@ namespace SyvoTo.Tests
             Assert.True(Common.ValYMonD("2024-mar-05", out key, out date));
             Assert.Equal(new DateTime(2024, 3, 5), date);
             Assert.False(Common.ValYMonD("2024-Foo-05", out key, out date));
+            // a day outside its month is refused, not thrown
+            Assert.False(Common.ValYMD("2023-02-29", out key, out date));
+            Assert.False(Common.ValYMD("2024-01-00", out key, out date));
+            Assert.False(Common.ValYMonD("2024-Jan-32", out key, out date));
 
             Assert.Equal(new DateTime(2010, 1, 1), Common.Dos2DateTime(0x3C21, 0));
         }

@@ -267,6 +267,12 @@ namespace SyvoTo.Tests
             Assert.Equal(-1, dm.CreateDirectAccess("Log", "NoKey"));
             Assert.Contains("NoKey", dm.ErrorMessage);
             Assert.Equal(-1, dm.CreateDirectAccess("Nope", "LogKeys"));
+            // a cursor that fails to open leaves the next one working
+            Assert.NotEqual(DatabaseManager.CommandError, Exec("DROP TABLE Grades"));
+            Assert.Equal(-1, dm.CreateDirectAccess("Grades", "DeskGrade"));
+            Assert.True(dm.CreateDirectAccess("Log", "LogKeys") >= 0, dm.ErrorMessage);
+            Assert.True(dm.DAFirstKey());
+            Assert.Equal("A", dm.GetString(0));
             Assert.False(dm.StartLoad("Nope"));
             Assert.Equal("Table not defined", dm.ErrorMessage);
             Assert.Equal(DatabaseManager.CommandError, Exec("SELECT NoField FROM Log"));

@@ -393,13 +393,14 @@ namespace SyvoTo.Tests
             Structures.MasterField field = new Structures.MasterField { Name = "AltCat1", Source = Constants.TableSource.UDMaster,
                 IsSortable = true, Class = Constants.FieldClass.String, MFI = Constants.MFI.UDMaster_AltCat1 };
             FenmenixLib lib = new FenmenixLib("FRE");
+            // one Sorter for both directions: each run sorts by its own list alone
+            Sorter sorter = new Sorter(ref country, ref lib, 2, 1m, false, false, false);
             foreach (bool asc in new[] { true, false })
             {
                 Sorter.SortList by = new Sorter.SortList { Names = new List<string> { "AltCat1" },
                     Sources = new List<Constants.TableSource> { Constants.TableSource.UDMaster }, Asc = new List<bool> { asc } };
                 ListCache cache = new ListCache();
                 Assert.True(cache.OpenCache(P("sort.lc"), "FRE"), cache.ErrorMessage);
-                Sorter sorter = new Sorter(ref country, ref lib, 2, 1m, false, false, false);
                 Assert.True(sorter.Execute(by, new List<Structures.MasterField> { field }, cache), sorter.ErrorMessage);
                 cache.CloseCache(false);
                 Assert.Equal(asc ? new[] { "K2", "K3", "K1" } : new[] { "K1", "K3", "K2" }, ReadKeys(P("sort.lc")));

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace SyvoTo.Tests
@@ -71,6 +72,45 @@ namespace SyvoTo.Tests
                     if (bmp.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
             Assert.True(dark > 500, "page 1 has " + dark + " dark pixels");
         }
+
+        // Job 1: a block report over several pages prints each record, counts its pages and ends,
+        // with or without totals rows (a block report prints none)
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        public void BlockReportPrintsEveryRecordOnce(int totals)
+        {
+            var preview = new PreviewPrintController();
+            var rep = new ReportLib();
+            rep.Document = new PrintDocument { PrintController = preview };
+            rep.TypeOfReport = ReportLib.ReportType.Block;
+            rep.FontCellHeader = Font(10, true);
+            rep.FontCellData = rep.FontBlockData = Font(9, false);
+            rep.FontCellTotal = rep.FontBlockHeader = Font(9, true);
+            for (int p = 0; p < 6; p++)
+            {
+                rep.SetTitleFont(ReportLib.TitleType.Title, (ReportLib.TitlePosition)p, Font(12, true));
+                rep.SetTitleFont(ReportLib.TitleType.SubTitle, (ReportLib.TitlePosition)p, Font(8, false));
+            }
+            rep.DataRows = 200;
+            rep.TotalsRows = totals;
+            rep.BlocksPerRow = 1;
+            rep.TotalBlocks = 1;
+            var printed = new List<int>();
+            int pages = 0;
+            rep.ReportEvent += e =>
+            {
+                if (e.EventType == ReportLibEventArgs.ReportEventType.NeedBlockValues && !e.PrepMode) { printed.Add(e.CellRow); e.BlockData = "B" + e.CellRow; }
+                if (e.EventType == ReportLibEventArgs.ReportEventType.NewPage && ++pages > 50) e.StopPrinting = true;
+            };
+            Assert.True(rep.CalculateWidths(), rep.ErrorMessage);
+            Assert.True(rep.SetColumnWidths(ReportLib.GridCenterType.Left, false), rep.ErrorMessage);
+            Assert.True(rep.PrintReport(true), rep.ErrorMessage);
+            Assert.Equal(Enumerable.Range(0, 200), printed.Distinct().OrderBy(r => r));
+            Assert.True(rep.PagesPrinted > 1);
+            Assert.Equal(rep.TotalPages, rep.PagesPrinted);
+            Assert.Equal(rep.PagesPrinted, preview.GetPreviewPageInfo().Length);
+        }
     
 
         private static Reporter NewReporter(string k1, string k2, List<Structures.MasterField> fields)
@@ -99,6 +139,9 @@ namespace SyvoTo.Tests
             Assert.False(a.CompareReport(b));
             a.CopyReport(ref b);
             Assert.True(a.CompareReport(b));
+            b.PrinterName = "Other";
+            Assert.False(a.CompareReport(b));
+            a.CopyReport(ref b);
             var fb = new Reporter.FieldProfile();
             b.GetFieldProfile(ref fb);
             Assert.True(a.IsMasterInColumns(fields[0], fb.Columns));

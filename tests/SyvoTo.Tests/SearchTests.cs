@@ -268,6 +268,29 @@ namespace SyvoTo.Tests
             List<bool> match = new List<bool>();
             Assert.True(searcher.MatchPNC(ref prof, ref coils, ref match));
             Assert.Equal(new List<bool> { true, false }, match);
+            // with strip 1 alone searched, a coil failing it is rejected
+            prof.StripOf3 = prof.StripOf5 = false;
+            Assert.True(searcher.MatchPNC(ref prof, ref coils, ref match));
+            Assert.Equal(new List<bool> { true, false }, match);
+        }
+
+        [Fact]
+        public void MatchPNB_RejectsBlocksFailingTheSearchedSide()
+        {
+            Searcher.PNBSearchProfile prof = new Searcher.PNBSearchProfile();
+            searcher.ResetPNBProfile(ref prof);
+            prof.VF_NH = false;
+            prof.OpValue = Searcher.VQOperator.GT;
+            prof.OpV = Searcher.TranslateOperator(prof.OpValue);
+            prof.ValueFrom = 5;
+            prof.ValueType = Searcher.PNBValueType.ItemValue;
+            List<Stamp.PlateNumberBlock> blocks = new List<Stamp.PlateNumberBlock>();
+            foreach (decimal value in new[] { 10M, 1M })
+                blocks.Add(new Stamp.PlateNumberBlock { VFHVal = value, VFHQty = 1, Notes = "", UserNotes = "", Image = "", PlateNumber = "",
+                    PurchaseDateH = Common.NoDate(), PurchaseDateNH = Common.NoDate(), SellDateH = Common.NoDate(), SellDateNH = Common.NoDate() });
+            List<bool> match = new List<bool>();
+            Assert.True(searcher.MatchPNB(ref prof, ref blocks, ref match));
+            Assert.Equal(new List<bool> { true, false }, match);
         }
 
         static Stamp.PlateNumberCoil Coil(decimal value)

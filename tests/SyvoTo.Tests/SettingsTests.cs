@@ -153,6 +153,8 @@ namespace SyvoTo.Tests
             Assert.True(ws.EndUpdate());
 
             WinSettings back = new WinSettings(WinSettings.FormName.ETDeploy2EZ, ref a);
+            // listing the layout files leaves this window's own key in place
+            back.GetFileNames(WinSettings.FormType.Secondary, new List<string>());
             Assert.True(back.CheckKey());
             Assert.Equal("Deploy", back.ReadString("caption", ""));
             Assert.Equal(120, back.ReadInteger("Left", 0));

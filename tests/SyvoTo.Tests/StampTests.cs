@@ -52,7 +52,7 @@ namespace SyvoTo.Tests
             }
             lines.Add("UDMaster." + Constants.FUDMinkus + ": Minkus");
             lines.Add("UDMaster." + Constants.FUDFenmenix + ": Fenmenix");
-            lines.Add(Constants.UtilityDBA.Totals + ": GRADE_NAME String 50, RECORDS Int32, QTY Int32, SQTY Int32, NVALUE Money, "
+            lines.Add(Constants.UtilityDBA.Totals + ": GRADE_NAME String 50, RECORDS Int32, QTY Int32, UPDTS DateTime null, SQTY Int32, NVALUE Money, "
                 + "TBUY Money, TSELL Money, APROFIT Money");
             string sd = Path.Combine(dir, "stamp.sd"), db = Path.Combine(dir, "stamp.sdf");
             TestSchema.Write(sd, lines.ToArray());
@@ -343,6 +343,21 @@ namespace SyvoTo.Tests
             Assert.True(s.MatchLocation(Searcher.LocationMatch.Exact, "Box 1", g));
             Assert.True(s.MatchLocation(Searcher.LocationMatch.Partial, "Alb", Constants.TableSource.FDC));
             Assert.False(s.MatchLocation(Searcher.LocationMatch.Exact, "Alb", Constants.TableSource.FDC));
+
+            // plate numbers sorted in descending order
+            s = NewStamp();
+            foreach (string n in new[] { "1", "3", "2" })
+            {
+                s.AddValue(new Stamp.PlateNumberBlock { PlateNumber = n, Location = string.Empty }, true);
+                s.AddPNC(new Stamp.PlateNumberCoil { PlateNumber = n }, true);
+            }
+            s.Sort(Constants.TableSource.DataPNB, "PlateNumber", false, ref mg, false);
+            s.Sort(Constants.TableSource.DataPNC, "PlateNumber", false, ref mg, false);
+            Stamp.PlateNumberBlock b = new Stamp.PlateNumberBlock();
+            Stamp.PlateNumberCoil c = new Stamp.PlateNumberCoil();
+            s.GetPNB(ref b, 0);
+            s.GetPNC(ref c, 0);
+            Assert.Equal("3 3", b.PlateNumber + " " + c.PlateNumber);
         }
 
         // Job 7: restore plate-number coils from supplied rows.

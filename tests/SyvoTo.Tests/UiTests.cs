@@ -51,6 +51,14 @@ namespace SyvoTo.Tests
                 List<int> rows = new List<int>();
                 gs.GetSelectedRowsByCell(rows);
                 Assert.Equal(new List<int> { 1, 3 }, rows);
+                // an icon taller than the text: a second call keeps the rows and what they hold
+                gs.SetGridHeight(0, 40, form.Font);
+                grid.Rows[0].Cells[0].Value = "kept";
+                gs.SetGridHeight(0, 40, form.Font);
+                Assert.Equal("kept", grid.Rows[0].Cells[0].Value);
+                // entries beyond the alignment letters are not columns
+                gs.SetGridColumns(new List<string> { "Name\tA long sample name", "Qty\t9", "Extra\tx" }, "LR", 0, form.Font);
+                Assert.Equal(2, grid.ColumnCount);
                 gs.SetHeaderHeight(false, form.Font);
                 Assert.True(grid.ColumnHeadersHeight > 0);
             }
@@ -71,6 +79,7 @@ namespace SyvoTo.Tests
             dh.Sort(DirHelper.SortMethod.DecSize);
             Assert.Equal("c.txt", dh.GetName(1));
             Assert.Equal(2, dh.FindFirst(Constants.FindMethod.Files, "b*.txt"));
+            Assert.Equal(2, dh.FindFirst(Constants.FindMethod.Files, "b*"));
             Assert.Equal(-1, dh.FindNext());
 
             File.WriteAllText(Path.Combine(dir, "crc.txt"), "123456789");
