@@ -12,7 +12,7 @@ namespace SyvoTo
 		public enum BackupType { }
 		public enum BasDataType { String }
 		public enum CellAlign { Top, Middle, Bottom, Above }
-		// Tag ints in a country file, 0 ends the stream; ImportExport.3 writes 1 for Control.
+		// Tag ints in a country file, 0 ends the stream; ImportExport.BuildUPC writes 1 for Control.
 		public enum CountryDataType { Control = 1, KeyWord, SDMaster, Grades, PNB, PNC, SPI }
 		public enum DateFilter { None, Created, Accessed }
 		public enum DateFormat { Unknown, DefaultShort,
@@ -21,7 +21,7 @@ namespace SyvoTo
 			YMD_Long, YMD_Abbr, YMD_ABBR, YMD_Z2010, YMD_2010, YMD_Z10, YMD_10,
 			YDM_Long, YDM_Abbr, YDM_ABBR, YDM_Z2010, YDM_2010, YDM_Z10, YDM_10 }
 		public enum DupType { All, IgnoreDups, OnlyDups }
-		// Common.4 tests ranges (>=, <=) over this order; the AppSettings defaults sit inside
+		// Common.FieldOrdinals tests ranges (>=, <=) over this order; the AppSettings defaults sit inside
 		// their ranges (EzInventory search, RPT_FenmenixInfo report, QStats1Report QStats).
 		public enum EzCommand { eCmdGetFTSInfo, eCmdDoPackageSearch,
 			eCmdFindFieldAutoComp, EzInventory, eCmdDoFindQuery, eCmdFindOptions, eCmdFindQueryTypes,
@@ -48,7 +48,7 @@ namespace SyvoTo
 		public enum MasterDataType { Master = 1, Grade, Comments, FDC, PNC, PSL, PWL, BlackList,
 			Categories, PWLPSL, MasterFields = Master, GTFields = Grade, Country = Comments, FDCMakers = FDC }
 		public enum MeasureUnit { MM, CM, Inch, Point }
-		// In the order Common.5 maps the columns, table by table.
+		// In the order Common.MFIndex maps the columns, table by table.
 		public enum MFI {
 			UDMaster_Fenmenix, UDMaster_Minkus, UDMaster_Country, UDMaster_AltCat1, UDMaster_AltCat2, UDMaster_AltCat3,
 			UDMaster_AltCat4, UDMaster_UserCat1, UDMaster_UserCat2, UDMaster_UserCat3, UDMaster_UserCat4,
@@ -145,10 +145,10 @@ namespace SyvoTo
 		// Bit flags, combined in Stamp.FACount's scopeList.
 		public enum ScopeList { IncludeBooks = 1, IncludeGradeData = 2, IncludePNHs = 4, IncludePNCs = 8,
 			IncludePWLs = 16, IncludePSLs = 32 }
-		// The category names are also table names and index prefixes (Stamp.13).
+		// The category names are also table names and index prefixes (Stamp.WritePWLPSL).
 		public enum StepMethod { Fenmenix, Minkus, Inventoried, Supplied, AltCat1, AltCat2, AltCat3, AltCat4,
 			UserCat1, UserCat2, UserCat3, UserCat4 }
-		// Names are also table names (Searcher.19, Searcher.20); each value must fit in a byte.
+		// Names are also table names (Searcher.PowerMarkRecords, Searcher.PowerScan); each value must fit in a byte.
 		public enum TableSource { GTMaster, UDMaster, SDMaster, KeyWord, SpecialInfo, GradeData, Comments, FDC,
 			UDPNB, UDPNC, PSL, PWL, UDCustom, Master, _Master, Catalog,
 			DataFDC, DataGrades, DataPNB, DataPNC, DataPSL, DataPWL }
@@ -172,7 +172,7 @@ namespace SyvoTo
 		/// MatchLocation overload accepts without looking.</summary>
 		public static class LT { public const Searcher.LocationMatch All = Searcher.LocationMatch.DoNotMatch; }
 
-		#region column ordinals (as the literal ordinals of Stamp.15, 16, 17 and 19)
+		#region column ordinals (as the literal ordinals of Stamp.FAWriteUser, FAWriteDetails, FARead and FAWriteAll)
 		public static class StampData {
 			public const int MinkusNumber = 0, SeqNumber = 1, Fenmenix = 2, FenmenixMixed = 3,
 				Category1 = 4, Category2 = 5, Category3 = 6, Category4 = 7, Year = 8, DOI = 9, DenomColor = 10,
@@ -236,14 +236,14 @@ namespace SyvoTo
 			public const string ExceptionError = " Exception: ", TotalsUpdate = "The grade totals could not be updated.",
 				UnknownErrorInWritePN = "Unknown error while writing the stamp.";
 		}
-		// The total rows that Stamp.12 names PNC, PNB, FDC, LP and SPL.
+		// The total rows that Stamp.Totals names PNC, PNB, FDC, LP and SPL.
 		public static class FenmenixGrades {
 			public const string Total = "PNC", Total2 = "PNB", Total3 = "FDC", Total5 = "LP", Total6 = "SPL";
 		}
-		// Minkus is the 5-character prefix of new user numbers (Stamp.11 keeps 10 digits after it);
+		// Minkus is the 5-character prefix of new user numbers (Stamp.WriteStamp keeps 10 digits after it);
 		// FenmenixMinkus marks such numbers as user-created.
 		public static class GeneralInfo { public const string Minkus = "USER-", FenmenixMinkus = Minkus; }
-		// The grade totals table and its columns as Stamp.12's UpdateTotals spells them.
+		// The grade totals table and its columns as UpdateTotals spells them.
 		public static class GradeTotal {
 			public const string GradeName = "GRADE_NAME", Records = "RECORDS", ItemQty = "QTY", StampQty = "SQTY",
 				NetValue = "NVALUE", TotalBuy = "TBUY", TotalSell = "TSELL", ANP = "APROFIT";
@@ -257,7 +257,7 @@ namespace SyvoTo
 		public static class SQLUtility { public const string DbmSMQuery = "UDMaster"; }
 		public static class UtilityDBA { public const string Totals = "grdtotal"; }
 
-		/// <summary>GTR column names and the GradeTotal value each takes (Stamp.13).</summary>
+		/// <summary>GTR column names and the GradeTotal value each takes (Stamp.WritePWLPSL).</summary>
 		public static readonly Dictionary<string, int> SqlGtNames = new Dictionary<string, int> {
 			{ GradeTotal.Records, 0 }, { GradeTotal.ItemQty, 1 }, { GradeTotal.StampQty, 2 }, { GradeTotal.NetValue, 3 },
 			{ GradeTotal.TotalBuy, 4 }, { GradeTotal.TotalSell, 5 }, { GradeTotal.ANP, 6 } };

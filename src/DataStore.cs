@@ -28,7 +28,7 @@ namespace SyvoTo
 
         private const int Magic = 0x53445953;   // "SYDS"
         private const int HeaderSize = 25;
-        /// <summary>Version written by Create. 100 is the older stamp layout (Stamp.5, Stamp.6).</summary>
+        /// <summary>Version written by Create. 100 is the older stamp layout (FromStore, PWLFromStore, PSLFromStore).</summary>
         private const int CurrentVersion = 101;
 
         private StorageType type;

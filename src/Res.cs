@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace SyvoTo
 {
     /// <summary>
-    /// Message texts by key for the profile loaders of Searcher.3. A key without a text gives an
+    /// Message texts by key for the profile loaders of Searcher.LoadProfiles. A key without a text gives an
     /// empty string; so do the default report profile names (SPRCH_DEFAULT_*), which therefore
     /// agree with the blank names ResetPowerProfile takes from the string table.
     /// </summary>

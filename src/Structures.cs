@@ -1075,7 +1075,7 @@ namespace SyvoTo
             }
         }
 
-        /// <summary>The grade-total table and its columns, as Stamp.11 names them in Constants.</summary>
+        /// <summary>The grade-total table and its columns, as Stamp.WriteStamp names them in Constants.</summary>
         public const string GRADE_NAME = Constants.GradeTotal.GradeName, RECORDS = Constants.GradeTotal.Records,
             ITEMQTY = Constants.GradeTotal.ItemQty, STAMPQTY = Constants.GradeTotal.StampQty, NET = Constants.GradeTotal.NetValue,
             TOTBUY = Constants.GradeTotal.TotalBuy, TOTSELL = Constants.GradeTotal.TotalSell, ANP = Constants.GradeTotal.ANP;

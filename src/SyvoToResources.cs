@@ -1,7 +1,7 @@
 namespace SyvoTo
 {
     /// <summary>
-    /// Message texts of the country and master backups (ImportExport.7).
+    /// Message texts of the country and master backups (ImportExport.Backup).
     /// </summary>
     internal static class SyvoToResources
     {

@@ -135,7 +135,7 @@ namespace SyvoTo
         {
             Supplied,
             User,
-            Combined = Supplied // Stamp.2's name for the same routing as Stamp.cs: supplied record when loaded
+            Combined = Supplied // Stamp.Properties's name for the same routing as Stamp.cs: supplied record when loaded
         }
 
         public enum DTACommands

@@ -9,7 +9,7 @@ namespace SyvoTo
 {
     public partial class Stamp
     {
-        // Lines to the #endif repeat members that Stamp.cs and Stamp.2.cs hold more fully; those copies are built.
+        // Lines to the #endif repeat members that Stamp.cs and Stamp.Properties.cs hold more fully; those copies are built.
 #if REPEATED_MEMBERS
         const int SlotCount = 23; //Number of field indexes that must be present in the open database
 
