@@ -54,57 +54,57 @@ namespace SyvoTo {
 			nVert = Constants.GetValueInCMS(0.2333);
 			nWide = Constants.GetValueInCMS(1.2125);
 			nHigh = Constants.GetValueInCMS(1.1250);
-			selectionColor = Color.FromArgb(0xC0,0xC0,0xC0);
-			captionColor = Color.FromArgb(0xFF,0xFF,0xFF);
-			menuColor = Color.FromArgb(0xC0,0xE0,0xFF);
-			statusColor = Color.FromArgb(0x00,0x00,0x00);
-			rowColor = Color.FromArgb(0x00,0x00,0x80);
-			alternateRowColor = Color.FromArgb(255,255,255);
-			toolbarColor = Color.FromArgb(255,213,213);
-			tabColor = Color.FromArgb(155,0,0);
-			textColor = Color.FromKnownColor(KnownColor.ControlDark);
-			borderColor = Color.FromKnownColor(KnownColor.ControlText);
-			backColor = Color.FromKnownColor(KnownColor.ControlText);
-			highlightColor = Color.FromKnownColor(KnownColor.ButtonFace);
-			thumbBorderColor = Color.FromArgb(0x80,0x00,0x00);
-			thumbBackColor = Color.FromArgb(255,255,255);
-			thumbnailSize = 50;
-			thumbHighlightColor = Color.FromArgb(255,255,0);
-			thumbTextColor = Color.FromArgb(0,0,0);
+			cellEvenBackValue = Color.FromArgb(0xC0,0xC0,0xC0);
+			cellOddBackValue = Color.FromArgb(0xFF,0xFF,0xFF);
+			cellHiBackValue = Color.FromArgb(0xC0,0xE0,0xFF);
+			cellHiTextValue = Color.FromArgb(0x00,0x00,0x00);
+			cellCursorBackValue = Color.FromArgb(0x00,0x00,0x80);
+			cellCursorTextValue = Color.FromArgb(255,255,255);
+			cellHiBackRoValue = Color.FromArgb(255,213,213);
+			cellHiTextRoValue = Color.FromArgb(155,0,0);
+			cellGridValue = Color.FromKnownColor(KnownColor.ControlDark);
+			cellEvenTextValue = Color.FromKnownColor(KnownColor.ControlText);
+			cellHeaderTextValue = Color.FromKnownColor(KnownColor.ControlText);
+			cellHeaderBackValue = Color.FromKnownColor(KnownColor.ButtonFace);
+			cellMarkedBackValue = Color.FromArgb(0x80,0x00,0x00);
+			cellMarkedTextValue = Color.FromArgb(255,255,255);
+			cellImageSizeValue = 50;
+			cellMatchBackValue = Color.FromArgb(255,255,0);
+			cellMatchTextValue = Color.FromArgb(0,0,0);
 			colorIETFace = Color.FromArgb(0xD9,0xE4,0xFF);
 			colorIETRequired = Color.FromArgb(0xFF,0xDD,0xFF);
 			colorRequireList = Color.FromArgb(0xff,0xff,0xce);
 			colorIETOptional = Color.FromArgb(0xDD,0xFF,0xDD);
 			colorIETAlert = Color.FromArgb(0xff,0xdf,0xbf); //255,223,191
 			colorIETError = Color.FromArgb(0xff,0xd1,0x7d); // 255,209,125
-			gridColor = Color.FromArgb(0xFF,0xFF,0xC0);
-			headerColor = Color.FromArgb(0x00,0x00,0x80);
-			printColor = Color.FromArgb(0x00,0x00,0x00);
+			hintBackValue = Color.FromArgb(0xFF,0xFF,0xC0);
+			hintTextValue = Color.FromArgb(0x00,0x00,0x80);
+			qvImageBackValue = Color.FromArgb(0x00,0x00,0x00);
 
 			#region strings that don't need to be set to ""
 			if(init) {
-				tvImageFolder = string.Empty;
-				tvImageCaption = string.Empty;
-				tvImageFormat = string.Empty;
-				tvImagePath = string.Empty;
+				userNameValue = string.Empty;
+				userKvValue = string.Empty;
+				userPhoneValue = string.Empty;
+				userEmailValue = string.Empty;
 				aGenPathValue = string.Empty;
-				subFolder = string.Empty;
-				columnWidth = 2;
-				outputFolder = string.Empty;
+				countryFolderValue = string.Empty;
+				curDecValue = 2;
+				curSymbolValue = string.Empty;
 
-				scaleFactor = 1.0M;
-				rowHeight = -1;
-				primaryImagePath = string.Empty;
+				curFactorValue = 1.0M;
+				tipCounterValue = -1;
+				dirHdImageValue = string.Empty;
 				ezREnabledValue = false;
-				stampText = string.Empty;
-				primaryImagePath = string.Empty;
+				dirAltImageValue = string.Empty;
+				dirHdImageValue = string.Empty;
 				cdImageFolder = string.Empty;
 				baseDirectory = string.Empty;
-				stampPrefix = string.Empty;
-				stampSuffix = string.Empty;
-				watermarkPosition = string.Empty;
-				watermarkFont = string.Empty;
-				watermarkText = string.Empty;
+				dirBackupValue = string.Empty;
+				dirCacheValue = string.Empty;
+				tempCacheValue = string.Empty;
+				dirDbValue = string.Empty;
+				dirCustomImageValue = string.Empty;
 			}
 
 			#endregion
@@ -115,70 +115,70 @@ namespace SyvoTo {
 			qstatsColorAttributes = Color.FromArgb(0, 0, 0);
 			qstatsColorGCGrade = Color.FromArgb(0, 0, 0);
 			qstatsColorPrices = Color.FromArgb(0, 0, 0);
-			captionBackColor = borderColor;
-			showGridLines = false;
-			confirmExit = true;
+			cellOddTextValue = cellEvenTextValue;
+			userDataCopyValue = false;
+			qeSortValue = true;
 			showCustomValue = false;
 			showPslValue = false;
 			showPwlValue = false;
 			disableTipsValue = false;
-			openLastFile = false;
-			autoRefresh = false;
-			showHelpHints = true;
-			cacheThumbnails = true;
+			memSortValue = false;
+			autoOpenValue = false;
+			autoAddValue = true;
+			autoSizeIcValue = true;
 			#endregion
 
-			tempFolder = "box";
-			logFolder = "syvoto";
+			datePatternValue = "box";
+			dateInputValue = "syvoto";
 
-			fontSize = 10;
+			commentLevelValue = 10;
 
-			compactMode = true;
-			shadowColor = Color.Black;
-			showHiddenItems = false;
-			showThumbnails = false;
-			thumbInterpolation = InterpolationMode.HighQualityBicubic;
-			extraFoldersEnabled = false;
+			autoBackupValue = true;
+			imageBackValue = Color.Black;
+			imageExpandValue = false;
+			imgAspectValue = false;
+			imageModeValue = InterpolationMode.HighQualityBicubic;
+			imageSubValue = false;
 
 			imageViewSet = Constants.ImageViewSet.Images14;
 			imageViewType = Constants.ImageViewType.Single;
-			printCopies = 1;
+			qvImageCountValue = 1;
 
-			pageNumberColor = Color.Black;
-			dateStampColor = Color.White;
+			tvBackValue = Color.Black;
+			tvBorderValue = Color.White;
 
-			dateStampOffset = 10;
-			pageSpacing = 6;
-			legendColumns = 10;
-			legendRows = 3;
+			tvColsValue = 10;
+			tvRowsValue = 6;
+			tvmColsValue = 10;
+			tvmRowsValue = 3;
 
-			footerFont = new Font("Tahoma",8.25F,FontStyle.Regular);
-			headerFont = new Font("Tahoma", 8.25f, FontStyle.Regular);
-			showDateStamp = true;
-			showPageNumbers = true;
-			bodyFont = new Font("Small Fonts", 8.0f, FontStyle.Regular);
-			italicNotes = true;
-			noteColor = Color.FromArgb(0x80, 0xff, 0x80);
-			lineColor = Color.FromArgb(0xe0, 0xe0, 0xe0);
-			gridLineColor = Color.FromArgb(0, 0xff, 0xff);
-			legendColor = Color.Black;
+			mfGridValue = new Font("Tahoma",8.25F,FontStyle.Regular);
+			mfTextValue = new Font("Tahoma", 8.25f, FontStyle.Regular);
+			mfGrid8Value = true;
+			mfText8Value = true;
+			tvFontValue = new Font("Small Fonts", 8.0f, FontStyle.Regular);
+			tvGridLinesValue = true;
+			tvLabelBCustValue = Color.FromArgb(0x80, 0xff, 0x80);
+			tvLabelBNormValue = Color.FromArgb(0xe0, 0xe0, 0xe0);
+			tvLabelBUserValue = Color.FromArgb(0, 0xff, 0xff);
+			tvLabelTextValue = Color.Black;
 
-			boldHeaders = false;
-			legendInterpolation = InterpolationMode.HighQualityBicubic;
+			tvExpandValue = false;
+			tvQualityValue = InterpolationMode.HighQualityBicubic;
 
-			showLegend = true;
-			pageNumberOffset = 5;
-			pageBorderColor = Color.FromArgb(Common.Ten255(pageNumberOffset),255,0,0);
+			tvLabelsValue = true;
+			tvAlphaValue = 5;
+			tvSelectorValue = Color.FromArgb(Common.Ten255(tvAlphaValue),255,0,0);
 
 			tvImageType = Constants.TVImageType.Image1;
-			fitToPage = false;
-			printBackground = false;
-			stampOnSave = true;
+			shortRvValue = false;
+			advFromToValue = false;
+			diffShowValue = true;
 
-			warnColor = Color.FromArgb(0x00, 0x31, 0x62);
-			logColor = Color.FromArgb(0xff,0xd5,0xbf);
+			diffForeValue = Color.FromArgb(0x00, 0x31, 0x62);
+			diffBackValue = Color.FromArgb(0xff,0xd5,0xbf);
 
-			checkUpdates = true;
+			mixedFenmenixValue = true;
 			netProfitSellValue = true;
 
 			stepMethod = Constants.StepMethod.Fenmenix;
@@ -186,64 +186,64 @@ namespace SyvoTo {
 			lookupMode = Stamp.LookupType.UserCat1;
 			thumbMode = Constants.ThumbMode.Fenmenix;
 
-			zoomPercent = 5;
+			slideDelayValue = 5;
 
 			printCollate = false;
 
-			alwaysOnTop = true;
-			keepAspectRatio = true;
-			printDuplex = false;
+			smartMouseValue = true;
+			stepDupsValue = true;
+			quickPlValue = false;
 
-			fontFamily = @".\Catalog.sdf";
+			clipSaveFormatValue = @".\Catalog.sdf";
 
 			compactLevelValue = 1;
 
-			reportFooter = string.Empty;
-			reportTitle = string.Empty;
-			importFolder = string.Empty;
-			exportFolder = string.Empty;
-			reportFilter = string.Empty;
-			reportSubtitle = string.Empty;
-			reportHeader = string.Empty;
-			printerNameText = string.Empty;
+			srsBinPathValue = string.Empty;
+			srsCtrlPathValue = string.Empty;
+			eziPathValue = string.Empty;
+			linkPathValue = string.Empty;
+			altImgPncValue = string.Empty;
+			altImgPnbValue = string.Empty;
+			altImgFdcValue = string.Empty;
+			urlDirValue = string.Empty;
 
 			listSortMode = Constants.ListSortMode.Alpha;
 
-			searchLimit = maxHistoryEntries;
+			maxListSizeValue = maxHistoryEntries;
 
 			colorSelected = Color.FromArgb(0, 128, 0);
 			colorSelectedText = Color.FromArgb(255,255,255);
-			useHighDpi = false;
-			marginScale = 1000.0M;
+			highValueUseValue = false;
+			highValueMinValue = 1000.0M;
 			cellHeightAdjValue = 0;
-			allowDuplicates = false;
+			autoHideValue = false;
 			navRepProfileValue = string.Empty;
 			tabRefreshValue = true;
-			thumbnailSize = 50;
-			accentColor = Color.FromArgb(0, 0, 0);
-			imageInterpolation = InterpolationMode.HighQualityBicubic;
-			showGrid = true;
-			useDarkTheme = true;
-			highlightRows = true;
+			cellImageSizeValue = 50;
+			cellImageBackValue = Color.FromArgb(0, 0, 0);
+			cellImageQualityValue = InterpolationMode.HighQualityBicubic;
+			cacheClearValue = true;
+			showTipsValue = true;
+			cacheEnableValue = true;
 			srsMainOnlyValue = false;
 			ezBrowseSmoValue = false;
 			ezBrowseImoValue = false;
 			blockLinksValue = true;
 			srsPowerValue = false;
 			zeroSuppression = Constants.ZeroSupress.ReportLevel;
-			frameColor = Color.FromArgb(0, 0, 0);
-			shadeColor = Color.FromArgb(192,255,192);
-			enableLogging = true;
-			printPreview = false;
+			invRecordTextValue = Color.FromArgb(0, 0, 0);
+			invRecordBackValue = Color.FromArgb(192,255,192);
+			delInvSuppValue = true;
+			countryLabelsValue = false;
 			keepUpdatesValue = true;
 			confirmDelete = false;
 			fpbDupCopyValue = false;
 			fullFdcDoiValue = false;
 			disableCd = false;
-			skipEmptyPages = false;
-			showToolbar = false;
-			showStatusBar = false;
-			printAsGray = true;
+			noWarnValue = false;
+			altCatReportValue = false;
+			dupSeqReportValue = false;
+			searchReportValue = true;
 			printerNameValue = string.Empty;
 			orientationValue = ReportLib.PageOrientation.System;
 			globalPrinterValue = false;

@@ -393,7 +393,7 @@ namespace SyvoTo
         public void ShowError(string caption, string errorMessage)
         {
             // use the EzMessage form to show an error message
-            EzMessage msg = new EzMessage(alwaysOnTop, caption, errorMessage, true);
+            EzMessage msg = new EzMessage(smartMouseValue, caption, errorMessage, true);
             DialogResult result = msg.ShowDialog();
             // dispose the dialog to free-up resources
             msg.Close(); msg.Dispose(); msg = null;
@@ -405,7 +405,7 @@ namespace SyvoTo
         public void ShowInfo(string caption, string infoMessage)
         {
             // use the EzMessage form to show an information message
-            EzMessage msg = new EzMessage(alwaysOnTop, caption, infoMessage);
+            EzMessage msg = new EzMessage(smartMouseValue, caption, infoMessage);
             DialogResult result = msg.ShowDialog();
             // dispose the dialog to free-up resources
             msg.Close(); msg.Dispose(); msg = null;
@@ -420,7 +420,7 @@ namespace SyvoTo
         public void ShowInfo(string caption, string infoMessage, Form owner)
         {
             // use the EzMessage form to show an information message
-            EzMessage msg = new EzMessage(alwaysOnTop, caption, infoMessage);
+            EzMessage msg = new EzMessage(smartMouseValue, caption, infoMessage);
             msg.Owner = owner;
             msg.ShowDialog();
             // dispose the dialog to free-up resources
@@ -434,7 +434,7 @@ namespace SyvoTo
         public bool ShowConfirm(string caption, string confirmMessage, bool defYes)
         {
             // user the EzMessage form to ask for user confirmation
-            EzMessage msg = new EzMessage(alwaysOnTop, caption, confirmMessage,
+            EzMessage msg = new EzMessage(smartMouseValue, caption, confirmMessage,
                 EzMessage.ButtonType.YesNo, EzMessage.MessageType.Confirmation, defYes);
             // The dialog returns OK for the affirmative button, so Yes counts as true and No or
             // closing the dialog counts as false.
@@ -451,7 +451,7 @@ namespace SyvoTo
         public bool ShowOkCancel(string caption, string confirmMessage, bool defYes)
         {
             // user the EzMessage form to ask for user confirmation
-            EzMessage msg = new EzMessage(alwaysOnTop, caption, confirmMessage,
+            EzMessage msg = new EzMessage(smartMouseValue, caption, confirmMessage,
                 EzMessage.ButtonType.OkCancel, EzMessage.MessageType.Confirmation, defYes);
             bool bResult = msg.ShowDialog() == DialogResult.OK;
             // dispose the confirmation dialog
@@ -461,7 +461,7 @@ namespace SyvoTo
 
         /// <summary>
         /// Appends at most one subfolder for loc. The Extra locations add nothing while
-        /// extraFoldersEnabled is false, and any other location leaves path unchanged.
+        /// imageSubValue is false, and any other location leaves path unchanged.
         /// </summary>
         public void AdjustSubFolder(StringBuilder path, ImageLoc loc)
         {
@@ -490,17 +490,17 @@ namespace SyvoTo
                 path.Append(Path.DirectorySeparatorChar);
                 path.Append(Embedded.StringTable.GetString(11634));
             }
-            if (loc == ImageLoc.Extra2 && extraFoldersEnabled)
+            if (loc == ImageLoc.Extra2 && imageSubValue)
             {
                 path.Append(Path.DirectorySeparatorChar);
                 path.Append(Embedded.StringTable.GetString(32447));
             }
-            if (loc == ImageLoc.Extra3 && extraFoldersEnabled)
+            if (loc == ImageLoc.Extra3 && imageSubValue)
             {
                 path.Append(Path.DirectorySeparatorChar);
                 path.Append(Embedded.StringTable.GetString(25623));
             }
-            if (loc == ImageLoc.Extra4 && extraFoldersEnabled)
+            if (loc == ImageLoc.Extra4 && imageSubValue)
             {
                 path.Append(Path.DirectorySeparatorChar);
                 path.Append(Embedded.StringTable.GetString(32450));
@@ -520,15 +520,15 @@ namespace SyvoTo
             }
             else if (loc == ImageLoc.Extra2)
             {
-                if (extraFoldersEnabled) return Path.Combine(path, Embedded.StringTable.GetString(32447)) + Path.DirectorySeparatorChar + file;
+                if (imageSubValue) return Path.Combine(path, Embedded.StringTable.GetString(32447)) + Path.DirectorySeparatorChar + file;
             }
             else if (loc == ImageLoc.Extra3)
             {
-                if (extraFoldersEnabled) return Path.Combine(path, Embedded.StringTable.GetString(25623)) + Path.DirectorySeparatorChar + file;
+                if (imageSubValue) return Path.Combine(path, Embedded.StringTable.GetString(25623)) + Path.DirectorySeparatorChar + file;
             }
             else if (loc == ImageLoc.Extra4)
             {
-                if (extraFoldersEnabled) return Path.Combine(path, Embedded.StringTable.GetString(32450)) + Path.DirectorySeparatorChar + file;
+                if (imageSubValue) return Path.Combine(path, Embedded.StringTable.GetString(32450)) + Path.DirectorySeparatorChar + file;
             }
             else if (loc == ImageLoc.FDC)
             {
@@ -544,7 +544,7 @@ namespace SyvoTo
         /// </summary>
         public string SuppliedImagePath()
         {
-            if (primaryImagePath.Length > 0) return primaryImagePath;
+            if (dirHdImageValue.Length > 0) return dirHdImageValue;
             if (cdImageFolder.Length > 0) return cdImageFolder;
             return string.Empty;
         }
@@ -615,16 +615,16 @@ namespace SyvoTo
             }
 
             // Search order is primary image path, CD folder, application image folder, then the
-            // alternate folder. The first hit wins, and each root gets subFolder and the loc
+            // alternate folder. The first hit wins, and each root gets countryFolderValue and the loc
             // subfolder before the file name.
-            if (primaryImagePath.Length > 0)
+            if (dirHdImageValue.Length > 0)
             {
                 sb.Length = 0;
-                sb.Append(primaryImagePath);
-                if (subFolder.Length > 0)
+                sb.Append(dirHdImageValue);
+                if (countryFolderValue.Length > 0)
                 {
                     sb.Append(Path.DirectorySeparatorChar);
-                    sb.Append(subFolder);
+                    sb.Append(countryFolderValue);
                 }
                 AdjustSubFolder(sb, loc);
                 sb.Append(Path.DirectorySeparatorChar);
@@ -647,10 +647,10 @@ namespace SyvoTo
             {
                 sb.Length = 0;
                 sb.Append(Path.Combine(cdImageFolder, Embedded.StringTable.GetString(4142)));
-                if (subFolder.Length > 0)
+                if (countryFolderValue.Length > 0)
                 {
                     sb.Append(Path.DirectorySeparatorChar);
-                    sb.Append(subFolder);
+                    sb.Append(countryFolderValue);
                 }
                 AdjustSubFolder(sb, loc);
                 sb.Append(Path.DirectorySeparatorChar);
@@ -671,10 +671,10 @@ namespace SyvoTo
             // The application's own image folder is always searched, since it needs no setting.
             sb.Length = 0;
             sb.Append(Path.Combine(baseDirectory, Embedded.StringTable.GetString(32529)));
-            if (subFolder.Length > 0)
+            if (countryFolderValue.Length > 0)
             {
                 sb.Append(Path.DirectorySeparatorChar);
-                sb.Append(subFolder);
+                sb.Append(countryFolderValue);
             }
             AdjustSubFolder(sb, loc);
             sb.Append(Path.DirectorySeparatorChar);
@@ -695,10 +695,10 @@ namespace SyvoTo
             {
                 sb.Length = 0;
                 sb.Append(DirAltImage);
-                if (subFolder.Length > 0)
+                if (countryFolderValue.Length > 0)
                 {
                     sb.Append(Path.DirectorySeparatorChar);
-                    sb.Append(subFolder);
+                    sb.Append(countryFolderValue);
                 }
                 AdjustSubFolder(sb, loc);
                 sb.Append(Path.DirectorySeparatorChar);

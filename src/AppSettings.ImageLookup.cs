@@ -86,8 +86,8 @@ namespace SyvoTo {
       // The search order is the install image folder, then the alternate folder, then the primary
       // path, then the CD folder. The first existing file wins.
       s = s.Append(Path.Combine(baseDirectory, Embedded.StringTable.GetString(32529)));
-      if (subFolder.Length > 0) {
-        s = s.Append(Path.DirectorySeparatorChar).Append(subFolder);
+      if (countryFolderValue.Length > 0) {
+        s = s.Append(Path.DirectorySeparatorChar).Append(countryFolderValue);
       }
       // AdjustSubFolder may append to the builder for the given location, so it runs after the
       // subfolder and before the file name.
@@ -111,8 +111,8 @@ namespace SyvoTo {
         // Setting Length to zero reuses the builder for the next candidate folder.
         s.Length = 0;
         s.Append(DirAltImage);
-        if (subFolder.Length > 0) {
-          s = s.Append(Path.DirectorySeparatorChar).Append(subFolder);
+        if (countryFolderValue.Length > 0) {
+          s = s.Append(Path.DirectorySeparatorChar).Append(countryFolderValue);
         }
         AdjustSubFolder(s, loc);
         s.Append(Path.DirectorySeparatorChar).Append(fileName);
@@ -130,11 +130,11 @@ namespace SyvoTo {
         }
       }
       // Try the primary image path
-      if (primaryImagePath.Length > 0) {
+      if (dirHdImageValue.Length > 0) {
         s.Length = 0;
-        s.Append(primaryImagePath);
-        if (subFolder.Length > 0) {
-          s = s.Append(Path.DirectorySeparatorChar).Append(subFolder);
+        s.Append(dirHdImageValue);
+        if (countryFolderValue.Length > 0) {
+          s = s.Append(Path.DirectorySeparatorChar).Append(countryFolderValue);
         }
         AdjustSubFolder(s, loc);
         s.Append(Path.DirectorySeparatorChar).Append(fileName);
@@ -159,8 +159,8 @@ namespace SyvoTo {
           if (!disableCd) {
             s.Length = 0;
             s.Append(Path.Combine(cdImageFolder, Embedded.StringTable.GetString(4142)));
-            if (subFolder.Length > 0) {
-              s = s.Append(Path.DirectorySeparatorChar).Append(subFolder);
+            if (countryFolderValue.Length > 0) {
+              s = s.Append(Path.DirectorySeparatorChar).Append(countryFolderValue);
             }
             AdjustSubFolder(s, loc);
             s.Append(Path.DirectorySeparatorChar).Append(fileName);
@@ -201,8 +201,8 @@ namespace SyvoTo {
         ext = String.Empty;
       }
       s.Append(Path.Combine(baseDirectory, Embedded.StringTable.GetString(32529)));
-      if (subFolder.Length > 0) {
-        s = s.Append(Path.DirectorySeparatorChar).Append(subFolder);
+      if (countryFolderValue.Length > 0) {
+        s = s.Append(Path.DirectorySeparatorChar).Append(countryFolderValue);
       }
       AdjustSubFolder(s, loc);
       s.Append(Path.DirectorySeparatorChar).Append(fileName);
@@ -223,8 +223,8 @@ namespace SyvoTo {
       if (DirAltImage.Length > 0) {
         s.Length = 0;
         s.Append(DirAltImage);
-        if (subFolder.Length > 0) {
-          s = s.Append(Path.DirectorySeparatorChar).Append(subFolder);
+        if (countryFolderValue.Length > 0) {
+          s = s.Append(Path.DirectorySeparatorChar).Append(countryFolderValue);
         }
         AdjustSubFolder(s, loc);
         s.Append(Path.DirectorySeparatorChar).Append(fileName);
@@ -252,7 +252,7 @@ namespace SyvoTo {
       String ext = Path.GetExtension(fileName).ToUpper();
       s.Append(Path.Combine(baseDirectory, Embedded.StringTable.GetString(32529)));
       s.Append(Path.DirectorySeparatorChar);
-      s.Append(subFolder);
+      s.Append(countryFolderValue);
       s.Append(Path.DirectorySeparatorChar);
       s.Append(Embedded.StringTable.GetString(32440));
       s.Append(Path.DirectorySeparatorChar);
@@ -273,11 +273,11 @@ namespace SyvoTo {
         }
       }
       // Try the primary image path
-      if (primaryImagePath.Length > 0) {
+      if (dirHdImageValue.Length > 0) {
         s.Length = 0;
-        s.Append(primaryImagePath);
+        s.Append(dirHdImageValue);
         s.Append(Path.DirectorySeparatorChar);
-        s.Append(subFolder);
+        s.Append(countryFolderValue);
         s.Append(Path.DirectorySeparatorChar);
         s.Append(Embedded.StringTable.GetString(32440));
         s.Append(Path.DirectorySeparatorChar);
@@ -300,7 +300,7 @@ namespace SyvoTo {
         s.Length = 0;
         s.Append(Path.Combine(cdImageFolder, Embedded.StringTable.GetString(4142)));
         s.Append(Path.DirectorySeparatorChar);
-        s.Append(subFolder);
+        s.Append(countryFolderValue);
         s.Append(Path.DirectorySeparatorChar);
         s.Append(Embedded.StringTable.GetString(32440));
         s.Append(Path.DirectorySeparatorChar);

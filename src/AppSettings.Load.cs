@@ -67,101 +67,101 @@ namespace SyvoTo
                         // skipping the read would leave the value in the stream where the next tag
                         // is expected.
                         case "AttrEDITFormatVR": reader.ReadBool(); break;
-                        case "AttrEDITFormatMS": compactMode = reader.ReadBool(); break;
-                        case "AttrEDITNegative": showGridLines = reader.ReadBool(); break;
-                        case "AttrEDITFontColor": selectionColor = reader.ReadColor(); break;
-                        case "AttrEDITBackColor": borderColor = reader.ReadColor(); break;
-                        case "AttrEDITMintColor": textColor = reader.ReadColor(); break;
-                        case "AttrEDITCancColor": highlightColor = reader.ReadColor(); break;
-                        case "AttrEDITThinColor": backColor = reader.ReadColor(); break;
-                        case "AttrEDITMintCColor": menuColor = reader.ReadColor(); break;
-                        case "AttrEDITCataCColor": toolbarColor = reader.ReadColor(); break;
-                        case "AttrEDITThinCColor": statusColor = reader.ReadColor(); break;
-                        case "AttrEDIT_Fenmenix": tabColor = reader.ReadColor(); break;
-                        case "AttrEDIT_Minkus": thumbBorderColor = reader.ReadColor(); break;
-                        case "AttrEDIT_Fraser": thumbBackColor = reader.ReadColor(); break;
-                        case "AttrEDIT_Showik": captionColor = reader.ReadColor(); break;
-                        case "AttrEDIT_Sanabria": captionBackColor = reader.ReadColor(); break;
-                        case "AttrEDIT_AltCat1_Name": fontFamily = reader.ReadPString(); break;
-                        case "AttrEDIT_AltCat2_Name": reportFooter = reader.ReadPString(); break;
-                        case "AttrEDIT_AltCat3_Name": reportFilter = reader.ReadPString(); break;
-                        case "AttrEDIT_AltCat4_Name": printerNameText = reader.ReadPString(); break;
-                        case "AttrEDIT_UserCat1_Name": reportSubtitle = reader.ReadPString(); break;
-                        case "AttrEDIT_UserCat2_Name": reportHeader = reader.ReadPString(); break;
-                        case "AttrEDIT_UserCat3_Name": reportTitle = reader.ReadPString(); break;
-                        case "AttrEDIT_UserCat4_Name": importFolder = reader.ReadPString(); break;
+                        case "AttrEDITFormatMS": autoBackupValue = reader.ReadBool(); break;
+                        case "AttrEDITNegative": userDataCopyValue = reader.ReadBool(); break;
+                        case "AttrEDITFontColor": cellEvenBackValue = reader.ReadColor(); break;
+                        case "AttrEDITBackColor": cellEvenTextValue = reader.ReadColor(); break;
+                        case "AttrEDITMintColor": cellGridValue = reader.ReadColor(); break;
+                        case "AttrEDITCancColor": cellHeaderBackValue = reader.ReadColor(); break;
+                        case "AttrEDITThinColor": cellHeaderTextValue = reader.ReadColor(); break;
+                        case "AttrEDITMintCColor": cellHiBackValue = reader.ReadColor(); break;
+                        case "AttrEDITCataCColor": cellHiBackRoValue = reader.ReadColor(); break;
+                        case "AttrEDITThinCColor": cellHiTextValue = reader.ReadColor(); break;
+                        case "AttrEDIT_Fenmenix": cellHiTextRoValue = reader.ReadColor(); break;
+                        case "AttrEDIT_Minkus": cellMarkedBackValue = reader.ReadColor(); break;
+                        case "AttrEDIT_Fraser": cellMarkedTextValue = reader.ReadColor(); break;
+                        case "AttrEDIT_Showik": cellOddBackValue = reader.ReadColor(); break;
+                        case "AttrEDIT_Sanabria": cellOddTextValue = reader.ReadColor(); break;
+                        case "AttrEDIT_AltCat1_Name": clipSaveFormatValue = reader.ReadPString(); break;
+                        case "AttrEDIT_AltCat2_Name": srsBinPathValue = reader.ReadPString(); break;
+                        case "AttrEDIT_AltCat3_Name": altImgPncValue = reader.ReadPString(); break;
+                        case "AttrEDIT_AltCat4_Name": urlDirValue = reader.ReadPString(); break;
+                        case "AttrEDIT_UserCat1_Name": altImgPnbValue = reader.ReadPString(); break;
+                        case "AttrEDIT_UserCat2_Name": altImgFdcValue = reader.ReadPString(); break;
+                        case "AttrEDIT_UserCat3_Name": srsCtrlPathValue = reader.ReadPString(); break;
+                        case "AttrEDIT_UserCat4_Name": eziPathValue = reader.ReadPString(); break;
                         // Some tags are compared with strings fetched from Embedded.StringTable at
                         // run time. Since they are not constants they cannot be plain case labels
                         // and need a when guard. Guarded cases are tried in source order, after
                         // any constant label that matches.
-                        case string _ when tagID == Embedded.StringTable.GetString(34169): exportFolder = reader.ReadPString(); break;
-                        case "AttrEDITFlush": fontSize = reader.ReadInteger(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(34169): linkPathValue = reader.ReadPString(); break;
+                        case "AttrEDITFlush": commentLevelValue = reader.ReadInteger(); break;
                         case "AttrEDITMulti": reader.ReadInteger(); break;
-                        case "AttrEDITRemoved": rowHeight = reader.ReadInteger(); break;
+                        case "AttrEDITRemoved": tipCounterValue = reader.ReadInteger(); break;
                         case "AttrEDITZDecimals": reader.ReadDecimal(); break;
                         // The value is read into a discard only to move the stream past it.
                         case "AttrEDITZeroSupress": _ = reader.ReadPString(); break;
-                        case "AttrEDITPriceExportPath": logFolder = reader.ReadPString(); break;
-                        case "AttrEDITPriceExportHead": tempFolder = reader.ReadPString(); break;
-                        case "AttrEDIT_Interceptor_Color": logColor = reader.ReadColor(); break;
-                        case "AttrEDIT_Mercury_Color": warnColor = reader.ReadColor(); break;
-                        case "AttrEDIT_DrawToThumb": stampOnSave = reader.ReadBool(); break;
-                        case "AttrEDIT_PriceSource": stampText = reader.ReadPString(); break;
+                        case "AttrEDITPriceExportPath": dateInputValue = reader.ReadPString(); break;
+                        case "AttrEDITPriceExportHead": datePatternValue = reader.ReadPString(); break;
+                        case "AttrEDIT_Interceptor_Color": diffBackValue = reader.ReadColor(); break;
+                        case "AttrEDIT_Mercury_Color": diffForeValue = reader.ReadColor(); break;
+                        case "AttrEDIT_DrawToThumb": diffShowValue = reader.ReadBool(); break;
+                        case "AttrEDIT_PriceSource": dirAltImageValue = reader.ReadPString(); break;
                         case "AttrEDIT_FDCArial_AcquirePath": cdImageFolder = reader.ReadPString(); break;
-                        case "AttrEDIT_FDCArial_FinalPath": watermarkText = reader.ReadPString(); break;
-                        case "AttrEDIT_FDCArial_ImagesFilters": primaryImagePath = reader.ReadPString(); break;
+                        case "AttrEDIT_FDCArial_FinalPath": dirCustomImageValue = reader.ReadPString(); break;
+                        case "AttrEDIT_FDCArial_ImagesFilters": dirHdImageValue = reader.ReadPString(); break;
                         case "AttrEDIT_FTWBox_Color": colorSelectedText = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(35594): checkUpdates = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(35594): mixedFenmenixValue = reader.ReadBool(); break;
                         case "AttrEDIT_SAppBox_Color": colorSelected = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(34487): marginScale = reader.ReadDecimal(); break;
-                        case "AttrIMGFullQuality": zoomPercent = reader.ReadInteger(); break;
-                        case "AttrIMGAllowNonRectangular": useHighDpi = reader.ReadBool(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(34537): shadowColor = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(34556): showHiddenItems = reader.ReadBool(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(34579): showThumbnails = reader.ReadBool(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(34598): cacheThumbnails = reader.ReadBool(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(35579): fitToPage = reader.ReadBool(); break;
-                        // Any text that matches none of the names below leaves thumbInterpolation
+                        case string _ when tagID == Embedded.StringTable.GetString(34487): highValueMinValue = reader.ReadDecimal(); break;
+                        case "AttrIMGFullQuality": slideDelayValue = reader.ReadInteger(); break;
+                        case "AttrIMGAllowNonRectangular": highValueUseValue = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(34537): imageBackValue = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(34556): imageExpandValue = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(34579): imgAspectValue = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(34598): autoSizeIcValue = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(35579): shortRvValue = reader.ReadBool(); break;
+                        // Any text that matches none of the names below leaves imageModeValue
                         // unchanged. A stored "Low" is mapped to NearestNeighbor rather than to
-                        // Low. The same pattern is used for the print and legend interpolation
+                        // Low. The same pattern is used for the CellImageQuality and TVQuality
                         // modes below.
                         case "AttrIMGInterpolationMode":
                             {
                                 String x1 = reader.ReadPString();
                                 if (x1.Equals(InterpolationMode.Bicubic.ToString()))
-                                    thumbInterpolation = InterpolationMode.Bicubic;
+                                    imageModeValue = InterpolationMode.Bicubic;
                                 if (x1.Equals(InterpolationMode.Bilinear.ToString()))
-                                    thumbInterpolation = InterpolationMode.Bilinear;
+                                    imageModeValue = InterpolationMode.Bilinear;
                                 if (x1.Equals(InterpolationMode.High.ToString()))
-                                    thumbInterpolation = InterpolationMode.High;
+                                    imageModeValue = InterpolationMode.High;
                                 if (x1.Equals(InterpolationMode.HighQualityBicubic.ToString()))
-                                    thumbInterpolation = InterpolationMode.HighQualityBicubic;
+                                    imageModeValue = InterpolationMode.HighQualityBicubic;
                                 if (x1.Equals(InterpolationMode.HighQualityBilinear.ToString()))
-                                    thumbInterpolation = InterpolationMode.HighQualityBilinear;
+                                    imageModeValue = InterpolationMode.HighQualityBilinear;
                                 if (x1.Equals(InterpolationMode.Low.ToString()))
-                                    thumbInterpolation = InterpolationMode.NearestNeighbor;
+                                    imageModeValue = InterpolationMode.NearestNeighbor;
                                 break;
                             }
-                        // Same mapping as the thumbnail entry above, applied to
-                        // imageInterpolation. An unmatched name leaves the current value in place.
+                        // Same mapping as the ImageMode entry above, applied to
+                        // cellImageQualityValue. An unmatched name leaves the current value in place.
                         case "AttrPRTInterpolationMode":
                             {
                                 String x1 = reader.ReadPString();
                                 if (x1.Equals(InterpolationMode.Bicubic.ToString()))
-                                    imageInterpolation = InterpolationMode.Bicubic;
+                                    cellImageQualityValue = InterpolationMode.Bicubic;
                                 if (x1.Equals(InterpolationMode.Bilinear.ToString()))
-                                    imageInterpolation = InterpolationMode.Bilinear;
+                                    cellImageQualityValue = InterpolationMode.Bilinear;
                                 if (x1.Equals(InterpolationMode.High.ToString()))
-                                    imageInterpolation = InterpolationMode.High;
+                                    cellImageQualityValue = InterpolationMode.High;
                                 if (x1.Equals(InterpolationMode.HighQualityBicubic.ToString()))
-                                    imageInterpolation = InterpolationMode.HighQualityBicubic;
+                                    cellImageQualityValue = InterpolationMode.HighQualityBicubic;
                                 if (x1.Equals(InterpolationMode.HighQualityBilinear.ToString()))
-                                    imageInterpolation = InterpolationMode.HighQualityBilinear;
+                                    cellImageQualityValue = InterpolationMode.HighQualityBilinear;
                                 if (x1.Equals(InterpolationMode.Low.ToString()))
-                                    imageInterpolation = InterpolationMode.NearestNeighbor;
+                                    cellImageQualityValue = InterpolationMode.NearestNeighbor;
                                 break;
                             }
-                        case "AttrPRTThumb": extraFoldersEnabled = reader.ReadBool(); break;
+                        case "AttrPRTThumb": imageSubValue = reader.ReadBool(); break;
                         case "AttrPRTTVButtons": aGenPathValue = reader.ReadEString(); break;
                         case "AttrPRTFront": showCustomValue = reader.ReadBool(); break;
                         case "AttrPRTBack": disableTipsValue = reader.ReadBool(); break;
@@ -171,15 +171,15 @@ namespace SyvoTo
                         case string _ when tagID == Embedded.StringTable.GetString(35971): netProfitSellValue = reader.ReadBool(); break;
                         case "AttrPRTScanDec": compactLevelValue = reader.ReadShort(); break;
                         case "AttrPRTSalesDec": cellHeightAdjValue = reader.ReadInteger(); break;
-                        case "AttrPRTAll": allowDuplicates = reader.ReadBool(); break;
-                        case "TVBackColor": accentColor = reader.ReadColor(); break;
-                        case "TVFlush": thumbnailSize = reader.ReadInteger(); break;
-                        case "TVLockDefault": highlightRows = reader.ReadBool(); break;
+                        case "AttrPRTAll": autoHideValue = reader.ReadBool(); break;
+                        case "TVBackColor": cellImageBackValue = reader.ReadColor(); break;
+                        case "TVFlush": cellImageSizeValue = reader.ReadInteger(); break;
+                        case "TVLockDefault": cacheEnableValue = reader.ReadBool(); break;
                         // The stored byte is cast straight to the enum. A byte with no matching
                         // member is still accepted and stored as an unnamed value.
                         case "TVZeroSupress": zeroSuppression = (Constants.ZeroSupress)reader.ReadByte(); break;
-                        case "TVFontMin": useDarkTheme = reader.ReadBool(); break;
-                        case "TVFauxCursor": showGrid = reader.ReadBool(); break;
+                        case "TVFontMin": showTipsValue = reader.ReadBool(); break;
+                        case "TVFauxCursor": cacheClearValue = reader.ReadBool(); break;
                         case string _ when tagID == Embedded.StringTable.GetString(35875): printCollate = reader.ReadBool(); break;
                         // Any text other than the Alpha name, including an empty string, selects
                         // MRU. This differs from the other enum entries, which keep the old value
@@ -219,17 +219,17 @@ namespace SyvoTo
                                     lookupMode = Stamp.LookupType.UserCat4;
                                 break;
                             }
-                        case "TVPageSize": searchLimit = reader.ReadInteger(); break;
-                        case "FDFullValueImages": printDuplex = reader.ReadBool(); break;
-                        case "FDCIncludeComments": enableLogging = reader.ReadBool(); break;
-                        case "FDCSpace": showToolbar = reader.ReadBool(); break;
-                        case "FDCSurcharge": showStatusBar = reader.ReadBool(); break;
-                        case "FDCCatV": printPreview = reader.ReadBool(); break;
-                        case "FDCNoStep": printAsGray = reader.ReadBool(); break;
-                        case "FDCStandardOnly": skipEmptyPages = reader.ReadBool(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(34718): alwaysOnTop = reader.ReadBool(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(35856): printBackground = reader.ReadBool(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(34739): keepAspectRatio = reader.ReadBool(); break;
+                        case "TVPageSize": maxListSizeValue = reader.ReadInteger(); break;
+                        case "FDFullValueImages": quickPlValue = reader.ReadBool(); break;
+                        case "FDCIncludeComments": delInvSuppValue = reader.ReadBool(); break;
+                        case "FDCSpace": altCatReportValue = reader.ReadBool(); break;
+                        case "FDCSurcharge": dupSeqReportValue = reader.ReadBool(); break;
+                        case "FDCCatV": countryLabelsValue = reader.ReadBool(); break;
+                        case "FDCNoStep": searchReportValue = reader.ReadBool(); break;
+                        case "FDCStandardOnly": noWarnValue = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(34718): smartMouseValue = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(35856): advFromToValue = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(34739): stepDupsValue = reader.ReadBool(); break;
                         // Matched by member name, in the same way as lookupMode. An unmatched name
                         // keeps the current stepMethod.
                         case "FDCStepMethod":
@@ -288,52 +288,52 @@ namespace SyvoTo
                                     thumbMode = Constants.ThumbMode.UserCat4;
                                 break;
                             }
-                        case "FDCLevel": pageNumberOffset = reader.ReadInteger(); break;
-                        case "FDCColorFlush": pageNumberColor = reader.ReadColor(); break;
-                        case "FDCColorHilite": dateStampColor = reader.ReadColor(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(34839): dateStampOffset = reader.ReadInteger(); break;
+                        case "FDCLevel": tvAlphaValue = reader.ReadInteger(); break;
+                        case "FDCColorFlush": tvBackValue = reader.ReadColor(); break;
+                        case "FDCColorHilite": tvBorderValue = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(34839): tvColsValue = reader.ReadInteger(); break;
                         // The value is read and thrown away so that the stream stays aligned with
                         // the next tag.
                         case "FDCTransparnetFluorcents": reader.ReadPString(); break; // DEAD!
-                        case "FDCListTotals": boldHeaders = reader.ReadBool(); break;
+                        case "FDCListTotals": tvExpandValue = reader.ReadBool(); break;
                         // The three font entries use the reader's font encoding. Their byte length
                         // is decided by ReadFont, so these tags must stay paired with that call.
                         case "FDCFontTVImages": TVFont = reader.ReadFont(); break;
-                        case "FDCFontTVLabels": footerFont = reader.ReadFont(); break;
-                        case "FDCFontTVText": headerFont = reader.ReadFont(); break;
-                        case "FDCSheetTVImages": showDateStamp = reader.ReadBool(); break;
-                        case "FDCSheetTVLabels": showPageNumbers = reader.ReadBool(); break;
-                        case "FDCSheetTVTexts": italicNotes = reader.ReadBool(); break;
-                        case "FDCColorTVImages": noteColor = reader.ReadColor(); break;
-                        case "FDCColorTVLabels": lineColor = reader.ReadColor(); break;
-                        case "FDCColorTVText": gridLineColor = reader.ReadColor(); break;
-                        case "FDCHideAltMarks": showLegend = reader.ReadBool(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(35053): legendColor = reader.ReadColor(); break;
-                        // Uses the same mapping as the thumbnail interpolation entry, including
+                        case "FDCFontTVLabels": mfGridValue = reader.ReadFont(); break;
+                        case "FDCFontTVText": mfTextValue = reader.ReadFont(); break;
+                        case "FDCSheetTVImages": mfGrid8Value = reader.ReadBool(); break;
+                        case "FDCSheetTVLabels": mfText8Value = reader.ReadBool(); break;
+                        case "FDCSheetTVTexts": tvGridLinesValue = reader.ReadBool(); break;
+                        case "FDCColorTVImages": tvLabelBCustValue = reader.ReadColor(); break;
+                        case "FDCColorTVLabels": tvLabelBNormValue = reader.ReadColor(); break;
+                        case "FDCColorTVText": tvLabelBUserValue = reader.ReadColor(); break;
+                        case "FDCHideAltMarks": tvLabelsValue = reader.ReadBool(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(35053): tvLabelTextValue = reader.ReadColor(); break;
+                        // Uses the same mapping as the ImageMode entry, including
                         // Low becoming NearestNeighbor. An unmatched name keeps the current
-                        // legendInterpolation.
+                        // tvQualityValue.
                         case "FDCTVInterpolationMode":
                             {
                                 String x1 = reader.ReadPString();
                                 if (x1.Equals(InterpolationMode.Bicubic.ToString()))
-                                    legendInterpolation = InterpolationMode.Bicubic;
+                                    tvQualityValue = InterpolationMode.Bicubic;
                                 if (x1.Equals(InterpolationMode.Bilinear.ToString()))
-                                    legendInterpolation = InterpolationMode.Bilinear;
+                                    tvQualityValue = InterpolationMode.Bilinear;
                                 if (x1.Equals(InterpolationMode.High.ToString()))
-                                    legendInterpolation = InterpolationMode.High;
+                                    tvQualityValue = InterpolationMode.High;
                                 if (x1.Equals(InterpolationMode.HighQualityBicubic.ToString()))
-                                    legendInterpolation = InterpolationMode.HighQualityBicubic;
+                                    tvQualityValue = InterpolationMode.HighQualityBicubic;
                                 if (x1.Equals(InterpolationMode.HighQualityBilinear.ToString()))
-                                    legendInterpolation = InterpolationMode.HighQualityBilinear;
+                                    tvQualityValue = InterpolationMode.HighQualityBilinear;
                                 if (x1.Equals(InterpolationMode.Low.ToString()))
-                                    legendInterpolation = InterpolationMode.NearestNeighbor;
+                                    tvQualityValue = InterpolationMode.NearestNeighbor;
                                 break;
                             }
-                        case string _ when tagID == Embedded.StringTable.GetString(35095): pageSpacing = reader.ReadInteger(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(35157): legendRows = reader.ReadInteger(); break;
-                        case string _ when tagID == Embedded.StringTable.GetString(35142): legendColumns = reader.ReadInteger(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(35095): tvRowsValue = reader.ReadInteger(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(35157): tvmRowsValue = reader.ReadInteger(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(35142): tvmColsValue = reader.ReadInteger(); break;
                         case "FDCTVImageSet": tvImageType = (Constants.TVImageType)reader.ReadByte(); break;
-                        case "FDCGeneralBackground": pageBorderColor = reader.ReadColor(); break;
+                        case "FDCGeneralBackground": tvSelectorValue = reader.ReadColor(); break;
                         // Any text other than the FDCLast name selects Images14, so an unknown
                         // name resets this value instead of keeping it.
                         case string _ when tagID == Embedded.StringTable.GetString(35172):
@@ -364,7 +364,7 @@ namespace SyvoTo
                                     imageViewType = Constants.ImageViewType.Triple;
                                 break;
                             }
-                        case "FDCColumns": printCopies = reader.ReadInteger(); break;
+                        case "FDCColumns": qvImageCountValue = reader.ReadInteger(); break;
 
                         // Retired settings, the value is skipped
                         case string _ when tagID == Embedded.StringTable.GetString(37229):
@@ -408,42 +408,42 @@ namespace SyvoTo
                         // the name.
                         case "dgvGridCellValue":
                             {
-                                gridColor = reader.ReadColor();
+                                hintBackValue = reader.ReadColor();
                                 break;
                             }
                         case "dgvGridCellReadOnly":
                             {
-                                headerColor = reader.ReadColor();
+                                hintTextValue = reader.ReadColor();
                                 break;
                             }
                         case "dgvGridCellName":
                             {
-                                rowColor = reader.ReadColor();
+                                cellCursorBackValue = reader.ReadColor();
                                 break;
                             }
                         case "dgvCheckBox":
                             {
-                                alternateRowColor = reader.ReadColor();
+                                cellCursorTextValue = reader.ReadColor();
                                 break;
                             }
                         case "dgvGridColumnHeader":
                             {
-                                shadeColor = reader.ReadColor();
+                                invRecordBackValue = reader.ReadColor();
                                 break;
                             }
                         case "dgvGridRowHeader":
                             {
-                                frameColor = reader.ReadColor();
+                                invRecordTextValue = reader.ReadColor();
                                 break;
                             }
                         case "dgvGridEditor":
                             {
-                                thumbTextColor = reader.ReadColor();
+                                cellMatchTextValue = reader.ReadColor();
                                 break;
                             }
                         case "dgvGridError":
                             {
-                                thumbHighlightColor = reader.ReadColor();
+                                cellMatchBackValue = reader.ReadColor();
                                 break;
                             }
                         case string _ when tagID == Embedded.StringTable.GetString(33584): colorIETFace = reader.ReadColor(); break;
@@ -460,22 +460,22 @@ namespace SyvoTo
                         case string _ when tagID == Embedded.StringTable.GetString(33881): qstatsColorPrices = reader.ReadColor(); break;
                         case "dgvCheckBoxAltCatBackColorOdd":
                             {
-                                openLastFile = reader.ReadBool();
+                                memSortValue = reader.ReadBool();
                                 break;
                             }
                         case "dgvCheckBoxAltCatBackColorEven":
                             {
-                                autoRefresh = reader.ReadBool();
+                                autoOpenValue = reader.ReadBool();
                                 break;
                             }
                         case "dgvCheckBoxYesNoBackColorOdd":
                             {
-                                showHelpHints = reader.ReadBool();
+                                autoAddValue = reader.ReadBool();
                                 break;
                             }
                         case "dgvCheckBoxYesNoBackColorEven":
                             {
-                                confirmExit = reader.ReadBool();
+                                qeSortValue = reader.ReadBool();
                                 break;
                             }
                         case "dgvCheckBoxAccentsColor":
@@ -483,7 +483,7 @@ namespace SyvoTo
                                 tabRefreshValue = reader.ReadBool();
                                 break;
                             }
-                        case string _ when tagID == Embedded.StringTable.GetString(33908): printColor = reader.ReadColor(); break;
+                        case string _ when tagID == Embedded.StringTable.GetString(33908): qvImageBackValue = reader.ReadColor(); break;
                         case "GrText":
                             {
                                 navRepProfileValue = reader.ReadEString();

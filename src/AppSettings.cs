@@ -20,13 +20,13 @@ namespace SyvoTo {
 
 		private bool ezREnabledValue;
 		private short compactLevelValue;
-		private bool showGridLines, multiSaveValue;
-		private string printerNameText;
+		private bool userDataCopyValue, multiSaveValue;
+		private string urlDirValue;
 		private Constants.GradeSort gradeSortTypeValue;
 		private Stamp.FieldsGRD gradeSortColumnValue;
 		private bool gradeSortAscValue;
 		private bool keepUpdatesValue, confirmDelete, fpbDupCopyValue, fullFdcDoiValue, disableCd;
-		private string exportFolder, importFolder;
+		private string linkPathValue, eziPathValue;
 		private List<Constants.FloatWindows> floatWindows;
 
 		// EZCat Options
@@ -44,14 +44,10 @@ namespace SyvoTo {
 
 		// SyvoTo Printing
 		private bool globalPrinterValue;
-		/// <summary>
-		/// This is separate from printerNameText. The PrinterName property reads and writes only
-		/// this field.
-		/// </summary>
 		private string printerNameValue;
-		private string reportTitle, reportFooter;
+		private string srsCtrlPathValue, srsBinPathValue;
 		private bool blockLinksValue;
-		private string reportHeader, reportSubtitle, reportFilter;
+		private string altImgFdcValue, altImgPnbValue, altImgPncValue;
 		private Structures.PageSize printerPageSizeValue;
 		/// <summary>
 		/// The margins are plain doubles with no range check in the setters. Any negative value or
@@ -60,32 +56,32 @@ namespace SyvoTo {
 		private double marginLeftValue, marginRightValue, marginTopValue, marginBottomValue;
 		private double headerMargin, footerMargin;
 		private ReportLib.PageOrientation orientationValue;
-		private bool printBackground;
+		private bool advFromToValue;
 		private string aGenPathValue;
 
-		private bool showToolbar, showStatusBar;
+		private bool altCatReportValue, dupSeqReportValue;
 		/// <summary>
 		/// Starts as an empty list in the constructor, so it is never null once an instance exists.
 		/// </summary>
 		private List<AppSettings.AttrCopy> attrCopies;
-		private bool compactMode, allowDuplicates, useDarkTheme, showGrid, highlightRows;
-		private Color gridColor, headerColor, rowColor, alternateRowColor, selectionColor, borderColor, textColor, highlightColor, backColor;
+		private bool autoBackupValue, autoHideValue, showTipsValue, cacheClearValue, cacheEnableValue;
+		private Color hintBackValue, hintTextValue, cellCursorBackValue, cellCursorTextValue, cellEvenBackValue, cellEvenTextValue, cellGridValue, cellHeaderBackValue, cellHeaderTextValue;
 		private int cellHeightAdjValue;
-		private Color menuColor, toolbarColor, statusColor, tabColor, accentColor;
-		private InterpolationMode imageInterpolation;
-		private int thumbnailSize;
-		private Color thumbBorderColor, thumbBackColor, thumbHighlightColor, thumbTextColor, captionColor, captionBackColor;
-		private string fontFamily;
-		private int fontSize;
-		private string subFolder;
-		private int columnWidth, rowHeight;
-		private decimal scaleFactor;
-		private string outputFolder, logFolder, tempFolder;
-		private bool enableLogging;
-		private Color logColor, warnColor;
-		private bool stampOnSave;
-		private string stampText, baseDirectory, stampPrefix, stampSuffix, cdImageFolder;
-		private string watermarkText, watermarkFont, primaryImagePath, watermarkPosition;
+		private Color cellHiBackValue, cellHiBackRoValue, cellHiTextValue, cellHiTextRoValue, cellImageBackValue;
+		private InterpolationMode cellImageQualityValue;
+		private int cellImageSizeValue;
+		private Color cellMarkedBackValue, cellMarkedTextValue, cellMatchBackValue, cellMatchTextValue, cellOddBackValue, cellOddTextValue;
+		private string clipSaveFormatValue;
+		private int commentLevelValue;
+		private string countryFolderValue;
+		private int curDecValue, tipCounterValue;
+		private decimal curFactorValue;
+		private string curSymbolValue, dateInputValue, datePatternValue;
+		private bool delInvSuppValue;
+		private Color diffBackValue, diffForeValue;
+		private bool diffShowValue;
+		private string dirAltImageValue, baseDirectory, dirBackupValue, dirCacheValue, cdImageFolder;
+		private string dirCustomImageValue, dirDbValue, dirHdImageValue, tempCacheValue;
 		private string lastErrorMessage;
 		private string ezUpdUrlValue, ezEmailValue, ezSubjectValue, ezUrlValue, ezContactPhoneValue;
 		private string ftpPasswordValue, ftpFolderValue, ftpSourceValue;
@@ -93,45 +89,45 @@ namespace SyvoTo {
 		private Color qstatsColorText, qstatsColorLabel, qstatsColorCatalog, qstatsColorAttributes, qstatsColorGCGrade, qstatsColorPrices;
 		private string nRows, nCols, spaceV, nHoriz, nVert, nWide, nHigh;
 		private string cfmCurrencyValue, mCfmText, mCfmUpper, mCfmDouble, mCfmDate, mCfmInt, mCfmBool, mCfmCategory;
-		private decimal marginScale;
-		private bool useHighDpi;
-		private Color shadowColor;
-		private bool showHiddenItems, showThumbnails, cacheThumbnails, extraFoldersEnabled;
-		private InterpolationMode thumbInterpolation;
-		private Color shadeColor, frameColor;
+		private decimal highValueMinValue;
+		private bool highValueUseValue;
+		private Color imageBackValue;
+		private bool imageExpandValue, imgAspectValue, autoSizeIcValue, imageSubValue;
+		private InterpolationMode imageModeValue;
+		private Color invRecordBackValue, invRecordTextValue;
 		private Constants.ListSortMode listSortMode;
 		private Stamp.LookupType lookupMode;
-		private int searchLimit;
-		private bool autoRefresh, showHelpHints, confirmExit, openLastFile, checkUpdates;
+		private int maxListSizeValue;
+		private bool autoOpenValue, autoAddValue, qeSortValue, memSortValue, mixedFenmenixValue;
 		private string navRepProfileValue;
 		private bool netProfitSellValue;
-		private bool skipEmptyPages, printDuplex;
-		private Color printColor;
-		private int printCopies;
-		private bool printCollate, printPreview, printAsGray, fitToPage;
+		private bool noWarnValue, quickPlValue;
+		private Color qvImageBackValue;
+		private int qvImageCountValue;
+		private bool printCollate, countryLabelsValue, searchReportValue, shortRvValue;
 		private bool showCustomValue, disableTipsValue, showPslValue, showPwlValue;
-		private int zoomPercent;
-		private bool alwaysOnTop, hasPendingChanges, keepAspectRatio;
+		private int slideDelayValue;
+		private bool smartMouseValue, stampEntryValue, stepDupsValue;
 		private Constants.StepMethod stepMethod;
 		private Constants.ThumbMode thumbMode;
 		private Constants.ZeroSupress zeroSuppression;
-		private Font headerFont, footerFont;
-		private bool showPageNumbers, showDateStamp;
-		private int pageNumberOffset;
-		private Color pageNumberColor, dateStampColor;
-		private int dateStampOffset;
-		private bool boldHeaders;
-		private Font bodyFont;
-		private bool italicNotes;
-		private Color noteColor, lineColor, gridLineColor;
-		private bool showLegend;
-		private Color legendColor;
-		private int legendColumns, legendRows;
-		private InterpolationMode legendInterpolation;
-		private int pageSpacing;
-		private Color pageBorderColor;
+		private Font mfTextValue, mfGridValue;
+		private bool mfText8Value, mfGrid8Value;
+		private int tvAlphaValue;
+		private Color tvBackValue, tvBorderValue;
+		private int tvColsValue;
+		private bool tvExpandValue;
+		private Font tvFontValue;
+		private bool tvGridLinesValue;
+		private Color tvLabelBCustValue, tvLabelBNormValue, tvLabelBUserValue;
+		private bool tvLabelsValue;
+		private Color tvLabelTextValue;
+		private int tvmColsValue, tvmRowsValue;
+		private InterpolationMode tvQualityValue;
+		private int tvRowsValue;
+		private Color tvSelectorValue;
 		private Constants.TVImageType tvImageType;
-		private string tvImagePath, tvImageCaption, tvImageFolder, tvImageFormat;
+		private string userEmailValue, userKvValue, userNameValue, userPhoneValue;
 		private Constants.ImageViewSet imageViewSet;
 		private Constants.ImageViewType imageViewType;
 		private int wgtDiffValue, wgtLabelWidthValue, wgtOffXValue, wgtOffYValue, wgtSpacingValue;
@@ -265,9 +261,9 @@ namespace SyvoTo {
 		/// ResetDefaults see null arrays or lists.
 		/// </summary>
 		public AppSettings() {
-			// A new instance starts with no pending changes and an empty error message, never
+			// A new instance starts with StampEntry off and an empty error message, never
 			// null.
-			hasPendingChanges = false;
+			stampEntryValue = false;
 			lastErrorMessage = string.Empty;
 			attrCopies = new List<AttrCopy>();
 			// The four cached strings are filled once per instance from Common and are not
@@ -277,7 +273,7 @@ namespace SyvoTo {
 			pnbSum = Common.PNBSum();
 			pncSum = Common.PNCSum();
 
-			subFolder = string.Empty;
+			countryFolderValue = string.Empty;
 			// Both arrays always hold exactly MAX_RECENT_FILES slots, and a name and its
 			// description share the same index. Code that adds or removes a recent file must keep
 			// the two arrays in step.
