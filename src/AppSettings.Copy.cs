@@ -249,10 +249,10 @@ namespace SyvoTo
             // reference and are shared.
             target.attrCopies.Clear();
             foreach (AttrCopy g in attrCopies) target.attrCopies.Add(g);
-            // Exactly four recent-file slots are copied. Both arrays on both objects must
-            // therefore have a length of at least 4, or an IndexOutOfRangeException is thrown. Any
-            // slots beyond index 3 are left untouched in target.
-            for (int k = 0; k < 4; k++)
+            // Exactly MAX_RECENT_FILES recent-file slots are copied. Both arrays on both objects
+            // must therefore have at least that length, or an IndexOutOfRangeException is thrown.
+            // Any slots beyond it are left untouched in target.
+            for (int k = 0; k < AppSettings.MAX_RECENT_FILES; k++)
             {
                 target.recentFileNames[k] = recentFileNames[k];
                 target.recentFileDescriptions[k] = recentFileDescriptions[k];

@@ -269,7 +269,7 @@ namespace SyvoTo {
 			gradeSortAscValue = true;
 			multiSaveValue = false;
 			gradeSortColumnValue = Stamp.FieldsGRD.InternalName;
-			for(int i = 0; i < 4; i++) {
+			for(int i = 0; i < AppSettings.MAX_RECENT_FILES; i++) {
 				recentFileNames[i] = string.Empty;
 				recentFileDescriptions[i] = string.Empty;
 			}

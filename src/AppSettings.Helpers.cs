@@ -136,7 +136,7 @@ namespace SyvoTo
         {
             int iPos = -1;
             int i;
-            for (i = 0; i < 4; i++)
+            for (i = 0; i < AppSettings.MAX_RECENT_FILES; i++)
             {
                 if (string.Compare(fileName, recentFileNames[i], true) == 0)
                 {
@@ -148,7 +148,7 @@ namespace SyvoTo
             // then put the new file in slot 0.
             if (iPos < 0)
             {
-                for (i = 3; i > 0; i--)
+                for (i = AppSettings.MAX_RECENT_FILES - 1; i > 0; i--)
                 {
                     recentFileNames[i] = recentFileNames[i - 1];
                     recentFileDescriptions[i] = recentFileDescriptions[i - 1];
@@ -163,7 +163,7 @@ namespace SyvoTo
                 // the result is C,A,B,D.
                 List<string> lsDexFile = new List<string>();
                 List<string> lsFileDesc = new List<string>();
-                for (i = 0; i < 4; i++)
+                for (i = 0; i < AppSettings.MAX_RECENT_FILES; i++)
                 {
                     if (string.Compare(fileName, recentFileNames[i], true) != 0)
                     {
@@ -187,7 +187,7 @@ namespace SyvoTo
 
         public void ClearRecentFiles()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < AppSettings.MAX_RECENT_FILES; i++)
             {
                 recentFileNames[i] = string.Empty;
                 recentFileDescriptions[i] = string.Empty;

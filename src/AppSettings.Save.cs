@@ -428,12 +428,12 @@ namespace SyvoTo
                 store.WriteEString(StringTable.GetString(37009));
                 store.WriteEString(nHigh);
                 store.WriteEString(StringTable.GetString(37026));
-                // The recent-items count is written as the constant 4, not taken from the arrays.
-                // recentFileNames and recentFileDescriptions must each hold at least four entries,
+                // The recent-items count is written as MAX_RECENT_FILES, not taken from the arrays.
+                // recentFileNames and recentFileDescriptions must each hold at least that many entries,
                 // otherwise indexing throws and the save reports failure with a partly written
                 // store.
-                store.WriteInteger(4);
-                for (int i = 0; i < 4; i++)
+                store.WriteInteger(AppSettings.MAX_RECENT_FILES);
+                for (int i = 0; i < AppSettings.MAX_RECENT_FILES; i++)
                 {
                     // Each recent item is written as a name followed by its description, in index
                     // order 0 to 3.
