@@ -254,7 +254,7 @@ namespace SyvoTo
 		private void GetFieldInfo(string sField, out Int32 vOrdinal, out DataType vType)
 		{
 			ValidateCommand();
-			string vTableName = commands[commandIndex2].CommandText;
+			string vTableName = directCommands[directIndex].CommandText;
 			
 			vOrdinal = FindFieldOrdinal(sField);
 			if (vOrdinal < 0)
@@ -269,7 +269,7 @@ namespace SyvoTo
 			ValidateCommand();
 			
 			Int32 vOrdinal;
-			vOrdinal = DBFindOrdinalIndex(commands[commandIndex2].CommandText, sField);
+			vOrdinal = DBFindOrdinalIndex(directCommands[directIndex].CommandText, sField);
 			if (vOrdinal < 0)
 			{
 				throw new Exception(Embedded.StringTable.GetString(49144) + sField);
@@ -288,7 +288,7 @@ namespace SyvoTo
 			ValidateCommand();
 			
 			Int32 i;
-			string packTableName = commands[commandIndex2].CommandText;
+			string packTableName = directCommands[directIndex].CommandText;
 
 			Int32 currOrdinal = 0;
 			for (i = 0; i < schemaFields.Count; i++)
@@ -468,16 +468,16 @@ namespace SyvoTo
 		}
 
 		/// <summary>
-		/// This checks that commandIndex2 is in range and that its command was marked valid.
-		/// Callers rely on it before they read commands[commandIndex2].
+		/// This checks that directIndex is in range and that its command was marked valid.
+		/// Callers rely on it before they read directCommands[directIndex].
 		/// </summary>
 		private void ValidateCommand()
 		{
-			if (commandIndex2 < 0 || commandIndex2 >= commands.Count)
+			if (directIndex < 0 || directIndex >= directCommands.Count)
 			{
 				throw new Exception(Embedded.StringTable.GetString(49448));
 			}
-			if (commandValid2[commandIndex2] == false)
+			if (directValid[directIndex] == false)
 			{
 				throw new Exception(Embedded.StringTable.GetString(49531));
 			}
@@ -485,7 +485,7 @@ namespace SyvoTo
 
 		private void ValidateReader()
 		{
-			if (readerIndex < 0 || readerIndex >= commands3.Count)
+			if (readerIndex < 0 || readerIndex >= readerCommands.Count)
 			{
 				throw new Exception(Embedded.StringTable.GetString(49652));
 			}
@@ -497,11 +497,11 @@ namespace SyvoTo
 
 		private void ValidateDataSet()
 		{
-			if (commandIndex < 0 || commandIndex >= commands2.Count)
+			if (datasetIndex < 0 || datasetIndex >= datasetCommands.Count)
 			{
 				throw new Exception(Embedded.StringTable.GetString(43014));
 			}
-			if (commandValid[commandIndex] == false)
+			if (datasetValid[datasetIndex] == false)
 			{
 				throw new Exception(Embedded.StringTable.GetString(43085));
 			}
@@ -538,12 +538,12 @@ namespace SyvoTo
 
 			ValidateDataSet();
 
-			if (datasets[commandIndex] == null)
+			if (datasets[datasetIndex] == null)
 			{
 				throw new Exception(Embedded.StringTable.GetString(49877));
 			}
 
-			int index = commandIndex;
+			int index = datasetIndex;
 			vtemp = dataSetColumnNames[index].IndexOf(sCallerTitle);
 			if (vtemp < 0)
 			{

@@ -12,10 +12,10 @@ namespace SyvoTo
 			if (idx < 0) {
 				return;
 			}
-			if (idx >= commands2.Count) {
+			if (idx >= datasetCommands.Count) {
 				return;
 			}
-			if (!commandValid[idx]) {
+			if (!datasetValid[idx]) {
 				return;
 			}
 
@@ -29,9 +29,9 @@ namespace SyvoTo
 				datasets [idx] = null;
 			}
 
-			commands2 [idx].Dispose ();
-			commands2 [idx] = null;
-			commandValid [idx] = false;
+			datasetCommands [idx].Dispose ();
+			datasetCommands [idx] = null;
+			datasetValid [idx] = false;
 			dataSetColumnNames [idx].Clear ();
 			rowNumbers [idx] = 0;
 			dataRows [idx] = null;
@@ -42,9 +42,9 @@ namespace SyvoTo
 
         public void DeleteAllDatasets()
         {
-            for (int i = 0; i < commands2.Count; i++)
+            for (int i = 0; i < datasetCommands.Count; i++)
             {
-				if (!commandValid [i]) {
+				if (!datasetValid [i]) {
 					continue;
 				}
 				if (datasetAdapters [i] != null) {
@@ -56,9 +56,9 @@ namespace SyvoTo
 					datasets [i] = null;
 				}
 
-				commands2[i].Dispose ();
-				commands2[i] = null;
-				commandValid[i] = false;
+				datasetCommands[i].Dispose ();
+				datasetCommands[i] = null;
+				datasetValid[i] = false;
 				dataSetColumnNames[i].Clear ();
 				rowNumbers[i] = 0;
 				dataRows[i] = null;
@@ -73,7 +73,7 @@ namespace SyvoTo
 			if (idx < 0) {
 				return;
 			}
-			if (idx >= commands.Count) {
+			if (idx >= directCommands.Count) {
 				return;
 			}
 			if (resultSets [idx] != null) {
@@ -81,33 +81,33 @@ namespace SyvoTo
 				resultSets [idx].Dispose ();
 				resultSets [idx] = null;
 			}
-			if (!commandValid2 [idx]) {
+			if (!directValid [idx]) {
 				return;
 			}
 			directAccessCount--;
-			commands [idx].Dispose ();
-			commands [idx] = null;
-			commandValid2 [idx] = false;
+			directCommands [idx].Dispose ();
+			directCommands [idx] = null;
+			directValid [idx] = false;
 			directUpdateable [idx] = false;
             
         }
 
         public void DeleteAllDirectAccess()
         {
-            for (int i = 0; i < commands.Count; i++)
+            for (int i = 0; i < directCommands.Count; i++)
             {
 				if (resultSets [i] != null) {
 					resultSets [i].Close ();
 					resultSets [i].Dispose ();
 					resultSets [i] = null;
 				}
-				if (!commandValid2 [i]) {
+				if (!directValid [i]) {
 					continue;
 				}
 				directAccessCount--;
-				commands [i].Dispose ();
-				commands [i] = null;
-				commandValid2 [i] = false;
+				directCommands [i].Dispose ();
+				directCommands [i] = null;
+				directValid [i] = false;
 				directUpdateable [i] = false;
             }
         }
@@ -365,50 +365,50 @@ namespace SyvoTo
 
 
 			try {
-				commands3 [idx].Connection = connection;
-				commands3 [idx].CommandText = statement;
-				commands3 [idx].CommandType = System.Data.CommandType.Text;
-				commands3 [idx].Parameters.Clear ();
+				readerCommands [idx].Connection = connection;
+				readerCommands [idx].CommandText = statement;
+				readerCommands [idx].CommandType = System.Data.CommandType.Text;
+				readerCommands [idx].Parameters.Clear ();
 
 				for (int i = 0; i < fieldNames.Count; ++i) {
 					LoadFieldType ((string)fieldNames [i]);
 					switch (fieldType) {
 					case DatabaseManager.DataType.Bool:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Bit)).Value = fieldChanged [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Bit)).Value = fieldChanged [i];
 						break;
 					case DatabaseManager.DataType.DateTime:
 						if (dateValues [i] == Common.NoDate ()) {
-							commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.DateTime)).Value = System.DBNull.Value;
+							readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.DateTime)).Value = System.DBNull.Value;
 						} else {
-							commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.DateTime)).Value = dateValues [i];
+							readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.DateTime)).Value = dateValues [i];
 						}
 						break;
 					case DatabaseManager.DataType.Double:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Float)).Value = doubleValues [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Float)).Value = doubleValues [i];
 						break;
 					case DatabaseManager.DataType.Char:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.NChar, fieldSize)).Value = charValues [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.NChar, fieldSize)).Value = charValues [i];
 						break;
 					case DatabaseManager.DataType.FString:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.NChar, fieldSize)).Value = fieldStrings [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.NChar, fieldSize)).Value = fieldStrings [i];
 						break;
 					case DatabaseManager.DataType.Int16:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.SmallInt)).Value = (short)fieldInts [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.SmallInt)).Value = (short)fieldInts [i];
 						break;
 					case DatabaseManager.DataType.Int32:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Int)).Value = fieldInts [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Int)).Value = fieldInts [i];
 						break;
 					case DatabaseManager.DataType.Int64:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.BigInt)).Value = fieldLongs [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.BigInt)).Value = fieldLongs [i];
 						break;
 					case DatabaseManager.DataType.Int8:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.TinyInt)).Value = (byte)fieldInts [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.TinyInt)).Value = (byte)fieldInts [i];
 						break;
 					case DatabaseManager.DataType.Number:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Decimal, fieldSize)).Value = decimalValues [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Decimal, fieldSize)).Value = decimalValues [i];
 						break;
 					case DatabaseManager.DataType.Money:
-						commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Money, fieldSize)).Value = decimalValues [i];
+						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Money, fieldSize)).Value = decimalValues [i];
 						break;
 					case DatabaseManager.DataType.String:
 					case DatabaseManager.DataType.Ilink:
@@ -419,18 +419,18 @@ namespace SyvoTo
 							throw new System.Exception (Embedded.StringTable.GetString (42081) + fieldNames [i] + Embedded.StringTable.GetString (42120) + fieldStrings [i]);
 						}
 						if (fieldStrings [i].Length == 0) {
-							commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.DateTime)).Value = System.DBNull.Value;
+							readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.DateTime)).Value = System.DBNull.Value;
 						} else {
-							commands3 [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.NVarChar, fieldSize)).Value = fieldStrings [i];
+							readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.NVarChar, fieldSize)).Value = fieldStrings [i];
 						}
 						break;
 					}
 				}
 
 				if (isReadOnly) {
-					pendingCount = commands3 [idx].ExecuteNonQuery ();
+					pendingCount = readerCommands [idx].ExecuteNonQuery ();
 				} else {
-					readers [idx] = commands3 [idx].ExecuteReader ();
+					readers [idx] = readerCommands [idx].ExecuteReader ();
 					openReaderCount++;
 
 					commandParameters [idx].Clear ();
@@ -536,9 +536,9 @@ namespace SyvoTo
 			lastError = string.Empty;
 			accessMode = DataAccess.Dataset;
 			ValidateDataSet ();
-			string[] retList = new string[dataSetColumnNames[commandIndex].Count];
-			for (int i = 0; i < dataSetColumnNames [commandIndex].Count; ++i) {
-				retList [i] = dataSetColumnNames [commandIndex] [i];
+			string[] retList = new string[dataSetColumnNames[datasetIndex].Count];
+			for (int i = 0; i < dataSetColumnNames [datasetIndex].Count; ++i) {
+				retList [i] = dataSetColumnNames [datasetIndex] [i];
 			}
 			return retList;
         }
@@ -549,8 +549,8 @@ namespace SyvoTo
 			ValidateDataSet ();
 
 			fieldNames.Clear ();
-			for (int i = 0; i < dataSetColumnNames [commandIndex].Count; ++i) {                
-				fieldNames.Add (dataSetColumnNames [commandIndex] [i]);
+			for (int i = 0; i < dataSetColumnNames [datasetIndex].Count; ++i) {                
+				fieldNames.Add (dataSetColumnNames [datasetIndex] [i]);
 			}
         }
     }

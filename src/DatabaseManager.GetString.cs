@@ -34,16 +34,16 @@ namespace SyvoTo {
 			if (!(dt == DatabaseManager.DataType.Char)) {
 				throw new Exception(Embedded.StringTable.GetString(42674) + field);
 			}
-			// Named and indexed setters both write to the result set at commandIndex2, so that
+			// Named and indexed setters both write to the result set at directIndex, so that
 			// index must already select the open updatable result set.
-			resultSets[commandIndex2].SetChar(fieldIndex, value);
+			resultSets[directIndex].SetChar(fieldIndex, value);
 		}
 
 		// ResultSet - By Index
 		public void SetValue(int col, char value) {
 			// Unlike the named overload, this performs no type check; the column index is passed
 			// straight through.
-			resultSets[commandIndex2].SetChar(col, value);
+			resultSets[directIndex].SetChar(col, value);
 		}
 		// SqlCeUpdatableRecord
 		public void AddValue(int col, char value) {
@@ -65,7 +65,7 @@ namespace SyvoTo {
 			// The schema type found here decides which typed getter is called below; if it
 			// disagrees with the stored column type, the getter throws rather than converting.
 			// A table cursor takes it from its own table.
-			DBFindField(accessMode == DatabaseManager.DataAccess.Direct ? commands[commandIndex2].CommandText : tableName, field, ref sf);
+			DBFindField(accessMode == DatabaseManager.DataAccess.Direct ? directCommands[directIndex].CommandText : tableName, field, ref sf);
 
 			if (accessMode == DatabaseManager.DataAccess.SQLCEDataReader) {
 				sourceName = tableName;
@@ -172,14 +172,14 @@ namespace SyvoTo {
 			else if (accessMode == DatabaseManager.DataAccess.Dataset) {
 				sourceName = tableName;
 				ordinalIndex = this.FindDataSetColumn(field);
-				DataRow DataRow = dataRows[commandIndex];
+				DataRow DataRow = dataRows[datasetIndex];
 
 				if (DataRow.IsNull(ordinalIndex)) {
 					return string.Empty;
 				}
 				else {
 
-					i = commandIndex;
+					i = datasetIndex;
 
 					switch (sf.Type) {
 						case DatabaseManager.DataType.Int16:
@@ -210,7 +210,7 @@ namespace SyvoTo {
 							DateTime dt = (DateTime)DataRow[ordinalIndex];
 							return dt.ToString(Embedded.StringTable.GetString(17872));
 						case DatabaseManager.DataType.Number:
-							// Indexes dataRows by i, which was just set to commandIndex, so this
+							// Indexes dataRows by i, which was just set to datasetIndex, so this
 							// reads the same row as DataRow.
 							return dataRows[i][ordinalIndex].ToString();
 						case DatabaseManager.DataType.Int8:
@@ -235,30 +235,30 @@ namespace SyvoTo {
 			else {
 				// SQLCE ResultSet
 
-				sourceName = commands[commandIndex2].CommandText;
+				sourceName = directCommands[directIndex].CommandText;
 				// The result set path locates the column by the command text rather than the table
 				// name, so the ordinal matches the column order of the executed query.
 				ordinalIndex = this.DBFindOrdinalIndex(sourceName, field);
 
 				// Return here is the same null rule as the other paths; no typed getter is reached
 				// for a null column.
-				if (resultSets[commandIndex2].IsDBNull(ordinalIndex))
+				if (resultSets[directIndex].IsDBNull(ordinalIndex))
 					return string.Empty;
 
 				switch (sf.Type) {
 					case DatabaseManager.DataType.Int16:
-						short i16 = resultSets[commandIndex2].GetInt16(ordinalIndex);
+						short i16 = resultSets[directIndex].GetInt16(ordinalIndex);
 						return i16.ToString();
 					case DatabaseManager.DataType.Int32:
-						int i32 = resultSets[commandIndex2].GetInt32(ordinalIndex);
+						int i32 = resultSets[directIndex].GetInt32(ordinalIndex);
 						return i32.ToString();
 					case DatabaseManager.DataType.Int64:
-						Int64 i64 = resultSets[commandIndex2].GetInt64(ordinalIndex);
+						Int64 i64 = resultSets[directIndex].GetInt64(ordinalIndex);
 						return i64.ToString();
 					case DatabaseManager.DataType.Bool:
 						// The wording rules for true and false match the reader path exactly; the
 						// two blocks must be kept in step when a new wording pair is added.
-						if (resultSets[commandIndex2].GetSqlBoolean(ordinalIndex)) {
+						if (resultSets[directIndex].GetSqlBoolean(ordinalIndex)) {
 							// TRUE
 							if (lookupKey.Length > 0) {
 								if (lookupKey == Embedded.StringTable.GetString(4066))
@@ -304,29 +304,29 @@ namespace SyvoTo {
 					case DatabaseManager.DataType.Calc:
 					case DatabaseManager.DataType.Memo:
 					case DatabaseManager.DataType.Hlink:
-						return resultSets[commandIndex2].GetString(ordinalIndex);
+						return resultSets[directIndex].GetString(ordinalIndex);
 					case DatabaseManager.DataType.Double:
-						double dbl = resultSets[commandIndex2].GetDouble(ordinalIndex);
+						double dbl = resultSets[directIndex].GetDouble(ordinalIndex);
 						return dbl.ToString();
 					case DatabaseManager.DataType.DateTime:
 						if (dateFormat.Length > 0)
-							return resultSets[commandIndex2].GetDateTime(ordinalIndex).ToString(dateFormat);
+							return resultSets[directIndex].GetDateTime(ordinalIndex).ToString(dateFormat);
 						else {
-							DateTime d = resultSets[commandIndex2].GetDateTime(ordinalIndex);
+							DateTime d = resultSets[directIndex].GetDateTime(ordinalIndex);
 							return d.ToString(Embedded.StringTable.GetString(17872));
 						}
 					case DatabaseManager.DataType.Number:
-						decimal dec = resultSets[commandIndex2].GetDecimal(ordinalIndex);
+						decimal dec = resultSets[directIndex].GetDecimal(ordinalIndex);
 						return dec.ToString();
 					case DatabaseManager.DataType.Int8:
-						byte b = resultSets[commandIndex2].GetByte(ordinalIndex);
+						byte b = resultSets[directIndex].GetByte(ordinalIndex);
 						return b.ToString();
 					case DatabaseManager.DataType.Money:
-						SqlMoney mon = resultSets[commandIndex2].GetSqlMoney(ordinalIndex);
+						SqlMoney mon = resultSets[directIndex].GetSqlMoney(ordinalIndex);
 						decimal d2 = (decimal)mon;
 						return d2.ToString(Embedded.StringTable.GetString(17393));
 					case DatabaseManager.DataType.Char:
-						char c = resultSets[commandIndex2].GetChar(ordinalIndex);
+						char c = resultSets[directIndex].GetChar(ordinalIndex);
 						return c.ToString();
 					default:
 						throw new Exception(Embedded.StringTable.GetString(42762));

@@ -123,10 +123,10 @@ namespace SyvoTo {
 			if (accessMode == DataAccess.Direct) {
 
 
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return string.Empty;
 				}
-				return resultSets[commandIndex2].GetString(col);
+				return resultSets[directIndex].GetString(col);
 
 
 
@@ -137,10 +137,10 @@ namespace SyvoTo {
 				return readers[readerIndex].GetString(col);
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return string.Empty;
 				}
-				return (string)dataRows[commandIndex][col];
+				return (string)dataRows[datasetIndex][col];
 			}
 		}
 
@@ -173,10 +173,10 @@ namespace SyvoTo {
 			if (accessMode == DataAccess.Direct) {
 
 			
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
-				return resultSets[commandIndex2].GetInt32(col);
+				return resultSets[directIndex].GetInt32(col);
 
 				
 			} else if (accessMode == DataAccess.Reader) {
@@ -187,12 +187,12 @@ namespace SyvoTo {
 
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
 				// Unboxing must match the stored type exactly; for example a long in the cached
 				// row makes this cast throw.
-				return (int)dataRows[commandIndex][col];
+				return (int)dataRows[datasetIndex][col];
 			}
 
 		}
@@ -222,10 +222,10 @@ namespace SyvoTo {
 			if (accessMode == DataAccess.Direct) {
 
 				
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
-				return resultSets[commandIndex2].GetInt16(col);
+				return resultSets[directIndex].GetInt16(col);
 
 				
 
@@ -237,10 +237,10 @@ namespace SyvoTo {
 
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
-				return (short)dataRows[commandIndex][col];
+				return (short)dataRows[datasetIndex][col];
 			}
 		}
 
@@ -259,10 +259,10 @@ namespace SyvoTo {
 		
 		public byte GetByte(int col) {
 			if (accessMode == DataAccess.Direct) {
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
-				return resultSets[commandIndex2].GetByte(col);
+				return resultSets[directIndex].GetByte(col);
 			} else if (accessMode == DataAccess.Reader) {
 
 				if (readers[readerIndex].IsDBNull(col)) {
@@ -271,10 +271,10 @@ namespace SyvoTo {
 				return readers[readerIndex].GetByte(col);
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
-				return (byte)dataRows[commandIndex][col];
+				return (byte)dataRows[datasetIndex][col];
 			}
 		}
 		public long GetLong(string field) {
@@ -297,10 +297,10 @@ namespace SyvoTo {
 			if (accessMode == DataAccess.Direct) {
 
 
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
-				return resultSets[commandIndex2].GetInt64(col);
+				return resultSets[directIndex].GetInt64(col);
 
 				
 
@@ -313,10 +313,10 @@ namespace SyvoTo {
 				return readers[readerIndex].GetInt64(col);
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
-				return (long)dataRows[commandIndex][col];
+				return (long)dataRows[datasetIndex][col];
 			}
 		}
 
@@ -340,13 +340,13 @@ namespace SyvoTo {
 			} else {
 				// Bounds and validity are checked before dataRows is indexed, so a bad command
 				// index reports a clear message instead of an index error.
-				if (commandIndex < 0 || commandIndex >= commands2.Count) {
+				if (datasetIndex < 0 || datasetIndex >= datasetCommands.Count) {
 					throw new Exception(Embedded.StringTable.GetString(43014));
 				}
-				if (commandValid[commandIndex] == false) {
+				if (datasetValid[datasetIndex] == false) {
 					throw new Exception(Embedded.StringTable.GetString(43085));
 				}
-				return (int)dataRows[commandIndex][0];
+				return (int)dataRows[datasetIndex][0];
 			}
 		}
 		public double GetDouble(string field) {
@@ -364,10 +364,10 @@ namespace SyvoTo {
 		public double GetDouble(int col) {
 			if (accessMode == DataAccess.Direct) {
 
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
-				return resultSets[commandIndex2].GetDouble(col);
+				return resultSets[directIndex].GetDouble(col);
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
 					return 0;
@@ -375,10 +375,10 @@ namespace SyvoTo {
 				return readers[readerIndex].GetDouble(col);
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
-				return (double)dataRows[commandIndex][col];
+				return (double)dataRows[datasetIndex][col];
 			}
 		}
 		public decimal GetDecimal(string field) {
@@ -399,10 +399,10 @@ namespace SyvoTo {
 		public decimal GetDecimal(int col) {
 			if (accessMode == DataAccess.Direct) {
 
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
-				return resultSets[commandIndex2].GetDecimal(col);
+				return resultSets[directIndex].GetDecimal(col);
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
 					return 0;
@@ -410,10 +410,10 @@ namespace SyvoTo {
 				return readers[readerIndex].GetDecimal(col);
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
-				return (decimal)dataRows[commandIndex][col];
+				return (decimal)dataRows[datasetIndex][col];
 			}
 		}
 		public decimal GetMoney(string field) {
@@ -432,12 +432,12 @@ namespace SyvoTo {
 		public decimal GetMoney(int col) {
 			if (accessMode == DataAccess.Direct) {
 
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
 				// The money column is read as SqlMoney and converted to decimal, which keeps the
 				// exact value instead of going through double.
-				System.Data.SqlTypes.SqlMoney tonka = resultSets[commandIndex2].GetSqlMoney(col);
+				System.Data.SqlTypes.SqlMoney tonka = resultSets[directIndex].GetSqlMoney(col);
 				return tonka.ToDecimal();
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
@@ -446,12 +446,12 @@ namespace SyvoTo {
 				return readers[readerIndex].GetSqlMoney(col).ToDecimal();
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
 				// Cached rows are expected to box the value as SqlMoney; any other boxed type
 				// makes this cast throw.
-				System.Data.SqlTypes.SqlMoney tonka = (System.Data.SqlTypes.SqlMoney)dataRows[commandIndex][col];
+				System.Data.SqlTypes.SqlMoney tonka = (System.Data.SqlTypes.SqlMoney)dataRows[datasetIndex][col];
 				return tonka.ToDecimal();
 			}
 		}
@@ -463,10 +463,10 @@ namespace SyvoTo {
 
 			decimal money;
 			if (accessMode == DataAccess.Direct) {
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
-				System.Data.SqlTypes.SqlMoney tonka = resultSets[commandIndex2].GetSqlMoney(col);
+				System.Data.SqlTypes.SqlMoney tonka = resultSets[directIndex].GetSqlMoney(col);
 				money = tonka.ToDecimal();
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
@@ -475,10 +475,10 @@ namespace SyvoTo {
 				money = readers[readerIndex].GetSqlMoney(col).ToDecimal();
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
-				System.Data.SqlTypes.SqlMoney tonka = (System.Data.SqlTypes.SqlMoney)dataRows[commandIndex][col];
+				System.Data.SqlTypes.SqlMoney tonka = (System.Data.SqlTypes.SqlMoney)dataRows[datasetIndex][col];
 				money = tonka.ToDecimal();
 			}
 			
@@ -505,10 +505,10 @@ namespace SyvoTo {
 		
 		public char GetChar(int col) {
 			if (accessMode == DataAccess.Direct) {
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return '\0';
 				}
-				return resultSets[commandIndex2].GetChar(col);
+				return resultSets[directIndex].GetChar(col);
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
 					return '\0';
@@ -516,12 +516,12 @@ namespace SyvoTo {
 				return readers[readerIndex].GetChar(col);
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return '\0';
 				}
 				// Cached rows hold char columns as strings, so the first character is taken. An
 				// empty string gives '\0', the same as null.
-				string str = (string)dataRows[commandIndex][col];
+				string str = (string)dataRows[datasetIndex][col];
 				if (str.Length > 0) {
 					return str[0];
 				}
@@ -534,10 +534,10 @@ namespace SyvoTo {
 		/// </summary>
 		public string GetCharStr(int col) {
 			if (accessMode == DataAccess.Direct) {
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return string.Empty;
 				}
-				return resultSets[commandIndex2].GetChar(col).ToString();
+				return resultSets[directIndex].GetChar(col).ToString();
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
 					return string.Empty;
@@ -545,12 +545,12 @@ namespace SyvoTo {
 				return readers[readerIndex].GetChar(col).ToString();
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return string.Empty;
 				}
 				// Unlike GetChar, the whole cached string is returned, not just its first
 				// character.
-				string str = (string)dataRows[commandIndex][col];
+				string str = (string)dataRows[datasetIndex][col];
 				if (str.Length > 0) {
 					return str;
 				}
@@ -573,10 +573,10 @@ namespace SyvoTo {
 		public bool GetBool(int col) {
 			if (accessMode == DataAccess.Direct) {
 
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return false;
 				}
-				return resultSets[commandIndex2].GetBoolean(col);
+				return resultSets[directIndex].GetBoolean(col);
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
 					return false;
@@ -584,10 +584,10 @@ namespace SyvoTo {
 				return readers[readerIndex].GetBoolean(col);
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return false;
 				}
-				return (bool)dataRows[commandIndex][col];
+				return (bool)dataRows[datasetIndex][col];
 			}
 		}
 		public DateTime GetDateTime(string field) {
@@ -611,12 +611,12 @@ namespace SyvoTo {
 		public bool IsNull(int col) {
 
 			if (accessMode == DataAccess.Direct) {
-				return resultSets[commandIndex2].IsDBNull(col);
+				return resultSets[directIndex].IsDBNull(col);
 			} else if (accessMode == DataAccess.Reader) {
 				return readers[readerIndex].IsDBNull(col);
 				
 			}
-			return dataRows[commandIndex].IsNull(col);
+			return dataRows[datasetIndex].IsNull(col);
 		}
 		/// <summary>
 		/// Null is mapped to the Common.NoDate() sentinel, which callers compare against instead of
@@ -625,10 +625,10 @@ namespace SyvoTo {
 		public DateTime GetDateTime(int col) {
 			if (accessMode == DataAccess.Direct) {
 
-				if (resultSets[commandIndex2].IsDBNull(col)) {
+				if (resultSets[directIndex].IsDBNull(col)) {
 					return Common.NoDate();
 				}
-				return resultSets[commandIndex2].GetDateTime(col);
+				return resultSets[directIndex].GetDateTime(col);
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
 					return Common.NoDate();
@@ -636,10 +636,10 @@ namespace SyvoTo {
 				return readers[readerIndex].GetDateTime(col);
 				
 			} else {
-				if (dataRows[commandIndex].IsNull(col)) {
+				if (dataRows[datasetIndex].IsNull(col)) {
 					return Common.NoDate();
 				}
-				return (DateTime)dataRows[commandIndex][col];
+				return (DateTime)dataRows[datasetIndex][col];
 			}
 		}
 

@@ -9,7 +9,7 @@ namespace SyvoTo
     public partial class DatabaseManager
     {
         /// <summary>
-        /// Fills an in-memory DataSet for the slot at commandIndex, using one parameter per entry
+        /// Fills an in-memory DataSet for the slot at datasetIndex, using one parameter per entry
         /// in fieldNames. Returns false and sets lastError instead of throwing on failure; the
         /// previous dataset for that slot is already gone by then.
         /// </summary>
@@ -19,7 +19,7 @@ namespace SyvoTo
             lastError = string.Empty;
             accessMode = DataAccess.Dataset;
             ValidateDataSet();
-            int index = commandIndex;
+            int index = datasetIndex;
             bool ok = true;
             // The adapter is disposed together with the dataset here, so a non-null dataset must
             // always come with a non-null adapter.
@@ -32,10 +32,10 @@ namespace SyvoTo
             }
             try
             {
-                commands2[index].Connection = connection;
-                commands2[index].CommandText = statement;
-                commands2[index].CommandType = System.Data.CommandType.Text;
-                commands2[index].Parameters.Clear();
+                datasetCommands[index].Connection = connection;
+                datasetCommands[index].CommandText = statement;
+                datasetCommands[index].CommandType = System.Data.CommandType.Text;
+                datasetCommands[index].Parameters.Clear();
                 // Parameters are bound by position c. The statement must therefore refer to them
                 // in the same order as fieldNames, and each field's value lists are indexed by
                 // that same position.
@@ -50,39 +50,39 @@ namespace SyvoTo
                         case DataType.Bool:
                             // For Bool fields the bound value is taken from fieldChanged, not from
                             // a dedicated value list.
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Bit)).Value = fieldChanged[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Bit)).Value = fieldChanged[c];
                             break;
                         case DataType.DateTime:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.DateTime)).Value = dateValues[c] == Common.NoDate() ? (object)DBNull.Value : dateValues[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.DateTime)).Value = dateValues[c] == Common.NoDate() ? (object)DBNull.Value : dateValues[c];
                             break;
                         case DataType.Double:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Float)).Value = doubleValues[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Float)).Value = doubleValues[c];
                             break;
                         case DataType.Char:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.NChar, fieldSize)).Value = charValues[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.NChar, fieldSize)).Value = charValues[c];
                             break;
                         case DataType.FString:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.NChar, fieldSize)).Value = fieldStrings[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.NChar, fieldSize)).Value = fieldStrings[c];
                             break;
                         case DataType.Int16:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.SmallInt)).Value = fieldInts[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.SmallInt)).Value = fieldInts[c];
                             break;
                         case DataType.Int32:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Int)).Value = fieldInts[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Int)).Value = fieldInts[c];
                             break;
                         case DataType.Int64:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.BigInt)).Value = fieldLongs[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.BigInt)).Value = fieldLongs[c];
                             break;
                         case DataType.Int8:
                             // The stored int is cast to byte, so anything outside 0 to 255 wraps;
                             // for example, 256 is bound as 0.
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.TinyInt)).Value = (byte)fieldInts[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.TinyInt)).Value = (byte)fieldInts[c];
                             break;
                         case DataType.Number:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Decimal, fieldSize)).Value = decimalValues[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Decimal, fieldSize)).Value = decimalValues[c];
                             break;
                         case DataType.Money:
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Money, fieldSize)).Value = decimalValues[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.Money, fieldSize)).Value = decimalValues[c];
                             break;
                         case DataType.String:
                         case DataType.Ilink:
@@ -92,11 +92,11 @@ namespace SyvoTo
                             // A field type not listed in this switch adds no parameter, and every
                             // later parameter still uses its own index c, so the statement would
                             // refer to a missing name.
-                            commands2[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.NVarChar, fieldSize)).Value = fieldStrings[c];
+                            datasetCommands[index].Parameters.Add(new SqlCeParameter(string.Format(Embedded.StringTable.GetString(42064), c), SqlDbType.NVarChar, fieldSize)).Value = fieldStrings[c];
                             break;
                     }
                 }
-                datasetAdapters[index] = new SqlCeDataAdapter(commands2[index]);
+                datasetAdapters[index] = new SqlCeDataAdapter(datasetCommands[index]);
                 datasets[index] = new DataSet();
                 int recCount = datasetAdapters[index].Fill(datasets[index]);
                 // Only the first table of the filled DataSet is read. The count comes from the
@@ -135,7 +135,7 @@ namespace SyvoTo
         {
             // Out-of-range or unused slots are ignored, so calling this twice or calling it before
             // a query does nothing.
-            if (readerIndex < 0 || readerIndex >= commands3.Count)
+            if (readerIndex < 0 || readerIndex >= readerCommands.Count)
             {
                 return;
             }
@@ -155,22 +155,22 @@ namespace SyvoTo
         }
         public void CloseDataset()
         {
-            if (commandIndex < 0 || commandIndex >= commands2.Count)
+            if (datasetIndex < 0 || datasetIndex >= datasetCommands.Count)
             {
                 return;
             }
-            if (!commandValid[commandIndex])
+            if (!datasetValid[datasetIndex])
             {
                 return;
             }
-            if (datasets[commandIndex] != null)
+            if (datasets[datasetIndex] != null)
             {
-                datasets[commandIndex].Dispose();
-                datasets[commandIndex] = null;
-                if (datasetAdapters[commandIndex] != null)
+                datasets[datasetIndex].Dispose();
+                datasets[datasetIndex] = null;
+                if (datasetAdapters[datasetIndex] != null)
                 {
-                    datasetAdapters[commandIndex].Dispose();
-                    datasetAdapters[commandIndex] = null;
+                    datasetAdapters[datasetIndex].Dispose();
+                    datasetAdapters[datasetIndex] = null;
                 }
             }
         }
@@ -181,24 +181,24 @@ namespace SyvoTo
         public void DANewRecord()
         {
             ValidateCommand();
-            updatableRecord = resultSets[commandIndex2].CreateRecord();
+            updatableRecord = resultSets[directIndex].CreateRecord();
         }
         public void DAInsert()
         {
             ValidateCommand();
-            resultSets[commandIndex2].Insert(updatableRecord);
+            resultSets[directIndex].Insert(updatableRecord);
             if (enableStats) { dataWrites++; }
         }
         public void DAUpdate()
         {
             ValidateCommand();
-            resultSets[commandIndex2].Update();
+            resultSets[directIndex].Update();
             if (enableStats) { dataWrites++; }
         }
         public void DADelete()
         {
             ValidateCommand();
-            resultSets[commandIndex2].Delete();
+            resultSets[directIndex].Delete();
             if (enableStats) { dataWrites++; }
         }
         /// <summary>
@@ -211,67 +211,67 @@ namespace SyvoTo
             ValidateCommand();
             // The values must match the columns of the index the result set was opened on, in
             // order.
-            if (resultSets[commandIndex2].Seek(DbSeekOptions.FirstEqual, values))
+            if (resultSets[directIndex].Seek(DbSeekOptions.FirstEqual, values))
             {
-                directUpdateable[commandIndex2] = true;
-                resultSets[commandIndex2].Read();
+                directUpdateable[directIndex] = true;
+                resultSets[directIndex].Read();
             }
             else
             {
-                directUpdateable[commandIndex2] = false;
+                directUpdateable[directIndex] = false;
             }
-            return directUpdateable[commandIndex2];
+            return directUpdateable[directIndex];
         }
         public bool DAFirstKey()
         {
             ValidateCommand();
-            return resultSets[commandIndex2].ReadFirst();
+            return resultSets[directIndex].ReadFirst();
         }
         public bool DALastKey()
         {
             ValidateCommand();
-            return resultSets[commandIndex2].ReadLast();
+            return resultSets[directIndex].ReadLast();
         }
         public bool DANextKey()
         {
             ValidateCommand();
-            return resultSets[commandIndex2].Read();
+            return resultSets[directIndex].Read();
         }
         public bool DAPrevKey()
         {
             ValidateCommand();
-            return resultSets[commandIndex2].ReadPrevious();
+            return resultSets[directIndex].ReadPrevious();
         }
         public bool DANextAvailKey(object[] values)
         {
             ValidateCommand();
             // Seeks strictly past the key, so an exact match is skipped and the next greater entry
             // becomes current.
-            if (resultSets[commandIndex2].Seek(DbSeekOptions.After, values))
+            if (resultSets[directIndex].Seek(DbSeekOptions.After, values))
             {
-                directUpdateable[commandIndex2] = true;
-                resultSets[commandIndex2].Read();
+                directUpdateable[directIndex] = true;
+                resultSets[directIndex].Read();
             }
             else
             {
-                directUpdateable[commandIndex2] = false;
+                directUpdateable[directIndex] = false;
             }
-            return directUpdateable[commandIndex2];
+            return directUpdateable[directIndex];
         }
         public bool DAPrevAvailKey(object[] values)
         {
             ValidateCommand();
             // Seeks strictly before the key, landing on the nearest lesser entry.
-            if (resultSets[commandIndex2].Seek(DbSeekOptions.Before, values))
+            if (resultSets[directIndex].Seek(DbSeekOptions.Before, values))
             {
-                directUpdateable[commandIndex2] = true;
-                    resultSets[commandIndex2].Read();
+                directUpdateable[directIndex] = true;
+                    resultSets[directIndex].Read();
             }
             else
             {
-                directUpdateable[commandIndex2] = false;
+                directUpdateable[directIndex] = false;
             }
-            return directUpdateable[commandIndex2];
+            return directUpdateable[directIndex];
         }
         public void SetValue(string field, string value) { SetValue(field, value, false); }
         /// <summary>
@@ -304,11 +304,11 @@ namespace SyvoTo
                         string.Compare(value, Embedded.StringTable.GetString(5857), true) == 0 ||
                         string.Compare(value, Embedded.StringTable.GetString(18266)) == 0)
                     {
-                        resultSets[commandIndex2].SetBoolean(col, true);
+                        resultSets[directIndex].SetBoolean(col, true);
                     }
                     else
                     {
-                        resultSets[commandIndex2].SetBoolean(col, false);
+                        resultSets[directIndex].SetBoolean(col, false);
                     }
                     break;
                 case DataType.Calc:
@@ -317,13 +317,13 @@ namespace SyvoTo
                 case DataType.Memo:
                 case DataType.String:
                 case DataType.FString:
-                    resultSets[commandIndex2].SetString(col, value);
+                    resultSets[directIndex].SetString(col, value);
                     break;
                 case DataType.Char: 
                     // Only the first character is stored and the rest of the text is dropped;
                     // "XYZ" stores 'X'. An empty value reaching here with notNull set throws an
                     // index error.
-                    resultSets[commandIndex2].SetChar(col, value[0]);
+                    resultSets[directIndex].SetChar(col, value[0]);
                     break;
                 case DataType.DateTime: 
                     DateTime tmp;
@@ -334,7 +334,7 @@ namespace SyvoTo
                     { 
                         throw new Exception(Embedded.StringTable.GetString(42384)); 
                     }
-                    resultSets[commandIndex2].SetDateTime(col, tmp);
+                    resultSets[directIndex].SetDateTime(col, tmp);
                     break;
                 case DataType.Double: 
                     double dtemp;
@@ -345,7 +345,7 @@ namespace SyvoTo
                     {
                         throw new Exception(Embedded.StringTable.GetString(42473));
                     }
-                    resultSets[commandIndex2].SetDouble(col, dtemp);
+                    resultSets[directIndex].SetDouble(col, dtemp);
                     break;
                 case DataType.Int8:
                 case DataType.Int16:
@@ -359,10 +359,10 @@ namespace SyvoTo
                     // Each narrowing cast keeps only the low bits of the parsed long, so a value
                     // out of range for the column wraps instead of failing: 300 stored as Int8
                     // becomes 44, and 40000 stored as Int16 becomes -25536.
-                    if (fieldDataType == DataType.Int8) { resultSets[commandIndex2].SetByte(col, (byte)ltemp); } 
-                    if (fieldDataType == DataType.Int16) { resultSets[commandIndex2].SetInt16(col, (short)ltemp); } 
-                    if (fieldDataType == DataType.Int32) { resultSets[commandIndex2].SetInt32(col, (int)ltemp); } 
-                    if (fieldDataType == DataType.Int64) { resultSets[commandIndex2].SetInt64(col, ltemp); } 
+                    if (fieldDataType == DataType.Int8) { resultSets[directIndex].SetByte(col, (byte)ltemp); } 
+                    if (fieldDataType == DataType.Int16) { resultSets[directIndex].SetInt16(col, (short)ltemp); } 
+                    if (fieldDataType == DataType.Int32) { resultSets[directIndex].SetInt32(col, (int)ltemp); } 
+                    if (fieldDataType == DataType.Int64) { resultSets[directIndex].SetInt64(col, ltemp); } 
                     break;
                 case DataType.Number:
                     decimal numtemp;
@@ -370,7 +370,7 @@ namespace SyvoTo
                     {
                         throw new Exception(Embedded.StringTable.GetString(42605));
                     }
-                    resultSets[commandIndex2].SetDecimal(col, numtemp);
+                    resultSets[directIndex].SetDecimal(col, numtemp);
                     break;
                 case DataType.Money:
                     decimal mtemp;
@@ -381,7 +381,7 @@ namespace SyvoTo
                     // The text is parsed a second time by SqlMoney.Parse, so the stored amount
                     // comes from that parser and not from mtemp; mtemp's parse only decides
                     // whether the error above is thrown.
-                    resultSets[commandIndex2].SetSqlMoney(col, SqlMoney.Parse(value));
+                    resultSets[directIndex].SetSqlMoney(col, SqlMoney.Parse(value));
                     break;
             }
         }
@@ -398,7 +398,7 @@ namespace SyvoTo
             }
             // Positional text is written as a string with no conversion for the column's type; the
             // typed conversions are done only by the named-field overload.
-            resultSets[commandIndex2].SetString(col, value);
+            resultSets[directIndex].SetString(col, value);
         }
         public void AddValue(int col, string value) { AddValue(col, value, false); }
         public void AddValue(int col, string value, bool notNull)
@@ -423,12 +423,12 @@ namespace SyvoTo
             DataType fieldDataType;
             int col;
             GetFieldInfo(field, out col, out fieldDataType);
-            resultSets[commandIndex2].SetValue(col, DBNull.Value);
+            resultSets[directIndex].SetValue(col, DBNull.Value);
         }
  
         public void SetValue(int col)
         {
-            resultSets[commandIndex2].SetValue(col, DBNull.Value);
+            resultSets[directIndex].SetValue(col, DBNull.Value);
         }
         public void SetValue(string field, bool value)
         {
@@ -439,11 +439,11 @@ namespace SyvoTo
             {
                 throw new Exception(Embedded.StringTable.GetString(42674) + field);
             }
-            resultSets[commandIndex2].SetBoolean(col, value);
+            resultSets[directIndex].SetBoolean(col, value);
         }
         public void SetValue(int col, bool value)
         {
-            resultSets[commandIndex2].SetBoolean(col, value);
+            resultSets[directIndex].SetBoolean(col, value);
         }
         public void AddValue(int col, bool value)
         {
@@ -458,7 +458,7 @@ namespace SyvoTo
             {
                 throw new Exception(Embedded.StringTable.GetString(42674) + field);
             }
-            resultSets[commandIndex2].SetInt32(col, value);
+            resultSets[directIndex].SetInt32(col, value);
         }
         public void AddValue(int col, int value)
         {
@@ -466,7 +466,7 @@ namespace SyvoTo
         }
         public void SetValue(int col, int value)
         {
-            resultSets[commandIndex2].SetInt32(col, value);
+            resultSets[directIndex].SetInt32(col, value);
         }
         public void SetValue(string field, short value)
         {
@@ -477,11 +477,11 @@ namespace SyvoTo
             {
                 throw new Exception(Embedded.StringTable.GetString(42674) + field);
             }
-            resultSets[commandIndex2].SetInt16(col, value);
+            resultSets[directIndex].SetInt16(col, value);
         }
         public void SetValue(int col, short value)
         {
-            resultSets[commandIndex2].SetInt16(col, value);
+            resultSets[directIndex].SetInt16(col, value);
         }
         public void AddValue(int col, short value)
         {
@@ -496,11 +496,11 @@ namespace SyvoTo
             {
                 throw new Exception(Embedded.StringTable.GetString(42674) + field);
             }
-            resultSets[commandIndex2].SetByte(col, value);
+            resultSets[directIndex].SetByte(col, value);
         }
         public void SetValue(int col, byte value)
         {
-            resultSets[commandIndex2].SetByte(col, value);
+            resultSets[directIndex].SetByte(col, value);
         }
         public void AddValue(int col, byte value)
         {
@@ -515,11 +515,11 @@ namespace SyvoTo
             {
                 throw new Exception(Embedded.StringTable.GetString(42674) + field);
             }
-            resultSets[commandIndex2].SetInt64(col, value);
+            resultSets[directIndex].SetInt64(col, value);
         }
         public void SetValue(int col, long value)
         {
-            resultSets[commandIndex2].SetInt64(col, value);
+            resultSets[directIndex].SetInt64(col, value);
         }
         public void AddValue(int col, long value)
         {
@@ -541,7 +541,7 @@ namespace SyvoTo
                 SetValue(col);
                 return;
             }
-            resultSets[commandIndex2].SetDateTime(col, value);
+            resultSets[directIndex].SetDateTime(col, value);
         }
         public void SetValue(int col, DateTime value)
         {
@@ -550,7 +550,7 @@ namespace SyvoTo
                 SetValue(col);
                 return;
             }
-            resultSets[commandIndex2].SetDateTime(col, value);
+            resultSets[directIndex].SetDateTime(col, value);
         }
         public void AddValue(int col, DateTime value)
         {
@@ -570,11 +570,11 @@ namespace SyvoTo
             {
                 throw new Exception(Embedded.StringTable.GetString(42674) + field);
             }
-            resultSets[commandIndex2].SetDouble(col, value);
+            resultSets[directIndex].SetDouble(col, value);
         }
         public void SetValue(int col, double value)
         {
-            resultSets[commandIndex2].SetDouble(col, value);
+            resultSets[directIndex].SetDouble(col, value);
         }
         public void AddValue(int col, double value)
         {
@@ -588,12 +588,12 @@ namespace SyvoTo
             // A decimal is accepted for both Money and Number fields; any other field type throws.
             if (fieldDataType == DataType.Money)
             {
-                resultSets[commandIndex2].SetSqlMoney(col, value);
+                resultSets[directIndex].SetSqlMoney(col, value);
                 return;
             }
             if (fieldDataType == DataType.Number)
             {
-                resultSets[commandIndex2].SetDecimal(col, value);
+                resultSets[directIndex].SetDecimal(col, value);
                 return;
             }
             throw new Exception(Embedded.StringTable.GetString(42674) + field);
@@ -605,10 +605,10 @@ namespace SyvoTo
         {
             if (isMoney)
             {
-                resultSets[commandIndex2].SetSqlMoney(col, value);
+                resultSets[directIndex].SetSqlMoney(col, value);
                 return;
             }
-            resultSets[commandIndex2].SetDecimal(col, value);
+            resultSets[directIndex].SetDecimal(col, value);
         }
     }
 }

@@ -85,15 +85,15 @@ namespace SyvoTo
         {
             ValidateDataSet();
 
-            if (datasets[commandIndex] == null)
+            if (datasets[datasetIndex] == null)
                 { throw new Exception("GetFieldInfo: No Dataset Established!"); }
 
-            int RecordsetNum = commandIndex;
+            int RecordsetNum = datasetIndex;
 
             if (dataRows[RecordsetNum] == null)
                 { throw new Exception("GetFieldInfo: No Current Row!"); }
 
-            if (iFieldNumber < 0 || iFieldNumber >= columnCounts[commandIndex])
+            if (iFieldNumber < 0 || iFieldNumber >= columnCounts[datasetIndex])
                 { throw new Exception("GetFieldInfo: Field Number Out Of Range!"); }
             
             if (tableName.Length == 0)

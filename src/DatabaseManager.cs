@@ -52,21 +52,21 @@ namespace SyvoTo
 		private List<DatabaseManager.SchemaIndex> schemaIndexes;
 		private List<string> fieldKeys;
 		private List<string> directAccessKeys;
-		private int commandIndex2;
-		private List<SqlCeCommand> commands;
+		private int directIndex;
+		private List<SqlCeCommand> directCommands;
 		private List<SqlCeResultSet> resultSets;
-		private List<bool> commandValid2;
+		private List<bool> directValid;
 		private List<bool> directUpdateable;
 		private int readerIndex;
-		private List<SqlCeCommand> commands3;
+		private List<SqlCeCommand> readerCommands;
 		private List<bool> commandInUse;
 		private List<SqlCeDataReader> readers;
 		private List<StringCollection> commandParameters;
-		private int commandIndex;
-		private List<SqlCeCommand> commands2;
+		private int datasetIndex;
+		private List<SqlCeCommand> datasetCommands;
 		private List<SqlCeDataAdapter> datasetAdapters;
 		private List<DataSet> datasets;
-		private List<bool> commandValid;
+		private List<bool> datasetValid;
 		private List<StringCollection> dataSetColumnNames;
 		private List<DataRow> dataRows;
 		private List<int> rowNumbers;
@@ -160,18 +160,18 @@ namespace SyvoTo
 				this.ValidateDataSet();
 				// Out-of-range values, including any value on an empty dataset, are ignored
 				// silently and the current row is kept.
-				if (value >= 0 && value < this.totalRowCounts[this.commandIndex] && this.datasets[this.commandIndex] != null)
+				if (value >= 0 && value < this.totalRowCounts[this.datasetIndex] && this.datasets[this.datasetIndex] != null)
 				{
-					this.rowNumbers[this.commandIndex] = value;
+					this.rowNumbers[this.datasetIndex] = value;
 					// dataRows caches the selected row so field reads need not index the table
 					// again; it must change together with rowNumbers.
-					this.dataRows[this.commandIndex] = this.datasets[this.commandIndex].Tables[0].Rows[this.rowNumbers[this.commandIndex]];
+					this.dataRows[this.datasetIndex] = this.datasets[this.datasetIndex].Tables[0].Rows[this.rowNumbers[this.datasetIndex]];
 				}
 			}
 			get
 			{
 				this.ValidateDataSet();
-				return this.rowNumbers[this.commandIndex];
+				return this.rowNumbers[this.datasetIndex];
 			}
 		}
 		public int TotalRows
@@ -179,7 +179,7 @@ namespace SyvoTo
 			get
 			{
 				this.ValidateDataSet();
-				return this.totalRowCounts[this.commandIndex];
+				return this.totalRowCounts[this.datasetIndex];
 			}
 		}
 		public int TotalCols
@@ -187,7 +187,7 @@ namespace SyvoTo
 			get
 			{
 				this.ValidateDataSet();
-				return this.columnCounts[this.commandIndex];
+				return this.columnCounts[this.datasetIndex];
 			}
 		}
 		public DatabaseManager.DataAccess Mode
@@ -210,7 +210,7 @@ namespace SyvoTo
 			get
 			{
 				int result;
-				if (this.readerIndex >= 0 && this.readerIndex < this.commands3.Count)
+				if (this.readerIndex >= 0 && this.readerIndex < this.readerCommands.Count)
 				{
 					if (this.commandInUse[this.readerIndex])
 					{
@@ -229,7 +229,7 @@ namespace SyvoTo
 			}
 			set
 			{
-				if (value >= 0 && value < this.commands3.Count)
+				if (value >= 0 && value < this.readerCommands.Count)
 				{
 					this.readerIndex = value;
 				}
@@ -243,11 +243,11 @@ namespace SyvoTo
 			get
 			{
 				int result;
-				if (this.commandIndex >= 0 && this.commandIndex < this.commands2.Count)
+				if (this.datasetIndex >= 0 && this.datasetIndex < this.datasetCommands.Count)
 				{
-					if (this.commandValid[this.commandIndex])
+					if (this.datasetValid[this.datasetIndex])
 					{
-						result = this.commandIndex;
+						result = this.datasetIndex;
 					}
 					else
 					{
@@ -262,9 +262,9 @@ namespace SyvoTo
 			}
 			set
 			{
-				if (value >= 0 && value < this.commands2.Count)
+				if (value >= 0 && value < this.datasetCommands.Count)
 				{
-					this.commandIndex = value;
+					this.datasetIndex = value;
 				}
 			}
 		}
@@ -276,11 +276,11 @@ namespace SyvoTo
 			get
 			{
 				int result;
-				if (this.commandIndex2 >= 0 && this.commandIndex2 < this.commands.Count)
+				if (this.directIndex >= 0 && this.directIndex < this.directCommands.Count)
 				{
-					if (this.commandValid2[this.commandIndex2])
+					if (this.directValid[this.directIndex])
 					{
-						result = this.commandIndex2;
+						result = this.directIndex;
 					}
 					else
 					{
@@ -295,9 +295,9 @@ namespace SyvoTo
 			}
 			set
 			{
-				if (value >= 0 && value < this.commands.Count)
+				if (value >= 0 && value < this.directCommands.Count)
 				{
-					this.commandIndex2 = value;
+					this.directIndex = value;
 				}
 			}
 		}
@@ -415,10 +415,10 @@ namespace SyvoTo
 			this.fieldKeys = new List<string>();
 			this.directAccessKeys = new List<string>();
 			this.commandInUse = new List<bool>();
-			this.commands3 = new List<SqlCeCommand>();
-			this.commandValid2 = new List<bool>();
+			this.readerCommands = new List<SqlCeCommand>();
+			this.directValid = new List<bool>();
 			this.directUpdateable = new List<bool>();
-			this.commands = new List<SqlCeCommand>();
+			this.directCommands = new List<SqlCeCommand>();
 			this.resultSets = new List<SqlCeResultSet>();
 			this.fieldNames = new StringCollection();
 			this.fieldChanged = new List<bool>();
@@ -433,8 +433,8 @@ namespace SyvoTo
 			this.shortValues = new List<short>();
 			this.readers = new List<SqlCeDataReader>();
 			this.commandParameters = new List<StringCollection>();
-			this.commands2 = new List<SqlCeCommand>();
-			this.commandValid = new List<bool>();
+			this.datasetCommands = new List<SqlCeCommand>();
+			this.datasetValid = new List<bool>();
 			this.dataSetColumnNames = new List<StringCollection>();
 			this.datasets = new List<DataSet>();
 			this.datasetAdapters = new List<SqlCeDataAdapter>();
@@ -452,7 +452,7 @@ namespace SyvoTo
 			{
 				// Reuse the first slot released by DeleteCommand, so indexes handed out earlier
 				// stay stable and the parallel lists never shrink.
-				for (int i = 0; i < this.commands3.Count; i++)
+				for (int i = 0; i < this.readerCommands.Count; i++)
 				{
 					if (!this.commandInUse[i])
 					{
@@ -465,7 +465,7 @@ namespace SyvoTo
 				this.commandCount++;
 				if (num >= 0)
 				{
-					this.commands3[num] = new SqlCeCommand();
+					this.readerCommands[num] = new SqlCeCommand();
 					this.commandInUse[num] = true;
 					// A reused slot must not keep a reader from its previous owner; DeleteCommand
 					// has already closed it.
@@ -474,10 +474,10 @@ namespace SyvoTo
 				}
 				else
 				{
-					// No free slot: append one entry to each parallel list so commands3,
+					// No free slot: append one entry to each parallel list so readerCommands,
 					// commandInUse, readers and commandParameters keep equal length.
-					num = this.commands3.Count;
-					this.commands3.Add(new SqlCeCommand());
+					num = this.readerCommands.Count;
+					this.readerCommands.Add(new SqlCeCommand());
 					this.commandInUse.Add(true);
 					this.readers.Add(null);
 					this.commandParameters.Add(new StringCollection());
@@ -489,7 +489,7 @@ namespace SyvoTo
 				// Server Compact rejects it.
 				if (this.useTransaction)
 				{
-					this.commands3[num].Transaction = this.activeTransaction;
+					this.readerCommands[num].Transaction = this.activeTransaction;
 				}
 			}
 			catch (Exception ex)
@@ -509,10 +509,10 @@ namespace SyvoTo
 			try
 			{
 				// Same slot reuse as CreateCommand, but over the dataset lists, which are indexed
-				// by commandIndex.
-				for (int i = 0; i < this.commands2.Count; i++)
+				// by datasetIndex.
+				for (int i = 0; i < this.datasetCommands.Count; i++)
 				{
-					if (!this.commandValid[i])
+					if (!this.datasetValid[i])
 					{
 						num = i;
 						break;
@@ -522,8 +522,8 @@ namespace SyvoTo
 				{
 					// Only the per-dataset state is reset; datasetAdapters keeps the entry from
 					// the slot's previous use.
-					this.commands2[num] = new SqlCeCommand();
-					this.commandValid[num] = true;
+					this.datasetCommands[num] = new SqlCeCommand();
+					this.datasetValid[num] = true;
 					this.datasets[num] = null;
 					this.dataSetColumnNames[num].Clear();
 					this.dataRows[num] = null;
@@ -533,12 +533,12 @@ namespace SyvoTo
 				}
 				else
 				{
-					num = this.commands2.Count;
-					this.commands2.Add(new SqlCeCommand());
-					this.commandValid.Add(true);
+					num = this.datasetCommands.Count;
+					this.datasetCommands.Add(new SqlCeCommand());
+					this.datasetValid.Add(true);
 					this.datasets.Add(null);
 					// Every dataset list gets one entry here, keeping them all the same length as
-					// commands2.
+					// datasetCommands.
 					this.datasetAdapters.Add(null);
 					this.dataSetColumnNames.Add(new StringCollection());
 					this.dataRows.Add(null);
@@ -548,11 +548,11 @@ namespace SyvoTo
 				}
 				if (this.useTransaction)
 				{
-					this.commands2[num].Transaction = this.activeTransaction;
+					this.datasetCommands[num].Transaction = this.activeTransaction;
 				}
-				// commandIndex is set last, so a failed creation leaves the previous current
+				// datasetIndex is set last, so a failed creation leaves the previous current
 				// dataset selected.
-				this.commandIndex = num;
+				this.datasetIndex = num;
 			}
 			catch (Exception ex)
 			{
@@ -583,9 +583,9 @@ namespace SyvoTo
 				// The lookup result is only a guard, so num is reset before searching for a free
 				// direct-access slot.
 				num = -1;
-				for (int i = 0; i < this.commands.Count; i++)
+				for (int i = 0; i < this.directCommands.Count; i++)
 				{
-					if (!this.commandValid2[i])
+					if (!this.directValid[i])
 					{
 						num = i;
 						break;
@@ -594,46 +594,46 @@ namespace SyvoTo
 				this.directAccessCount++;
 				if (num >= 0)
 				{
-					this.commands[num] = new SqlCeCommand();
-					this.commandValid2[num] = true;
+					this.directCommands[num] = new SqlCeCommand();
+					this.directValid[num] = true;
 					this.resultSets[num] = null;
 					// directUpdateable is reset to false here and in the append branch even when
 					// updateable is true, so it does not reflect the cursor options.
 					this.directUpdateable[num] = false;
-					this.commands[num].CommandText = tableName;
-					this.commands[num].CommandType = CommandType.TableDirect;
-					this.commands[num].IndexName = keyName;
-					this.commands[num].Connection = this.connection;
+					this.directCommands[num].CommandText = tableName;
+					this.directCommands[num].CommandType = CommandType.TableDirect;
+					this.directCommands[num].IndexName = keyName;
+					this.directCommands[num].Connection = this.connection;
 					if (this.useTransaction)
 					{
-						this.commands[num].Transaction = this.activeTransaction;
+						this.directCommands[num].Transaction = this.activeTransaction;
 					}
 					if (updateable)
 					{
 						// TableDirect with IndexName opens a scrollable cursor over the whole
 						// table in index order; Updatable is added only when the caller asks for
 						// it.
-						this.resultSets[num] = this.commands[num].ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable);
+						this.resultSets[num] = this.directCommands[num].ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable);
 					}
 					else
 					{
-						this.resultSets[num] = this.commands[num].ExecuteResultSet(ResultSetOptions.Scrollable);
+						this.resultSets[num] = this.directCommands[num].ExecuteResultSet(ResultSetOptions.Scrollable);
 					}
 				}
 				else
 				{
-					num = this.commands.Count;
-					this.commands.Add(new SqlCeCommand());
-					this.commandValid2.Add(true);
+					num = this.directCommands.Count;
+					this.directCommands.Add(new SqlCeCommand());
+					this.directValid.Add(true);
 					this.directUpdateable.Add(false);
 					this.resultSets.Add(null);
-					this.commands[num].CommandText = tableName;
-					this.commands[num].CommandType = CommandType.TableDirect;
-					this.commands[num].IndexName = keyName;
-					this.commands[num].Connection = this.connection;
+					this.directCommands[num].CommandText = tableName;
+					this.directCommands[num].CommandType = CommandType.TableDirect;
+					this.directCommands[num].IndexName = keyName;
+					this.directCommands[num].Connection = this.connection;
 					if (this.useTransaction)
 					{
-						this.commands[num].Transaction = this.activeTransaction;
+						this.directCommands[num].Transaction = this.activeTransaction;
 					}
 					try
 					{
@@ -641,25 +641,25 @@ namespace SyvoTo
 						{
 							// In the append branch every list gets its entry before ExecuteResultSet
 							// runs; if it throws, the command is disposed and the slot is released.
-							this.resultSets[num] = this.commands[num].ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable);
+							this.resultSets[num] = this.directCommands[num].ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable);
 						}
 						else
 						{
-							this.resultSets[num] = this.commands[num].ExecuteResultSet(ResultSetOptions.Scrollable);
+							this.resultSets[num] = this.directCommands[num].ExecuteResultSet(ResultSetOptions.Scrollable);
 						}
 					}
 					catch
 					{
-						this.commands[num].Dispose();
-						this.commands[num] = null;
-						this.commandValid2[num] = false;
+						this.directCommands[num].Dispose();
+						this.directCommands[num] = null;
+						this.directValid[num] = false;
 						this.directAccessCount--;
 						throw;
 					}
 				}
 				// The new slot becomes the current direct cursor only on success; on failure
-				// commandIndex2 keeps its previous value.
-				this.commandIndex2 = num;
+				// directIndex keeps its previous value.
+				this.directIndex = num;
 				this.accessMode = DatabaseManager.DataAccess.Direct;
 				result = num;
 			}
@@ -676,7 +676,7 @@ namespace SyvoTo
 		/// </summary>
 		public void DeleteCommand(int idx)
 		{
-			if (idx >= 0 && idx < this.commands3.Count)
+			if (idx >= 0 && idx < this.readerCommands.Count)
 			{
 				if (this.readers[idx] != null)
 				{
@@ -690,8 +690,8 @@ namespace SyvoTo
 				if (this.commandInUse[idx])
 				{
 					this.commandCount--;
-					this.commands3[idx].Dispose();
-					this.commands3[idx] = null;
+					this.readerCommands[idx].Dispose();
+					this.readerCommands[idx] = null;
 					this.commandInUse[idx] = false;
 					this.commandParameters[idx].Clear();
 				}
@@ -703,7 +703,7 @@ namespace SyvoTo
 		/// </summary>
 		public void DeleteAllCommands()
 		{
-			for (int i = 0; i < this.commands3.Count; i++)
+			for (int i = 0; i < this.readerCommands.Count; i++)
 			{
 				if (this.readers[i] != null)
 				{
@@ -715,8 +715,8 @@ namespace SyvoTo
 				if (this.commandInUse[i])
 				{
 					this.commandCount--;
-					this.commands3[i].Dispose();
-					this.commands3[i] = null;
+					this.readerCommands[i].Dispose();
+					this.readerCommands[i] = null;
 					this.commandInUse[i] = false;
 					this.commandParameters[i].Clear();
 				}
