@@ -424,10 +424,10 @@ namespace SyvoTo
                throw new System.ArgumentException("The specified file does not exist.");
             }
             DataStore ds = new DataStore(stmp1, stmp2, false);
-            // ES2NS turns the stored value dss_1 into a format string taking {0} as the database
+            // ES2NS turns EncodedConnectionTemplate into a format string taking {0} as the database
             // file path and {1} as stmp1. The same three steps appear in every method that opens
             // the engine, so a change to the placeholder order must be made in all of them.
-            String csTemp = ds.ES2NS(dss_1);
+            String csTemp = ds.ES2NS(EncodedConnectionTemplate);
             String csDB = String.Format(csTemp, dbName, stmp1);
             SqlCeEngine s = new SqlCeEngine(csDB);
             if (makeNew)
@@ -463,7 +463,7 @@ namespace SyvoTo
                throw new System.ArgumentException("The specified file does not exist.");
             }
             DataStore ds = new DataStore(stmp1, stmp2, false);
-            String csTemp = ds.ES2NS(dss_1);
+            String csTemp = ds.ES2NS(EncodedConnectionTemplate);
             String csDB = String.Format(csTemp, dbName, stmp1);
             SqlCeEngine s = new SqlCeEngine(csDB);
             // A failed verify disposes the engine before throwing, because the catch below does
@@ -494,7 +494,7 @@ namespace SyvoTo
                throw new System.ArgumentException("The specified file does not exist.");
             }
             DataStore ds = new DataStore(stmp1, stmp2, false);
-            String csTemp = ds.ES2NS(dss_1);
+            String csTemp = ds.ES2NS(EncodedConnectionTemplate);
             String csDB = String.Format(csTemp, dbName, stmp1);
             SqlCeEngine s = new SqlCeEngine(csDB);
             // Repair runs only when the first verify fails, so a file that is already sound is
@@ -553,7 +553,7 @@ namespace SyvoTo
                throw new Exception("File " + dbName + " is open.  Close it before attempting to overwrite.");
             }
             DataStore ds = new DataStore(stmp1, stmp2, false);
-            String csTemp = ds.ES2NS(dss_1); ;
+            String csTemp = ds.ES2NS(EncodedConnectionTemplate); ;
             String csDB = String.Format(csTemp, dbName, stmp1);
             SqlCeEngine s = new SqlCeEngine(csDB);
             s.CreateDatabase();
@@ -574,7 +574,7 @@ namespace SyvoTo
          try
          {
             DataStore ds = new DataStore(stmp1, stmp2, false);
-            String csTemp = ds.ES2NS(dss_1);
+            String csTemp = ds.ES2NS(EncodedConnectionTemplate);
             // The schema must be loaded before opening, because every field and key lookup in this
             // class reads from schemaFields. ES2NS has already run above, before any of these
             // checks.

@@ -18,7 +18,7 @@ namespace SyvoTo
 		private const string ProtectedValueA = "wOx9EHLOnF0K1SDO/YGMbbqlotdKnYJkL2SwIXMQpTENeOsh+vsLov4q9KQC7g+o7piYQrzkK/H+G0qXINfZh0P4oYyvoPA3kQMZhuRCVy2NjWySLkZ7vA==";
 		private const string ProtectedValueB = "wOx9EHLOnF3dMOAPk4tBj/hXSl9muHA3pLMMG61Aq8EXDERvKkDre4tkwc9kcMYPwgkjRSBrN5jwwoC4ms80Rg==";
 		// Connection-string template, encoded for DataStore.ES2NS: {0} = database path, {1} = password.
-		private const string dss_1 = "G9C6bdSNAKDnh1npnJzy0gZZKC3bpHEdxDemFalPDXc=";
+		private const string EncodedConnectionTemplate = "G9C6bdSNAKDnh1npnJzy0gZZKC3bpHEdxDemFalPDXc=";
 		public const int CommandError = -99999;
 		private bool schemaLoaded;
 		private int directAccessCount;
