@@ -437,8 +437,8 @@ namespace SyvoTo {
 				}
 				// The money column is read as SqlMoney and converted to decimal, which keeps the
 				// exact value instead of going through double.
-				System.Data.SqlTypes.SqlMoney tonka = resultSets[directIndex].GetSqlMoney(col);
-				return tonka.ToDecimal();
+				System.Data.SqlTypes.SqlMoney sqlMoney = resultSets[directIndex].GetSqlMoney(col);
+				return sqlMoney.ToDecimal();
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
 					return 0;
@@ -451,8 +451,8 @@ namespace SyvoTo {
 				}
 				// Cached rows are expected to box the value as SqlMoney; any other boxed type
 				// makes this cast throw.
-				System.Data.SqlTypes.SqlMoney tonka = (System.Data.SqlTypes.SqlMoney)dataRows[datasetIndex][col];
-				return tonka.ToDecimal();
+				System.Data.SqlTypes.SqlMoney sqlMoney = (System.Data.SqlTypes.SqlMoney)dataRows[datasetIndex][col];
+				return sqlMoney.ToDecimal();
 			}
 		}
 		/// <summary>
@@ -466,8 +466,8 @@ namespace SyvoTo {
 				if (resultSets[directIndex].IsDBNull(col)) {
 					return 0;
 				}
-				System.Data.SqlTypes.SqlMoney tonka = resultSets[directIndex].GetSqlMoney(col);
-				money = tonka.ToDecimal();
+				System.Data.SqlTypes.SqlMoney sqlMoney = resultSets[directIndex].GetSqlMoney(col);
+				money = sqlMoney.ToDecimal();
 			} else if (accessMode == DataAccess.Reader) {
 				if (readers[readerIndex].IsDBNull(col)) {
 					return 0;
@@ -478,8 +478,8 @@ namespace SyvoTo {
 				if (dataRows[datasetIndex].IsNull(col)) {
 					return 0;
 				}
-				System.Data.SqlTypes.SqlMoney tonka = (System.Data.SqlTypes.SqlMoney)dataRows[datasetIndex][col];
-				money = tonka.ToDecimal();
+				System.Data.SqlTypes.SqlMoney sqlMoney = (System.Data.SqlTypes.SqlMoney)dataRows[datasetIndex][col];
+				money = sqlMoney.ToDecimal();
 			}
 			
 			// Scales the stored amount by copyFactor and rounds to copyDecimals places with
