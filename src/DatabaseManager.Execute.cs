@@ -371,7 +371,7 @@ namespace SyvoTo
 				readerCommands [idx].Parameters.Clear ();
 
 				for (int i = 0; i < fieldNames.Count; ++i) {
-					LoadFieldType ((string)fieldNames [i]);
+					LoadFieldType (fieldNames [i]);
 					switch (fieldType) {
 					case DatabaseManager.DataType.Bool:
 						readerCommands [idx].Parameters.Add (new SqlCeParameter (System.String.Format (Embedded.StringTable.GetString (42064), i), SqlDbType.Bit)).Value = fieldChanged [i];
