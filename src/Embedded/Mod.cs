@@ -26,7 +26,7 @@ namespace Embedded
                     if (name == str2)
                     {
                         System.IO.Stream stream = executingAssembly.GetManifestResourceStream(name);
-                        byte[] assemblyData = ResourceStreams.cb9148ff799913dee6244164d431512c4(stream);
+                        byte[] assemblyData = ResourceStreams.ReadAllBytes(stream);
                         embeddedAssembly = System.Reflection.Assembly.Load(assemblyData);
                         break;
                     }
@@ -74,7 +74,7 @@ namespace Embedded
             {
                 System.Reflection.Assembly executingAssembly = System.Reflection.Assembly.GetExecutingAssembly();
                 System.IO.Stream stream = executingAssembly.GetManifestResourceStream(executingAssembly.GetName().Name + executingAssembly.GetName().Name);
-                data = ResourceStreams.cb9148ff799913dee6244164d431512c4(stream);
+                data = ResourceStreams.ReadAllBytes(stream);
             }
         }
 

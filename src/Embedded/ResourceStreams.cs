@@ -10,7 +10,7 @@ namespace Embedded
         /// <summary>
         /// Returns the stream's bytes as they are.
         /// </summary>
-        internal static byte[] cb9148ff799913dee6244164d431512c4(Stream stream)
+        internal static byte[] ReadAllBytes(Stream stream)
         {
             using (MemoryStream buffer = new MemoryStream())
             {
