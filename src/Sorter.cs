@@ -84,8 +84,8 @@ namespace SyvoTo
     }
     #endregion
     #region Fields
-    private bool                          mb_PreventOverrides;
-    private bool                          mb_OmitCalcs;
+    private bool                          mb_CalcNPerc;
+    private bool                          mb_CalcAuto;
     private bool                          mb_CalcNH;
     private DatabaseManager               m_TmpDB;
     private int                           mi_Decimals;
@@ -111,8 +111,8 @@ namespace SyvoTo
     // Use for combined and grade sorting when no database available
     public Sorter(ref DatabaseManager dbCountry, ref AppSettings app, ref FenmenixLib slib, ref SQLData sqlData, int curDecimals, 
                   decimal curFactor, bool calcNH, bool calcAuto, bool calcNPerc) {
-      mb_PreventOverrides = calcNPerc;
-      mb_OmitCalcs        = calcAuto;
+      mb_CalcNPerc        = calcNPerc;
+      mb_CalcAuto         = calcAuto;
       mb_CalcNH           = calcNH;
       mi_Decimals         = curDecimals;  
       md_Factor           = curFactor;
@@ -133,8 +133,8 @@ namespace SyvoTo
     // Use for combined and individual report sorting and limiting
     public Sorter(ref DatabaseManager dbCountry, ref FenmenixLib slib, int curDecimals, decimal curFactor, 
                   bool calcNH, bool calcAuto, bool calcNPerc) {
-      mb_PreventOverrides = calcNPerc;
-      mb_OmitCalcs        = calcAuto;
+      mb_CalcNPerc        = calcNPerc;
+      mb_CalcAuto         = calcAuto;
       mb_CalcNH           = calcNH;
       mi_Decimals         = curDecimals;  
       mi_Decimals         = curDecimals;  
@@ -405,7 +405,7 @@ namespace SyvoTo
         mb_AscList.Clear();
         int     id_DT = -1;
         m_Stamp = new Stamp(ref m_DBCountry, ref m_FenmenixLib, mi_Decimals, md_Factor, 
-                            mb_CalcNH, mb_OmitCalcs, mb_PreventOverrides);
+                            mb_CalcNH, mb_CalcAuto, mb_CalcNPerc);
         bool    bp_Ret = true;
         int[]   ip_Ord = new int[list.Names.Count];
         DatabaseManager.DataType[] dba_Datatype = new DatabaseManager.DataType[list.Names.Count];
@@ -627,7 +627,7 @@ namespace SyvoTo
         mb_AscList.Clear();
         int     id_DT = -1;
         m_Stamp = new Stamp(ref m_DBCountry, ref m_FenmenixLib, mi_Decimals, md_Factor, 
-                            mb_CalcNH, mb_OmitCalcs, mb_PreventOverrides);
+                            mb_CalcNH, mb_CalcAuto, mb_CalcNPerc);
         bool    bp_Ret = true;
         int[]   ip_Ord = new int[list.Names.Count];
         DatabaseManager.DataType[] dba_Datatype = new DatabaseManager.DataType[list.Names.Count];
@@ -835,7 +835,7 @@ namespace SyvoTo
         errorText = String.Empty;
         int     id_DT = -1;
         m_Stamp = new Stamp(ref m_DBCountry, ref m_FenmenixLib, mi_Decimals, md_Factor, 
-                            mb_CalcNH, mb_OmitCalcs, mb_PreventOverrides);
+                            mb_CalcNH, mb_CalcAuto, mb_CalcNPerc);
         bool    bp_Ret = true;
         int im_SelectQry = -1;
         StringBuilder   isb_SQL = new StringBuilder();
@@ -1013,7 +1013,7 @@ namespace SyvoTo
         errorText = String.Empty;
         int     id_DT = -1;
         m_Stamp = new Stamp(ref m_DBCountry, ref m_FenmenixLib, mi_Decimals, md_Factor, 
-                            mb_CalcNH, mb_OmitCalcs, mb_PreventOverrides);
+                            mb_CalcNH, mb_CalcAuto, mb_CalcNPerc);
         bool    bp_Ret = true;
         int im_SelectQry = -1;
         StringBuilder   isb_SQL = new StringBuilder();
