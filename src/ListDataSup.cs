@@ -13,8 +13,8 @@ namespace SyvoTo
     {
         private string errorText;
         private List<Structures.ListData> tableList;
-        private string tempDir;
-        private string tempGUID;
+        private string encryptionKey;
+        private string initVector;
 
         /// <summary>
         /// The list is held by reference, not copied. stmp1 and stmp2 are handed to
@@ -22,8 +22,8 @@ namespace SyvoTo
         /// </summary>
         public ListDataSup(ref List<Structures.ListData> list, string stmp1, string stmp2)
         {
-            this.tempDir = stmp1;
-            this.tempGUID = stmp2;
+            this.encryptionKey = stmp1;
+            this.initVector = stmp2;
             this.errorText = string.Empty;
             this.tableList = list;
         }
@@ -177,7 +177,7 @@ namespace SyvoTo
                 else
                 {
                     store = new DataStore(fileName, DataStore.StorageType.StringList);
-                    store.SetVec(this.tempDir, this.tempGUID, false);
+                    store.SetVec(this.encryptionKey, this.initVector, false);
                 }
                 int num2;
                 int num3 = 0;
@@ -307,7 +307,7 @@ namespace SyvoTo
         {
             this.errorText = string.Empty;
             DataStore store = new DataStore(fileName, DataStore.StorageType.StringList);
-            store.SetVec(this.tempDir, this.tempGUID, true);
+            store.SetVec(this.encryptionKey, this.initVector, true);
             try
             {
                 if (this.tableList.Count == 0)

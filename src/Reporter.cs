@@ -16,8 +16,8 @@ namespace SyvoTo {
         private FieldProfile orpFieldProfile;
         private bool StampRecord;
         private DateTime orpEffective;
-        private string orpUDPath;
-        private string orpAppPath;
+        private string orpEncryptionKey;
+        private string orpInitVector;
         private string errorText;
         private Constants.CellAlign orpCellAlign;
         private DataGroupRepeat orpDataGroupRepeat;
@@ -246,15 +246,15 @@ namespace SyvoTo {
             StampRecord = false;
             orpEffective = DateTime.Now;
 			
-            orpUDPath = stmp1;
-            orpAppPath = stmp2;
+            orpEncryptionKey = stmp1;
+            orpInitVector = stmp2;
             orpReportDescription = string.Empty;
             orpEffective = DateTime.Now;
 			
             StampRecord = false;
 			
-            orpUDPath = stmp1;
-            orpAppPath = stmp2;
+            orpEncryptionKey = stmp1;
+            orpInitVector = stmp2;
 			
             orpStringYes = Embedded.StringTable.GetString(9033);
 
@@ -311,15 +311,15 @@ namespace SyvoTo {
             StampRecord = false;
             orpEffective = DateTime.Now;
 			
-            orpUDPath = stmp1;
-            orpAppPath = stmp2;
+            orpEncryptionKey = stmp1;
+            orpInitVector = stmp2;
             orpReportDescription = string.Empty;
             orpEffective = DateTime.Now;
 			
             StampRecord = false;
 
-            orpUDPath = stmp1;
-            orpAppPath = stmp2;
+            orpEncryptionKey = stmp1;
+            orpInitVector = stmp2;
 
             orpStringYes = Embedded.StringTable.GetString(9033);
 
@@ -1983,7 +1983,7 @@ namespace SyvoTo {
                 dataStorage = new DataStore(fileName, DataStore.StorageType.ReportProfile);
             }
 			
-            dataStorage.SetVec(orpUDPath, orpAppPath, false);
+            dataStorage.SetVec(orpEncryptionKey, orpInitVector, false);
 			
             try {
 				
@@ -2755,7 +2755,7 @@ namespace SyvoTo {
                 dataStorage = new DataStore(fileName, DataStore.StorageType.ReportProfile);
             }
 			
-            dataStorage.SetVec(orpUDPath, orpAppPath, true);
+            dataStorage.SetVec(orpEncryptionKey, orpInitVector, true);
 
             errorText = string.Empty;
             bool res = false;

@@ -16,12 +16,12 @@ namespace SyvoTo {
         
         string errorMessage;
 		List<KeyPair> listSQL;
-		string vector1;
-		string vector2;
+		string encryptionKey;
+		string initVector;
 
 		public SQLData(string stmp1, string stmp2) {
-			vector1 = stmp1;
-			vector2 = stmp2;
+			encryptionKey = stmp1;
+			initVector = stmp2;
 			errorMessage = string.Empty;
 			listSQL = new List<KeyPair>();
 		}
@@ -76,7 +76,7 @@ namespace SyvoTo {
 					sr = new StreamReader(fileName, System.Text.Encoding.GetEncoding(1252));
 				} else {
 					ds = new DataStore(fileName, DataStore.StorageType.SQL);
-					ds.SetVec(vector1, vector2, false);
+					ds.SetVec(encryptionKey, initVector, false);
 					if(!ds.Open()) {
 						throw new Exception(ds.ErrorMessage);
 					}
