@@ -238,7 +238,7 @@ namespace SyvoTo
                 // There are six price slots, matching up to six '='-separated values in the price
                 // column of the master table. doNums is reused for every row.
                 decimal[] doNums = new decimal[6];
-                int valMintIdx = -1;
+                int fenmenixIdx = -1;
                 int msIdx = -1;
                 // File header layout: name, two shorts, effective date, an integer, then the
                 // control data. A reader must consume these in exactly this order.
@@ -524,14 +524,13 @@ namespace SyvoTo
                                     throw new Exception(
                                         StringTable.GetString(65326));
                                 }
-                                // Both the Fenmenix and Minkus columns must be present. valMintIdx
-                                // stores the position of the Fenmenix column, despite its name.
+                                // Both the Fenmenix and Minkus columns must be present.
                                 for (int i = 0; i < sdeKeyControl.Count; i++)
                                 {
                                     if (sdeKeyControl[i] ==
                                         ImportExport.MasterColumn.Fenmenix)
                                     {
-                                        valMintIdx = i;
+                                        fenmenixIdx = i;
                                     }
                                     if (sdeKeyControl[i] ==
                                         ImportExport.MasterColumn.Minkus)
@@ -539,7 +538,7 @@ namespace SyvoTo
                                         msIdx = i;
                                     }
                                 }
-                                if (valMintIdx < 0 || msIdx < 0)
+                                if (fenmenixIdx < 0 || msIdx < 0)
                                 {
                                     throw new Exception(
                                         StringTable.GetString(65369));

@@ -23,9 +23,9 @@ namespace SyvoTo
 			Stamp.GradeData GD = new Stamp.GradeData();
 			Stamp.PlateNumberBlock NBD = new Stamp.PlateNumberBlock();
 			Stamp.PlateNumberCoil NCD = new Stamp.PlateNumberCoil();
-			// Despite the name, this is an any-match flag. It starts false and is only ever set to
+			// It starts false and is only ever set to
 			// true, so a stamp with no selected or searchable fields returns false.
-			bool AllTrue = false;
+			bool anyMatch = false;
 			for (I = 0; I < masterFields2.Count; I++)
 			{
 				MFD = masterFields2[I];
@@ -62,7 +62,7 @@ namespace SyvoTo
 							{
 								if (Evaluate(Level.OpString, St.Comments, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
-									AllTrue = true;
+									anyMatch = true;
 									fieldIndexes[I] |= Fields;
 								}
 							}
@@ -82,7 +82,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, FD.Comments, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -91,7 +91,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, FD.DayIssued, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -100,7 +100,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, FD.Location, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -109,7 +109,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, FD.Description, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -118,7 +118,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, FD.Image, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -127,7 +127,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, FD.FDCMaker, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -136,7 +136,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, FD.FDCNumber, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -154,7 +154,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, GD.Comments, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -163,7 +163,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, GD.Location, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -181,7 +181,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, PD.TypeToSell, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -200,7 +200,7 @@ namespace SyvoTo
 										// Level.CaseSensitive says.
 										if (Evaluate(Level.OpString, PD.Grade.Substring(1), Level.StrValue1, Level.StrValue2, false))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 											break;
 										}
@@ -219,7 +219,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, WD.TypeToBuy, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -232,7 +232,7 @@ namespace SyvoTo
 									{
 										if (Evaluate(Level.OpString, WD.Grade.Substring(1), Level.StrValue1, Level.StrValue2, false))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 											break;
 										}
@@ -257,7 +257,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, St.FDCImage, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 									}
 								}
@@ -267,7 +267,7 @@ namespace SyvoTo
 									{
 										if (Evaluate(Level.OpString, St.Image1, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 										}
 									}
@@ -275,7 +275,7 @@ namespace SyvoTo
 									{
 										if (Evaluate(Level.OpString, St.Image2, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 										}
 									}
@@ -283,7 +283,7 @@ namespace SyvoTo
 									{
 										if (Evaluate(Level.OpString, St.Image3, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 										}
 									}
@@ -291,7 +291,7 @@ namespace SyvoTo
 									{
 										if (Evaluate(Level.OpString, St.Image4, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 										}
 									}
@@ -308,7 +308,7 @@ namespace SyvoTo
 								if (Evaluate(Level.OpString, St.SPIText, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
 									fieldIndexes[I] |= Fields;
-									AllTrue = true;
+									anyMatch = true;
 									// The continue moves on to the next field. The remaining
 									// checks for this source are skipped, which is harmless
 									// because a field maps to a single column.
@@ -320,7 +320,7 @@ namespace SyvoTo
 								if (Evaluate(Level.OpString, St.SPIImage, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
 									fieldIndexes[I] |= Fields;
-									AllTrue = true;
+									anyMatch = true;
 								}
 							}
 						}
@@ -339,7 +339,7 @@ namespace SyvoTo
 								// unformatted form to match.
 								if (Evaluate(Level.OpString, fenmenixLib.Unformat(UD.Fenmenix), Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
-									AllTrue = true;
+									anyMatch = true;
 									fieldIndexes[I] |= Fields;
 									continue;
 								}
@@ -353,7 +353,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, fenmenixLib.Unformat(UD.UserCat1), Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										continue;
 									}
@@ -365,7 +365,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, fenmenixLib.Unformat(UD.UserCat2), Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										continue;
 									}
@@ -377,7 +377,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, fenmenixLib.Unformat(UD.UserCat3), Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										continue;
 									}
@@ -389,7 +389,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, fenmenixLib.Unformat(UD.UserCat4), Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										continue;
 									}
@@ -399,7 +399,7 @@ namespace SyvoTo
 							{
 								if (Evaluate(Level.OpString, fenmenixLib.Unformat(UD.Minkus), Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
-									AllTrue = true;
+									anyMatch = true;
 									fieldIndexes[I] |= Fields;
 									continue;
 								}
@@ -408,7 +408,7 @@ namespace SyvoTo
 							{
 								if (Evaluate(Level.OpString, UD.Category, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
-									AllTrue = true;
+									anyMatch = true;
 									fieldIndexes[I] |= Fields;
 									continue;
 								}
@@ -417,19 +417,19 @@ namespace SyvoTo
 							{
 								if (Evaluate(Level.OpString, UD.DenomColor, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
-									AllTrue = true;
+									anyMatch = true;
 									fieldIndexes[I] |= Fields;
 									continue;
 								}
 							}
 							// Description is tested on the description text and then on every
-							// keyword. The tests are not exclusive: a keyword hit sets AllTrue
+							// keyword. The tests are not exclusive: a keyword hit sets anyMatch
 							// without setting the field's bit in fieldIndexes.
 							if (RSU.Equals(Stamp.RsUDMaster.Description))
 							{
 								if (Evaluate(Level.OpString, UD.Description, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
-									AllTrue = true;
+									anyMatch = true;
 									fieldIndexes[I] |= Fields;
 								}
 
@@ -440,7 +440,7 @@ namespace SyvoTo
 									// is evaluated.
 									if (Evaluate(Level.OpString, St.GetKeyword(Y), Level.StrValue1, Level.StrValue2, false))
 									{
-										AllTrue = true;
+										anyMatch = true;
 									}
 								}
 							}
@@ -450,7 +450,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, UD.DesignType, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										continue;
 									}
@@ -459,7 +459,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, UD.DOI, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 									}
 								}
@@ -473,7 +473,7 @@ namespace SyvoTo
 										{
 											if (Evaluate(Level.OpString, UD.FDCImage, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 											{
-												AllTrue = true;
+												anyMatch = true;
 												fieldIndexes[I] |= Fields;
 												continue;
 											}
@@ -483,7 +483,7 @@ namespace SyvoTo
 									{
 										if (Evaluate(Level.OpString, UD.H2O, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 											continue;
 										}
@@ -494,7 +494,7 @@ namespace SyvoTo
 										{
 											if (Evaluate(Level.OpString, UD.Image1, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 											{
-												AllTrue = true;
+												anyMatch = true;
 												fieldIndexes[I] |= Fields;
 												continue;
 											}
@@ -506,7 +506,7 @@ namespace SyvoTo
 										{
 											if (Evaluate(Level.OpString, UD.Image2, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 											{
-												AllTrue = true;
+												anyMatch = true;
 												fieldIndexes[I] |= Fields;
 												continue;
 											}
@@ -518,7 +518,7 @@ namespace SyvoTo
 										{
 											if (Evaluate(Level.OpString, UD.Image3, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 											{
-												AllTrue = true;
+												anyMatch = true;
 												fieldIndexes[I] |= Fields;
 												continue;
 											}
@@ -530,7 +530,7 @@ namespace SyvoTo
 										{
 											if (Evaluate(Level.OpString, UD.Image4, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 											{
-												AllTrue = true;
+												anyMatch = true;
 												fieldIndexes[I] |= Fields;
 												continue;
 											}
@@ -540,7 +540,7 @@ namespace SyvoTo
 									{
 										if (Evaluate(Level.OpString, UD.Location, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 											continue;
 										}
@@ -549,7 +549,7 @@ namespace SyvoTo
 									{
 										if (Evaluate(Level.OpString, UD.Perf, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 										{
-											AllTrue = true;
+											anyMatch = true;
 											fieldIndexes[I] |= Fields;
 										}
 									}
@@ -559,7 +559,7 @@ namespace SyvoTo
 										{
 											if (Evaluate(Level.OpString, UD.XRef, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 											{
-												AllTrue = true;
+												anyMatch = true;
 												fieldIndexes[I] |= Fields;
 												continue;
 											}
@@ -568,7 +568,7 @@ namespace SyvoTo
 										{
 											if (Evaluate(Level.OpString, UD.Year, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 											{
-												AllTrue = true;
+												anyMatch = true;
 												fieldIndexes[I] |= Fields;
 											}
 										}
@@ -587,7 +587,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NBD.Notes, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -596,7 +596,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NBD.PlateNumber, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -605,7 +605,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NBD.Location, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -614,7 +614,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NBD.UserNotes, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -623,7 +623,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NBD.Image, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -641,7 +641,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NCD.Notes, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -650,7 +650,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NCD.PlateNumber, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -659,7 +659,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NCD.UserNotes, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -668,7 +668,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NCD.Location, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -677,7 +677,7 @@ namespace SyvoTo
 								{
 									if (Evaluate(Level.OpString, NCD.Image, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 									{
-										AllTrue = true;
+										anyMatch = true;
 										fieldIndexes[I] |= Fields;
 										break;
 									}
@@ -700,7 +700,7 @@ namespace SyvoTo
 								if (Evaluate(Level.OpString, CUD.StringValue, Level.StrValue1, Level.StrValue2, Level.CaseSensitive))
 								{
 									fieldIndexes[I] |= Fields;
-									AllTrue = true;
+									anyMatch = true;
 								}
 							}
 						}
@@ -730,7 +730,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, FD.FDCValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -739,7 +739,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, FD.PurchasePrice, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -748,7 +748,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, FD.SellPrice, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -757,7 +757,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, FD.FDCNet, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -775,7 +775,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, GD.MarketValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -784,7 +784,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, GD.NetValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -793,7 +793,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, GD.PurchasePrice, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -802,7 +802,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, GD.SellPrice, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -811,7 +811,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, GD.UserValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -832,7 +832,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.FDCValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											// The continue ends work on this field as soon as one
 											// master currency column matches. The column selector
 											// names just one column, so no other test here could
@@ -845,7 +845,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.LPMintValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -854,7 +854,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.LPUsedValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -863,7 +863,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.MintValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -872,7 +872,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVFDC, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -881,7 +881,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVGrades, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -890,7 +890,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVPNB1, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -899,7 +899,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVPNB2, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -908,7 +908,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVPNBT, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -917,7 +917,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVPNC1, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -926,7 +926,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVPNC2, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -935,7 +935,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVPNC3, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -944,7 +944,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NVPNCT, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -953,7 +953,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NPPFDC, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -962,7 +962,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NPPGRD, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -971,7 +971,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NPPPNB, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -980,7 +980,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NPPPNC, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -989,7 +989,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NSPFDC, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -998,7 +998,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NSPGRD, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1007,7 +1007,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NSPPNB, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1016,7 +1016,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.NSPPNC, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1025,7 +1025,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.ANPGRD, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1034,7 +1034,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.ANPFDC, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1043,7 +1043,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.ANPPNB, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1052,7 +1052,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.ANPPNC, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1061,7 +1061,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.PBMintValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1070,7 +1070,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.PBUsedValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1079,7 +1079,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.Extra1Value, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1088,7 +1088,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.Extra2Value, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1097,7 +1097,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.Extra3Value, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1106,7 +1106,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.Extra4Value, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1115,7 +1115,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.SHValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1124,7 +1124,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, UD.UsedValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1141,7 +1141,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NBD.PurchasePriceH, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1150,7 +1150,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NBD.SellPriceH, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1159,7 +1159,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NBD.PurchasePriceNH, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1168,7 +1168,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NBD.SellPriceNH, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1177,7 +1177,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NBD.VFHVal, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1186,7 +1186,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NBD.VFNHVal, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1195,7 +1195,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NBD.PNBNet, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1213,7 +1213,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.PurchasePrice1, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1222,7 +1222,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.PurchasePrice3, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1231,7 +1231,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.PurchasePrice5, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1240,7 +1240,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.SellPrice1, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1249,7 +1249,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.SellPrice3, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1258,7 +1258,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.SellPrice5, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1267,7 +1267,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.StripOf1, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1276,7 +1276,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.StripOf3, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1285,7 +1285,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.StripOf5, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1294,7 +1294,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpCurrency, NCD.PNCNet, Level.DecValue1, Level.DecValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1310,7 +1310,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpCurrency, CUD.CurValue, Level.DecValue1, Level.DecValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 										}
 									}
 								}
@@ -1341,7 +1341,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpDate, FD.PurchaseDate, Level.DatValue1, Level.DatValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1350,7 +1350,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpDate, FD.SellDate, Level.DatValue1, Level.DatValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1368,7 +1368,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpDate, GD.PurchaseDate, Level.DatValue1, Level.DatValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1377,7 +1377,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpDate, GD.SellDate, Level.DatValue1, Level.DatValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1397,7 +1397,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpDate, UD.UpdateTS, Level.DatValue1, Level.DatValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 										}
 									}
 								}
@@ -1413,7 +1413,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NBD.PurchaseDateH, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1422,7 +1422,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NBD.SellDateH, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1431,7 +1431,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NBD.PurchaseDateNH, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1440,7 +1440,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NBD.SellDateNH, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1458,7 +1458,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NCD.PurchaseDate1, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1467,7 +1467,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NCD.PurchaseDate3, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1476,7 +1476,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NCD.PurchaseDate5, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1485,7 +1485,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NCD.SellDate1, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1494,7 +1494,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NCD.SellDate3, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1503,7 +1503,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpDate, NCD.SellDate5, Level.DatValue1, Level.DatValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1519,7 +1519,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpDate, CUD.DateValue, Level.DatValue1, Level.DatValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 										}
 									}
 								}
@@ -1558,7 +1558,7 @@ namespace SyvoTo
 															if (Evaluate(Level.OpDouble, UD.Width, Level.DblValue1, Level.DblValue2))
 															{
 																fieldIndexes[I] |= Fields;
-																AllTrue = true;
+																anyMatch = true;
 																continue;
 															}
 														}
@@ -1567,7 +1567,7 @@ namespace SyvoTo
 															if (Evaluate(Level.OpDouble, UD.Height, Level.DblValue1, Level.DblValue2))
 															{
 																fieldIndexes[I] |= Fields;
-																AllTrue = true;
+																anyMatch = true;
 															}
 														}
 													}
@@ -1584,7 +1584,7 @@ namespace SyvoTo
 															if (Evaluate(Level.OpDouble, CUD.DblValue, Level.DblValue1, Level.DblValue2))
 															{
 																fieldIndexes[I] |= Fields;
-																AllTrue = true;
+																anyMatch = true;
 															}
 														}
 													}
@@ -1618,7 +1618,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, FD.Quantity, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1636,7 +1636,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, GD.Quantity, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1645,7 +1645,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, GD.StampQty, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1654,7 +1654,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, GD.StampsPerGrade, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1674,7 +1674,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, PD.SellQty, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1692,7 +1692,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, WD.BuyQty, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											break;
 										}
 									}
@@ -1712,7 +1712,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.PBSize, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1721,7 +1721,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCFDC, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1730,7 +1730,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPNB1, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1739,7 +1739,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPNB2, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1748,7 +1748,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPNBT, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1757,7 +1757,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPNC1, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1766,7 +1766,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPNC2, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1775,7 +1775,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPNC3, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1784,7 +1784,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPNCT, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1793,7 +1793,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPSL, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1802,7 +1802,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QCPWL, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1811,7 +1811,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.QtyIssued, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1820,7 +1820,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.RCFDC, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1829,7 +1829,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.RCGrades, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1838,7 +1838,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.RCPNB, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1847,7 +1847,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.RCPNC, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1856,7 +1856,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.RCPSL, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1865,7 +1865,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.RCPWL, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1874,7 +1874,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.SCGrades, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1883,7 +1883,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.SHSize, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 											continue;
 										}
 									}
@@ -1896,7 +1896,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, UD.MNHReducer, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 										}
 									}
 								}
@@ -1912,7 +1912,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpInteger, NBD.VFHQty, Level.IntValue1, Level.IntValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1921,7 +1921,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpInteger, NBD.VFNHQty, Level.IntValue1, Level.IntValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1939,7 +1939,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpInteger, NCD.QStripOf1, Level.IntValue1, Level.IntValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1948,7 +1948,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpInteger, NCD.QStripOf3, Level.IntValue1, Level.IntValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1957,7 +1957,7 @@ namespace SyvoTo
 											if (Evaluate(Level.OpInteger, NCD.QStripOf5, Level.IntValue1, Level.IntValue2))
 											{
 												fieldIndexes[I] |= Fields;
-												AllTrue = true;
+												anyMatch = true;
 												break;
 											}
 										}
@@ -1975,7 +1975,7 @@ namespace SyvoTo
 										if (Evaluate(Level.OpInteger, CUD.IntValue, Level.IntValue1, Level.IntValue2))
 										{
 											fieldIndexes[I] |= Fields;
-											AllTrue = true;
+											anyMatch = true;
 										}
 									}
 								}
@@ -1988,7 +1988,7 @@ namespace SyvoTo
 			// True if any selected field matched in any class. Per-field results are left in
 			// fieldIndexes, accumulated with OR across calls, so the caller must clear them
 			// between searches if they should not carry over.
-			return AllTrue;
+			return anyMatch;
 		}
 	}
 }

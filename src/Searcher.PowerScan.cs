@@ -185,7 +185,7 @@ namespace SyvoTo
             int cmd_index = -1;
             int ndx;
 
-            string lotusid="";
+            string recordId="";
             int seq=0;
             string dbalias="";
 
@@ -252,18 +252,18 @@ namespace SyvoTo
                     // columns.
                     if (search.Name.Equals(Embedded.StringTable.GetString(12277)))
                     {
-                        lotusid = database.GetString(0);
-                        dbalias = lotusid;
+                        recordId = database.GetString(0);
+                        dbalias = recordId;
                         seq = database.GetInt(1);
                     }
                     else
                     {
-                        lotusid = database.GetString(0);
+                        recordId = database.GetString(0);
                         dbalias = database.GetString(1);
                         seq = database.GetInt(2);
                     }
 
-                    if (MatchPowerLevel(search, lotusid))
+                    if (MatchPowerLevel(search, recordId))
                     {
                         ndx = BinarySearchSortKey(dbalias, seq);
                         if (ndx >= 0)
