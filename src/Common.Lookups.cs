@@ -379,9 +379,9 @@ namespace SyvoTo
 				dbsm.AddParameter(Embedded.StringTable.GetString(19286), value);
 
 				int result = dbsm.ExecCommand(sqlData.GetSQL(Embedded.StringTable.GetString(19313)));
-				// -99999 is the failure value ExecCommand returns here; any other count, including
+				// CommandError is the failure value ExecCommand returns here; any other count, including
 				// zero rows, counts as success.
-				if ( result == -99999)
+				if ( result == DatabaseManager.CommandError)
 				{
 					throw new System.Exception(dbsm.ErrorMessage);
 				}
@@ -451,7 +451,7 @@ namespace SyvoTo
 				dbsm.AddParameter(Embedded.StringTable.GetString(19338), ver);
 
 				int result = dbsm.ExecCommand(sqlData.GetSQL(Embedded.StringTable.GetString(19363)));
-				if (result == -99999)
+				if (result == DatabaseManager.CommandError)
 				{
 					throw new System.Exception(dbsm.ErrorMessage);
 				}

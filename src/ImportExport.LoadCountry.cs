@@ -52,10 +52,10 @@ namespace SyvoTo
 				if (flds.Length > 6) {
 					if (flds[6].Length > 0) {
 						int n;
-						// Tries each IRef value from 0 to 292 inclusive, comparing its enum name
+						// Tries each IRef value from 0 to TOTAL_IMAGES - 1 inclusive, comparing its enum name
 						// to the field without regard to case. IRef values outside that range can
 						// never be matched from text.
-						for (n = 0; n <= 292; n++)
+						for (n = 0; n <= (int)IRef.TOTAL_IMAGES - 1; n++)
 							if (string.Compare(flds[6], ((IRef)(Int16)n).ToString(), true) == 0) {
 								data.Image = ((IRef)(Int16)n);
 								break;

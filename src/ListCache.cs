@@ -184,7 +184,7 @@ namespace SyvoTo
 
                 // Store data and open
                 m_cacheName = fileName;
-                string sz15 = Common.StringOfChar('z', 15);
+                string sz15 = Common.StringOfChar('z', Width);
                 m_country = countryName;
 
                 // Open the store
@@ -229,13 +229,13 @@ namespace SyvoTo
                     object[] keyData = new object[2];
                     for (int i = 0; i < m_entries; i++)
                     {
-                        minkus = m_cache.ReadPString(15);
+                        minkus = m_cache.ReadPString(Width);
                         seqNum = m_cache.ReadInteger();
 
                         // Any record whose catalogue number is not 15 characters, or whose
                         // sequence is outside 1..1000000000, aborts the whole open and closes the
                         // store.
-                        if (minkus.Length != 15 || seqNum < 1 || seqNum > 1000000000)
+                        if (minkus.Length != Width || seqNum < 1 || seqNum > 1000000000)
                             throw new Exception("Cache file corrupt: invalid minkus or seqnum");
 
                         keyData[0] = minkus;
@@ -253,8 +253,8 @@ namespace SyvoTo
 
                         for (int i = 0; i < results.Count; i++)
                         {
-                            minkus = results[i].Substring(0, 15);
-                            seqNum = int.Parse(results[i].Substring(15));
+                            minkus = results[i].Substring(0, Width);
+                            seqNum = int.Parse(results[i].Substring(Width));
                             WriteCache(i, minkus, seqNum);
                         }
                         EndCache();
@@ -311,7 +311,7 @@ namespace SyvoTo
 
                 // Store data and open
                 m_cacheName = fileName;
-                string sz15 = Common.StringOfChar('z', 15);
+                string sz15 = Common.StringOfChar('z', Width);
                 m_country = countryName;
 
                 // Open the store
@@ -381,7 +381,7 @@ namespace SyvoTo
 
                 // Store data and open
                 m_cacheName = fileName;
-                string sz15 = Common.StringOfChar('z', 15);
+                string sz15 = Common.StringOfChar('z', Width);
                 m_country = countryName;
                 m_cache = new DataStore(fileName, DataStore.StorageType.ListCache);
                 m_cache.EnableCRC = false;
@@ -728,7 +728,7 @@ namespace SyvoTo
 
             // Store data
             m_cacheName = fileName;
-            string sz15 = Common.StringOfChar('z', 15);
+            string sz15 = Common.StringOfChar('z', Width);
             m_entries = entries;
             m_country = country;
             m_cacheDesc = description;
@@ -848,7 +848,7 @@ namespace SyvoTo
 
                 // WriteCache accepts sequence numbers 0..1000000000 and catalogue numbers of
                 // exactly 15 characters.
-                if (minkus.Length != 15 || seq < 0 || seq > 1000000000)
+                if (minkus.Length != Width || seq < 0 || seq > 1000000000)
                 {
                     throw new Exception("DataCache:WriteCache: Min data isn't 15 wide or seq is invalid");
                 }
@@ -888,7 +888,7 @@ namespace SyvoTo
 
                 // Position within file
                 m_cache.Position = m_cachePos + (idx * Increment);
-                minkus = m_cache.ReadPString(15);
+                minkus = m_cache.ReadPString(Width);
                 seq = m_cache.ReadInteger();
 
                 success = true;
@@ -917,7 +917,7 @@ namespace SyvoTo
 
                 // AddCache accepts sequence numbers 0..999999 and catalogue numbers of exactly 15
                 // characters.
-                if (minkus.Length != 15 || seq < 0 || seq > 999999)
+                if (minkus.Length != Width || seq < 0 || seq > 999999)
                 {
                     throw new Exception("DataCache:WriteCache: Min data isn't 15 wide or seq is invalid");
                 }

@@ -43,7 +43,7 @@ namespace SyvoTo
             prof.SortNames.Add(Embedded.StringTable.GetString(8447));
             prof.SortAsc.Add(true);
             // Assumes Searches holds at least three entries; a shorter array or list throws here.
-            for (int k = 0; k < 3; k++)
+            for (int k = 0; k < MAX_POWER_LEVELS; k++)
             {
                 // p is read out, modified and then stored back. If PowerLevel is a value type,
                 // changes to p alone would be lost.

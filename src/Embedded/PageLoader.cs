@@ -243,10 +243,10 @@ namespace Embedded
                                         if (fields.Length > 6 && fields[6].Length > 0)
                                         {
                                             // Each name is matched case-insensitively against the
-                                            // enum value names for 0 to 292. Values outside that
+                                            // enum value names for 0 to TOTAL_IMAGES - 1. Values outside that
                                             // range are never looked up, and a number without a
                                             // named member only matches its own digits.
-                                            for (index = 0; index < 293; index++)
+                                            for (index = 0; index < (int)GLYPHS.IRef.TOTAL_IMAGES; index++)
                                             {
                                                 if (string.Compare(fields[6], ((GLYPHS.IRef)index).ToString(), true) == 0)
                                                 {
