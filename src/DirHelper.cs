@@ -366,7 +366,7 @@ namespace SyvoTo {
 				nValue = i;
 				for (j = 8; j > 0; j--) {
 					if ((nValue & 1) == 1) {
-						nValue = (uint)((nValue >> 1) ^ ulPolynomial);
+						nValue = (nValue >> 1) ^ ulPolynomial;
 					} else {
 						nValue >>= 1;
 					}

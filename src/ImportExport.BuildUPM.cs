@@ -774,7 +774,7 @@ namespace SyvoTo
                     sr = null;
                 }
                 // close file
-                ds.WriteInteger((int)0);
+                ds.WriteInteger(0);
                 // The stored date is the newest header date found. If no file was read, it stays
                 // at "1900".
                 ds.SetDate(Common.Str2Date(sbYear.ToString()));

@@ -340,7 +340,7 @@ namespace SyvoTo
                         }
                         if (profile.ValueType == PNBValueType.ItemNetValue)
                         {
-                            if (Evaluate(profile.OpV, (decimal)((decimal)currPNB.VFHVal * (decimal)currPNB.VFHQty), profile.ValueFrom, profile.ValueTo) == false)
+                            if (Evaluate(profile.OpV, currPNB.VFHVal * (decimal)currPNB.VFHQty, profile.ValueFrom, profile.ValueTo) == false)
                                 bVFH = true;
                         }
                         if (profile.ValueType == PNBValueType.ItemPurchasePrice)
@@ -437,7 +437,7 @@ namespace SyvoTo
                         }
                         if (profile.ValueType == PNBValueType.ItemNetValue)
                         {
-                            if (Evaluate(profile.OpV, (decimal)((decimal)currPNB.VFNHVal * (decimal)currPNB.VFNHQty), profile.ValueFrom, profile.ValueTo) == false)
+                            if (Evaluate(profile.OpV, currPNB.VFNHVal * (decimal)currPNB.VFNHQty, profile.ValueFrom, profile.ValueTo) == false)
                                 bVFNH = true;
                         }
                         if (profile.ValueType == PNBValueType.ItemPurchasePrice)
@@ -538,7 +538,7 @@ namespace SyvoTo
             // Returns true as soon as any block still matches.
             idx = 0;
             while (idx < matchList.Count) {
-                if ((bool)matchList[idx] == true)
+                if (matchList[idx] == true)
                     return true;
                 idx++;
             }
@@ -801,7 +801,7 @@ namespace SyvoTo
 
             idx = 0;
             while (idx < matchList.Count) {
-                if ((bool)matchList[idx] == true)
+                if (matchList[idx] == true)
                     return true;
                 idx++;
             }
@@ -848,7 +848,7 @@ namespace SyvoTo
 
             idx = lstGRD.Count - 1;
             while (idx >= 0) {
-                currGRD = (Stamp.GradeData)lstGRD[idx];
+                currGRD = lstGRD[idx];
                 if (!netProfitSell || currGRD.SellPrice > 0)
                     netProfit = netProfit + (currGRD.SellPrice - currGRD.PurchasePrice);
                 purchasePrice = purchasePrice + currGRD.PurchasePrice;
@@ -948,7 +948,7 @@ namespace SyvoTo
             idx = lstGRD.Count - 1;
             while (idx >= 0) {
                 bGRD = false;
-                currGRD = (Stamp.GradeData)lstGRD[idx];
+                currGRD = lstGRD[idx];
 
                 // A grade that is not listed in profile.Grades never matches, even when the
                 // per-item filters would otherwise pass.
@@ -1089,7 +1089,7 @@ namespace SyvoTo
 
             idx = 0;
             while (idx < matchList.Count) {
-                if ((bool)matchList[idx] == true)
+                if (matchList[idx] == true)
                     return true;
                 idx++;
             }
