@@ -1148,8 +1148,7 @@ namespace SyvoTo
             }
             long num3 = long.Parse(value.Substring(startIndex));
             num3 += 1L;
-            value = num3.ToString().PadLeft(length, '0');
-            return value;
+            return num3.ToString().PadLeft(length, '0');
         }
 
         public static string FormatDate(DateTime value, string pattern)

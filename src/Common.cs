@@ -198,8 +198,7 @@ namespace SyvoTo
 
 		public static string TextToEmailText(string text)
 		{
-			text = text.Replace(Constants.HashCrLf, Constants.HtmlLineBreak);
-			return text;
+			return text.Replace(Constants.HashCrLf, Constants.HtmlLineBreak);
 		} // end TextToEmailText //
 		#endregion
 
@@ -781,8 +780,7 @@ namespace SyvoTo
 			int year = int.Parse(yyyy);
 			int month = int.Parse(mm);
 			int day = int.Parse(dd);
-			DateTime dt = new DateTime(year, month, day);
-			return dt;
+			return new DateTime(year, month, day);
 		} // end Str2Date //
 
 		public static string Str2DateQ(string date)

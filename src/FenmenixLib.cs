@@ -78,9 +78,7 @@ namespace SyvoTo {
         }
 
         public string Unformat(string value) {
-            string fenmenix = RemoveSpaces(this.MapFromDB(value));
-
-            return fenmenix;
+            return RemoveSpaces(this.MapFromDB(value));
         }
 
         public string FormatCustom(string value, CustomCat template) {
@@ -324,9 +322,7 @@ namespace SyvoTo {
                 return value;
             }
 
-            formText = this.MapToDB(formText);
-
-            return formText;
+            return this.MapToDB(formText);
 
         }
 

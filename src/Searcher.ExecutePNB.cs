@@ -187,9 +187,9 @@ namespace SyvoTo
 					StringBuilder where = new StringBuilder();
 
 					// get the SQL
-					StringBuilder strSQL = where.Append( sqlData.GetSQL( StringTable.GetString( 9351)));
+					where.Append( sqlData.GetSQL( StringTable.GetString( 9351)));
 
-					StringBuilder clauseStart = where.Append( StringTable.GetString( 9378));
+					where.Append( StringTable.GetString( 9378));
 
 					// andReqd tracks whether a condition has already been written, so the joining
 					// text is placed only between conditions and never before the first.
@@ -204,13 +204,13 @@ namespace SyvoTo
 					}
 					else if ( profile.SearchIn == SearchIn.Inventoried)
 					{
-						StringBuilder clause = where.Append( StringTable.GetString( 10617));
+						where.Append( StringTable.GetString( 10617));
 
 						andReqd = true;
 					}
 					else if ( profile.SearchIn == SearchIn.SuppliedNoInv)
 					{
-						StringBuilder clause = where.Append( StringTable.GetString( 10483));
+						where.Append( StringTable.GetString( 10483));
 
 						andReqd = true;
 					}
@@ -225,7 +225,7 @@ namespace SyvoTo
 						if ( andReqd)
 							where.Append( StringTable.GetString( 10669));
 
-						StringBuilder clause1 = where.Append( StringTable.GetString( 10680));
+						where.Append( StringTable.GetString( 10680));
 						andReqd = true;
 					}
 
@@ -234,7 +234,7 @@ namespace SyvoTo
 						if ( andReqd)
 							where.Append( StringTable.GetString( 10669));
 
-						StringBuilder clause1 = where.Append( StringTable.GetString( 10724));
+						where.Append( StringTable.GetString( 10724));
 						andReqd = true;
 					}
 
@@ -250,11 +250,11 @@ namespace SyvoTo
 						if ( andReqd)
 							where.Append( StringTable.GetString( 10669));
 
-						StringBuilder cluase1 = where.Append( StringTable.GetString( 9792));
-						StringBuilder clause2 = where.Append( keyFrom);
-						StringBuilder clause3 = where.Append( StringTable.GetString( 9813));
-						StringBuilder clause23 = where.Append( keyTo);
-						StringBuilder clause4 = where.Append( StringTable.GetString( 9326));
+						where.Append( StringTable.GetString( 9792));
+						where.Append( keyFrom);
+						where.Append( StringTable.GetString( 9813));
+						where.Append( keyTo);
+						where.Append( StringTable.GetString( 9326));
 
 						andReqd = true;
 					}
@@ -264,7 +264,7 @@ namespace SyvoTo
 						if ( andReqd)
 							where.Append( StringTable.GetString( 10669));
 
-						StringBuilder cluase1 = where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8479), profile.Category.ToUpper(), string.Empty, false));
+						where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8479), profile.Category.ToUpper(), string.Empty, false));
 
 						andReqd = true;
 					}
@@ -274,7 +274,7 @@ namespace SyvoTo
 						if ( andReqd)
 							where.Append( StringTable.GetString( 10669));
 
-						StringBuilder clause1 = where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8513), profile.DenomColor.ToUpper(), string.Empty, false));
+						where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8513), profile.DenomColor.ToUpper(), string.Empty, false));
 
 						andReqd = true;
 					}
@@ -284,7 +284,7 @@ namespace SyvoTo
 						if ( andReqd)
 							where.Append( StringTable.GetString( 10669));
 
-						StringBuilder clause1 = where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8534), profile.DOI.ToUpper(), string.Empty, false));
+						where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8534), profile.DOI.ToUpper(), string.Empty, false));
 
 						andReqd = true;
 					}
@@ -294,7 +294,7 @@ namespace SyvoTo
 						if ( andReqd)
 							where.Append( StringTable.GetString( 10669));
 
-						StringBuilder clause1 = where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8541), profile.H2O.ToUpper(), string.Empty, false));
+						where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8541), profile.H2O.ToUpper(), string.Empty, false));
 
 						andReqd = true;
 					}
@@ -305,7 +305,7 @@ namespace SyvoTo
 							where.Append( StringTable.GetString( 10669));
 
 						andReqd = true;
-						StringBuilder clause1 = where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8586), profile.Location.ToUpper(), string.Empty, false));
+						where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8586), profile.Location.ToUpper(), string.Empty, false));
 					}
 
 					if ( profile.Notes.Length > 0)
@@ -314,7 +314,7 @@ namespace SyvoTo
 							where.Append( StringTable.GetString( 10669));
 
 						andReqd = true;
-						StringBuilder clause1 = where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8563), profile.Notes.ToUpper(), string.Empty, false));
+						where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8563), profile.Notes.ToUpper(), string.Empty, false));
 					}
 
 					if ( profile.Perf.Length > 0)
@@ -323,7 +323,7 @@ namespace SyvoTo
 							where.Append( StringTable.GetString( 10669));
 
 						andReqd = true;
-						StringBuilder clause1 = where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8603), profile.Perf.ToUpper(), string.Empty, false));
+						where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8603), profile.Perf.ToUpper(), string.Empty, false));
 					}
 
 					if ( profile.XRef.Length > 0)
@@ -332,7 +332,7 @@ namespace SyvoTo
 							where.Append( StringTable.GetString( 10669));
 
 						andReqd = true;
-						StringBuilder clause1 = where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8612), profile.XRef.ToUpper(), string.Empty, false));
+						where.Append( BuildExpression( Operator.Contains, StringTable.GetString( 8612), profile.XRef.ToUpper(), string.Empty, false));
 					}
 
 					// yearSel records which year form went into the SQL: 0 for none, 1 for a
@@ -364,7 +364,7 @@ namespace SyvoTo
 					}
 
 					// finish the SQL statement
-					StringBuilder strSQL1 = where.Append( StringTable.GetString( 10755));
+					where.Append( StringTable.GetString( 10755));
 
 					// Clears any parameters left from an earlier query, so only this search's year
 					// values are bound.

@@ -189,7 +189,6 @@ namespace Embedded
             try
             {
                 string path;
-                Image image;
                 switch (this.mode)
                 {
                     case StorageMode.ImageList:
@@ -234,13 +233,11 @@ namespace Embedded
                         string pngPath = path + ".png";
                         if (File.Exists(pngPath) == true)
                         {
-                            image = SyvoTo.Common.ImageFromFile(pngPath, false);
-                            return image;
+                            return SyvoTo.Common.ImageFromFile(pngPath, false);
                         }
                         // When no PNG exists for the glyph, a blank 19 by 19 bitmap is returned
                         // instead of an error.
-                        Bitmap empty = new Bitmap(19, 19, PixelFormat.Format4bppIndexed);
-                        return empty;
+                        return new Bitmap(19, 19, PixelFormat.Format4bppIndexed);
                 }
             }
             catch (Exception ex)
@@ -253,7 +250,6 @@ namespace Embedded
             try
             {
                 string path = Path.Combine(this.basePath, fileName);
-                Image image;
                 string filePath;
                 // The name is tried as given first; only when no such file exists is ".png"
                 // appended.
@@ -263,12 +259,10 @@ namespace Embedded
                     filePath = path;
                 if (File.Exists(filePath) == true)
                 {
-                    image = SyvoTo.Common.ImageFromFile(filePath, false);
-                    return image;
+                    return SyvoTo.Common.ImageFromFile(filePath, false);
                 }
                 // A missing file gives a blank 16 by 16 bitmap, not an exception.
-                Bitmap empty = new Bitmap(16, 16, PixelFormat.Format4bppIndexed);
-                return empty;
+                return new Bitmap(16, 16, PixelFormat.Format4bppIndexed);
             }
             catch (Exception ex)
             {
