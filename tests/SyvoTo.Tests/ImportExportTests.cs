@@ -10,7 +10,7 @@ using Xunit;
 namespace SyvoTo.Tests
 {
     /// <summary>
-    /// The import, export, sort and list jobs (issue 7), on files and databases made in a temp folder.
+    /// The import, export, sort and list jobs, on files and databases made in a temp folder.
     /// </summary>
     public class ImportExportTests : IDisposable
     {
