@@ -136,7 +136,7 @@ namespace SyvoTo
         /// not in the list, or the chosen source is None, the result is 0. Mint-type prices may
         /// first be scaled by MNHReducer for hinged grades, or set to 0 for no-hinge grades when
         /// NoHingeValueSuppressed is on. The Multiplier percent is applied when calcAuto is set,
-        /// then the no-hinge premium, and the result is rounded to accessLevel decimal places. For
+        /// then the no-hinge premium, and the result is rounded to currencyDecimals decimal places. For
         /// example, price 100 with MNHReducer 80 on a hinged grade gives 80. A Multiplier of 150
         /// then gives 120.
         /// </summary>
@@ -240,9 +240,8 @@ namespace SyvoTo
                     value += value * ratioFactor;
                 }
             }
-            // accessLevel is used as the number of decimal places here. Math.Round throws if it is
-            // outside 0 to 28.
-            return Math.Round(value, this.accessLevel);
+            // Math.Round throws if currencyDecimals is outside 0 to 28.
+            return Math.Round(value, this.currencyDecimals);
         }
 
         /// <summary>
@@ -251,7 +250,7 @@ namespace SyvoTo
         /// </summary>
         public decimal GetPrice(Constants.PriceSource source)
         {
-            if (this.accessLevel2 == AccessMode.User)
+            if (this.accessMode == AccessMode.User)
             {
                 if (source == Constants.PriceSource.Extra1)
                 {
@@ -510,7 +509,7 @@ namespace SyvoTo
         /// </summary>
         public void CopyStamp(ref Stamp tar)
         {
-            tar.accessLevel = this.accessLevel;
+            tar.currencyDecimals = this.currencyDecimals;
             tar.baseValue = this.baseValue;
             tar.calcAuto = this.calcAuto;
             tar.applyNHPercent = this.applyNHPercent;
@@ -531,7 +530,7 @@ namespace SyvoTo
             tar.lpCount = 0;
             tar.isActive = this.isActive;
             tar.lookupKind = this.lookupKind;
-            tar.accessLevel2 = this.accessLevel2;
+            tar.accessMode = this.accessMode;
             tar.haveSpi = this.haveSpi;
             tar.spiImage = this.spiImage;
             tar.spiText = this.spiText;

@@ -59,101 +59,101 @@ namespace SyvoTo
 			// In Combined mode the supplied record wins whenever one exists, and the collector's
 			// record is used only as a fallback. Outside Combined mode only the collector's record
 			// is read.
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.MintValue : master.MintValue) : master.MintValue) ; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.MintValue : master.MintValue) : master.MintValue) ; }
 			// The setter follows the same routing as the getter, so a value written in Combined
 			// mode lands in the supplied record when one exists and is read back from there.
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.MintValue = value; else master.MintValue = value;  } else master.MintValue = value; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.MintValue = value; else master.MintValue = value;  } else master.MintValue = value; }
 		}
 		public decimal UsedValue
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.UsedValue : master.UsedValue) : master.UsedValue) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.UsedValue = value; else master.UsedValue = value;  } else master.UsedValue = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.UsedValue : master.UsedValue) : master.UsedValue) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.UsedValue = value; else master.UsedValue = value;  } else master.UsedValue = value; }
 		}
 		public decimal FDCValue
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.FDCValue : master.FDCValue) : master.FDCValue) ; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.FDCValue : master.FDCValue) : master.FDCValue) ; }
 			// This single condition routes values the same way as the nested form used by the
 			// other setters.
-			set { if(accessLevel2 == AccessMode.Combined && (hasSupplied)) standardMaster.FDCValue = value; else master.FDCValue = value; }
+			set { if(accessMode == AccessMode.Combined && (hasSupplied)) standardMaster.FDCValue = value; else master.FDCValue = value; }
 		}
 		public decimal PBMintValue
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.PBMintValue : master.PBMintValue) : master.PBMintValue) ; }
-			set { if(accessLevel2 == AccessMode.Combined && (hasSupplied)) standardMaster.PBMintValue = value; else master.PBMintValue = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.PBMintValue : master.PBMintValue) : master.PBMintValue) ; }
+			set { if(accessMode == AccessMode.Combined && (hasSupplied)) standardMaster.PBMintValue = value; else master.PBMintValue = value; }
 		}
 		public decimal PBUsedValue
 		{
 			// This single condition reads from the same record as the nested form used by the
 			// other getters.
-			get { return (accessLevel2 == AccessMode.Combined && (hasSupplied) ? standardMaster.PBUsedValue : master.PBUsedValue) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.PBUsedValue = value; else master.PBUsedValue = value; } else master.PBUsedValue = value; }
+			get { return (accessMode == AccessMode.Combined && (hasSupplied) ? standardMaster.PBUsedValue : master.PBUsedValue) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.PBUsedValue = value; else master.PBUsedValue = value; } else master.PBUsedValue = value; }
 		}
 		public decimal SHValue
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.SHValue : master.SHValue) : master.SHValue) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.SHValue = value; else master.SHValue = value; } else master.SHValue = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.SHValue : master.SHValue) : master.SHValue) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.SHValue = value; else master.SHValue = value; } else master.SHValue = value; }
 		}
 		public decimal LPMintValue
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.LPMintValue : master.LPMintValue) : master.LPMintValue) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.LPMintValue = value; else master.LPMintValue = value; } else master.LPMintValue = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.LPMintValue : master.LPMintValue) : master.LPMintValue) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.LPMintValue = value; else master.LPMintValue = value; } else master.LPMintValue = value; }
 		}
 		public decimal LPUsedValue
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.LPUsedValue : master.LPUsedValue) : master.LPUsedValue) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.LPUsedValue = value; else master.LPUsedValue = value; } else master.LPUsedValue = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.LPUsedValue : master.LPUsedValue) : master.LPUsedValue) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.LPUsedValue = value; else master.LPUsedValue = value; } else master.LPUsedValue = value; }
 		}
 		public decimal Extra1Value
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.Extra1Value : master.Extra1Value) : master.Extra1Value) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.Extra1Value = value; else master.Extra1Value = value; } else master.Extra1Value = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.Extra1Value : master.Extra1Value) : master.Extra1Value) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.Extra1Value = value; else master.Extra1Value = value; } else master.Extra1Value = value; }
 		}
 		public decimal Extra2Value
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.Extra2Value : master.Extra2Value) : master.Extra2Value) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.Extra2Value = value; else master.Extra2Value = value; } else master.Extra2Value = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.Extra2Value : master.Extra2Value) : master.Extra2Value) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.Extra2Value = value; else master.Extra2Value = value; } else master.Extra2Value = value; }
 		}
 		public decimal Extra3Value
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.Extra3Value : master.Extra3Value) : master.Extra3Value) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.Extra3Value = value; else master.Extra3Value = value; } else master.Extra3Value = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.Extra3Value : master.Extra3Value) : master.Extra3Value) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.Extra3Value = value; else master.Extra3Value = value; } else master.Extra3Value = value; }
 		}
 		public decimal Extra4Value
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.Extra4Value : master.Extra4Value) : master.Extra4Value) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.Extra4Value = value; else master.Extra4Value = value; } else master.Extra4Value = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.Extra4Value : master.Extra4Value) : master.Extra4Value) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.Extra4Value = value; else master.Extra4Value = value; } else master.Extra4Value = value; }
 		}
 		public short PBSize
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.PBSize : master.PBSize) : master.PBSize) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.PBSize = value; else master.PBSize = value; } else master.PBSize = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.PBSize : master.PBSize) : master.PBSize) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.PBSize = value; else master.PBSize = value; } else master.PBSize = value; }
 		}
 		public short SHSize
 		{
 			// Same routing as the other combined values: supplied size in Combined mode when a
 			// supplied record exists, otherwise the collector's size.
-			get { return (accessLevel2 == AccessMode.Combined && (hasSupplied) ? standardMaster.SHSize : master.SHSize) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.SHSize = value; else master.SHSize = value; } else master.SHSize = value; }
+			get { return (accessMode == AccessMode.Combined && (hasSupplied) ? standardMaster.SHSize : master.SHSize) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.SHSize = value; else master.SHSize = value; } else master.SHSize = value; }
 		}
 		public short MNHReducer
 		{
-			get { return (accessLevel2 == AccessMode.Combined && (hasSupplied) ? standardMaster.MNHReducer : master.MNHReducer) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.MNHReducer = value; else master.MNHReducer = value; } else master.MNHReducer = value; }
+			get { return (accessMode == AccessMode.Combined && (hasSupplied) ? standardMaster.MNHReducer : master.MNHReducer) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.MNHReducer = value; else master.MNHReducer = value; } else master.MNHReducer = value; }
 		}
 		public bool NoHingeValueSuppressed
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.NoNHV : master.NoNHV) : master.NoNHV) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.NoNHV = value; else master.NoNHV = value; } else master.NoNHV = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.NoNHV : master.NoNHV) : master.NoNHV) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.NoNHV = value; else master.NoNHV = value; } else master.NoNHV = value; }
 		}
 		public string Watermark
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.H2O : master.H2O) : master.H2O) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.H2O = value; else master.H2O = value; } else master.H2O = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.H2O : master.H2O) : master.H2O) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.H2O = value; else master.H2O = value; } else master.H2O = value; }
 		}
 		public string Description
 		{
-			get { return (accessLevel2 == AccessMode.Combined && (hasSupplied) ? standardMaster.Description : master.Description) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.Description = value; else master.Description = value; } else master.Description = value; }
+			get { return (accessMode == AccessMode.Combined && (hasSupplied) ? standardMaster.Description : master.Description) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.Description = value; else master.Description = value; } else master.Description = value; }
 		}
 		/// <summary>
 		/// There is no check for a supplied record here, so this reads standardMaster even when the
@@ -208,125 +208,125 @@ namespace SyvoTo
 			// Unlike the value properties, Combined mode always reads the supplied image, even
 			// without a supplied record. Outside Combined mode an empty collector image falls back
 			// to the supplied one, so master.Image1 must not be null.
-			get { return (accessLevel2 == AccessMode.Combined ? standardMaster.Image1 : ((master.Image1.Length > 0) ? master.Image1 : standardMaster.Image1)); }
+			get { return (accessMode == AccessMode.Combined ? standardMaster.Image1 : ((master.Image1.Length > 0) ? master.Image1 : standardMaster.Image1)); }
 			// A write in Combined mode always goes to the supplied record, whether or not one
 			// exists. Outside Combined mode a write of "" makes the getter fall back to the
 			// supplied image again.
-			set { if(accessLevel2 == AccessMode.Combined) standardMaster.Image1 = value; else master.Image1 = value; }
+			set { if(accessMode == AccessMode.Combined) standardMaster.Image1 = value; else master.Image1 = value; }
 		}
 		public string Image2
 		{
 			// Same rules as Image1: Combined reads only the supplied image, and otherwise an empty
 			// collector image falls back to it.
-			get { return (accessLevel2 == AccessMode.Combined ? standardMaster.Image2 : ((master.Image2.Length > 0) ? master.Image2 : standardMaster.Image2)); }
-			set { if(accessLevel2 == AccessMode.Combined) standardMaster.Image2 = value; else master.Image2 = value; }
+			get { return (accessMode == AccessMode.Combined ? standardMaster.Image2 : ((master.Image2.Length > 0) ? master.Image2 : standardMaster.Image2)); }
+			set { if(accessMode == AccessMode.Combined) standardMaster.Image2 = value; else master.Image2 = value; }
 		}
 		public string Image3
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? standardMaster.Image3 : ((master.Image3.Length > 0) ? master.Image3 : standardMaster.Image3)); }
-			set { if(accessLevel2 == AccessMode.Combined) standardMaster.Image3 = value; else master.Image3 = value; }
+			get { return (accessMode == AccessMode.Combined ? standardMaster.Image3 : ((master.Image3.Length > 0) ? master.Image3 : standardMaster.Image3)); }
+			set { if(accessMode == AccessMode.Combined) standardMaster.Image3 = value; else master.Image3 = value; }
 		}
 		public string Image4
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? standardMaster.Image4 : ((master.Image4.Length > 0) ? master.Image4 : standardMaster.Image4)); }
-			set { if(accessLevel2 == AccessMode.Combined) standardMaster.Image4 = value; else master.Image4 = value; }
+			get { return (accessMode == AccessMode.Combined ? standardMaster.Image4 : ((master.Image4.Length > 0) ? master.Image4 : standardMaster.Image4)); }
+			set { if(accessMode == AccessMode.Combined) standardMaster.Image4 = value; else master.Image4 = value; }
 		}
 		public string FDCImage
 		{
 			// Same fallback rules as Image1, applied to the FDC image. master.FDCImage must not be
 			// null outside Combined mode.
-			get { return (accessLevel2 == AccessMode.Combined ? standardMaster.FDCImage : ((master.FDCImage.Length > 0) ? master.FDCImage : standardMaster.FDCImage)); }
-			set { if(accessLevel2 == AccessMode.Combined) standardMaster.FDCImage = value; else master.FDCImage = value; }
+			get { return (accessMode == AccessMode.Combined ? standardMaster.FDCImage : ((master.FDCImage.Length > 0) ? master.FDCImage : standardMaster.FDCImage)); }
+			set { if(accessMode == AccessMode.Combined) standardMaster.FDCImage = value; else master.FDCImage = value; }
 		}
 		public double Width
 		{
-			get { return (accessLevel2 == AccessMode.Combined && (hasSupplied) ? standardMaster.Width : master.Width) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.Width = value; else master.Width = value; } else master.Width = value; }
+			get { return (accessMode == AccessMode.Combined && (hasSupplied) ? standardMaster.Width : master.Width) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.Width = value; else master.Width = value; } else master.Width = value; }
 		}
 		public double Height
 		{
-			get { return (accessLevel2 == AccessMode.Combined && (hasSupplied) ? standardMaster.Height : master.Height) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.Height = value; else master.Height = value; } else master.Height = value; }
+			get { return (accessMode == AccessMode.Combined && (hasSupplied) ? standardMaster.Height : master.Height) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.Height = value; else master.Height = value; } else master.Height = value; }
 		}
 		public short NHPercent
 		{
-			get { return (accessLevel2 == AccessMode.Combined && (hasSupplied) ? standardMaster.NHPercent : master.NHPercent) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.NHPercent = value; else master.NHPercent = value; } else master.NHPercent = value; }
+			get { return (accessMode == AccessMode.Combined && (hasSupplied) ? standardMaster.NHPercent : master.NHPercent) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.NHPercent = value; else master.NHPercent = value; } else master.NHPercent = value; }
 		}
 		public bool MainVariety
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.MainVariety : master.MainVariety) : master.MainVariety) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.MainVariety = value; else master.MainVariety = value; } else master.MainVariety = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.MainVariety : master.MainVariety) : master.MainVariety) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.MainVariety = value; else master.MainVariety = value; } else master.MainVariety = value; }
 		}
 		public string FenmenixMixed
 		{
-			get { return (accessLevel2 == AccessMode.Combined && (hasSupplied) ? standardMaster.FenmenixMixed : master.FenmenixMixed) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.FenmenixMixed = value; else master.FenmenixMixed = value; } else master.FenmenixMixed = value; }
+			get { return (accessMode == AccessMode.Combined && (hasSupplied) ? standardMaster.FenmenixMixed : master.FenmenixMixed) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.FenmenixMixed = value; else master.FenmenixMixed = value; } else master.FenmenixMixed = value; }
 		}
 		public long QtyIssued
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.QtyIssued : master.QtyIssued) : master.QtyIssued) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.QtyIssued = value; else master.QtyIssued = value; } else master.QtyIssued = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.QtyIssued : master.QtyIssued) : master.QtyIssued) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.QtyIssued = value; else master.QtyIssued = value; } else master.QtyIssued = value; }
 		}
 		public string DesignType
 		{
-			get { return (accessLevel2 == AccessMode.Combined ? (hasSupplied ? standardMaster.DesignType : master.DesignType) : master.DesignType) ; }
-			set { if(accessLevel2 == AccessMode.Combined) { if(hasSupplied) standardMaster.DesignType = value; else master.DesignType = value; } else master.DesignType = value; }
+			get { return (accessMode == AccessMode.Combined ? (hasSupplied ? standardMaster.DesignType : master.DesignType) : master.DesignType) ; }
+			set { if(accessMode == AccessMode.Combined) { if(hasSupplied) standardMaster.DesignType = value; else master.DesignType = value; } else master.DesignType = value; }
 		}
 		public bool Inventoried
 		{
 			// Inventory state belongs only to the collector. The combined view always reports
 			// false, and a write in that view is silently dropped.
-			get { return (AccessMode.Combined == accessLevel2 ? false : master.Inventoried); }
+			get { return (AccessMode.Combined == accessMode ? false : master.Inventoried); }
 			// There is no fallback to the supplied record here. A Combined-mode assignment leaves
 			// both records unchanged.
-			set { if(accessLevel2 != AccessMode.Combined) master.Inventoried = value; }
+			set { if(accessMode != AccessMode.Combined) master.Inventoried = value; }
 		}
 		public string UserCat1
 		{
 			// This and the other user-only text fields below read as string.Empty in Combined
 			// mode, whatever the collector stored.
-			get { return (AccessMode.Combined == accessLevel2 ? string.Empty : master.UserCat1); }
+			get { return (AccessMode.Combined == accessMode ? string.Empty : master.UserCat1); }
 			// Writes in Combined mode are discarded without error. Switch out of Combined mode
 			// before editing user-only fields.
-			set { if(accessLevel2 != AccessMode.Combined) master.UserCat1 = value; }
+			set { if(accessMode != AccessMode.Combined) master.UserCat1 = value; }
 		}
 		public string UserCat2
 		{
-			get { return (AccessMode.Combined == accessLevel2 ? string.Empty : master.UserCat2); }
-			set { if(accessLevel2 != AccessMode.Combined) master.UserCat2 = value; }
+			get { return (AccessMode.Combined == accessMode ? string.Empty : master.UserCat2); }
+			set { if(accessMode != AccessMode.Combined) master.UserCat2 = value; }
 		}
 		public string UserCat3
 		{
-			get { return (AccessMode.Combined == accessLevel2 ? string.Empty : master.UserCat3); }
-			set { if(accessLevel2 != AccessMode.Combined) master.UserCat3 = value; }
+			get { return (AccessMode.Combined == accessMode ? string.Empty : master.UserCat3); }
+			set { if(accessMode != AccessMode.Combined) master.UserCat3 = value; }
 		}
 		public string UserCat4
 		{
-			get { return (AccessMode.Combined == accessLevel2 ? string.Empty : master.UserCat4); }
-			set { if(accessLevel2 != AccessMode.Combined) master.UserCat4 = value; }
+			get { return (AccessMode.Combined == accessMode ? string.Empty : master.UserCat4); }
+			set { if(accessMode != AccessMode.Combined) master.UserCat4 = value; }
 		}
 		public string Location
 		{
-			get { return (AccessMode.Combined == accessLevel2 ? string.Empty : master.Location); }
-			set { if(accessLevel2 != AccessMode.Combined) master.Location = value; }
+			get { return (AccessMode.Combined == accessMode ? string.Empty : master.Location); }
+			set { if(accessMode != AccessMode.Combined) master.Location = value; }
 		}
 		public string XRef
 		{
-			get { return (AccessMode.Combined == accessLevel2 ? string.Empty : master.XRef); }
-			set { if(accessLevel2 != AccessMode.Combined) master.XRef = value; }
+			get { return (AccessMode.Combined == accessMode ? string.Empty : master.XRef); }
+			set { if(accessMode != AccessMode.Combined) master.XRef = value; }
 		}
 		public bool Custom
 		{
 			// Custom is hidden like the other user-only fields: false in Combined mode, and writes
 			// are ignored there.
-			get { return (AccessMode.Combined == accessLevel2 ? false : master.Custom); }
-			set { if(accessLevel2 != AccessMode.Combined) master.Custom = value; }
+			get { return (AccessMode.Combined == accessMode ? false : master.Custom); }
+			set { if(accessMode != AccessMode.Combined) master.Custom = value; }
 		}
 		public string Category
 		{
-			get { return (AccessMode.Combined == accessLevel2 ? string.Empty : master.Category); }
-			set { if(accessLevel2 != AccessMode.Combined) master.Category = value; }
+			get { return (AccessMode.Combined == accessMode ? string.Empty : master.Category); }
+			set { if(accessMode != AccessMode.Combined) master.Category = value; }
 		}
 		public decimal CurFactor
 		{
@@ -337,10 +337,10 @@ namespace SyvoTo
 		}
 		public int CurDecimals
 		{
-			// This is a direct pass-through to the accessLevel field. It does not affect
-			// accessLevel2, which drives the Combined routing above.
-			get { return accessLevel; }
-			set { accessLevel = value; }
+			// This is a direct pass-through to the currencyDecimals field. It does not affect
+			// accessMode, which drives the Combined routing above.
+			get { return currencyDecimals; }
+			set { currencyDecimals = value; }
 		}
 	}
 }

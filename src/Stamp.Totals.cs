@@ -22,7 +22,7 @@ namespace SyvoTo
 			DatabaseManager.DataAccess Original = stamp.database.Mode;
 			stamp.database.Mode = DatabaseManager.DataAccess.Direct;
 			// Create Temporary Stamp Object
-			Stamp NewStamp = new Stamp(ref stamp.database, ref stamp.fenmenixLibrary, accessLevel, baseValue, applyNHPercent, calcAuto, calcNPercent);
+			Stamp NewStamp = new Stamp(ref stamp.database, ref stamp.fenmenixLibrary, currencyDecimals, baseValue, applyNHPercent, calcAuto, calcNPercent);
 
 			try
 			{

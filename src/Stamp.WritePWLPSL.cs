@@ -39,7 +39,7 @@ namespace SyvoTo
             // Built from the same database and settings so it can reload the stored state of this
             // item. That stored state is used both to detect a change and to subtract the old
             // quantities from the totals.
-            var original = new Stamp(ref stamp.database, ref stamp.fenmenixLibrary, accessLevel, baseValue, applyNHPercent, calcAuto, calcNPercent);
+            var original = new Stamp(ref stamp.database, ref stamp.fenmenixLibrary, currencyDecimals, baseValue, applyNHPercent, calcAuto, calcNPercent);
 
             try
             {

@@ -43,7 +43,7 @@ namespace SyvoTo {
             // purposes: it decides whether each child table must be rewritten, and it supplies the
             // old contribution that is subtracted from the totals. For a new stamp it is never
             // loaded.
-            Stamp diffStamp = new Stamp(ref stamp.database, ref stamp.fenmenixLibrary, accessLevel, baseValue, applyNHPercent,
+            Stamp diffStamp = new Stamp(ref stamp.database, ref stamp.fenmenixLibrary, currencyDecimals, baseValue, applyNHPercent,
                 calcAuto, calcNPercent);
             try {
                 // Net values are recalculated before anything is written, so the stored net

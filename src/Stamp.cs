@@ -14,7 +14,7 @@ namespace SyvoTo
 
 		private FenmenixLib fenmenixLibrary;
 
-		private int accessLevel;
+		private int currencyDecimals;
 		private decimal baseValue;
 
 		private bool fillMissingSellPrice;
@@ -51,7 +51,7 @@ namespace SyvoTo
 		private SDMaster standardMaster;
 		private bool hasSupplied;
 
-		private AccessMode accessLevel2;
+		private AccessMode accessMode;
 
 		private bool isActive;
 
@@ -62,7 +62,7 @@ namespace SyvoTo
 			calcNPercent = calcNPerc;			// Set percentage calculation flag
 			this.calcAuto = calcAuto;
 			applyNHPercent = calcNH;				// Set the NH calc flag
-			this.accessLevel = decimals;
+			this.currencyDecimals = decimals;
 			this.baseValue = currencyFactor;
 			this.fenmenixLibrary = slib;
 
@@ -91,7 +91,7 @@ namespace SyvoTo
 			database = dbsm;
 			keywords = new List<string>();
 
-			this.accessLevel2 = AccessMode.User;
+			this.accessMode = AccessMode.User;
 
 			this.standardMaster = new SDMaster();
 			// Both records are erased before any field is set. The SeqNum and catalogue-number
@@ -587,8 +587,8 @@ namespace SyvoTo
 
 		public AccessMode Mode
 		{
-			set { accessLevel2 = value; }
-			get { return accessLevel2; }
+			set { accessMode = value; }
+			get { return accessMode; }
 		}
 
 		public bool Loaded
@@ -605,12 +605,12 @@ namespace SyvoTo
 
 		public String Minkus {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.Minkus = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.Minkus = value;
 				else master.Minkus = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.Minkus;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.Minkus;
 				return master.Minkus;
 			}
 		}
@@ -625,89 +625,89 @@ namespace SyvoTo
 		public int SeqNum
 		{
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.SeqNum = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.SeqNum = value;
 				else master.SeqNum = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.SeqNum;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.SeqNum;
 				return master.SeqNum;
 			}
 		}
 		public String Fenmenix {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.Fenmenix = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.Fenmenix = value;
 				else master.Fenmenix = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.Fenmenix;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.Fenmenix;
 				return master.Fenmenix;
 			}
 		}
 		public String AltCat1 {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.AltCat1 = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.AltCat1 = value;
 				else master.AltCat1 = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.AltCat1;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.AltCat1;
 				return master.AltCat1;
 			}
 		}
 		public String AltCat2 {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.AltCat2 = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.AltCat2 = value;
 				else master.AltCat2 = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.AltCat2;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.AltCat2;
 				return master.AltCat2;
 			}
 		}
 		public String AltCat3 {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.AltCat3 = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.AltCat3 = value;
 				else master.AltCat3 = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.AltCat3;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.AltCat3;
 				return master.AltCat3;
 			}
 		}
 		public String AltCat4 {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.AltCat4 = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.AltCat4 = value;
 				else master.AltCat4 = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.AltCat4;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.AltCat4;
 				return master.AltCat4;
 			}
 		}
 		public String Year {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.Year = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.Year = value;
 				else master.Year = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.Year;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.Year;
 				return master.Year;
 			}
 		}
 		public String DOI {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.DOI = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.DOI = value;
 				else master.DOI = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.DOI;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.DOI;
 				return master.DOI;
 			}
 		}
@@ -724,23 +724,23 @@ namespace SyvoTo
 
 		public String DenomColor {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.DenomColor = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.DenomColor = value;
 				else master.DenomColor = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.DenomColor;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.DenomColor;
 				return master.DenomColor;
 			}
 		}
 		public String Perf {
 			set {
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) standardMaster.Perf = value;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) standardMaster.Perf = value;
 				else master.Perf = value;
 			}
 			get
 			{
-				if (this.accessLevel2 == AccessMode.Supplied && this.hasSupplied) return standardMaster.Perf;
+				if (this.accessMode == AccessMode.Supplied && this.hasSupplied) return standardMaster.Perf;
 				return master.Perf;
 			}
 		}
