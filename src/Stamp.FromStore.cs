@@ -43,7 +43,7 @@ namespace SyvoTo
                         // The tag-to-section map is built once on first use and then cached in a
                         // shared static field. Later loads reuse it, in the same way the current
                         // layout caches its own map.
-                        if (Embedded.LookupTables.LookupMap09 == null)
+                        if (Embedded.LookupTables.Version100SectionByTag == null)
                         {
                             Dictionary<string, int> dictionary = new Dictionary<string, int>(8)
                             {
@@ -80,12 +80,12 @@ namespace SyvoTo
                                     7
                                 }
                             };
-                            Embedded.LookupTables.LookupMap09 = dictionary;
+                            Embedded.LookupTables.Version100SectionByTag = dictionary;
                         }
                         // Tags are matched exactly and case-sensitively, because the dictionary is
                         // built with the default string comparer. A tag that is not found falls
                         // through to the next tag read with nothing consumed.
-                        bool flag4 = Embedded.LookupTables.LookupMap09.TryGetValue(text, out count);
+                        bool flag4 = Embedded.LookupTables.Version100SectionByTag.TryGetValue(text, out count);
                         if (flag4)
                         {
                             switch (count)
@@ -467,7 +467,7 @@ namespace SyvoTo
                 {
                     // This map holds the same keys and indexes as the older layout's map but is
                     // cached in its own static field.
-                    if (Embedded.LookupTables.LookupMap10 == null)
+                    if (Embedded.LookupTables.CurrentSectionByTag == null)
                     {
                         Dictionary<string, int> dictionary2 = new Dictionary<string, int>(8)
                         {
@@ -504,10 +504,10 @@ namespace SyvoTo
                                 7
                             }
                         };
-                        Embedded.LookupTables.LookupMap10 = dictionary2;
+                        Embedded.LookupTables.CurrentSectionByTag = dictionary2;
                     }
                     int num16;
-                    bool flag14 = Embedded.LookupTables.LookupMap10.TryGetValue(text3, out num16);
+                    bool flag14 = Embedded.LookupTables.CurrentSectionByTag.TryGetValue(text3, out num16);
                     if (flag14)
                     {
                         switch (num16)

@@ -7,7 +7,7 @@ namespace Embedded
     /// </summary>
     internal static class LookupTables
     {
-        internal static Dictionary<string, int> LookupMap09;
-        internal static Dictionary<string, int> LookupMap10;
+        internal static Dictionary<string, int> Version100SectionByTag;
+        internal static Dictionary<string, int> CurrentSectionByTag;
     }
 }
