@@ -140,8 +140,7 @@ namespace SyvoTo
         /// </summary>
         public bool NextCustom(ref Stamp.UDCustom data, bool first)
         {
-            bool nextCustom;
-            bool nextCustom2 = true;
+            bool nextCustom = true;
             this.lastError = string.Empty;
             try
             {
@@ -179,10 +178,9 @@ namespace SyvoTo
             }
             catch (Exception ex)
             {
-                nextCustom2 = false;
+                nextCustom = false;
                 this.lastError = Embedded.StringTable.GetString(0xD8FF) + ex.Message;
             }
-            nextCustom = nextCustom2;
             return nextCustom;
         }
         /// <summary>

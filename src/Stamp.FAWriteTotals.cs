@@ -20,9 +20,6 @@ namespace SyvoTo
         {
             // Setup local variables
             int default_index = database.DTAIndex;
-            // Stays false only if the save is never reached; the result always comes from
-            // FAWriteUDMaster.
-            bool success = false;
 
             // Set stamp values to Master UD and save
             database.DTAIndex = TableIndexes[14];
@@ -96,8 +93,7 @@ namespace SyvoTo
             // The index is restored before saving so that FAWriteUDMaster and any later caller see
             // the same DTAIndex as on entry; the values set above stay pending until this call
             // commits them.
-            success = FAWriteUDMaster();
-            return success;
+            return FAWriteUDMaster();
         }
         #endregion
     }

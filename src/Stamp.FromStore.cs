@@ -29,16 +29,14 @@ namespace SyvoTo
             // with ReadPString and has no Location value in the grade, cover, coil and block
             // entries. Every other version takes the current layout below, which reads free text
             // with ReadUString and does read Location.
-            bool flag = store.Version == 100;
-            if (flag)
+            if (store.Version == 100)
             {
                 // The loop ends when the terminator tag is read. A tag that is not in the map
                 // reads no payload, so whatever bytes follow it are taken as the next tag. Every
                 // section a writer can emit therefore has to be handled here.
                 while (!value.Equals(Embedded.StringTable.GetString(37068)))
                 {
-                    string text = value;
-                    if (text != null)
+                    if (value != null)
                     {
                         // The tag-to-section map is built once on first use and then cached in a
                         // shared static field. Later loads reuse it, in the same way the current
@@ -85,8 +83,7 @@ namespace SyvoTo
                         // Tags are matched exactly and case-sensitively, because the dictionary is
                         // built with the default string comparer. A tag that is not found falls
                         // through to the next tag read with nothing consumed.
-                        bool flag4 = Embedded.LookupTables.Version100SectionByTag.TryGetValue(text, out count);
-                        if (flag4)
+                        if (Embedded.LookupTables.Version100SectionByTag.TryGetValue(value, out count))
                         {
                             switch (count)
                             {
@@ -202,9 +199,8 @@ namespace SyvoTo
                                 // The count comes first and the entries follow it. A count of zero
                                 // or less adds no entries and reads nothing more for this section.
                                 int num = store.ReadInteger();
-                                int num2 = num;
                                 int num3 = 0;
-                                while (num3 < num2)
+                                while (num3 < num)
                                 {
                                     // Each entry is appended, read back through the indexer,
                                     // filled in and then stored back at the same index. If the
@@ -232,38 +228,32 @@ namespace SyvoTo
                                     udcustom.Minkus = this.master.Minkus;
                                     udcustom.SeqNum = this.master.SeqNum;
                                     udcustom.StringValue = string.Empty;
-                                    bool flag5 = udcustom.Type == Constants.UserDataType.uBool;
-                                    if (flag5)
+                                    if (udcustom.Type == Constants.UserDataType.uBool)
                                     {
                                         udcustom.BoolValue = store.ReadBool();
                                     }
                                     // Image, none, upper and URL fields all store their value as a
                                     // string.
-                                    bool flag6 = udcustom.Type == Constants.UserDataType.uImage ||
+                                    if (udcustom.Type == Constants.UserDataType.uImage ||
                                         udcustom.Type == Constants.UserDataType.uNone ||
                                         udcustom.Type == Constants.UserDataType.uUpper ||
-                                        udcustom.Type == Constants.UserDataType.uURL;
-                                    if (flag6)
+                                        udcustom.Type == Constants.UserDataType.uURL)
                                     {
                                         udcustom.StringValue = store.ReadPString();
                                     }
-                                    bool flag7 = udcustom.Type == Constants.UserDataType.uCurrency;
-                                    if (flag7)
+                                    if (udcustom.Type == Constants.UserDataType.uCurrency)
                                     {
                                         udcustom.CurValue = store.ReadDecimal();
                                     }
-                                    bool flag8 = udcustom.Type == Constants.UserDataType.uDate;
-                                    if (flag8)
+                                    if (udcustom.Type == Constants.UserDataType.uDate)
                                     {
                                         udcustom.DateValue = store.ReadDateTime();
                                     }
-                                    bool flag9 = udcustom.Type == Constants.UserDataType.uDouble;
-                                    if (flag9)
+                                    if (udcustom.Type == Constants.UserDataType.uDouble)
                                     {
                                         udcustom.DblValue = store.ReadDouble();
                                     }
-                                    bool flag10 = udcustom.Type == Constants.UserDataType.uInt;
-                                    if (flag10)
+                                    if (udcustom.Type == Constants.UserDataType.uInt)
                                     {
                                         // An int-typed field is read as a long, which is eight
                                         // bytes, so IntValue can hold 64-bit values.
@@ -279,9 +269,8 @@ namespace SyvoTo
                             case 3:
                             {
                                 int num4 = store.ReadInteger();
-                                int num5 = num4;
                                 int num6 = 0;
-                                while (num6 < num5)
+                                while (num6 < num4)
                                 {
                                     // Grade entries use the same add, fill and store-back pattern
                                     // as custom fields. Minkus and SeqNum come from the master
@@ -317,9 +306,8 @@ namespace SyvoTo
                             case 4:
                             {
                                 int num7 = store.ReadInteger();
-                                int num8 = num7;
                                 int num9 = 0;
-                                while (num9 < num8)
+                                while (num9 < num7)
                                 {
                                     // The cover count is followed by that many fixed-order
                                     // entries. With a count of zero this section is empty.
@@ -352,9 +340,8 @@ namespace SyvoTo
                             case 5:
                             {
                                 int num10 = store.ReadInteger();
-                                int num11 = num10;
                                 int num12 = 0;
-                                while (num12 < num11)
+                                while (num12 < num10)
                                 {
                                     // Each coil entry holds three strip sizes, 1, 3 and 5, each
                                     // with a purchase date, purchase price, quantity, sell date,
@@ -404,9 +391,8 @@ namespace SyvoTo
                             case 6:
                             {
                                 int num13 = store.ReadInteger();
-                                int num14 = num13;
                                 int num15 = 0;
-                                while (num15 < num14)
+                                while (num15 < num13)
                                 {
                                     // Block entries keep paired hinged and never-hinged values.
                                     // They are stored attribute by attribute, with the H value
@@ -462,8 +448,7 @@ namespace SyvoTo
             // as the older layout, with the differences noted at the version check.
             while (!value.Equals(Embedded.StringTable.GetString(37068)))
             {
-                string text3 = value;
-                if (text3 != null)
+                if (value != null)
                 {
                     // This map holds the same keys and indexes as the older layout's map but is
                     // cached in its own static field.
@@ -507,8 +492,7 @@ namespace SyvoTo
                         Embedded.LookupTables.CurrentSectionByTag = dictionary2;
                     }
                     int num16;
-                    bool flag14 = Embedded.LookupTables.CurrentSectionByTag.TryGetValue(text3, out num16);
-                    if (flag14)
+                    if (Embedded.LookupTables.CurrentSectionByTag.TryGetValue(value, out num16))
                     {
                         switch (num16)
                         {
@@ -616,9 +600,8 @@ namespace SyvoTo
                         case 2:
                         {
                             int num17 = store.ReadInteger();
-                            int num18 = num17;
                             int num19 = 0;
-                            while (num19 < num18)
+                            while (num19 < num17)
                             {
                                 this.customFields.Add(new Stamp.UDCustom());
                                 Stamp.UDCustom udcustom2 = this.customFields[num19];
@@ -636,36 +619,30 @@ namespace SyvoTo
                                 udcustom2.Minkus = this.master.Minkus;
                                 udcustom2.SeqNum = this.master.SeqNum;
                                 udcustom2.StringValue = string.Empty;
-                                bool flag15 = udcustom2.Type == Constants.UserDataType.uBool;
-                                if (flag15)
+                                if (udcustom2.Type == Constants.UserDataType.uBool)
                                 {
                                     udcustom2.BoolValue = store.ReadBool();
                                 }
-                                bool flag16 = udcustom2.Type == Constants.UserDataType.uImage ||
+                                if (udcustom2.Type == Constants.UserDataType.uImage ||
                                     udcustom2.Type == Constants.UserDataType.uNone ||
                                     udcustom2.Type == Constants.UserDataType.uUpper ||
-                                    udcustom2.Type == Constants.UserDataType.uURL;
-                                if (flag16)
+                                    udcustom2.Type == Constants.UserDataType.uURL)
                                 {
                                     udcustom2.StringValue = store.ReadUString();
                                 }
-                                bool flag17 = udcustom2.Type == Constants.UserDataType.uCurrency;
-                                if (flag17)
+                                if (udcustom2.Type == Constants.UserDataType.uCurrency)
                                 {
                                     udcustom2.CurValue = store.ReadDecimal();
                                 }
-                                bool flag18 = udcustom2.Type == Constants.UserDataType.uDate;
-                                if (flag18)
+                                if (udcustom2.Type == Constants.UserDataType.uDate)
                                 {
                                     udcustom2.DateValue = store.ReadDateTime();
                                 }
-                                bool flag19 = udcustom2.Type == Constants.UserDataType.uDouble;
-                                if (flag19)
+                                if (udcustom2.Type == Constants.UserDataType.uDouble)
                                 {
                                     udcustom2.DblValue = store.ReadDouble();
                                 }
-                                bool flag20 = udcustom2.Type == Constants.UserDataType.uInt;
-                                if (flag20)
+                                if (udcustom2.Type == Constants.UserDataType.uInt)
                                 {
                                     udcustom2.IntValue = store.ReadLong();
                                 }
@@ -677,9 +654,8 @@ namespace SyvoTo
                         case 3:
                         {
                             int num20 = store.ReadInteger();
-                            int num21 = num20;
                             int num22 = 0;
-                            while (num22 < num21)
+                            while (num22 < num20)
                             {
                                 this.grades.Add(new Stamp.GradeData());
                                 Stamp.GradeData gradeData2 = this.grades[num22];
@@ -710,9 +686,8 @@ namespace SyvoTo
                         case 4:
                         {
                             int num23 = store.ReadInteger();
-                            int num24 = num23;
                             int num25 = 0;
-                            while (num25 < num24)
+                            while (num25 < num23)
                             {
                                 this.firstDayCovers.Add(new Stamp.FirstDayCover());
                                 Stamp.FirstDayCover fdc2 = this.firstDayCovers[num25];
@@ -743,9 +718,8 @@ namespace SyvoTo
                         case 5:
                         {
                             int num26 = store.ReadInteger();
-                            int num27 = num26;
                             int num28 = 0;
-                            while (num28 < num27)
+                            while (num28 < num26)
                             {
                                 this.plateNumberCoils.Add(new Stamp.PlateNumberCoil());
                                 Stamp.PlateNumberCoil pnc2 = this.plateNumberCoils[num28];
@@ -787,9 +761,8 @@ namespace SyvoTo
                         case 6:
                         {
                             int num29 = store.ReadInteger();
-                            int num30 = num29;
                             int num31 = 0;
-                            while (num31 < num30)
+                            while (num31 < num29)
                             {
                                 this.plateNumberBlocks.Add(new Stamp.PlateNumberBlock());
                                 Stamp.PlateNumberBlock pnb2 = this.plateNumberBlocks[num31];
