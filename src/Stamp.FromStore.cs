@@ -23,7 +23,7 @@ namespace SyvoTo
             this.comments = string.Empty;
             this.customFields.Clear();
             this.grades.Clear();
-            int count;
+            int version100Section;
             string value = store.ReadEString();
             // A store version of exactly 100 selects the older layout. That layout reads free text
             // with ReadPString and has no Location value in the grade, cover, coil and block
@@ -83,9 +83,9 @@ namespace SyvoTo
                         // Tags are matched exactly and case-sensitively, because the dictionary is
                         // built with the default string comparer. A tag that is not found falls
                         // through to the next tag read with nothing consumed.
-                        if (Embedded.LookupTables.Version100SectionByTag.TryGetValue(value, out count))
+                        if (Embedded.LookupTables.Version100SectionByTag.TryGetValue(value, out version100Section))
                         {
-                            switch (count)
+                            switch (version100Section)
                             {
                             case 0:
                                 return;
@@ -198,9 +198,9 @@ namespace SyvoTo
                             {
                                 // The count comes first and the entries follow it. A count of zero
                                 // or less adds no entries and reads nothing more for this section.
-                                int num = store.ReadInteger();
-                                int num3 = 0;
-                                while (num3 < num)
+                                int entryCount = store.ReadInteger();
+                                int i = 0;
+                                while (i < entryCount)
                                 {
                                     // Each entry is appended, read back through the indexer,
                                     // filled in and then stored back at the same index. If the
@@ -209,7 +209,7 @@ namespace SyvoTo
                                     // indexing from zero only line up because the list was cleared
                                     // and this section appears at most once per record.
                                     this.customFields.Add(new Stamp.UDCustom());
-                                    Stamp.UDCustom udcustom = this.customFields[num3];
+                                    Stamp.UDCustom udcustom = this.customFields[i];
                                     // The type byte, the name and the timestamp are always
                                     // present, in this order. The value that follows depends on
                                     // the type.
@@ -261,22 +261,22 @@ namespace SyvoTo
                                     }
                                     // Stores the possibly copied entry back so the values read
                                     // above are kept.
-                                    this.customFields[num3] = udcustom;
-                                    num3++;
+                                    this.customFields[i] = udcustom;
+                                    i++;
                                 }
                                 break;
                             }
                             case 3:
                             {
-                                int num4 = store.ReadInteger();
-                                int num6 = 0;
-                                while (num6 < num4)
+                                int entryCount = store.ReadInteger();
+                                int i = 0;
+                                while (i < entryCount)
                                 {
                                     // Grade entries use the same add, fill and store-back pattern
                                     // as custom fields. Minkus and SeqNum come from the master
                                     // section, not from the stream.
                                     this.grades.Add(new Stamp.GradeData());
-                                    Stamp.GradeData gradeData = this.grades[num6];
+                                    Stamp.GradeData gradeData = this.grades[i];
                                     gradeData.Minkus = this.master.Minkus;
                                     gradeData.SeqNum = this.master.SeqNum;
                                     gradeData.Comments = store.ReadPString();
@@ -298,21 +298,21 @@ namespace SyvoTo
                                     // set to empty rather than read. Reading a value here would
                                     // consume bytes that belong to the next entry.
                                     gradeData.Location = string.Empty;
-                                    this.grades[num6] = gradeData;
-                                    num6++;
+                                    this.grades[i] = gradeData;
+                                    i++;
                                 }
                                 break;
                             }
                             case 4:
                             {
-                                int num7 = store.ReadInteger();
-                                int num9 = 0;
-                                while (num9 < num7)
+                                int entryCount = store.ReadInteger();
+                                int i = 0;
+                                while (i < entryCount)
                                 {
                                     // The cover count is followed by that many fixed-order
                                     // entries. With a count of zero this section is empty.
                                     this.firstDayCovers.Add(new Stamp.FirstDayCover());
-                                    Stamp.FirstDayCover fdc = this.firstDayCovers[num9];
+                                    Stamp.FirstDayCover fdc = this.firstDayCovers[i];
                                     fdc.Minkus = this.master.Minkus;
                                     fdc.SeqNum = this.master.SeqNum;
                                     fdc.Comments = store.ReadPString();
@@ -332,16 +332,16 @@ namespace SyvoTo
                                     // The older layout has no stored location for covers, so it is
                                     // set to empty rather than read from the stream.
                                     fdc.Location = string.Empty;
-                                    this.firstDayCovers[num9] = fdc;
-                                    num9++;
+                                    this.firstDayCovers[i] = fdc;
+                                    i++;
                                 }
                                 break;
                             }
                             case 5:
                             {
-                                int num10 = store.ReadInteger();
-                                int num12 = 0;
-                                while (num12 < num10)
+                                int entryCount = store.ReadInteger();
+                                int i = 0;
+                                while (i < entryCount)
                                 {
                                     // Each coil entry holds three strip sizes, 1, 3 and 5, each
                                     // with a purchase date, purchase price, quantity, sell date,
@@ -349,7 +349,7 @@ namespace SyvoTo
                                     // rather than by strip. For example, all three purchase dates
                                     // come before any price.
                                     this.plateNumberCoils.Add(new Stamp.PlateNumberCoil());
-                                    Stamp.PlateNumberCoil pnc = this.plateNumberCoils[num12];
+                                    Stamp.PlateNumberCoil pnc = this.plateNumberCoils[i];
                                     pnc.Minkus = this.master.Minkus;
                                     pnc.SeqNum = this.master.SeqNum;
                                     // Notes and PlateNumber are read with ReadEString in both
@@ -383,22 +383,22 @@ namespace SyvoTo
                                     // The older layout has no stored location for coils, so it is
                                     // set to empty.
                                     pnc.Location = string.Empty;
-                                    this.plateNumberCoils[num12] = pnc;
-                                    num12++;
+                                    this.plateNumberCoils[i] = pnc;
+                                    i++;
                                 }
                                 break;
                             }
                             case 6:
                             {
-                                int num13 = store.ReadInteger();
-                                int num15 = 0;
-                                while (num15 < num13)
+                                int entryCount = store.ReadInteger();
+                                int i = 0;
+                                while (i < entryCount)
                                 {
                                     // Block entries keep paired hinged and never-hinged values.
                                     // They are stored attribute by attribute, with the H value
                                     // before the NH value.
                                     this.plateNumberBlocks.Add(new Stamp.PlateNumberBlock());
-                                    Stamp.PlateNumberBlock pnb = this.plateNumberBlocks[num15];
+                                    Stamp.PlateNumberBlock pnb = this.plateNumberBlocks[i];
                                     pnb.Minkus = this.master.Minkus;
                                     pnb.SeqNum = this.master.SeqNum;
                                     pnb.Notes = store.ReadEString();
@@ -423,8 +423,8 @@ namespace SyvoTo
                                     // The older layout has no stored location for blocks, so it is
                                     // set to empty.
                                     pnb.Location = string.Empty;
-                                    this.plateNumberBlocks[num15] = pnb;
-                                    num15++;
+                                    this.plateNumberBlocks[i] = pnb;
+                                    i++;
                                 }
                                 break;
                             }
@@ -491,10 +491,10 @@ namespace SyvoTo
                         };
                         Embedded.LookupTables.CurrentSectionByTag = dictionary2;
                     }
-                    int num16;
-                    if (Embedded.LookupTables.CurrentSectionByTag.TryGetValue(value, out num16))
+                    int section;
+                    if (Embedded.LookupTables.CurrentSectionByTag.TryGetValue(value, out section))
                     {
-                        switch (num16)
+                        switch (section)
                         {
                         case 0:
                             return;
@@ -599,12 +599,12 @@ namespace SyvoTo
                             break;
                         case 2:
                         {
-                            int num17 = store.ReadInteger();
-                            int num19 = 0;
-                            while (num19 < num17)
+                            int entryCount = store.ReadInteger();
+                            int i = 0;
+                            while (i < entryCount)
                             {
                                 this.customFields.Add(new Stamp.UDCustom());
-                                Stamp.UDCustom udcustom2 = this.customFields[num19];
+                                Stamp.UDCustom udcustom2 = this.customFields[i];
                                 // This custom field loop follows the same rules as the older
                                 // layout. Its name and its string-typed values are read with
                                 // ReadUString.
@@ -646,19 +646,19 @@ namespace SyvoTo
                                 {
                                     udcustom2.IntValue = store.ReadLong();
                                 }
-                                this.customFields[num19] = udcustom2;
-                                num19++;
+                                this.customFields[i] = udcustom2;
+                                i++;
                             }
                             break;
                         }
                         case 3:
                         {
-                            int num20 = store.ReadInteger();
-                            int num22 = 0;
-                            while (num22 < num20)
+                            int entryCount = store.ReadInteger();
+                            int i = 0;
+                            while (i < entryCount)
                             {
                                 this.grades.Add(new Stamp.GradeData());
-                                Stamp.GradeData gradeData2 = this.grades[num22];
+                                Stamp.GradeData gradeData2 = this.grades[i];
                                 gradeData2.Minkus = this.master.Minkus;
                                 gradeData2.SeqNum = this.master.SeqNum;
                                 gradeData2.Comments = store.ReadUString();
@@ -678,19 +678,19 @@ namespace SyvoTo
                                 // entry. Any new field must be added after it by both the writer
                                 // and this reader.
                                 gradeData2.Location = store.ReadUString();
-                                this.grades[num22] = gradeData2;
-                                num22++;
+                                this.grades[i] = gradeData2;
+                                i++;
                             }
                             break;
                         }
                         case 4:
                         {
-                            int num23 = store.ReadInteger();
-                            int num25 = 0;
-                            while (num25 < num23)
+                            int entryCount = store.ReadInteger();
+                            int i = 0;
+                            while (i < entryCount)
                             {
                                 this.firstDayCovers.Add(new Stamp.FirstDayCover());
-                                Stamp.FirstDayCover fdc2 = this.firstDayCovers[num25];
+                                Stamp.FirstDayCover fdc2 = this.firstDayCovers[i];
                                 fdc2.Minkus = this.master.Minkus;
                                 fdc2.SeqNum = this.master.SeqNum;
                                 fdc2.Comments = store.ReadUString();
@@ -710,19 +710,19 @@ namespace SyvoTo
                                 // In the current layout, the cover location is read after Image,
                                 // as the final field of the entry.
                                 fdc2.Location = store.ReadUString();
-                                this.firstDayCovers[num25] = fdc2;
-                                num25++;
+                                this.firstDayCovers[i] = fdc2;
+                                i++;
                             }
                             break;
                         }
                         case 5:
                         {
-                            int num26 = store.ReadInteger();
-                            int num28 = 0;
-                            while (num28 < num26)
+                            int entryCount = store.ReadInteger();
+                            int i = 0;
+                            while (i < entryCount)
                             {
                                 this.plateNumberCoils.Add(new Stamp.PlateNumberCoil());
-                                Stamp.PlateNumberCoil pnc2 = this.plateNumberCoils[num28];
+                                Stamp.PlateNumberCoil pnc2 = this.plateNumberCoils[i];
                                 pnc2.Minkus = this.master.Minkus;
                                 pnc2.SeqNum = this.master.SeqNum;
                                 pnc2.Notes = store.ReadEString();
@@ -753,19 +753,19 @@ namespace SyvoTo
                                 // In the current layout, the coil location is read after Image, as
                                 // the final field of the entry.
                                 pnc2.Location = store.ReadUString();
-                                this.plateNumberCoils[num28] = pnc2;
-                                num28++;
+                                this.plateNumberCoils[i] = pnc2;
+                                i++;
                             }
                             break;
                         }
                         case 6:
                         {
-                            int num29 = store.ReadInteger();
-                            int num31 = 0;
-                            while (num31 < num29)
+                            int entryCount = store.ReadInteger();
+                            int i = 0;
+                            while (i < entryCount)
                             {
                                 this.plateNumberBlocks.Add(new Stamp.PlateNumberBlock());
-                                Stamp.PlateNumberBlock pnb2 = this.plateNumberBlocks[num31];
+                                Stamp.PlateNumberBlock pnb2 = this.plateNumberBlocks[i];
                                 pnb2.Minkus = this.master.Minkus;
                                 pnb2.SeqNum = this.master.SeqNum;
                                 pnb2.Notes = store.ReadEString();
@@ -790,8 +790,8 @@ namespace SyvoTo
                                 // In the current layout, the block location is read after Image,
                                 // as the final field of the entry.
                                 pnb2.Location = store.ReadUString();
-                                this.plateNumberBlocks[num31] = pnb2;
-                                num31++;
+                                this.plateNumberBlocks[i] = pnb2;
+                                i++;
                             }
                             break;
                         }

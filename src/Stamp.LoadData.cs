@@ -249,7 +249,7 @@ namespace SyvoTo
                 // this Minkus. The second looks each id up in the keyword table. The link table's
                 // cursor is finished with before the table is switched, which is why the ids are
                 // collected first.
-                List<Int32> lcKWMinkes = new List<Int32>();
+                List<Int32> lcKeywordIds = new List<Int32>();
                 if (database.DAFindKey(lcMiKeyValues))
                 {
                     lcContinue = true;
@@ -259,7 +259,7 @@ namespace SyvoTo
                         // link rows for one Minkus being contiguous in key order.
                         if (database.GetString(0).Equals(lcKeyValues[0]))
                         {
-                            lcKWMinkes.Add(database.GetInt(1));
+                            lcKeywordIds.Add(database.GetInt(1));
                             lcContinue = database.DANextKey();
                         }
                         else
@@ -268,14 +268,14 @@ namespace SyvoTo
                         }
                     }
                 }
-                if (lcKWMinkes.Count > 0)
+                if (lcKeywordIds.Count > 0)
                 {
                     object[] lcKWMiKeyValues = new object[1];
                     FASetTable(Stamp.DTACommands.KeyWord);
                     lcIndex = 0;
-                    while (lcIndex < lcKWMinkes.Count)
+                    while (lcIndex < lcKeywordIds.Count)
                     {
-                        lcKWMiKeyValues[0] = lcKWMinkes[lcIndex];
+                        lcKWMiKeyValues[0] = lcKeywordIds[lcIndex];
                         // An id with no keyword row is skipped without error. The keyword list can
                         // therefore be shorter than the id list.
                         if (database.DAFindKey(lcKWMiKeyValues))
