@@ -232,11 +232,11 @@ namespace SyvoTo
                 return false;
             for (idx = 0; idx < grades.Count; idx++)
             {
-                dSrc = ((GradeData)(grades[idx]));
+                dSrc = grades[idx];
                 Found = false;
                 for (idx2 = 0; idx2 < tar.grades.Count; idx2++)
                 {
-                    dTar = ((GradeData)(tar.grades[idx2]));
+                    dTar = tar.grades[idx2];
                     // Only the first target grade with this InternalName is checked. Once the
                     // names match, any differing field returns false at once, without looking for
                     // another target of the same name.
@@ -288,7 +288,7 @@ namespace SyvoTo
                 return false;
             for (idx = 0; idx < plateNumberBlocks.Count; idx++)
             {
-                pSrc = ((PlateNumberBlock)(plateNumberBlocks[idx]));
+                pSrc = plateNumberBlocks[idx];
                 // The builder is reused, so it is cleared before each block. Otherwise the key
                 // would carry the previous block's text.
                 oSB.Length = 0;
@@ -320,7 +320,7 @@ namespace SyvoTo
 
                 // The target block at the same index is read only to fill listTar. Matching
                 // happens after sorting, so the index pairing here does not matter.
-                pTar = ((PlateNumberBlock)(tar.plateNumberBlocks[idx]));
+                pTar = tar.plateNumberBlocks[idx];
                 oSB.Length = 0;
                 oSB.Append(pTar.Notes).Append('\t');
                 oSB.Append(pTar.PlateNumber).Append('\t');
@@ -350,7 +350,7 @@ namespace SyvoTo
             listTar.Sort();
             for (idx = 0; idx < listSrc.Count; idx++)
             {
-                if (!(((string)(listSrc[idx]))).Equals((string)(listTar[idx])))
+                if (!listSrc[idx].Equals(listTar[idx]))
                     return false;
             }
             return true;
@@ -371,7 +371,7 @@ namespace SyvoTo
                 return false;
             for (idx = 0; idx < plateNumberCoils.Count; idx++)
             {
-                pSrc = ((PlateNumberCoil)(plateNumberCoils[idx]));
+                pSrc = plateNumberCoils[idx];
                 oSB.Length = 0;
                 oSB.Append(pSrc.Notes).Append('\t');
                 oSB.Append(pSrc.PlateNumber).Append('\t');
@@ -402,7 +402,7 @@ namespace SyvoTo
 
                 listSrc.Add(oSB.ToString());
 
-                pTar = ((PlateNumberCoil)(tar.plateNumberCoils[idx]));
+                pTar = tar.plateNumberCoils[idx];
                 oSB.Length = 0;
                 oSB.Append(pTar.Notes).Append('\t');
                 oSB.Append(pTar.PlateNumber).Append('\t');
@@ -437,7 +437,7 @@ namespace SyvoTo
             listTar.Sort();
             for (idx = 0; idx < listSrc.Count; idx++)
             {
-                if (!(((string)(listSrc[idx]))).Equals((string)(listTar[idx])))
+                if (!listSrc[idx].Equals(listTar[idx]))
                     return false;
             }
             return true;
@@ -460,11 +460,11 @@ namespace SyvoTo
                 return false;
             for (idx = 0; idx < customFields.Count; idx++)
             {
-                cSrc = ((UDCustom)(customFields[idx]));
+                cSrc = customFields[idx];
                 Found = false;
                 for (idx2 = 0; idx2 < tar.customFields.Count; idx2++)
                 {
-                    cTar = ((UDCustom)(tar.customFields[idx2]));
+                    cTar = tar.customFields[idx2];
                     if (cSrc.FieldName.Equals(cTar.FieldName))
                     {
                         // Set before the value check. A differing value returns false directly, so
@@ -539,7 +539,7 @@ namespace SyvoTo
                 return false;
             for (idx = 0; idx < firstDayCovers.Count; idx++)
             {
-                pSrc = ((FirstDayCover)(firstDayCovers[idx]));
+                pSrc = firstDayCovers[idx];
                 oSB.Length = 0;
                 oSB.Append(pSrc.Comments).Append('\t');
                 oSB.Append(pSrc.DayIssued).Append('\t');
@@ -557,7 +557,7 @@ namespace SyvoTo
 
                 listSrc.Add(oSB.ToString());
 
-                pTar = ((FirstDayCover)(tar.firstDayCovers[idx]));
+                pTar = tar.firstDayCovers[idx];
                 oSB.Length = 0;
                 oSB.Append(pTar.Comments).Append('\t');
                 oSB.Append(pTar.DayIssued).Append('\t');
@@ -579,7 +579,7 @@ namespace SyvoTo
             listTar.Sort();
             for (idx = 0; idx < listSrc.Count; idx++)
             {
-                if (!(((string)(listSrc[idx]))).Equals((string)(listTar[idx])))
+                if (!listSrc[idx].Equals(listTar[idx]))
                     return false;
             }
             return true;
