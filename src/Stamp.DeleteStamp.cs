@@ -91,9 +91,9 @@ namespace SyvoTo
                     // The grade name is bound after the loop whatever its position in the field
                     // list, since the column loop skips it.
                     database.AddParameter(Structures.GRADE_NAME, gt.GradeName);
-                    // ExecCommand returns -99999 on failure; any other value is the number of rows
+                    // ExecCommand returns DatabaseManager.CommandError on failure; any other value is the number of rows
                     // affected, and each grade total must touch exactly one row.
-                    if ((iValue = database.ExecCommand(sb.ToString())) == -99999)
+                    if ((iValue = database.ExecCommand(sb.ToString())) == DatabaseManager.CommandError)
                         throw new Exception(database.ErrorMessage);
                     if (iValue != 1)
                         throw new Exception("totals were not updated");

@@ -385,9 +385,8 @@ namespace SyvoTo
 					database.AddParameter("GRADE_NAME", Total.GradeName);
 					Excuted = database.ExecCommand(SQL.ToString());
 		
-					// -99999 is the ExecCommand failure value. A database error is reported from
-					// ErrorMessage.
-					if (Excuted == -99999)
+					// A database error is reported from ErrorMessage.
+					if (Excuted == DatabaseManager.CommandError)
 					{
 						throw (new Exception(database.ErrorMessage));
 					}

@@ -340,7 +340,7 @@ namespace SyvoTo
                         var numRecs = stamp.database.ExecCommand(sqlBuilder.ToString());
                         // ExecCommand reports failure with this value, and the database message is
                         // then raised.
-                        if (numRecs == -99999)
+                        if (numRecs == DatabaseManager.CommandError)
                         {
                             throw new Exception(stamp.database.ErrorMessage);
                         }

@@ -1071,10 +1071,10 @@ namespace SyvoTo {
 
                         result = stamp.database.ExecCommand(sqlDelete.ToString());
 
-                        // -99999 is the failure value from ExecCommand, and the database message
+                        // CommandError is the failure value from ExecCommand, and the database message
                         // is kept. Any other count except 1 means the total row was missing or not
                         // unique, and the whole save is rolled back.
-                        if (result == -99999) {
+                        if (result == DatabaseManager.CommandError) {
                             string myErrorMessage = stamp.database.ErrorMessage;
                             throw new Exception(myErrorMessage);
                         }
