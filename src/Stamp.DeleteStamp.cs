@@ -111,9 +111,9 @@ namespace SyvoTo
                 if (stamp.database.DANextAvailKey(objKey) == true)
                 {
                     //load the image keys
-                    while (stamp.database.GetString(0) == stamp.master.Minkus)
+                    while (stamp.database.GetString(Constants.StampData.MinkusNumber) == stamp.master.Minkus)
                     {
-                        stamp.sequences.Add(stamp.database.GetInt(1));
+                        stamp.sequences.Add(stamp.database.GetInt(Constants.StampData.SeqNumber));
                         if (stamp.database.DANextKey() == false)
                             break;
                     }

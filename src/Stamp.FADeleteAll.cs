@@ -51,7 +51,7 @@ namespace SyvoTo
                 FASetTable(Stamp.DTACommands.Comments);
                 // Comments is the only table where a single row is removed. Any further rows with
                 // the same key are left in place.
-                if (database.DAFindKey(keyValues) && database.GetString(0).Equals(minkus) && database.GetInt(1).Equals(seqNum))
+                if (database.DAFindKey(keyValues) && database.GetString(Constants.CommentsData.Minkus).Equals(minkus) && database.GetInt(Constants.CommentsData.SvcBrNumber).Equals(seqNum))
                 {
                     database.DADelete();
                 }
@@ -65,7 +65,7 @@ namespace SyvoTo
                     flag2 = true;
                     while (flag2)
                     {
-                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        if (!database.GetString(Constants.FDCData.MinkusNumber).Equals(minkus) || !database.GetInt(Constants.FDCData.SvcBrNumber).Equals(seqNum))
                         {
                             break;
                         }
@@ -79,7 +79,7 @@ namespace SyvoTo
                     flag2 = true;
                     while (flag2)
                     {
-                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        if (!database.GetString(Constants.PNCData.MinkusNumber).Equals(minkus) || !database.GetInt(Constants.PNCData.SvcBrNumber).Equals(seqNum))
                         {
                             break;
                         }
@@ -93,7 +93,7 @@ namespace SyvoTo
                     flag2 = true;
                     while (flag2)
                     {
-                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        if (!database.GetString(Constants.PNBData.MinkusNumber).Equals(minkus) || !database.GetInt(Constants.PNBData.SvcBrNumber).Equals(seqNum))
                         {
                             break;
                         }
@@ -107,7 +107,7 @@ namespace SyvoTo
                     flag2 = true;
                     while (flag2)
                     {
-                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        if (!database.GetString(FieldsWNT.Minkus).Equals(minkus) || !database.GetInt(FieldsWNT.SequenceNum).Equals(seqNum))
                         {
                             break;
                         }
@@ -121,7 +121,7 @@ namespace SyvoTo
                     flag2 = true;
                     while (flag2)
                     {
-                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        if (!database.GetString(FieldsWNT.Minkus).Equals(minkus) || !database.GetInt(FieldsWNT.SequenceNum).Equals(seqNum))
                         {
                             break;
                         }
@@ -135,7 +135,7 @@ namespace SyvoTo
                     flag2 = true;
                     while (flag2)
                     {
-                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        if (!database.GetString(Constants.GradeDataAdd.Minkus).Equals(minkus) || !database.GetInt(Constants.GradeDataAdd.SvcBrNumber).Equals(seqNum))
                         {
                             break;
                         }
@@ -151,7 +151,7 @@ namespace SyvoTo
                     flag2 = true;
                     while (flag2)
                     {
-                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        if (!database.GetString(Constants.StampData.MinkusNumber).Equals(minkus) || !database.GetInt(Constants.StampData.SeqNumber).Equals(seqNum))
                         {
                             break;
                         }
@@ -165,7 +165,7 @@ namespace SyvoTo
                     flag2 = true;
                     while (flag2)
                     {
-                        if (!database.GetString(0).Equals(minkus) || !database.GetInt(1).Equals(seqNum))
+                        if (!database.GetString(Constants.CustomData.MinkusNumber).Equals(minkus) || !database.GetInt(Constants.CustomData.SvcBrNumber).Equals(seqNum))
                         {
                             break;
                         }

@@ -116,9 +116,9 @@ namespace SyvoTo
                     doItAgain = true;
                     while (doItAgain)
                     {
-                        if (database.GetString(0).Equals(master.Minkus))
+                        if (database.GetString(Constants.CustomData.MinkusNumber).Equals(master.Minkus))
                         {
-                            if (database.GetInt(1).Equals(master.SeqNum))
+                            if (database.GetInt(Constants.CustomData.SvcBrNumber).Equals(master.SeqNum))
                             {
                                 database.DADelete();
                                 // After a delete, the next key decides whether scanning goes on;
@@ -148,11 +148,11 @@ namespace SyvoTo
                     data = customFields[i];
                     if (data.Type == Constants.UserDataType.uBool)
                     {
-                        database.AddValue(7, data.BoolValue);
+                        database.AddValue(Constants.CustomAdd.BoolValue, data.BoolValue);
                     }
                     else
                     {
-                        database.AddValue(7, false);
+                        database.AddValue(Constants.CustomAdd.BoolValue, false);
                     }
                     // Category, image, lookup, upper-case and URL types all keep their value in
                     // the string column; any other type stores an empty string there.
@@ -162,53 +162,53 @@ namespace SyvoTo
                         data.Type == Constants.UserDataType.uUpper ||
                         data.Type == Constants.UserDataType.uURL)
                     {
-                        database.AddValue(4, data.StringValue);
+                        database.AddValue(Constants.CustomAdd.CatValue, data.StringValue);
                     }
                     else
                     {
-                        database.AddValue(4, string.Empty);
+                        database.AddValue(Constants.CustomAdd.CatValue, string.Empty);
                     }
                     if (data.Type == Constants.UserDataType.uCurrency)
                     {
-                        database.AddValue(8, data.CurValue, true);
+                        database.AddValue(Constants.CustomAdd.CurValue, data.CurValue, true);
                     }
                     else
                     {
-                        database.AddValue(8, 0M, true);
+                        database.AddValue(Constants.CustomAdd.CurValue, 0M, true);
                     }
                     if (data.Type == Constants.UserDataType.uDate)
                     {
-                        database.AddValue(5, data.DateValue);
+                        database.AddValue(Constants.CustomAdd.DateValue, data.DateValue);
                     }
                     else
                     {
-                        database.AddValue(5, Common.NoDate());
+                        database.AddValue(Constants.CustomAdd.DateValue, Common.NoDate());
                     }
                     if (data.Type == Constants.UserDataType.uDouble)
                     {
-                        database.AddValue(9, data.DblValue);
+                        database.AddValue(Constants.CustomAdd.DblValue, data.DblValue);
                     }
                     else
                     {
-                        database.AddValue(9, 0D);
+                        database.AddValue(Constants.CustomAdd.DblValue, 0D);
                     }
                     // The type is stored as a byte, so the UserDataType values must stay within
                     // byte range.
-                    database.AddValue(3, (byte) data.Type);
-                    database.AddValue(2, data.FieldName);
+                    database.AddValue(Constants.CustomAdd.DataType, (byte) data.Type);
+                    database.AddValue(Constants.CustomAdd.FieldName, data.FieldName);
                     // The int column is written for every type, not only integer fields.
-                    database.AddValue(6, data.IntValue);
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(1, master.SeqNum);
+                    database.AddValue(Constants.CustomAdd.IntValue, data.IntValue);
+                    database.AddValue(Constants.CustomAdd.MinkusNumber, master.Minkus);
+                    database.AddValue(Constants.CustomAdd.SvcBrNumber, master.SeqNum);
                     // With updateTS false, each row keeps the timestamp the field already carried,
                     // so rewriting the rows does not mark them as changed.
                     if (updateTS)
                     {
-                        database.AddValue(10, System.DateTime.Now);
+                        database.AddValue(Constants.CustomAdd.UpdateTS, System.DateTime.Now);
                     }
                     else
                     {
-                        database.AddValue(10, data.UpdateTS);
+                        database.AddValue(Constants.CustomAdd.UpdateTS, data.UpdateTS);
                     }
                     database.DAInsert();
                 }
@@ -686,7 +686,7 @@ namespace SyvoTo
 
                 // A row with a different Minkus or sequence is treated as not found, and lastError
                 // stays empty.
-                if (!database.GetString(0).Equals(minkus) || database.GetInt(1) != sequence)
+                if (!database.GetString(Constants.StampData.MinkusNumber).Equals(minkus) || database.GetInt(Constants.StampData.SeqNumber) != sequence)
                 {
                     database.Mode = SavedMode;
                     return false;
@@ -730,9 +730,9 @@ namespace SyvoTo
 
                 if (!database.DAFindKey(argv))
                     return false;
-                if (!database.GetString(0).Equals(minkus) || database.GetInt(1) != sequence)
+                if (!database.GetString(Constants.StampData.MinkusNumber).Equals(minkus) || database.GetInt(Constants.StampData.SeqNumber) != sequence)
                     return false;
-                fenmenix = database.GetString(2);
+                fenmenix = database.GetString(Constants.StampData.Fenmenix);
             }
             catch (Exception E)
             {

@@ -64,105 +64,105 @@ namespace SyvoTo {
                 
                 // Column positions are fixed by the master table layout; the order of these calls
                 // does not matter, only the index given to each.
-                database.AddValue(4, master.AltCat1);
-                database.AddValue(5, master.AltCat2);
-                database.AddValue(6, master.AltCat3);
-                database.AddValue(7, master.AltCat4);
-                database.AddValue(51, master.Category);
-                database.AddValue(50, master.Custom);
-                database.AddValue(10, master.DenomColor);
-                database.AddValue(27, master.Description);
-                database.AddValue(38, master.DesignType);
-                database.AddValue(9, master.DOI);
-                database.AddValue(32, master.FDCImage);
+                database.AddValue(Constants.StampData.Category1, master.AltCat1);
+                database.AddValue(Constants.StampData.Category2, master.AltCat2);
+                database.AddValue(Constants.StampData.Category3, master.AltCat3);
+                database.AddValue(Constants.StampData.Category4, master.AltCat4);
+                database.AddValue(Constants.StampData.CategoryCode, master.Category);
+                database.AddValue(Constants.StampData.CustomFlag, master.Custom);
+                database.AddValue(Constants.StampData.DenomColor, master.DenomColor);
+                database.AddValue(Constants.StampData.Description, master.Description);
+                database.AddValue(Constants.StampData.DesignType, master.DesignType);
+                database.AddValue(Constants.StampData.DOI, master.DOI);
+                database.AddValue(Constants.StampData.FDCImage, master.FDCImage);
                 // Values passed with the extra true argument are the money amounts; the same flag
                 // appears on every price and value column below.
-                database.AddValue(14, master.FDCValue, true);
-                database.AddValue(26, master.H2O);
-                database.AddValue(34, master.Height);
-                database.AddValue(28, master.Image1);
-                database.AddValue(29, master.Image2);
-                database.AddValue(30, master.Image3);
-                database.AddValue(31, master.Image4);
-                database.AddValue(42, master.Inventoried);
-                database.AddValue(48, master.Location);
-                database.AddValue(43, master.LockPricing);
-                database.AddValue(18, master.LPMintValue, true);
-                database.AddValue(19, master.LPUsedValue, true);
-                database.AddValue(36, master.MainVariety);
-                database.AddValue(0, master.Minkus);
-                database.AddValue(12, master.MintValue, true);
-                database.AddValue(39, master.MNHReducer);
-                database.AddValue(35, master.NHPercent);
-                database.AddValue(40, master.NoNHV);
-                database.AddValue(58, master.NVFDC, true);
-                database.AddValue(54, master.NVGrades, true);
-                database.AddValue(72, master.NVPNB1, true);
-                database.AddValue(73, master.NVPNB2, true);
-                database.AddValue(74, master.NVPNBT, true);
-                database.AddValue(64, master.NVPNC1, true);
-                database.AddValue(65, master.NVPNC2, true);
-                database.AddValue(66, master.NVPNC3, true);
-                database.AddValue(67, master.NVPNCT, true);
-                database.AddValue(24, master.PBSize);
-                database.AddValue(15, master.PBMintValue, true);
-                database.AddValue(16, master.PBUsedValue, true);
-                database.AddValue(11, master.Perf);
-                database.AddValue(57, master.QCFDC);
-                database.AddValue(53, master.QCGrades);
-                database.AddValue(69, master.QCPNB1);
-                database.AddValue(70, master.QCPNB2);
-                database.AddValue(71, master.QCPNBT);
-                database.AddValue(60, master.QCPNC1);
-                database.AddValue(61, master.QCPNC2);
-                database.AddValue(62, master.QCPNC3);
-                database.AddValue(63, master.QCPNCT);
-                database.AddValue(78, master.QCPSL);
-                database.AddValue(76, master.QCPWL);
-                database.AddValue(37, master.QtyIssued);
-                database.AddValue(56, master.RCFDC);
-                database.AddValue(52, master.RCGrades);
-                database.AddValue(68, master.RCPNB);
-                database.AddValue(59, master.RCPNC);
-                database.AddValue(77, master.RCPSL);
-                database.AddValue(75, master.RCPWL);
-                database.AddValue(55, master.SCGrades);
-                database.AddValue(2, master.Fenmenix);
-                database.AddValue(3, master.FenmenixMixed);
-                database.AddValue(20, master.Extra1Value, true);
-                database.AddValue(21, master.Extra2Value, true);
-                database.AddValue(22, master.Extra3Value, true);
+                database.AddValue(Constants.StampData.FDCValue, master.FDCValue, true);
+                database.AddValue(Constants.StampData.H2OMark, master.H2O);
+                database.AddValue(Constants.StampData.Height, master.Height);
+                database.AddValue(Constants.StampData.Image1, master.Image1);
+                database.AddValue(Constants.StampData.Image2, master.Image2);
+                database.AddValue(Constants.StampData.Image3, master.Image3);
+                database.AddValue(Constants.StampData.Image4, master.Image4);
+                database.AddValue(Constants.StampData.InvFlag, master.Inventoried);
+                database.AddValue(Constants.StampData.Location, master.Location);
+                database.AddValue(Constants.StampData.LockPricing, master.LockPricing);
+                database.AddValue(Constants.StampData.LPMintValue, master.LPMintValue, true);
+                database.AddValue(Constants.StampData.LPUsedValue, master.LPUsedValue, true);
+                database.AddValue(Constants.StampData.MainVariety, master.MainVariety);
+                database.AddValue(Constants.StampData.MinkusNumber, master.Minkus);
+                database.AddValue(Constants.StampData.MintValue, master.MintValue, true);
+                database.AddValue(Constants.StampData.MNHReducer, master.MNHReducer);
+                database.AddValue(Constants.StampData.NHPercent, master.NHPercent);
+                database.AddValue(Constants.StampData.NoNHV, master.NoNHV);
+                database.AddValue(Constants.StampData.NVFDC, master.NVFDC, true);
+                database.AddValue(Constants.StampData.NVGrades, master.NVGrades, true);
+                database.AddValue(Constants.StampData.NVPNBH1, master.NVPNB1, true);
+                database.AddValue(Constants.StampData.NVPNBH2, master.NVPNB2, true);
+                database.AddValue(Constants.StampData.NVPNBTot, master.NVPNBT, true);
+                database.AddValue(Constants.StampData.NVPNCH1, master.NVPNC1, true);
+                database.AddValue(Constants.StampData.NVPNCH2, master.NVPNC2, true);
+                database.AddValue(Constants.StampData.NVPNCH3, master.NVPNC3, true);
+                database.AddValue(Constants.StampData.NVPNCTot, master.NVPNCT, true);
+                database.AddValue(Constants.StampData.PBSize, master.PBSize);
+                database.AddValue(Constants.StampData.PBMintValue, master.PBMintValue, true);
+                database.AddValue(Constants.StampData.PBUsedValue, master.PBUsedValue, true);
+                database.AddValue(Constants.StampData.Perf, master.Perf);
+                database.AddValue(Constants.StampData.QCFDC, master.QCFDC);
+                database.AddValue(Constants.StampData.QCGrades, master.QCGrades);
+                database.AddValue(Constants.StampData.QCPNBH1, master.QCPNB1);
+                database.AddValue(Constants.StampData.QCPNBH2, master.QCPNB2);
+                database.AddValue(Constants.StampData.QCPNBTot, master.QCPNBT);
+                database.AddValue(Constants.StampData.QCPNCH1, master.QCPNC1);
+                database.AddValue(Constants.StampData.QCPNCH2, master.QCPNC2);
+                database.AddValue(Constants.StampData.QCPNCH3, master.QCPNC3);
+                database.AddValue(Constants.StampData.QCPNCTot, master.QCPNCT);
+                database.AddValue(Constants.StampData.QCPSL, master.QCPSL);
+                database.AddValue(Constants.StampData.QCPWL, master.QCPWL);
+                database.AddValue(Constants.StampData.QtyIssued, master.QtyIssued);
+                database.AddValue(Constants.StampData.RCFDC, master.RCFDC);
+                database.AddValue(Constants.StampData.RCGrades, master.RCGrades);
+                database.AddValue(Constants.StampData.RCPNB, master.RCPNB);
+                database.AddValue(Constants.StampData.RCPNC, master.RCPNC);
+                database.AddValue(Constants.StampData.RCPSL, master.RCPSL);
+                database.AddValue(Constants.StampData.RCPWL, master.RCPWL);
+                database.AddValue(Constants.StampData.SCGrades, master.SCGrades);
+                database.AddValue(Constants.StampData.Fenmenix, master.Fenmenix);
+                database.AddValue(Constants.StampData.FenmenixMixed, master.FenmenixMixed);
+                database.AddValue(Constants.StampData.User1Value, master.Extra1Value, true);
+                database.AddValue(Constants.StampData.User2Value, master.Extra2Value, true);
+                database.AddValue(Constants.StampData.User3Value, master.Extra3Value, true);
                 // The column index here is SlotCount rather than a literal, so changing SlotCount
                 // also moves this column.
                 database.AddValue(SlotCount, master.Extra4Value, true);
-                database.AddValue(1, master.SeqNum);
-                database.AddValue(25, master.SHSize);
-                database.AddValue(17, master.SHValue, true);
-                database.AddValue(41, master.UpdateTS);
-                database.AddValue(13, master.UsedValue, true);
-                database.AddValue(44, master.UserCat1);
-                database.AddValue(45, master.UserCat2);
-                database.AddValue(46, master.UserCat3);
-                database.AddValue(47, master.UserCat4);
-                database.AddValue(33, master.Width);
-                database.AddValue(49, master.XRef);
-                database.AddValue(8, master.Year);
-                database.AddValue(79, master.Modified);
-                database.AddValue(80, master.NPPFDC, true);
-                database.AddValue(81, master.NPPGRD, true);
-                database.AddValue(82, master.NPPPNB, true);
-                database.AddValue(83, master.NPPPNC, true);
-                database.AddValue(84, master.NSPFDC, true);
-                database.AddValue(85, master.NSPGRD, true);
-                database.AddValue(86, master.NSPPNB, true);
-                database.AddValue(87, master.NSPPNC, true);
-                database.AddValue(89, master.ANPFDC, true);
-                database.AddValue(88, master.ANPGRD, true);
-                database.AddValue(90, master.ANPPNB, true);
-                database.AddValue(91, master.ANPPNC, true);
+                database.AddValue(Constants.StampData.SeqNumber, master.SeqNum);
+                database.AddValue(Constants.StampData.ShS, master.SHSize);
+                database.AddValue(Constants.StampData.SHValue, master.SHValue, true);
+                database.AddValue(Constants.StampData.UpdateTS, master.UpdateTS);
+                database.AddValue(Constants.StampData.UsedValue, master.UsedValue, true);
+                database.AddValue(Constants.StampData.User1Cat, master.UserCat1);
+                database.AddValue(Constants.StampData.User2Cat, master.UserCat2);
+                database.AddValue(Constants.StampData.User3Cat, master.UserCat3);
+                database.AddValue(Constants.StampData.User4Cat, master.UserCat4);
+                database.AddValue(Constants.StampData.Width, master.Width);
+                database.AddValue(Constants.StampData.XRef, master.XRef);
+                database.AddValue(Constants.StampData.Year, master.Year);
+                database.AddValue(Constants.UDMasterAdd.Modified, master.Modified);
+                database.AddValue(Constants.UDMasterAdd.NPPFDC, master.NPPFDC, true);
+                database.AddValue(Constants.UDMasterAdd.NPPGRD, master.NPPGRD, true);
+                database.AddValue(Constants.UDMasterAdd.NPPPNB, master.NPPPNB, true);
+                database.AddValue(Constants.UDMasterAdd.NPPPNC, master.NPPPNC, true);
+                database.AddValue(Constants.UDMasterAdd.NSPFDC, master.NSPFDC, true);
+                database.AddValue(Constants.UDMasterAdd.NSPGRD, master.NSPGRD, true);
+                database.AddValue(Constants.UDMasterAdd.NSPPNB, master.NSPPNB, true);
+                database.AddValue(Constants.UDMasterAdd.NSPPNC, master.NSPPNC, true);
+                database.AddValue(Constants.UDMasterAdd.ANPFDC, master.ANPFDC, true);
+                database.AddValue(Constants.UDMasterAdd.ANPGRD, master.ANPGRD, true);
+                database.AddValue(Constants.UDMasterAdd.ANPPNB, master.ANPPNB, true);
+                database.AddValue(Constants.UDMasterAdd.ANPPNC, master.ANPPNC, true);
                 // The price modifier is written last and may have been reset to 0 by either rule
                 // above.
-                database.AddValue(92, master.PriceMod);
+                database.AddValue(Constants.UDMasterAdd.PriceMod, master.PriceMod);
 
                 database.DAInsert();
 
@@ -174,12 +174,12 @@ namespace SyvoTo {
 
                     database.DANewRecord();
 
-                    database.AddValue(2, comments);
+                    database.AddValue(Constants.CommentsAdd.Comments, comments);
                     // Every child row repeats the master's catalogue number and sequence number,
                     // which tie it back to the master record.
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(1, master.SeqNum);
-                    database.AddValue(3, master.UpdateTS);
+                    database.AddValue(Constants.CommentsAdd.Minkus, master.Minkus);
+                    database.AddValue(Constants.CommentsAdd.SvcBrNumber, master.SeqNum);
+                    database.AddValue(Constants.CommentsAdd.UpdateTS, master.UpdateTS);
 
                     database.DAInsert();
                 }
@@ -194,23 +194,23 @@ namespace SyvoTo {
                 {
                     database.DANewRecord();
                     aFDC = firstDayCovers[i];
-                    database.AddValue(6, aFDC.Comments);
-                    database.AddValue(4, aFDC.DayIssued);
-                    database.AddValue(3, aFDC.Description);
-                    database.AddValue(5, aFDC.FDCMaker);
-                    database.AddValue(2, aFDC.FDCNumber);
-                    database.AddValue(7, aFDC.FDCValue, true);
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(10, aFDC.PurchaseDate);
-                    database.AddValue(11, aFDC.PurchasePrice, true);
-                    database.AddValue(8, aFDC.Quantity);
-                    database.AddValue(12, aFDC.SellDate);
-                    database.AddValue(13, aFDC.SellPrice, true);
-                    database.AddValue(1, master.SeqNum);
-                    database.AddValue(14, aFDC.UpdateTS);
-                    database.AddValue(9, aFDC.FDCNet, true);
-                    database.AddValue(15, aFDC.Image);
-                    database.AddValue(16, aFDC.Location);
+                    database.AddValue(Constants.FDCDataAdd.Comments, aFDC.Comments);
+                    database.AddValue(Constants.FDCDataAdd.DayIssued, aFDC.DayIssued);
+                    database.AddValue(Constants.FDCDataAdd.Description, aFDC.Description);
+                    database.AddValue(Constants.FDCDataAdd.FDCMaker, aFDC.FDCMaker);
+                    database.AddValue(Constants.FDCDataAdd.FDCNumber, aFDC.FDCNumber);
+                    database.AddValue(Constants.FDCDataAdd.FDCValue, aFDC.FDCValue, true);
+                    database.AddValue(Constants.FDCDataAdd.Minkus, master.Minkus);
+                    database.AddValue(Constants.FDCDataAdd.PurchaseDate, aFDC.PurchaseDate);
+                    database.AddValue(Constants.FDCDataAdd.PurchasePrice, aFDC.PurchasePrice, true);
+                    database.AddValue(Constants.FDCDataAdd.Quantity, aFDC.Quantity);
+                    database.AddValue(Constants.FDCDataAdd.SellDate, aFDC.SellDate);
+                    database.AddValue(Constants.FDCDataAdd.SellPrice, aFDC.SellPrice, true);
+                    database.AddValue(Constants.FDCDataAdd.SvcBrNumber, master.SeqNum);
+                    database.AddValue(Constants.FDCDataAdd.UpdateTS, aFDC.UpdateTS);
+                    database.AddValue(Constants.FDCDataAdd.FDCNet, aFDC.FDCNet, true);
+                    database.AddValue(Constants.FDCDataAdd.Image, aFDC.Image);
+                    database.AddValue(Constants.FDCDataAdd.Location, aFDC.Location);
                     database.DAInsert();
                 }
 
@@ -222,28 +222,28 @@ namespace SyvoTo {
                 {
                     database.DANewRecord();
                     aPNB = plateNumberBlocks[i];
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(4, aPNB.Notes);
-                    database.AddValue(3, aPNB.PlateNumber);
-                    database.AddValue(12, aPNB.PurchaseDateNH);
-                    database.AddValue(14, aPNB.PurchasePriceNH, true);
-                    database.AddValue(16, aPNB.SellDateNH);
-                    database.AddValue(18, aPNB.SellPriceNH, true);
-                    database.AddValue(11, aPNB.PurchaseDateH);
-                    database.AddValue(13, aPNB.PurchasePriceH, true);
-                    database.AddValue(15, aPNB.SellDateH);
-                    database.AddValue(17, aPNB.SellPriceH, true);
-                    database.AddValue(1, master.SeqNum);
-                    database.AddValue(2, aPNB.SID);
-                    database.AddValue(19, aPNB.UpdateTS);
-                    database.AddValue(10, aPNB.UserNotes);
-                    database.AddValue(7, aPNB.VFHQty);
-                    database.AddValue(5, aPNB.VFHVal, true);
-                    database.AddValue(8, aPNB.VFNHQty);
-                    database.AddValue(6, aPNB.VFNHVal, true);
-                    database.AddValue(9, aPNB.PNBNet, true);
-                    database.AddValue(20, aPNB.Image);
-                    database.AddValue(21, aPNB.Location);
+                    database.AddValue(Constants.PNBDataAdd.Minkus, master.Minkus);
+                    database.AddValue(Constants.PNBDataAdd.Notes, aPNB.Notes);
+                    database.AddValue(Constants.PNBDataAdd.PlateNumber, aPNB.PlateNumber);
+                    database.AddValue(Constants.PNBDataAdd.PurchaseDateNH, aPNB.PurchaseDateNH);
+                    database.AddValue(Constants.PNBDataAdd.PurchasePriceNH, aPNB.PurchasePriceNH, true);
+                    database.AddValue(Constants.PNBDataAdd.SellDateNH, aPNB.SellDateNH);
+                    database.AddValue(Constants.PNBDataAdd.SellPriceNH, aPNB.SellPriceNH, true);
+                    database.AddValue(Constants.PNBDataAdd.PurchaseDateH, aPNB.PurchaseDateH);
+                    database.AddValue(Constants.PNBDataAdd.PurchasePriceH, aPNB.PurchasePriceH, true);
+                    database.AddValue(Constants.PNBDataAdd.SellDateH, aPNB.SellDateH);
+                    database.AddValue(Constants.PNBDataAdd.SellPriceH, aPNB.SellPriceH, true);
+                    database.AddValue(Constants.PNBDataAdd.SvcBrNumber, master.SeqNum);
+                    database.AddValue(Constants.PNBDataAdd.SID, aPNB.SID);
+                    database.AddValue(Constants.PNBDataAdd.UpdateTS, aPNB.UpdateTS);
+                    database.AddValue(Constants.PNBDataAdd.UserNotes, aPNB.UserNotes);
+                    database.AddValue(Constants.PNBDataAdd.VFHQty, aPNB.VFHQty);
+                    database.AddValue(Constants.PNBDataAdd.VFHVal, aPNB.VFHVal, true);
+                    database.AddValue(Constants.PNBDataAdd.VFNHQty, aPNB.VFNHQty);
+                    database.AddValue(Constants.PNBDataAdd.VFNHVal, aPNB.VFNHVal, true);
+                    database.AddValue(Constants.PNBDataAdd.PNBNet, aPNB.PNBNet, true);
+                    database.AddValue(Constants.PNBDataAdd.Image, aPNB.Image);
+                    database.AddValue(Constants.PNBDataAdd.Location, aPNB.Location);
                     database.DAInsert();
                 }
 
@@ -255,35 +255,35 @@ namespace SyvoTo {
                 {
                     database.DANewRecord();
                     aPNC = plateNumberCoils[i];
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(4, aPNC.Notes);
-                    database.AddValue(3, aPNC.PlateNumber);
-                    database.AddValue(13, aPNC.PurchaseDate1);
-                    database.AddValue(14, aPNC.PurchaseDate3);
-                    database.AddValue(15, aPNC.PurchaseDate5);
-                    database.AddValue(16, aPNC.PurchasePrice1, true);
-                    database.AddValue(17, aPNC.PurchasePrice3, true);
-                    database.AddValue(18, aPNC.PurchasePrice5, true);
-                    database.AddValue(8, aPNC.QStripOf1);
-                    database.AddValue(9, aPNC.QStripOf3);
-                    database.AddValue(10, aPNC.QStripOf5);
-                    database.AddValue(19, aPNC.SellDate1);
-                    database.AddValue(20, aPNC.SellDate3);
-                    database.AddValue(21, aPNC.SellDate5);
-                    database.AddValue(22, aPNC.SellPrice1, true);
+                    database.AddValue(Constants.PNCDataAdd.Minkus, master.Minkus);
+                    database.AddValue(Constants.PNCDataAdd.Notes, aPNC.Notes);
+                    database.AddValue(Constants.PNCDataAdd.PlateNumber, aPNC.PlateNumber);
+                    database.AddValue(Constants.PNCDataAdd.PurchaseDate1, aPNC.PurchaseDate1);
+                    database.AddValue(Constants.PNCDataAdd.PurchaseDate3, aPNC.PurchaseDate3);
+                    database.AddValue(Constants.PNCDataAdd.PurchaseDate5, aPNC.PurchaseDate5);
+                    database.AddValue(Constants.PNCDataAdd.PurchasePrice1, aPNC.PurchasePrice1, true);
+                    database.AddValue(Constants.PNCDataAdd.PurchasePrice3, aPNC.PurchasePrice3, true);
+                    database.AddValue(Constants.PNCDataAdd.PurchasePrice5, aPNC.PurchasePrice5, true);
+                    database.AddValue(Constants.PNCDataAdd.QStripOf1, aPNC.QStripOf1);
+                    database.AddValue(Constants.PNCDataAdd.QStripOf3, aPNC.QStripOf3);
+                    database.AddValue(Constants.PNCDataAdd.QStripOf5, aPNC.QStripOf5);
+                    database.AddValue(Constants.PNCDataAdd.SellDate1, aPNC.SellDate1);
+                    database.AddValue(Constants.PNCDataAdd.SellDate3, aPNC.SellDate3);
+                    database.AddValue(Constants.PNCDataAdd.SellDate5, aPNC.SellDate5);
+                    database.AddValue(Constants.PNCDataAdd.SellPrice1, aPNC.SellPrice1, true);
                     // This column index also follows SlotCount rather than a literal.
                     database.AddValue(SlotCount, aPNC.SellPrice3, true);
-                    database.AddValue(24, aPNC.SellPrice5, true);
-                    database.AddValue(1, master.SeqNum);
-                    database.AddValue(2, aPNC.SID);
-                    database.AddValue(5, aPNC.StripOf1, true);
-                    database.AddValue(6, aPNC.StripOf3, true);
-                    database.AddValue(7, aPNC.StripOf5, true);
-                    database.AddValue(25, aPNC.UpdateTS);
-                    database.AddValue(12, aPNC.UserNotes);
-                    database.AddValue(11, aPNC.PNCNet, true);
-                    database.AddValue(26, aPNC.Image);
-                    database.AddValue(27, aPNC.Location);
+                    database.AddValue(Constants.PNCDataAdd.SellPrice5, aPNC.SellPrice5, true);
+                    database.AddValue(Constants.PNCDataAdd.SvcBrNumber, master.SeqNum);
+                    database.AddValue(Constants.PNCDataAdd.SID, aPNC.SID);
+                    database.AddValue(Constants.PNCDataAdd.StripOf1, aPNC.StripOf1, true);
+                    database.AddValue(Constants.PNCDataAdd.StripOf3, aPNC.StripOf3, true);
+                    database.AddValue(Constants.PNCDataAdd.StripOf5, aPNC.StripOf5, true);
+                    database.AddValue(Constants.PNCDataAdd.UpdateTS, aPNC.UpdateTS);
+                    database.AddValue(Constants.PNCDataAdd.UserNotes, aPNC.UserNotes);
+                    database.AddValue(Constants.PNCDataAdd.PNCNet, aPNC.PNCNet, true);
+                    database.AddValue(Constants.PNCDataAdd.Image, aPNC.Image);
+                    database.AddValue(Constants.PNCDataAdd.Location, aPNC.Location);
                     database.DAInsert();
                 }
 
@@ -295,22 +295,22 @@ namespace SyvoTo {
                 {
                     database.DANewRecord();
                     aGD = grades[i];
-                    database.AddValue(2, aGD.InternalName);
-                    database.AddValue(11, aGD.MarketValue, true);
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(12, aGD.NetValue, true);
-                    database.AddValue(5, aGD.PurchaseDate);
-                    database.AddValue(6, aGD.PurchasePrice, true);
-                    database.AddValue(3, aGD.Quantity);
-                    database.AddValue(7, aGD.SellDate);
-                    database.AddValue(8, aGD.SellPrice, true);
-                    database.AddValue(1, master.SeqNum);
-                    database.AddValue(13, aGD.StampQty);
-                    database.AddValue(9, aGD.StampsPerGrade);
-                    database.AddValue(10, aGD.UpdateTS);
-                    database.AddValue(4, aGD.UserValue, true);
-                    database.AddValue(14, aGD.Comments);
-                    database.AddValue(15, aGD.Location);
+                    database.AddValue(Constants.GradeDataAdd.GradeName, aGD.InternalName);
+                    database.AddValue(Constants.GradeDataAdd.MarketValue, aGD.MarketValue, true);
+                    database.AddValue(Constants.GradeDataAdd.Minkus, master.Minkus);
+                    database.AddValue(Constants.GradeDataAdd.NetValue, aGD.NetValue, true);
+                    database.AddValue(Constants.GradeDataAdd.PurchaseDate, aGD.PurchaseDate);
+                    database.AddValue(Constants.GradeDataAdd.PurchasePrice, aGD.PurchasePrice, true);
+                    database.AddValue(Constants.GradeDataAdd.Quantity, aGD.Quantity);
+                    database.AddValue(Constants.GradeDataAdd.SellDate, aGD.SellDate);
+                    database.AddValue(Constants.GradeDataAdd.SellPrice, aGD.SellPrice, true);
+                    database.AddValue(Constants.GradeDataAdd.SvcBrNumber, master.SeqNum);
+                    database.AddValue(Constants.GradeDataAdd.StampQty, aGD.StampQty);
+                    database.AddValue(Constants.GradeDataAdd.StampsPerGrade, aGD.StampsPerGrade);
+                    database.AddValue(Constants.GradeDataAdd.UpdateTS, aGD.UpdateTS);
+                    database.AddValue(Constants.GradeDataAdd.UserValue, aGD.UserValue, true);
+                    database.AddValue(Constants.GradeDataAdd.Comments, aGD.Comments);
+                    database.AddValue(Constants.GradeDataAdd.Location, aGD.Location);
                     database.DAInsert();
                 }
 
@@ -323,12 +323,12 @@ namespace SyvoTo {
                 {
                     database.DANewRecord();
                     aPWL = pwlRecords[i];
-                    database.AddValue(3, aPWL.BuyQty);
-                    database.AddValue(2, aPWL.Grade);
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(1, master.SeqNum);
-                    database.AddValue(4, aPWL.TypeToBuy);
-                    database.AddValue(5, aPWL.UpdateTS);
+                    database.AddValue(FieldsWNT.Quantity, aPWL.BuyQty);
+                    database.AddValue(FieldsWNT.Grade, aPWL.Grade);
+                    database.AddValue(FieldsWNT.Minkus, master.Minkus);
+                    database.AddValue(FieldsWNT.SequenceNum, master.SeqNum);
+                    database.AddValue(FieldsWNT.TypeToBuy, aPWL.TypeToBuy);
+                    database.AddValue(FieldsWNT.UpdateTS, aPWL.UpdateTS);
                     database.DAInsert();
                 }
 
@@ -340,12 +340,12 @@ namespace SyvoTo {
                 {
                     database.DANewRecord();
                     aPSL = pslRecords[i];
-                    database.AddValue(3, aPSL.SellQty);
-                    database.AddValue(2, aPSL.Grade);
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(1, master.SeqNum);
-                    database.AddValue(4, aPSL.TypeToSell);
-                    database.AddValue(5, aPSL.UpdateTS);
+                    database.AddValue(FieldsWNT.Quantity, aPSL.SellQty);
+                    database.AddValue(FieldsWNT.Grade, aPSL.Grade);
+                    database.AddValue(FieldsWNT.Minkus, master.Minkus);
+                    database.AddValue(FieldsWNT.SequenceNum, master.SeqNum);
+                    database.AddValue(FieldsWNT.TypeToSell, aPSL.TypeToSell);
+                    database.AddValue(FieldsWNT.UpdateTS, aPSL.UpdateTS);
                     database.DAInsert();
                 }
 
@@ -363,11 +363,11 @@ namespace SyvoTo {
 
                     if (aUDC.Type == Constants.UserDataType.uBool)
                     {
-                        database.AddValue(7, aUDC.BoolValue);
+                        database.AddValue(Constants.CustomAdd.BoolValue, aUDC.BoolValue);
                     }
                     else
                     {
-                        database.AddValue(7, false);
+                        database.AddValue(Constants.CustomAdd.BoolValue, false);
                     }
 
                     // Category, image, untyped, uppercase and URL fields all keep their value as
@@ -378,55 +378,55 @@ namespace SyvoTo {
                         aUDC.Type == Constants.UserDataType.uUpper ||
                         aUDC.Type == Constants.UserDataType.uURL)
                     {
-                        database.AddValue(4, aUDC.StringValue);
+                        database.AddValue(Constants.CustomAdd.CatValue, aUDC.StringValue);
                     }
                     else
                     {
-                        database.AddValue(4, string.Empty);
+                        database.AddValue(Constants.CustomAdd.CatValue, string.Empty);
                     }
 
                     if (aUDC.Type == Constants.UserDataType.uCurrency)
                     {
-                        database.AddValue(8, aUDC.CurValue, true);
+                        database.AddValue(Constants.CustomAdd.CurValue, aUDC.CurValue, true);
                     }
                     else
                     {
                         // The zero is cast to decimal so the currency overload of AddValue is
                         // chosen, the same one used for real currency values.
-                        database.AddValue(8, (decimal)(0), true);
+                        database.AddValue(Constants.CustomAdd.CurValue, (decimal)(0), true);
                     }
 
                     if (aUDC.Type == Constants.UserDataType.uDate)
                     {
-                        database.AddValue(5, aUDC.DateValue);
+                        database.AddValue(Constants.CustomAdd.DateValue, aUDC.DateValue);
                     }
                     else
                     {
                         // Non-date fields store the shared no-date value from Common rather than a
                         // null.
-                        database.AddValue(5, Common.NoDate());
+                        database.AddValue(Constants.CustomAdd.DateValue, Common.NoDate());
                     }
 
                     if (aUDC.Type == Constants.UserDataType.uDouble)
                     {
-                        database.AddValue(9, aUDC.DblValue);
+                        database.AddValue(Constants.CustomAdd.DblValue, aUDC.DblValue);
                     }
                     else
                     {
                         // The zero is cast to double so this column gets the same type as real
                         // double values.
-                        database.AddValue(9, (double)(0));
+                        database.AddValue(Constants.CustomAdd.DblValue, (double)(0));
                     }
 
                     // The type is stored as a byte, so the enum values must fit in 0 to 255.
-                    database.AddValue(3, (byte)aUDC.Type);
-                    database.AddValue(2, aUDC.FieldName);
+                    database.AddValue(Constants.CustomAdd.DataType, (byte)aUDC.Type);
+                    database.AddValue(Constants.CustomAdd.FieldName, aUDC.FieldName);
                     // The integer value is written for every type, with no check on the field's
                     // type.
-                    database.AddValue(6, aUDC.IntValue);
-                    database.AddValue(0, master.Minkus);
-                    database.AddValue(1, master.SeqNum);
-                    database.AddValue(10, aUDC.UpdateTS);
+                    database.AddValue(Constants.CustomAdd.IntValue, aUDC.IntValue);
+                    database.AddValue(Constants.CustomAdd.MinkusNumber, master.Minkus);
+                    database.AddValue(Constants.CustomAdd.SvcBrNumber, master.SeqNum);
+                    database.AddValue(Constants.CustomAdd.UpdateTS, aUDC.UpdateTS);
                     database.DAInsert();
                 }
 

@@ -24,8 +24,8 @@ namespace SyvoTo
                     {
                         // Both key columns are rechecked because the cursor moves through rows in
                         // key order and stops at the first row that belongs to another stamp.
-                        if ( database.GetString( 0 ).Equals( master.Minkus ) )
-                            if ( database.GetInt( 1 ).Equals( master.SeqNum ) )
+                        if ( database.GetString( Constants.CommentsData.Minkus ).Equals( master.Minkus ) )
+                            if ( database.GetInt( Constants.CommentsData.SvcBrNumber ).Equals( master.SeqNum ) )
                             {
                                 database.DADelete();
                                 // After a delete the next row is reached with DANextKey; when none
@@ -44,15 +44,15 @@ namespace SyvoTo
                 if ( comments.Length > 0 )
                 {
                     database.DANewRecord();
-                    database.AddValue( 2, comments );
-                    database.AddValue( 0, master.Minkus );
-                    database.AddValue( 1, master.SeqNum );
+                    database.AddValue( Constants.CommentsAdd.Comments, comments );
+                    database.AddValue( Constants.CommentsAdd.Minkus, master.Minkus );
+                    database.AddValue( Constants.CommentsAdd.SvcBrNumber, master.SeqNum );
                     // When updateTS is false the stamp's stored timestamp is kept, so a copy or
                     // restore does not look like a fresh edit.
                     if ( updateTS )
-                        database.AddValue( 3, System.DateTime.Now );
+                        database.AddValue( Constants.CommentsAdd.UpdateTS, System.DateTime.Now );
                     else
-                        database.AddValue( 3, master.UpdateTS );
+                        database.AddValue( Constants.CommentsAdd.UpdateTS, master.UpdateTS );
                     database.DAInsert();
                 }
                 // The caller's table index is put back on both the success and the failure path,
@@ -84,8 +84,8 @@ namespace SyvoTo
                 if ( database.DAFindKey( new object[] { master.Minkus, master.SeqNum } ) )
                     while ( true )
                     {
-                        if ( database.GetString( 0 ).Equals( master.Minkus ) )
-                            if ( database.GetInt( 1 ).Equals( master.SeqNum ) )
+                        if ( database.GetString( Constants.FDCData.MinkusNumber ).Equals( master.Minkus ) )
+                            if ( database.GetInt( Constants.FDCData.SvcBrNumber ).Equals( master.SeqNum ) )
                             {
                                 database.DADelete();
                                 if ( !database.DANextKey() )
@@ -100,30 +100,30 @@ namespace SyvoTo
                 {
                     FirstDayCover fdc = firstDayCovers[ix];
                     database.DANewRecord();
-                    database.AddValue( 6, fdc.Comments );
-                    database.AddValue( 4, fdc.DayIssued );
-                    database.AddValue( 3, fdc.Description );
-                    database.AddValue( 5, fdc.FDCMaker );
-                    database.AddValue( 2, fdc.FDCNumber );
+                    database.AddValue( Constants.FDCDataAdd.Comments, fdc.Comments );
+                    database.AddValue( Constants.FDCDataAdd.DayIssued, fdc.DayIssued );
+                    database.AddValue( Constants.FDCDataAdd.Description, fdc.Description );
+                    database.AddValue( Constants.FDCDataAdd.FDCMaker, fdc.FDCMaker );
+                    database.AddValue( Constants.FDCDataAdd.FDCNumber, fdc.FDCNumber );
                     // The extra true argument is passed only for money values such as value,
                     // prices and net.
-                    database.AddValue( 7, fdc.FDCValue, true );
-                    database.AddValue( 0, master.Minkus );
-                    database.AddValue( 10, fdc.PurchaseDate );
-                    database.AddValue( 11, fdc.PurchasePrice, true );
-                    database.AddValue( 8, fdc.Quantity );
-                    database.AddValue( 12, fdc.SellDate );
-                    database.AddValue( 13, fdc.SellPrice, true );
-                    database.AddValue( 1, master.SeqNum );
+                    database.AddValue( Constants.FDCDataAdd.FDCValue, fdc.FDCValue, true );
+                    database.AddValue( Constants.FDCDataAdd.Minkus, master.Minkus );
+                    database.AddValue( Constants.FDCDataAdd.PurchaseDate, fdc.PurchaseDate );
+                    database.AddValue( Constants.FDCDataAdd.PurchasePrice, fdc.PurchasePrice, true );
+                    database.AddValue( Constants.FDCDataAdd.Quantity, fdc.Quantity );
+                    database.AddValue( Constants.FDCDataAdd.SellDate, fdc.SellDate );
+                    database.AddValue( Constants.FDCDataAdd.SellPrice, fdc.SellPrice, true );
+                    database.AddValue( Constants.FDCDataAdd.SvcBrNumber, master.SeqNum );
                     if ( updateTS )
-                        database.AddValue( 14, System.DateTime.Now );
+                        database.AddValue( Constants.FDCDataAdd.UpdateTS, System.DateTime.Now );
                     else
-                        database.AddValue( 14, fdc.UpdateTS );
+                        database.AddValue( Constants.FDCDataAdd.UpdateTS, fdc.UpdateTS );
                     // FDCNet is written exactly as it is held on the cover; unlike PNBNet it is
                     // not recalculated here.
-                    database.AddValue( 9, fdc.FDCNet, true );
-                    database.AddValue( 15, fdc.Image );
-                    database.AddValue( 16, fdc.Location );
+                    database.AddValue( Constants.FDCDataAdd.FDCNet, fdc.FDCNet, true );
+                    database.AddValue( Constants.FDCDataAdd.Image, fdc.Image );
+                    database.AddValue( Constants.FDCDataAdd.Location, fdc.Location );
                     database.DAInsert();
                 }
                 database.DTAIndex = DTA;
@@ -150,8 +150,8 @@ namespace SyvoTo
                 if ( database.DAFindKey( new object[] { master.Minkus, master.SeqNum } ) )
                     while ( true )
                     {
-                        if ( database.GetString( 0 ).Equals( master.Minkus ) )
-                            if ( database.GetInt( 1 ).Equals( master.SeqNum ) )
+                        if ( database.GetString( Constants.PNBData.MinkusNumber ).Equals( master.Minkus ) )
+                            if ( database.GetInt( Constants.PNBData.SvcBrNumber ).Equals( master.SeqNum ) )
                             {
                                 database.DADelete();
                                 if ( !database.DANextKey() )
@@ -164,35 +164,35 @@ namespace SyvoTo
                 {
                     database.DANewRecord();
                     PlateNumberBlock pnb = plateNumberBlocks[ix];
-                    database.AddValue( 0, master.Minkus );
-                    database.AddValue( 4, pnb.Notes );
-                    database.AddValue( 3, pnb.PlateNumber );
-                    database.AddValue( 12, pnb.PurchaseDateNH );
-                    database.AddValue( 14, pnb.PurchasePriceNH, true );
-                    database.AddValue( 16, pnb.SellDateNH );
-                    database.AddValue( 18, pnb.SellPriceNH, true );
-                    database.AddValue( 11, pnb.PurchaseDateH );
-                    database.AddValue( 13, pnb.PurchasePriceH, true );
-                    database.AddValue( 15, pnb.SellDateH );
-                    database.AddValue( 17, pnb.SellPriceH, true );
-                    database.AddValue( 1, master.SeqNum );
-                    database.AddValue( 2, pnb.SID );
+                    database.AddValue( Constants.PNBDataAdd.Minkus, master.Minkus );
+                    database.AddValue( Constants.PNBDataAdd.Notes, pnb.Notes );
+                    database.AddValue( Constants.PNBDataAdd.PlateNumber, pnb.PlateNumber );
+                    database.AddValue( Constants.PNBDataAdd.PurchaseDateNH, pnb.PurchaseDateNH );
+                    database.AddValue( Constants.PNBDataAdd.PurchasePriceNH, pnb.PurchasePriceNH, true );
+                    database.AddValue( Constants.PNBDataAdd.SellDateNH, pnb.SellDateNH );
+                    database.AddValue( Constants.PNBDataAdd.SellPriceNH, pnb.SellPriceNH, true );
+                    database.AddValue( Constants.PNBDataAdd.PurchaseDateH, pnb.PurchaseDateH );
+                    database.AddValue( Constants.PNBDataAdd.PurchasePriceH, pnb.PurchasePriceH, true );
+                    database.AddValue( Constants.PNBDataAdd.SellDateH, pnb.SellDateH );
+                    database.AddValue( Constants.PNBDataAdd.SellPriceH, pnb.SellPriceH, true );
+                    database.AddValue( Constants.PNBDataAdd.SvcBrNumber, master.SeqNum );
+                    database.AddValue( Constants.PNBDataAdd.SID, pnb.SID );
                     if ( updateTS )
-                        database.AddValue( 19, System.DateTime.Now );
+                        database.AddValue( Constants.PNBDataAdd.UpdateTS, System.DateTime.Now );
                     else
-                        database.AddValue( 19, pnb.UpdateTS );
-                    database.AddValue( 10, pnb.UserNotes );
-                    database.AddValue( 7, pnb.VFHQty );
-                    database.AddValue( 5, pnb.VFHVal, true );
-                    database.AddValue( 8, pnb.VFNHQty );
-                    database.AddValue( 6, pnb.VFNHVal, true );
+                        database.AddValue( Constants.PNBDataAdd.UpdateTS, pnb.UpdateTS );
+                    database.AddValue( Constants.PNBDataAdd.UserNotes, pnb.UserNotes );
+                    database.AddValue( Constants.PNBDataAdd.VFHQty, pnb.VFHQty );
+                    database.AddValue( Constants.PNBDataAdd.VFHVal, pnb.VFHVal, true );
+                    database.AddValue( Constants.PNBDataAdd.VFNHQty, pnb.VFNHQty );
+                    database.AddValue( Constants.PNBDataAdd.VFNHVal, pnb.VFNHVal, true );
                     // PNBNet is recalculated before it is saved, and it is also written back to
                     // the in-memory block. Example: 2 hinged at 1.50 plus 3 never-hinged at 2.00
                     // gives 2*1.50 + 3*2.00 = 9.00.
                     pnb.PNBNet = (Decimal)pnb.VFHQty * pnb.VFHVal + (Decimal)pnb.VFNHQty * pnb.VFNHVal;
-                    database.AddValue( 9, pnb.PNBNet, true );
-                    database.AddValue( 20, pnb.Image );
-                    database.AddValue( 21, pnb.Location );
+                    database.AddValue( Constants.PNBDataAdd.PNBNet, pnb.PNBNet, true );
+                    database.AddValue( Constants.PNBDataAdd.Image, pnb.Image );
+                    database.AddValue( Constants.PNBDataAdd.Location, pnb.Location );
                     database.DAInsert();
                 }
                 database.DTAIndex = DTA;
@@ -220,8 +220,8 @@ namespace SyvoTo
                 if ( database.DAFindKey( new object[] { master.Minkus, master.SeqNum } ) )
                     while ( true )
                     {
-                        if ( database.GetString( 0 ).Equals( master.Minkus ) )
-                            if ( database.GetInt( 1 ).Equals( master.SeqNum ) )
+                        if ( database.GetString( Constants.PNCData.MinkusNumber ).Equals( master.Minkus ) )
+                            if ( database.GetInt( Constants.PNCData.SvcBrNumber ).Equals( master.SeqNum ) )
                             {
                                 database.DADelete();
                                 if ( !database.DANextKey() )
@@ -235,40 +235,40 @@ namespace SyvoTo
                 {
                     database.DANewRecord();
                     PlateNumberCoil pnc = plateNumberCoils[ix];
-                    database.AddValue( 0, master.Minkus );
-                    database.AddValue( 4, pnc.Notes );
-                    database.AddValue( 3, pnc.PlateNumber );
-                    database.AddValue( 13, pnc.PurchaseDate1 );
-                    database.AddValue( 14, pnc.PurchaseDate3 );
-                    database.AddValue( 15, pnc.PurchaseDate5 );
-                    database.AddValue( 16, pnc.PurchasePrice1, true );
-                    database.AddValue( 17, pnc.PurchasePrice3, true );
-                    database.AddValue( 18, pnc.PurchasePrice5, true );
-                    database.AddValue( 8, pnc.QStripOf1 );
-                    database.AddValue( 9, pnc.QStripOf3 );
-                    database.AddValue( 10, pnc.QStripOf5 );
-                    database.AddValue( 19, pnc.SellDate1 );
-                    database.AddValue( 20, pnc.SellDate3 );
-                    database.AddValue( 21, pnc.SellDate5 );
-                    database.AddValue( 22, pnc.SellPrice1, true );
-                    // The column for SellPrice3 is given by SlotCount rather than by a literal,
+                    database.AddValue( Constants.PNCDataAdd.Minkus, master.Minkus );
+                    database.AddValue( Constants.PNCDataAdd.Notes, pnc.Notes );
+                    database.AddValue( Constants.PNCDataAdd.PlateNumber, pnc.PlateNumber );
+                    database.AddValue( Constants.PNCDataAdd.PurchaseDate1, pnc.PurchaseDate1 );
+                    database.AddValue( Constants.PNCDataAdd.PurchaseDate3, pnc.PurchaseDate3 );
+                    database.AddValue( Constants.PNCDataAdd.PurchaseDate5, pnc.PurchaseDate5 );
+                    database.AddValue( Constants.PNCDataAdd.PurchasePrice1, pnc.PurchasePrice1, true );
+                    database.AddValue( Constants.PNCDataAdd.PurchasePrice3, pnc.PurchasePrice3, true );
+                    database.AddValue( Constants.PNCDataAdd.PurchasePrice5, pnc.PurchasePrice5, true );
+                    database.AddValue( Constants.PNCDataAdd.QStripOf1, pnc.QStripOf1 );
+                    database.AddValue( Constants.PNCDataAdd.QStripOf3, pnc.QStripOf3 );
+                    database.AddValue( Constants.PNCDataAdd.QStripOf5, pnc.QStripOf5 );
+                    database.AddValue( Constants.PNCDataAdd.SellDate1, pnc.SellDate1 );
+                    database.AddValue( Constants.PNCDataAdd.SellDate3, pnc.SellDate3 );
+                    database.AddValue( Constants.PNCDataAdd.SellDate5, pnc.SellDate5 );
+                    database.AddValue( Constants.PNCDataAdd.SellPrice1, pnc.SellPrice1, true );
+                    // The column for SellPrice3 is given by SlotCount rather than by a constant,
                     // unlike its neighbours.
                     database.AddValue( SlotCount, pnc.SellPrice3, true );
-                    database.AddValue( 24, pnc.SellPrice5, true );
-                    database.AddValue( 1, master.SeqNum );
-                    database.AddValue( 2, pnc.SID );
-                    database.AddValue( 5, pnc.StripOf1, true );
-                    database.AddValue( 6, pnc.StripOf3, true );
-                    database.AddValue( 7, pnc.StripOf5, true );
+                    database.AddValue( Constants.PNCDataAdd.SellPrice5, pnc.SellPrice5, true );
+                    database.AddValue( Constants.PNCDataAdd.SvcBrNumber, master.SeqNum );
+                    database.AddValue( Constants.PNCDataAdd.SID, pnc.SID );
+                    database.AddValue( Constants.PNCDataAdd.StripOf1, pnc.StripOf1, true );
+                    database.AddValue( Constants.PNCDataAdd.StripOf3, pnc.StripOf3, true );
+                    database.AddValue( Constants.PNCDataAdd.StripOf5, pnc.StripOf5, true );
                     if ( updateTS )
-                        database.AddValue( 25, System.DateTime.Now );
+                        database.AddValue( Constants.PNCDataAdd.UpdateTS, System.DateTime.Now );
                     else
-                        database.AddValue( 25, pnc.UpdateTS );
-                    database.AddValue( 12, pnc.UserNotes );
+                        database.AddValue( Constants.PNCDataAdd.UpdateTS, pnc.UpdateTS );
+                    database.AddValue( Constants.PNCDataAdd.UserNotes, pnc.UserNotes );
                     // PNCNet is saved as it is held on the coil and is not recalculated here.
-                    database.AddValue( 11, pnc.PNCNet, true );
-                    database.AddValue( 26, pnc.Image );
-                    database.AddValue( 27, pnc.Location );
+                    database.AddValue( Constants.PNCDataAdd.PNCNet, pnc.PNCNet, true );
+                    database.AddValue( Constants.PNCDataAdd.Image, pnc.Image );
+                    database.AddValue( Constants.PNCDataAdd.Location, pnc.Location );
                     database.DAInsert();
                 }
                 database.DTAIndex = DTA;
@@ -295,8 +295,8 @@ namespace SyvoTo
                 if ( database.DAFindKey( new object[] { master.Minkus, master.SeqNum } ) )
                     while ( true )
                     {
-                        if ( database.GetString( 0 ).Equals( master.Minkus ) )
-                            if ( database.GetInt( 1 ).Equals( master.SeqNum ) )
+                        if ( database.GetString( Constants.GradeDataAdd.Minkus ).Equals( master.Minkus ) )
+                            if ( database.GetInt( Constants.GradeDataAdd.SvcBrNumber ).Equals( master.SeqNum ) )
                             {
                                 database.DADelete();
                                 if ( !database.DANextKey() )
@@ -310,25 +310,25 @@ namespace SyvoTo
                 {
                     database.DANewRecord();
                     GradeData grd = grades[ix];
-                    database.AddValue( 2, grd.InternalName );                    
-                    database.AddValue( 11, grd.MarketValue, true );
-                    database.AddValue( 0, master.Minkus );
-                    database.AddValue( 12, grd.NetValue, true );
-                    database.AddValue( 5, grd.PurchaseDate );
-                    database.AddValue( 6, grd.PurchasePrice, true );
-                    database.AddValue( 3, grd.Quantity );
-                    database.AddValue( 7, grd.SellDate );
-                    database.AddValue( 8, grd.SellPrice, true );
-                    database.AddValue( 1, master.SeqNum );
-                    database.AddValue( 13, grd.StampQty );
-                    database.AddValue( 9, grd.StampsPerGrade );
+                    database.AddValue( Constants.GradeDataAdd.GradeName, grd.InternalName );                    
+                    database.AddValue( Constants.GradeDataAdd.MarketValue, grd.MarketValue, true );
+                    database.AddValue( Constants.GradeDataAdd.Minkus, master.Minkus );
+                    database.AddValue( Constants.GradeDataAdd.NetValue, grd.NetValue, true );
+                    database.AddValue( Constants.GradeDataAdd.PurchaseDate, grd.PurchaseDate );
+                    database.AddValue( Constants.GradeDataAdd.PurchasePrice, grd.PurchasePrice, true );
+                    database.AddValue( Constants.GradeDataAdd.Quantity, grd.Quantity );
+                    database.AddValue( Constants.GradeDataAdd.SellDate, grd.SellDate );
+                    database.AddValue( Constants.GradeDataAdd.SellPrice, grd.SellPrice, true );
+                    database.AddValue( Constants.GradeDataAdd.SvcBrNumber, master.SeqNum );
+                    database.AddValue( Constants.GradeDataAdd.StampQty, grd.StampQty );
+                    database.AddValue( Constants.GradeDataAdd.StampsPerGrade, grd.StampsPerGrade );
                     if ( updateTS )
-                        database.AddValue( 10, System.DateTime.Now );
+                        database.AddValue( Constants.GradeDataAdd.UpdateTS, System.DateTime.Now );
                     else
-                        database.AddValue( 10, grd.UpdateTS );
-                    database.AddValue( 4, grd.UserValue, true );
-                    database.AddValue( 14, grd.Comments );
-                    database.AddValue( 15, grd.Location );
+                        database.AddValue( Constants.GradeDataAdd.UpdateTS, grd.UpdateTS );
+                    database.AddValue( Constants.GradeDataAdd.UserValue, grd.UserValue, true );
+                    database.AddValue( Constants.GradeDataAdd.Comments, grd.Comments );
+                    database.AddValue( Constants.GradeDataAdd.Location, grd.Location );
                     database.DAInsert();
                 }
                 database.DTAIndex = DTA;
@@ -350,7 +350,7 @@ namespace SyvoTo
             FASetTable( DTACommands.UDMaster );
             if ( database.DAFindKey( new object[] { minkus, seqNum } ) )
             {
-                database.SetValue( 42, inventoried );
+                database.SetValue( Constants.StampData.InvFlag, inventoried );
                 database.DAUpdate();
             }
         }
@@ -364,7 +364,7 @@ namespace SyvoTo
             FASetTable( DTACommands.UDMaster );
             if ( database.DAFindKey( new object[] { minkus, seqNum } ) )
             {
-                inventoried = database.GetBool( 42 );
+                inventoried = database.GetBool( Constants.StampData.InvFlag );
                 return true;
             }
             inventoried = false;
@@ -397,8 +397,8 @@ namespace SyvoTo
                 if ( database.DAFindKey( new object[] { minkus, seqNum } ) )
                     while ( true )
                     {
-                        if ( database.GetString( 0 ).Equals( minkus ) )
-                            if ( database.GetInt( 1 ).Equals( seqNum ) )
+                        if ( database.GetString( FieldsWNT.Minkus ).Equals( minkus ) )
+                            if ( database.GetInt( FieldsWNT.SequenceNum ).Equals( seqNum ) )
                             {
                                 database.DADelete();
                                 if ( !database.DANextKey() )
@@ -412,17 +412,17 @@ namespace SyvoTo
                 {
                     database.DANewRecord();
                     BuyListEntry pwl = pwlRecords[ix];
-                    database.AddValue( 3, pwl.BuyQty );
-                    database.AddValue( 2, pwl.Grade );
+                    database.AddValue( FieldsWNT.Quantity, pwl.BuyQty );
+                    database.AddValue( FieldsWNT.Grade, pwl.Grade );
                     // The resolved key is written to every row instead of master's, so the want
                     // list can be saved under another stamp's key.
-                    database.AddValue( 0, minkus );
-                    database.AddValue( 1, seqNum );
-                    database.AddValue( 4, pwl.TypeToBuy );
+                    database.AddValue( FieldsWNT.Minkus, minkus );
+                    database.AddValue( FieldsWNT.SequenceNum, seqNum );
+                    database.AddValue( FieldsWNT.TypeToBuy, pwl.TypeToBuy );
                     if ( updateTS )
-                        database.AddValue( 5, System.DateTime.Now );
+                        database.AddValue( FieldsWNT.UpdateTS, System.DateTime.Now );
                     else
-                        database.AddValue( 5, pwl.UpdateTS );
+                        database.AddValue( FieldsWNT.UpdateTS, pwl.UpdateTS );
                     database.DAInsert();
                 }
                 database.DTAIndex = DTA;
@@ -461,8 +461,8 @@ namespace SyvoTo
                 if ( database.DAFindKey( new object[] { minkus, seqNum } ) )
                     while ( true )
                     {
-                        if ( database.GetString( 0 ).Equals( minkus ) )
-                            if ( database.GetInt( 1 ).Equals( seqNum ) )
+                        if ( database.GetString( FieldsWNT.Minkus ).Equals( minkus ) )
+                            if ( database.GetInt( FieldsWNT.SequenceNum ).Equals( seqNum ) )
                             {
                                 database.DADelete();
                                 if ( !database.DANextKey() )
@@ -476,17 +476,17 @@ namespace SyvoTo
                 {
                     database.DANewRecord();
                     SellList psl = pslRecords[ix];
-                    database.AddValue( 3, psl.SellQty );
-                    database.AddValue( 2, psl.Grade );
+                    database.AddValue( FieldsWNT.Quantity, psl.SellQty );
+                    database.AddValue( FieldsWNT.Grade, psl.Grade );
                     // The resolved key is written to every row, so the sell list can be saved
                     // under another stamp's key.
-                    database.AddValue( 0, minkus );
-                    database.AddValue( 1, seqNum );
-                    database.AddValue( 4, psl.TypeToSell );
+                    database.AddValue( FieldsWNT.Minkus, minkus );
+                    database.AddValue( FieldsWNT.SequenceNum, seqNum );
+                    database.AddValue( FieldsWNT.TypeToSell, psl.TypeToSell );
                     if ( updateTS )
-                        database.AddValue( 5, System.DateTime.Now );
+                        database.AddValue( FieldsWNT.UpdateTS, System.DateTime.Now );
                     else
-                        database.AddValue( 5, psl.UpdateTS );
+                        database.AddValue( FieldsWNT.UpdateTS, psl.UpdateTS );
                     database.DAInsert();
                 }
                 database.DTAIndex = DTA;

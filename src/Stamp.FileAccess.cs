@@ -58,8 +58,8 @@ namespace SyvoTo
                 // Minkus.
                 if (database.DANextKey())
                 {
-                    tmpMinkus = database.GetString(0);
-                    tmpSeq = database.GetInt(1);
+                    tmpMinkus = database.GetString(Constants.StampData.MinkusNumber);
+                    tmpSeq = database.GetInt(Constants.StampData.SeqNumber);
                     if (!tmpMinkus.Equals(thisMinkus)) { tmpSeq = -1; }
                 }
                 // DANextKey moved the cursor off the entry, so it is positioned back on it before
@@ -210,8 +210,8 @@ namespace SyvoTo
                         if (!database.DAFindKey(keys1))
                         {
                             database.DANewRecord();
-                            database.AddValue(0, thisMinkus);
-                            database.AddValue(1, stamp.Fenmenix);
+                            database.AddValue(Constants.SuppliedList.Minkus, thisMinkus);
+                            database.AddValue(Constants.SuppliedList.Fenmenix, stamp.Fenmenix);
                             database.DAInsert();
                         }
                     }
@@ -232,9 +232,9 @@ namespace SyvoTo
                     {
                         // The find may land on a near match, so the row's own Minkus and copy
                         // number are checked before it is deleted.
-                        if (database.GetString(0).Equals(thisMinkus))
+                        if (database.GetString(Constants.CommentsData.Minkus).Equals(thisMinkus))
                         {
-                            if (database.GetInt(1).Equals(thisSeq))
+                            if (database.GetInt(Constants.CommentsData.SvcBrNumber).Equals(thisSeq))
                             {
                                 database.DADelete();
                             }
@@ -249,9 +249,9 @@ namespace SyvoTo
                         // Minkus or copy, or at the end of the table.
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.FDCData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.FDCData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -267,9 +267,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.PNCData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.PNCData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -285,9 +285,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.PNBData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.PNBData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -303,9 +303,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(FieldsWNT.Minkus).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(FieldsWNT.SequenceNum).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -321,9 +321,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(FieldsWNT.Minkus).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(FieldsWNT.SequenceNum).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -339,9 +339,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.GradeDataAdd.Minkus).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.GradeDataAdd.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -357,9 +357,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.StampData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.StampData.SeqNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -375,9 +375,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.CustomData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.CustomData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -395,9 +395,9 @@ namespace SyvoTo
                     FASetTable(DTACommands.Comments);
                     if (database.DAFindKey(keys))
                     {
-                        if (database.GetString(0).Equals(thisMinkus))
+                        if (database.GetString(Constants.CommentsData.Minkus).Equals(thisMinkus))
                         {
-                            if (database.GetInt(1).Equals(thisSeq))
+                            if (database.GetInt(Constants.CommentsData.SvcBrNumber).Equals(thisSeq))
                             {
                                 database.DADelete();
                             }
@@ -410,9 +410,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.FDCData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.FDCData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -428,9 +428,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.PNCData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.PNCData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -446,9 +446,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.PNBData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.PNBData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -464,9 +464,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(FieldsWNT.Minkus).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(FieldsWNT.SequenceNum).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -482,9 +482,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(FieldsWNT.Minkus).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(FieldsWNT.SequenceNum).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -500,9 +500,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.GradeDataAdd.Minkus).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.GradeDataAdd.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -518,9 +518,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.StampData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.StampData.SeqNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -536,9 +536,9 @@ namespace SyvoTo
                         bool delFile = true;
                         while (delFile)
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.CustomData.MinkusNumber).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.CustomData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                     delFile = database.DANextKey();
@@ -558,7 +558,7 @@ namespace SyvoTo
                     {
                         throw new Exception("Error Reading Standard Stamp.");
                     }
-                    database.SetValue(1, thisSeq);
+                    database.SetValue(Constants.StampData.SeqNumber, thisSeq);
                     database.DAUpdate();
                     FASetTable(DTACommands.UDCustom);
                     // After each update the row no longer matches keys (tmpSeq), so repeating the
@@ -566,49 +566,49 @@ namespace SyvoTo
                     // not change the key would loop forever.
                     while (database.DAFindKey(keys))
                     {
-                        database.SetValue(1, thisSeq);
+                        database.SetValue(Constants.CustomAdd.SvcBrNumber, thisSeq);
                         database.DAUpdate();
                     }
                     FASetTable(DTACommands.GradeData);
                     while (database.DAFindKey(keys))
                     {
-                        database.SetValue(1, thisSeq);
+                        database.SetValue(Constants.GradeDataAdd.SvcBrNumber, thisSeq);
                         database.DAUpdate();
                     }
                     FASetTable(DTACommands.FDC);
                     while (database.DAFindKey(keys))
                     {
-                        database.SetValue(1, thisSeq);
+                        database.SetValue(Constants.FDCDataAdd.SvcBrNumber, thisSeq);
                         database.DAUpdate();
                     }
                     FASetTable(DTACommands.UDPNC);
                     while (database.DAFindKey(keys))
                     {
-                        database.SetValue(1, thisSeq);
+                        database.SetValue(Constants.PNCDataAdd.SvcBrNumber, thisSeq);
                         database.DAUpdate();
                     }
                     FASetTable(DTACommands.UDPNB);
                     while (database.DAFindKey(keys))
                     {
-                        database.SetValue(1, thisSeq);
+                        database.SetValue(Constants.PNBDataAdd.SvcBrNumber, thisSeq);
                         database.DAUpdate();
                     }
                     FASetTable(DTACommands.PWL);
                     while (database.DAFindKey(keys))
                     {
-                        database.SetValue(1, thisSeq);
+                        database.SetValue(FieldsWNT.SequenceNum, thisSeq);
                         database.DAUpdate();
                     }
                     FASetTable(DTACommands.PSL);
                     while (database.DAFindKey(keys))
                     {
-                        database.SetValue(1, thisSeq);
+                        database.SetValue(FieldsWNT.SequenceNum, thisSeq);
                         database.DAUpdate();
                     }
                     FASetTable(DTACommands.Comments);
                     while (database.DAFindKey(keys))
                     {
-                        database.SetValue(1, thisSeq);
+                        database.SetValue(Constants.CommentsAdd.SvcBrNumber, thisSeq);
                         database.DAUpdate();
                     }
                 }
@@ -623,9 +623,9 @@ namespace SyvoTo
                         FASetTable(DTACommands.Comments);
                         if (database.DAFindKey(keys))
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.CommentsData.Minkus).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.CommentsData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                 }
@@ -637,9 +637,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.FDCData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.FDCData.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -655,9 +655,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.PNCData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.PNCData.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -673,9 +673,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.PNBData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.PNBData.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -691,9 +691,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(FieldsWNT.Minkus).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(FieldsWNT.SequenceNum).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -709,9 +709,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(FieldsWNT.Minkus).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(FieldsWNT.SequenceNum).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -727,9 +727,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.GradeDataAdd.Minkus).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.GradeDataAdd.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -745,9 +745,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.StampData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.StampData.SeqNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -763,9 +763,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.CustomData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.CustomData.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -829,9 +829,9 @@ namespace SyvoTo
                         FASetTable(DTACommands.Comments);
                         if (database.DAFindKey(keys))
                         {
-                            if (database.GetString(0).Equals(thisMinkus))
+                            if (database.GetString(Constants.CommentsData.Minkus).Equals(thisMinkus))
                             {
-                                if (database.GetInt(1).Equals(thisSeq))
+                                if (database.GetInt(Constants.CommentsData.SvcBrNumber).Equals(thisSeq))
                                 {
                                     database.DADelete();
                                 }
@@ -843,9 +843,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.FDCData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.FDCData.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -861,9 +861,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.PNCData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.PNCData.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -879,9 +879,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.PNBData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.PNBData.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -897,9 +897,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.GradeDataAdd.Minkus).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.GradeDataAdd.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -915,9 +915,9 @@ namespace SyvoTo
                             bool delFile = true;
                             while (delFile)
                             {
-                                if (database.GetString(0).Equals(thisMinkus))
+                                if (database.GetString(Constants.CustomData.MinkusNumber).Equals(thisMinkus))
                                 {
-                                    if (database.GetInt(1).Equals(thisSeq))
+                                    if (database.GetInt(Constants.CustomData.SvcBrNumber).Equals(thisSeq))
                                     {
                                         database.DADelete();
                                         delFile = database.DANextKey();
@@ -935,95 +935,95 @@ namespace SyvoTo
                         {
                             throw new Exception("Error Reading Standard Stamp.");
                         }
-                        database.SetValue(52, stamp.master.RCGrades);
-                        database.SetValue(53, stamp.master.QCGrades);
-                        database.SetValue(54, stamp.master.NVGrades, true); // 54 ;
-                        database.SetValue(55, stamp.master.SCGrades);
-                        database.SetValue(56, stamp.master.RCFDC);
-                        database.SetValue(57, stamp.master.QCFDC);
-                        database.SetValue(58, stamp.master.NVFDC, true); // 58 ;
-                        database.SetValue(59, stamp.master.RCPNC);
-                        database.SetValue(60, stamp.master.QCPNC1);
-                        database.SetValue(61, stamp.master.QCPNC2);
-                        database.SetValue(62, stamp.master.QCPNC3);
-                        database.SetValue(63, stamp.master.QCPNCT);
-                        database.SetValue(64, stamp.master.NVPNC1, true); // 64 ;
-                        database.SetValue(65, stamp.master.NVPNC2, true); // 65 ;
-                        database.SetValue(66, stamp.master.NVPNC3, true); // 66 ;
-                        database.SetValue(67, stamp.master.NVPNCT, true); // 67 ;
-                        database.SetValue(80, stamp.master.NPPFDC, true); // 80 ;
-                        database.SetValue(81, stamp.master.NPPGRD, true); // 81 ;
-                        database.SetValue(82, stamp.master.NPPPNB, true); // 82 ;
-                        database.SetValue(83, stamp.master.NPPPNC, true); // 83 ;
-                        database.SetValue(84, stamp.master.NSPFDC, true); // 84 ;
-                        database.SetValue(85, stamp.master.NSPGRD, true); // 85 ;
-                        database.SetValue(86, stamp.master.NSPPNB, true); // 86 ;
-                        database.SetValue(87, stamp.master.NSPPNC, true); // 87 ;
+                        database.SetValue(Constants.StampData.RCGrades, stamp.master.RCGrades);
+                        database.SetValue(Constants.StampData.QCGrades, stamp.master.QCGrades);
+                        database.SetValue(Constants.StampData.NVGrades, stamp.master.NVGrades, true);
+                        database.SetValue(Constants.StampData.SCGrades, stamp.master.SCGrades);
+                        database.SetValue(Constants.StampData.RCFDC, stamp.master.RCFDC);
+                        database.SetValue(Constants.StampData.QCFDC, stamp.master.QCFDC);
+                        database.SetValue(Constants.StampData.NVFDC, stamp.master.NVFDC, true);
+                        database.SetValue(Constants.StampData.RCPNC, stamp.master.RCPNC);
+                        database.SetValue(Constants.StampData.QCPNCH1, stamp.master.QCPNC1);
+                        database.SetValue(Constants.StampData.QCPNCH2, stamp.master.QCPNC2);
+                        database.SetValue(Constants.StampData.QCPNCH3, stamp.master.QCPNC3);
+                        database.SetValue(Constants.StampData.QCPNCTot, stamp.master.QCPNCT);
+                        database.SetValue(Constants.StampData.NVPNCH1, stamp.master.NVPNC1, true);
+                        database.SetValue(Constants.StampData.NVPNCH2, stamp.master.NVPNC2, true);
+                        database.SetValue(Constants.StampData.NVPNCH3, stamp.master.NVPNC3, true);
+                        database.SetValue(Constants.StampData.NVPNCTot, stamp.master.NVPNCT, true);
+                        database.SetValue(Constants.UDMasterAdd.NPPFDC, stamp.master.NPPFDC, true);
+                        database.SetValue(Constants.UDMasterAdd.NPPGRD, stamp.master.NPPGRD, true);
+                        database.SetValue(Constants.UDMasterAdd.NPPPNB, stamp.master.NPPPNB, true);
+                        database.SetValue(Constants.UDMasterAdd.NPPPNC, stamp.master.NPPPNC, true);
+                        database.SetValue(Constants.UDMasterAdd.NSPFDC, stamp.master.NSPFDC, true);
+                        database.SetValue(Constants.UDMasterAdd.NSPGRD, stamp.master.NSPGRD, true);
+                        database.SetValue(Constants.UDMasterAdd.NSPPNB, stamp.master.NSPPNB, true);
+                        database.SetValue(Constants.UDMasterAdd.NSPPNC, stamp.master.NSPPNC, true);
                         // Columns 88 and 89 are written out of order relative to their names; each
                         // value goes to the column shown, not by position in this list.
-                        database.SetValue(89, stamp.master.ANPFDC, true); // 89 ;
-                        database.SetValue(88, stamp.master.ANPGRD, true); // 88 ;
-                        database.SetValue(90, stamp.master.ANPPNB, true); // 90 ;
-                        database.SetValue(91, stamp.master.ANPPNC, true); // 91 ;
-                        database.SetValue(68, stamp.master.RCPNB);
-                        database.SetValue(69, stamp.master.QCPNB1);
-                        database.SetValue(70, stamp.master.QCPNB2);
-                        database.SetValue(71, stamp.master.QCPNBT);
-                        database.SetValue(72, stamp.master.NVPNB1, true); // 72 ;
-                        database.SetValue(73, stamp.master.NVPNB2, true); // 73 ;
-                        database.SetValue(74, stamp.master.NVPNBT, true); // 74 ;
-                        database.SetValue(75, stamp.master.RCPWL);
-                        database.SetValue(76, stamp.master.QCPWL);
-                        database.SetValue(77, stamp.master.RCPSL);
-                        database.SetValue(78, stamp.master.QCPSL);
-                        database.SetValue(4, standardMaster.AltCat1);
-                        database.SetValue(5, standardMaster.AltCat2);
-                        database.SetValue(6, standardMaster.AltCat3);
-                        database.SetValue(7, standardMaster.AltCat4);
-                        database.SetValue(51, string.Empty);
-                        database.SetValue(50, false);
-                        database.SetValue(10, standardMaster.DenomColor);
-                        database.SetValue(27, standardMaster.Description);
-                        database.SetValue(38, standardMaster.DesignType);
-                        database.SetValue(9, standardMaster.DOI);
-                        database.SetValue(32, string.Empty);
-                        database.SetValue(14, standardMaster.FDCValue, true); // 14 ;
-                        database.SetValue(26, standardMaster.H2O);
-                        database.SetValue(34, standardMaster.Height);
-                        database.SetValue(28, string.Empty);
-                        database.SetValue(29, string.Empty);
-                        database.SetValue(30, string.Empty);
-                        database.SetValue(31, string.Empty);
-                        database.SetValue(42, false);
-                        database.SetValue(48, string.Empty);
-                        database.SetValue(43, false);
-                        database.SetValue(18, standardMaster.LPMintValue, true); // 18 ;
-                        database.SetValue(19, standardMaster.LPUsedValue, true); // 19 ;
-                        database.SetValue(36, standardMaster.MainVariety);
-                        database.SetValue(0, standardMaster.Minkus);
-                        database.SetValue(12, standardMaster.MintValue, true); // 12 ;
-                        database.SetValue(39, standardMaster.MNHReducer);
-                        database.SetValue(35, standardMaster.NHPercent);
-                        database.SetValue(40, standardMaster.NoNHV);
-                        database.SetValue(24, standardMaster.PBSize);
-                        database.SetValue(15, standardMaster.PBMintValue, true); // 15 ;
-                        database.SetValue(16, standardMaster.PBUsedValue, true); // 16 ;
-                        database.SetValue(11, standardMaster.Perf);
-                        database.SetValue(37, standardMaster.QtyIssued);
-                        database.SetValue(2, standardMaster.Fenmenix);
-                        database.SetValue(3, standardMaster.FenmenixMixed);
-                        database.SetValue(20, standardMaster.Extra1Value, true); // 20 ;
-                        database.SetValue(21, standardMaster.Extra2Value, true); // 21 ;
-                        database.SetValue(22, standardMaster.Extra3Value, true); // 22 ;
+                        database.SetValue(Constants.UDMasterAdd.ANPFDC, stamp.master.ANPFDC, true);
+                        database.SetValue(Constants.UDMasterAdd.ANPGRD, stamp.master.ANPGRD, true);
+                        database.SetValue(Constants.UDMasterAdd.ANPPNB, stamp.master.ANPPNB, true);
+                        database.SetValue(Constants.UDMasterAdd.ANPPNC, stamp.master.ANPPNC, true);
+                        database.SetValue(Constants.StampData.RCPNB, stamp.master.RCPNB);
+                        database.SetValue(Constants.StampData.QCPNBH1, stamp.master.QCPNB1);
+                        database.SetValue(Constants.StampData.QCPNBH2, stamp.master.QCPNB2);
+                        database.SetValue(Constants.StampData.QCPNBTot, stamp.master.QCPNBT);
+                        database.SetValue(Constants.StampData.NVPNBH1, stamp.master.NVPNB1, true);
+                        database.SetValue(Constants.StampData.NVPNBH2, stamp.master.NVPNB2, true);
+                        database.SetValue(Constants.StampData.NVPNBTot, stamp.master.NVPNBT, true);
+                        database.SetValue(Constants.StampData.RCPWL, stamp.master.RCPWL);
+                        database.SetValue(Constants.StampData.QCPWL, stamp.master.QCPWL);
+                        database.SetValue(Constants.StampData.RCPSL, stamp.master.RCPSL);
+                        database.SetValue(Constants.StampData.QCPSL, stamp.master.QCPSL);
+                        database.SetValue(Constants.StampData.Category1, standardMaster.AltCat1);
+                        database.SetValue(Constants.StampData.Category2, standardMaster.AltCat2);
+                        database.SetValue(Constants.StampData.Category3, standardMaster.AltCat3);
+                        database.SetValue(Constants.StampData.Category4, standardMaster.AltCat4);
+                        database.SetValue(Constants.StampData.CategoryCode, string.Empty);
+                        database.SetValue(Constants.StampData.CustomFlag, false);
+                        database.SetValue(Constants.StampData.DenomColor, standardMaster.DenomColor);
+                        database.SetValue(Constants.StampData.Description, standardMaster.Description);
+                        database.SetValue(Constants.StampData.DesignType, standardMaster.DesignType);
+                        database.SetValue(Constants.StampData.DOI, standardMaster.DOI);
+                        database.SetValue(Constants.StampData.FDCImage, string.Empty);
+                        database.SetValue(Constants.StampData.FDCValue, standardMaster.FDCValue, true);
+                        database.SetValue(Constants.StampData.H2OMark, standardMaster.H2O);
+                        database.SetValue(Constants.StampData.Height, standardMaster.Height);
+                        database.SetValue(Constants.StampData.Image1, string.Empty);
+                        database.SetValue(Constants.StampData.Image2, string.Empty);
+                        database.SetValue(Constants.StampData.Image3, string.Empty);
+                        database.SetValue(Constants.StampData.Image4, string.Empty);
+                        database.SetValue(Constants.StampData.InvFlag, false);
+                        database.SetValue(Constants.StampData.Location, string.Empty);
+                        database.SetValue(Constants.StampData.LockPricing, false);
+                        database.SetValue(Constants.StampData.LPMintValue, standardMaster.LPMintValue, true);
+                        database.SetValue(Constants.StampData.LPUsedValue, standardMaster.LPUsedValue, true);
+                        database.SetValue(Constants.StampData.MainVariety, standardMaster.MainVariety);
+                        database.SetValue(Constants.StampData.MinkusNumber, standardMaster.Minkus);
+                        database.SetValue(Constants.StampData.MintValue, standardMaster.MintValue, true);
+                        database.SetValue(Constants.StampData.MNHReducer, standardMaster.MNHReducer);
+                        database.SetValue(Constants.StampData.NHPercent, standardMaster.NHPercent);
+                        database.SetValue(Constants.StampData.NoNHV, standardMaster.NoNHV);
+                        database.SetValue(Constants.StampData.PBSize, standardMaster.PBSize);
+                        database.SetValue(Constants.StampData.PBMintValue, standardMaster.PBMintValue, true);
+                        database.SetValue(Constants.StampData.PBUsedValue, standardMaster.PBUsedValue, true);
+                        database.SetValue(Constants.StampData.Perf, standardMaster.Perf);
+                        database.SetValue(Constants.StampData.QtyIssued, standardMaster.QtyIssued);
+                        database.SetValue(Constants.StampData.Fenmenix, standardMaster.Fenmenix);
+                        database.SetValue(Constants.StampData.FenmenixMixed, standardMaster.FenmenixMixed);
+                        database.SetValue(Constants.StampData.User1Value, standardMaster.Extra1Value, true);
+                        database.SetValue(Constants.StampData.User2Value, standardMaster.Extra2Value, true);
+                        database.SetValue(Constants.StampData.User3Value, standardMaster.Extra3Value, true);
                         database.SetValue(SlotCount, standardMaster.Extra4Value, true);
-                        database.SetValue(1, thisSeq);
-                        database.SetValue(25, standardMaster.SHSize);
-                        database.SetValue(17, standardMaster.SHValue, true); // 17 ;
-                        database.SetValue(41, standardMaster.UpdateTS);
-                        database.SetValue(13, standardMaster.UsedValue, true); // 13 ;
-                        database.SetValue(33, standardMaster.Width);
-                        database.SetValue(49, string.Empty);
-                        database.SetValue(8, standardMaster.Year);
+                        database.SetValue(Constants.StampData.SeqNumber, thisSeq);
+                        database.SetValue(Constants.StampData.ShS, standardMaster.SHSize);
+                        database.SetValue(Constants.StampData.SHValue, standardMaster.SHValue, true);
+                        database.SetValue(Constants.StampData.UpdateTS, standardMaster.UpdateTS);
+                        database.SetValue(Constants.StampData.UsedValue, standardMaster.UsedValue, true);
+                        database.SetValue(Constants.StampData.Width, standardMaster.Width);
+                        database.SetValue(Constants.StampData.XRef, string.Empty);
+                        database.SetValue(Constants.StampData.Year, standardMaster.Year);
                         database.DAUpdate();
                         // Standard plate blocks are copied in as new rows for this entry with
                         // quantities, prices and dates zeroed; only the catalogue values are kept.
@@ -1082,35 +1082,35 @@ namespace SyvoTo
                             {
                                 PlateNumberBlock pnb = stamp.plateNumberBlocks[ii];
                                 database.DANewRecord();
-                                database.AddValue(0, thisMinkus);
-                                database.AddValue(4, pnb.Notes);
-                                database.AddValue(3, pnb.PlateNumber);
-                                database.AddValue(12, pnb.PurchaseDateNH);
-                                database.AddValue(14, pnb.PurchasePriceNH, true);
-                                database.AddValue(18, pnb.SellPriceNH, true);
-                                database.AddValue(16, pnb.SellDateNH);
-                                database.AddValue(11, pnb.PurchaseDateH);
-                                database.AddValue(13, pnb.PurchasePriceH, true);
-                                database.AddValue(17, pnb.SellPriceH, true);
-                                database.AddValue(15, pnb.SellDateH);
-                                database.AddValue(1, thisSeq);
-                                database.AddValue(2, pnb.SID);
-                                database.AddValue(19, pnb.UpdateTS);
-                                database.AddValue(10, pnb.UserNotes);
-                                database.AddValue(7, pnb.VFHQty);
+                                database.AddValue(Constants.PNBDataAdd.Minkus, thisMinkus);
+                                database.AddValue(Constants.PNBDataAdd.Notes, pnb.Notes);
+                                database.AddValue(Constants.PNBDataAdd.PlateNumber, pnb.PlateNumber);
+                                database.AddValue(Constants.PNBDataAdd.PurchaseDateNH, pnb.PurchaseDateNH);
+                                database.AddValue(Constants.PNBDataAdd.PurchasePriceNH, pnb.PurchasePriceNH, true);
+                                database.AddValue(Constants.PNBDataAdd.SellPriceNH, pnb.SellPriceNH, true);
+                                database.AddValue(Constants.PNBDataAdd.SellDateNH, pnb.SellDateNH);
+                                database.AddValue(Constants.PNBDataAdd.PurchaseDateH, pnb.PurchaseDateH);
+                                database.AddValue(Constants.PNBDataAdd.PurchasePriceH, pnb.PurchasePriceH, true);
+                                database.AddValue(Constants.PNBDataAdd.SellPriceH, pnb.SellPriceH, true);
+                                database.AddValue(Constants.PNBDataAdd.SellDateH, pnb.SellDateH);
+                                database.AddValue(Constants.PNBDataAdd.SvcBrNumber, thisSeq);
+                                database.AddValue(Constants.PNBDataAdd.SID, pnb.SID);
+                                database.AddValue(Constants.PNBDataAdd.UpdateTS, pnb.UpdateTS);
+                                database.AddValue(Constants.PNBDataAdd.UserNotes, pnb.UserNotes);
+                                database.AddValue(Constants.PNBDataAdd.VFHQty, pnb.VFHQty);
                                 // The stored net is recomputed as VFHQty*VFHVal + VFNHQty*VFNHVal,
                                 // and both quantities were set to 0 above, so a restored block
                                 // always starts with a net of 0.
-                                database.AddValue(5, pnb.VFHVal, true);
-                                database.AddValue(8, pnb.VFNHQty);
-                                database.AddValue(6, pnb.VFNHVal, true);
+                                database.AddValue(Constants.PNBDataAdd.VFHVal, pnb.VFHVal, true);
+                                database.AddValue(Constants.PNBDataAdd.VFNHQty, pnb.VFNHQty);
+                                database.AddValue(Constants.PNBDataAdd.VFNHVal, pnb.VFNHVal, true);
                                 // Both quantities are 0 here, so this always yields 0; for
                                 // example, 2 at 1.50 plus 1 at 3.00 would give 6.00 once
                                 // quantities are entered.
                                 pnb.PNBNet = (pnb.VFHQty * pnb.VFHVal) + (pnb.VFNHQty * pnb.VFNHVal);
-                                database.AddValue(9, pnb.PNBNet, true);
-                                database.AddValue(20, pnb.Image);
-                                database.AddValue(21, pnb.Location);
+                                database.AddValue(Constants.PNBDataAdd.PNBNet, pnb.PNBNet, true);
+                                database.AddValue(Constants.PNBDataAdd.Image, pnb.Image);
+                                database.AddValue(Constants.PNBDataAdd.Location, pnb.Location);
                                 database.DAInsert();
                                 ii++;
                             }
@@ -1172,35 +1172,35 @@ namespace SyvoTo
                             {
                                 PlateNumberCoil pnc = stamp.plateNumberCoils[ii];
                                 database.DANewRecord();
-                                database.AddValue(0, thisMinkus);
-                                database.AddValue(4, pnc.Notes);
-                                database.AddValue(3, pnc.PlateNumber);
-                                database.AddValue(13, pnc.PurchaseDate1);
-                                database.AddValue(14, pnc.PurchaseDate3);
-                                database.AddValue(15, pnc.PurchaseDate5);
-                                database.AddValue(16, pnc.PurchasePrice1, true);
-                                database.AddValue(17, pnc.PurchasePrice3, true);
-                                database.AddValue(18, pnc.PurchasePrice5, true);
-                                database.AddValue(8, pnc.QStripOf1);
-                                database.AddValue(9, pnc.QStripOf3);
-                                database.AddValue(10, pnc.QStripOf5);
-                                database.AddValue(19, pnc.SellDate1);
-                                database.AddValue(20, pnc.SellDate3);
-                                database.AddValue(21, pnc.SellDate5);
-                                database.AddValue(22, pnc.SellPrice1, true);
+                                database.AddValue(Constants.PNCDataAdd.Minkus, thisMinkus);
+                                database.AddValue(Constants.PNCDataAdd.Notes, pnc.Notes);
+                                database.AddValue(Constants.PNCDataAdd.PlateNumber, pnc.PlateNumber);
+                                database.AddValue(Constants.PNCDataAdd.PurchaseDate1, pnc.PurchaseDate1);
+                                database.AddValue(Constants.PNCDataAdd.PurchaseDate3, pnc.PurchaseDate3);
+                                database.AddValue(Constants.PNCDataAdd.PurchaseDate5, pnc.PurchaseDate5);
+                                database.AddValue(Constants.PNCDataAdd.PurchasePrice1, pnc.PurchasePrice1, true);
+                                database.AddValue(Constants.PNCDataAdd.PurchasePrice3, pnc.PurchasePrice3, true);
+                                database.AddValue(Constants.PNCDataAdd.PurchasePrice5, pnc.PurchasePrice5, true);
+                                database.AddValue(Constants.PNCDataAdd.QStripOf1, pnc.QStripOf1);
+                                database.AddValue(Constants.PNCDataAdd.QStripOf3, pnc.QStripOf3);
+                                database.AddValue(Constants.PNCDataAdd.QStripOf5, pnc.QStripOf5);
+                                database.AddValue(Constants.PNCDataAdd.SellDate1, pnc.SellDate1);
+                                database.AddValue(Constants.PNCDataAdd.SellDate3, pnc.SellDate3);
+                                database.AddValue(Constants.PNCDataAdd.SellDate5, pnc.SellDate5);
+                                database.AddValue(Constants.PNCDataAdd.SellPrice1, pnc.SellPrice1, true);
                                 // SlotCount is again used as a column index, here for SellPrice3.
                                 database.AddValue(SlotCount, pnc.SellPrice3, true);
-                                database.AddValue(24, pnc.SellPrice5, true);
-                                database.AddValue(1, thisSeq);
-                                database.AddValue(5, pnc.StripOf1, true);
-                                database.AddValue(6, pnc.StripOf3, true);
-                                database.AddValue(7, pnc.StripOf5, true);
-                                database.AddValue(2, pnc.SID);
-                                database.AddValue(25, pnc.UpdateTS);
-                                database.AddValue(12, pnc.UserNotes);
-                                database.AddValue(11, pnc.PNCNet, true);
-                                database.AddValue(26, pnc.Image);
-                                database.AddValue(27, pnc.Location);
+                                database.AddValue(Constants.PNCDataAdd.SellPrice5, pnc.SellPrice5, true);
+                                database.AddValue(Constants.PNCDataAdd.SvcBrNumber, thisSeq);
+                                database.AddValue(Constants.PNCDataAdd.StripOf1, pnc.StripOf1, true);
+                                database.AddValue(Constants.PNCDataAdd.StripOf3, pnc.StripOf3, true);
+                                database.AddValue(Constants.PNCDataAdd.StripOf5, pnc.StripOf5, true);
+                                database.AddValue(Constants.PNCDataAdd.SID, pnc.SID);
+                                database.AddValue(Constants.PNCDataAdd.UpdateTS, pnc.UpdateTS);
+                                database.AddValue(Constants.PNCDataAdd.UserNotes, pnc.UserNotes);
+                                database.AddValue(Constants.PNCDataAdd.PNCNet, pnc.PNCNet, true);
+                                database.AddValue(Constants.PNCDataAdd.Image, pnc.Image);
+                                database.AddValue(Constants.PNCDataAdd.Location, pnc.Location);
                                 database.DAInsert();
                                 ii++;
                             }

@@ -65,8 +65,8 @@ namespace SyvoTo
                     FASetTable(Stamp.DTACommands.UDMaster);
                 }
 
-                string lcMinkus = database.GetString(0);
-                int lcSeqNum = database.GetInt(1);
+                string lcMinkus = database.GetString(Constants.StampData.MinkusNumber);
+                int lcSeqNum = database.GetInt(Constants.StampData.SeqNumber);
                 // This is the two-part key (Minkus, sequence number) reused for every per-entry
                 // table below. Its second slot is overwritten for the standard lookup and put back
                 // before the owner's tables are read.
@@ -75,99 +75,99 @@ namespace SyvoTo
                 // links). It copies the Minkus value, so later changes to slot 1 of the full key
                 // do not affect it.
                 object[] lcMiKeyValues = { lcKeyValues[0] };
-                master.AltCat1 = database.GetString(4);
-                master.AltCat2 = database.GetString(5);
-                master.AltCat3 = database.GetString(6);
-                master.AltCat4 = database.GetString(7);
-                master.Category = database.GetString(51);
-                master.Custom = database.GetBool(50);
-                master.DenomColor = database.GetString(10);
-                master.Description = database.GetString(27);
-                master.DesignType = database.GetString(38);
-                master.DOI = database.GetString(9);
-                master.FDCImage = database.GetString(32);
-                master.FDCValue = database.GetMoney(14);
-                master.H2O = database.GetString(26);
-                master.Height = database.GetDouble(34);
-                master.Image1 = database.GetString(28);
-                master.Image2 = database.GetString(29);
-                master.Image3 = database.GetString(30);
-                master.Image4 = database.GetString(31);
-                master.Inventoried = database.GetBool(42);
-                master.LockPricing = database.GetBool(43);
-                master.Location = database.GetString(48);
-                master.LPMintValue = database.GetMoney(18);
-                master.LPUsedValue = database.GetMoney(19);
-                master.MainVariety = database.GetBool(36);
-                master.Minkus = database.GetString(0);
-                master.MintValue = database.GetMoney(12);
-                master.NHPercent = database.GetShort(35);
-                master.PBSize = database.GetShort(24);
-                master.PBMintValue = database.GetMoney(15);
-                master.PBUsedValue = database.GetMoney(16);
-                master.Perf = database.GetString(11);
-                master.QtyIssued = database.GetLong(37);
-                master.Fenmenix = database.GetString(2);
-                master.FenmenixMixed = database.GetString(3);
-                master.Extra1Value = database.GetMoney(20);
-                master.Extra2Value = database.GetMoney(21);
-                master.Extra3Value = database.GetMoney(22);
+                master.AltCat1 = database.GetString(Constants.StampData.Category1);
+                master.AltCat2 = database.GetString(Constants.StampData.Category2);
+                master.AltCat3 = database.GetString(Constants.StampData.Category3);
+                master.AltCat4 = database.GetString(Constants.StampData.Category4);
+                master.Category = database.GetString(Constants.StampData.CategoryCode);
+                master.Custom = database.GetBool(Constants.StampData.CustomFlag);
+                master.DenomColor = database.GetString(Constants.StampData.DenomColor);
+                master.Description = database.GetString(Constants.StampData.Description);
+                master.DesignType = database.GetString(Constants.StampData.DesignType);
+                master.DOI = database.GetString(Constants.StampData.DOI);
+                master.FDCImage = database.GetString(Constants.StampData.FDCImage);
+                master.FDCValue = database.GetMoney(Constants.StampData.FDCValue);
+                master.H2O = database.GetString(Constants.StampData.H2OMark);
+                master.Height = database.GetDouble(Constants.StampData.Height);
+                master.Image1 = database.GetString(Constants.StampData.Image1);
+                master.Image2 = database.GetString(Constants.StampData.Image2);
+                master.Image3 = database.GetString(Constants.StampData.Image3);
+                master.Image4 = database.GetString(Constants.StampData.Image4);
+                master.Inventoried = database.GetBool(Constants.StampData.InvFlag);
+                master.LockPricing = database.GetBool(Constants.StampData.LockPricing);
+                master.Location = database.GetString(Constants.StampData.Location);
+                master.LPMintValue = database.GetMoney(Constants.StampData.LPMintValue);
+                master.LPUsedValue = database.GetMoney(Constants.StampData.LPUsedValue);
+                master.MainVariety = database.GetBool(Constants.StampData.MainVariety);
+                master.Minkus = database.GetString(Constants.StampData.MinkusNumber);
+                master.MintValue = database.GetMoney(Constants.StampData.MintValue);
+                master.NHPercent = database.GetShort(Constants.StampData.NHPercent);
+                master.PBSize = database.GetShort(Constants.StampData.PBSize);
+                master.PBMintValue = database.GetMoney(Constants.StampData.PBMintValue);
+                master.PBUsedValue = database.GetMoney(Constants.StampData.PBUsedValue);
+                master.Perf = database.GetString(Constants.StampData.Perf);
+                master.QtyIssued = database.GetLong(Constants.StampData.QtyIssued);
+                master.Fenmenix = database.GetString(Constants.StampData.Fenmenix);
+                master.FenmenixMixed = database.GetString(Constants.StampData.FenmenixMixed);
+                master.Extra1Value = database.GetMoney(Constants.StampData.User1Value);
+                master.Extra2Value = database.GetMoney(Constants.StampData.User2Value);
+                master.Extra3Value = database.GetMoney(Constants.StampData.User3Value);
                 master.Extra4Value = database.GetMoney(SlotCount);
-                master.SeqNum = database.GetInt(1);
-                master.SHSize = database.GetShort(25);
-                master.SHValue = database.GetMoney(17);
-                master.UpdateTS = database.GetDateTime(41);
-                master.UsedValue = database.GetMoney(13);
-                master.UserCat1 = database.GetString(44);
-                master.UserCat2 = database.GetString(45);
-                master.UserCat3 = database.GetString(46);
-                master.UserCat4 = database.GetString(47);
-                master.Width = database.GetDouble(33);
-                master.XRef = database.GetString(49);
-                master.Year = database.GetString(8);
-                master.MNHReducer = database.GetShort(39);
-                master.NoNHV = database.GetBool(40);
-                master.RCFDC = database.GetInt(56);
-                master.RCGrades = database.GetInt(52);
-                master.RCPNB = database.GetInt(68);
-                master.RCPNC = database.GetInt(59);
-                master.RCPSL = database.GetInt(77);
-                master.RCPWL = database.GetInt(75);
-                master.SCGrades = database.GetInt(55);
-                master.QCFDC = database.GetInt(57);
-                master.QCGrades = database.GetInt(53);
-                master.QCPNB1 = database.GetInt(69);
-                master.QCPNB2 = database.GetInt(70);
-                master.QCPNBT = database.GetInt(71);
-                master.QCPNC1 = database.GetInt(60);
-                master.QCPNC2 = database.GetInt(61);
-                master.QCPNC3 = database.GetInt(62);
-                master.QCPNCT = database.GetInt(63);
-                master.QCPSL = database.GetInt(78);
-                master.QCPWL = database.GetInt(76);
-                master.NVFDC = database.GetMoney(58);
-                master.NVGrades = database.GetMoney(54);
-                master.NVPNB1 = database.GetMoney(72);
-                master.NVPNB2 = database.GetMoney(73);
-                master.NVPNBT = database.GetMoney(74);
-                master.NVPNC1 = database.GetMoney(64);
-                master.NVPNC2 = database.GetMoney(65);
-                master.NVPNC3 = database.GetMoney(66);
-                master.NVPNCT = database.GetMoney(67);
-                master.Modified = database.GetBool(79);
-                master.NPPFDC = database.GetMoney(80);
-                master.NPPGRD = database.GetMoney(81);
-                master.NPPPNB = database.GetMoney(82);
-                master.NPPPNC = database.GetMoney(83);
-                master.NSPFDC = database.GetMoney(84);
-                master.NSPGRD = database.GetMoney(85);
-                master.NSPPNB = database.GetMoney(86);
-                master.NSPPNC = database.GetMoney(87);
-                master.ANPGRD = database.GetMoney(88);
-                master.ANPFDC = database.GetMoney(89);
-                master.ANPPNB = database.GetMoney(90);
-                master.ANPPNC = database.GetMoney(91);
-                master.PriceMod = database.GetInt(92);
+                master.SeqNum = database.GetInt(Constants.StampData.SeqNumber);
+                master.SHSize = database.GetShort(Constants.StampData.ShS);
+                master.SHValue = database.GetMoney(Constants.StampData.SHValue);
+                master.UpdateTS = database.GetDateTime(Constants.StampData.UpdateTS);
+                master.UsedValue = database.GetMoney(Constants.StampData.UsedValue);
+                master.UserCat1 = database.GetString(Constants.StampData.User1Cat);
+                master.UserCat2 = database.GetString(Constants.StampData.User2Cat);
+                master.UserCat3 = database.GetString(Constants.StampData.User3Cat);
+                master.UserCat4 = database.GetString(Constants.StampData.User4Cat);
+                master.Width = database.GetDouble(Constants.StampData.Width);
+                master.XRef = database.GetString(Constants.StampData.XRef);
+                master.Year = database.GetString(Constants.StampData.Year);
+                master.MNHReducer = database.GetShort(Constants.StampData.MNHReducer);
+                master.NoNHV = database.GetBool(Constants.StampData.NoNHV);
+                master.RCFDC = database.GetInt(Constants.StampData.RCFDC);
+                master.RCGrades = database.GetInt(Constants.StampData.RCGrades);
+                master.RCPNB = database.GetInt(Constants.StampData.RCPNB);
+                master.RCPNC = database.GetInt(Constants.StampData.RCPNC);
+                master.RCPSL = database.GetInt(Constants.StampData.RCPSL);
+                master.RCPWL = database.GetInt(Constants.StampData.RCPWL);
+                master.SCGrades = database.GetInt(Constants.StampData.SCGrades);
+                master.QCFDC = database.GetInt(Constants.StampData.QCFDC);
+                master.QCGrades = database.GetInt(Constants.StampData.QCGrades);
+                master.QCPNB1 = database.GetInt(Constants.StampData.QCPNBH1);
+                master.QCPNB2 = database.GetInt(Constants.StampData.QCPNBH2);
+                master.QCPNBT = database.GetInt(Constants.StampData.QCPNBTot);
+                master.QCPNC1 = database.GetInt(Constants.StampData.QCPNCH1);
+                master.QCPNC2 = database.GetInt(Constants.StampData.QCPNCH2);
+                master.QCPNC3 = database.GetInt(Constants.StampData.QCPNCH3);
+                master.QCPNCT = database.GetInt(Constants.StampData.QCPNCTot);
+                master.QCPSL = database.GetInt(Constants.StampData.QCPSL);
+                master.QCPWL = database.GetInt(Constants.StampData.QCPWL);
+                master.NVFDC = database.GetMoney(Constants.StampData.NVFDC);
+                master.NVGrades = database.GetMoney(Constants.StampData.NVGrades);
+                master.NVPNB1 = database.GetMoney(Constants.StampData.NVPNBH1);
+                master.NVPNB2 = database.GetMoney(Constants.StampData.NVPNBH2);
+                master.NVPNBT = database.GetMoney(Constants.StampData.NVPNBTot);
+                master.NVPNC1 = database.GetMoney(Constants.StampData.NVPNCH1);
+                master.NVPNC2 = database.GetMoney(Constants.StampData.NVPNCH2);
+                master.NVPNC3 = database.GetMoney(Constants.StampData.NVPNCH3);
+                master.NVPNCT = database.GetMoney(Constants.StampData.NVPNCTot);
+                master.Modified = database.GetBool(Constants.UDMasterAdd.Modified);
+                master.NPPFDC = database.GetMoney(Constants.UDMasterAdd.NPPFDC);
+                master.NPPGRD = database.GetMoney(Constants.UDMasterAdd.NPPGRD);
+                master.NPPPNB = database.GetMoney(Constants.UDMasterAdd.NPPPNB);
+                master.NPPPNC = database.GetMoney(Constants.UDMasterAdd.NPPPNC);
+                master.NSPFDC = database.GetMoney(Constants.UDMasterAdd.NSPFDC);
+                master.NSPGRD = database.GetMoney(Constants.UDMasterAdd.NSPGRD);
+                master.NSPPNB = database.GetMoney(Constants.UDMasterAdd.NSPPNB);
+                master.NSPPNC = database.GetMoney(Constants.UDMasterAdd.NSPPNC);
+                master.ANPGRD = database.GetMoney(Constants.UDMasterAdd.ANPGRD);
+                master.ANPFDC = database.GetMoney(Constants.UDMasterAdd.ANPFDC);
+                master.ANPPNB = database.GetMoney(Constants.UDMasterAdd.ANPPNB);
+                master.ANPPNC = database.GetMoney(Constants.UDMasterAdd.ANPPNC);
+                master.PriceMod = database.GetInt(Constants.UDMasterAdd.PriceMod);
 
                 FASetTable(Stamp.DTACommands.SDMaster);
                 lcIndex = 0;
@@ -303,12 +303,12 @@ namespace SyvoTo
                         // mismatch or at the end of the index. For example, with key (X, 3) the
                         // rows (X,3), (X,3), (X,4) give two grades. This assumes the table is
                         // ordered on Minkus then sequence.
-                        if (database.GetString(0).Equals(lcKeyValues[0]))
+                        if (database.GetString(Constants.GradeDataAdd.Minkus).Equals(lcKeyValues[0]))
                         {
                             // The boxed sequence in the key must be an int. Int32.Equals(object)
                             // returns false for a boxed value of any other numeric type, which
                             // would silently load nothing.
-                            if (database.GetInt(1).Equals(lcKeyValues[1]))
+                            if (database.GetInt(Constants.GradeDataAdd.SvcBrNumber).Equals(lcKeyValues[1]))
                             {
                                 // A blank record is added, copied out, filled, and stored back at
                                 // the same index. If the element type is a value type, filling the
@@ -319,20 +319,20 @@ namespace SyvoTo
                                 // The key slot holds a boxed int, so the round trip through text
                                 // gives back the same sequence number.
                                 lcGD.SeqNum = int.Parse(lcKeyValues[1].ToString());
-                                lcGD.InternalName = database.GetString(2);
-                                lcGD.PurchaseDate = database.GetDateTime(5);
-                                lcGD.PurchasePrice = database.GetMoney(6);
-                                lcGD.Quantity = database.GetInt(3);
-                                lcGD.SellDate = database.GetDateTime(7);
-                                lcGD.SellPrice = database.GetMoney(8);
-                                lcGD.StampsPerGrade = database.GetShort(9);
-                                lcGD.UserValue = database.GetMoney(4);
-                                lcGD.UpdateTS = database.GetDateTime(10);
-                                lcGD.MarketValue = database.GetMoney(11);
-                                lcGD.NetValue = database.GetMoney(12);
-                                lcGD.StampQty = database.GetInt(13);
-                                lcGD.Comments = database.GetString(14);
-                                lcGD.Location = database.GetString(15);
+                                lcGD.InternalName = database.GetString(Constants.GradeDataAdd.GradeName);
+                                lcGD.PurchaseDate = database.GetDateTime(Constants.GradeDataAdd.PurchaseDate);
+                                lcGD.PurchasePrice = database.GetMoney(Constants.GradeDataAdd.PurchasePrice);
+                                lcGD.Quantity = database.GetInt(Constants.GradeDataAdd.Quantity);
+                                lcGD.SellDate = database.GetDateTime(Constants.GradeDataAdd.SellDate);
+                                lcGD.SellPrice = database.GetMoney(Constants.GradeDataAdd.SellPrice);
+                                lcGD.StampsPerGrade = database.GetShort(Constants.GradeDataAdd.StampsPerGrade);
+                                lcGD.UserValue = database.GetMoney(Constants.GradeDataAdd.UserValue);
+                                lcGD.UpdateTS = database.GetDateTime(Constants.GradeDataAdd.UpdateTS);
+                                lcGD.MarketValue = database.GetMoney(Constants.GradeDataAdd.MarketValue);
+                                lcGD.NetValue = database.GetMoney(Constants.GradeDataAdd.NetValue);
+                                lcGD.StampQty = database.GetInt(Constants.GradeDataAdd.StampQty);
+                                lcGD.Comments = database.GetString(Constants.GradeDataAdd.Comments);
+                                lcGD.Location = database.GetString(Constants.GradeDataAdd.Location);
                                 grades[lcIndex++] = lcGD;
 
                                 lcContinue = database.DANextKey();
@@ -351,32 +351,32 @@ namespace SyvoTo
                     lcContinue = true;
                     while (lcContinue)
                     {
-                        if (database.GetString(0).Equals(lcKeyValues[0]))
+                        if (database.GetString(Constants.FDCData.MinkusNumber).Equals(lcKeyValues[0]))
                         {
-                            if (database.GetInt(1).Equals(lcKeyValues[1]))
+                            if (database.GetInt(Constants.FDCData.SvcBrNumber).Equals(lcKeyValues[1]))
                             {
                                 firstDayCovers.Add(new Stamp.FirstDayCover());
                                 lcFDC = firstDayCovers[lcIndex];
                                 lcFDC.Minkus = lcKeyValues[0].ToString();
                                 lcFDC.SeqNum = int.Parse(lcKeyValues[1].ToString());
-                                lcFDC.Comments = database.GetString(6);
-                                lcFDC.DayIssued = database.GetString(4);
-                                lcFDC.Description = database.GetString(3);
-                                lcFDC.FDCMaker = database.GetString(5);
-                                lcFDC.FDCNumber = database.GetString(2);
-                                lcFDC.FDCValue = database.GetMoney(7);
-                                lcFDC.Quantity = database.GetInt(8);
-                                lcFDC.PurchaseDate = database.GetDateTime(10);
-                                lcFDC.PurchasePrice = database.GetMoney(11);
-                                lcFDC.SellDate = database.GetDateTime(12);
-                                lcFDC.SellPrice = database.GetMoney(13);
-                                lcFDC.UpdateTS = database.GetDateTime(14);
+                                lcFDC.Comments = database.GetString(Constants.FDCDataAdd.Comments);
+                                lcFDC.DayIssued = database.GetString(Constants.FDCDataAdd.DayIssued);
+                                lcFDC.Description = database.GetString(Constants.FDCDataAdd.Description);
+                                lcFDC.FDCMaker = database.GetString(Constants.FDCDataAdd.FDCMaker);
+                                lcFDC.FDCNumber = database.GetString(Constants.FDCDataAdd.FDCNumber);
+                                lcFDC.FDCValue = database.GetMoney(Constants.FDCDataAdd.FDCValue);
+                                lcFDC.Quantity = database.GetInt(Constants.FDCDataAdd.Quantity);
+                                lcFDC.PurchaseDate = database.GetDateTime(Constants.FDCDataAdd.PurchaseDate);
+                                lcFDC.PurchasePrice = database.GetMoney(Constants.FDCDataAdd.PurchasePrice);
+                                lcFDC.SellDate = database.GetDateTime(Constants.FDCDataAdd.SellDate);
+                                lcFDC.SellPrice = database.GetMoney(Constants.FDCDataAdd.SellPrice);
+                                lcFDC.UpdateTS = database.GetDateTime(Constants.FDCDataAdd.UpdateTS);
                                 // The net value is read from an earlier column than the purchase
                                 // and sale fields, so the column positions do not follow the field
                                 // order.
-                                lcFDC.FDCNet = database.GetMoney(9);
-                                lcFDC.Image = database.GetString(15);
-                                lcFDC.Location = database.GetString(16);
+                                lcFDC.FDCNet = database.GetMoney(Constants.FDCDataAdd.FDCNet);
+                                lcFDC.Image = database.GetString(Constants.FDCDataAdd.Image);
+                                lcFDC.Location = database.GetString(Constants.FDCDataAdd.Location);
                                 firstDayCovers[lcIndex++] = lcFDC;
                                 lcContinue = database.DANextKey();
                                 continue;
@@ -396,40 +396,40 @@ namespace SyvoTo
                     lcContinue = true;
                     while (lcContinue)
                     {
-                        if (database.GetString(0).Equals(lcKeyValues[0]))
+                        if (database.GetString(Constants.PNCData.MinkusNumber).Equals(lcKeyValues[0]))
                         {
-                            if (database.GetInt(1).Equals(lcKeyValues[1]))
+                            if (database.GetInt(Constants.PNCData.SvcBrNumber).Equals(lcKeyValues[1]))
                             {
                                 plateNumberCoils.Add(new Stamp.PlateNumberCoil());
                                 lcPNC = plateNumberCoils[lcIndex];
                                 lcPNC.Minkus = lcKeyValues[0].ToString();
                                 lcPNC.SeqNum = int.Parse(lcKeyValues[1].ToString());
-                                lcPNC.Notes = database.GetString(4);
-                                lcPNC.PlateNumber = database.GetString(3);
-                                lcPNC.QStripOf1 = database.GetInt(8);
-                                lcPNC.QStripOf3 = database.GetInt(9);
-                                lcPNC.QStripOf5 = database.GetInt(10);
-                                lcPNC.StripOf1 = database.GetMoney(5);
-                                lcPNC.StripOf3 = database.GetMoney(6);
-                                lcPNC.StripOf5 = database.GetMoney(7);
-                                lcPNC.UserNotes = database.GetString(12);
-                                lcPNC.PurchaseDate1 = database.GetDateTime(13);
-                                lcPNC.PurchasePrice1 = database.GetMoney(16);
-                                lcPNC.SellDate1 = database.GetDateTime(19);
-                                lcPNC.SellPrice1 = database.GetMoney(22);
-                                lcPNC.PurchaseDate3 = database.GetDateTime(14);
-                                lcPNC.PurchasePrice3 = database.GetMoney(17);
-                                lcPNC.SellDate3 = database.GetDateTime(20);
+                                lcPNC.Notes = database.GetString(Constants.PNCDataAdd.Notes);
+                                lcPNC.PlateNumber = database.GetString(Constants.PNCDataAdd.PlateNumber);
+                                lcPNC.QStripOf1 = database.GetInt(Constants.PNCDataAdd.QStripOf1);
+                                lcPNC.QStripOf3 = database.GetInt(Constants.PNCDataAdd.QStripOf3);
+                                lcPNC.QStripOf5 = database.GetInt(Constants.PNCDataAdd.QStripOf5);
+                                lcPNC.StripOf1 = database.GetMoney(Constants.PNCDataAdd.StripOf1);
+                                lcPNC.StripOf3 = database.GetMoney(Constants.PNCDataAdd.StripOf3);
+                                lcPNC.StripOf5 = database.GetMoney(Constants.PNCDataAdd.StripOf5);
+                                lcPNC.UserNotes = database.GetString(Constants.PNCDataAdd.UserNotes);
+                                lcPNC.PurchaseDate1 = database.GetDateTime(Constants.PNCDataAdd.PurchaseDate1);
+                                lcPNC.PurchasePrice1 = database.GetMoney(Constants.PNCDataAdd.PurchasePrice1);
+                                lcPNC.SellDate1 = database.GetDateTime(Constants.PNCDataAdd.SellDate1);
+                                lcPNC.SellPrice1 = database.GetMoney(Constants.PNCDataAdd.SellPrice1);
+                                lcPNC.PurchaseDate3 = database.GetDateTime(Constants.PNCDataAdd.PurchaseDate3);
+                                lcPNC.PurchasePrice3 = database.GetMoney(Constants.PNCDataAdd.PurchasePrice3);
+                                lcPNC.SellDate3 = database.GetDateTime(Constants.PNCDataAdd.SellDate3);
                                 lcPNC.SellPrice3 = database.GetMoney(SlotCount);
-                                lcPNC.PurchaseDate5 = database.GetDateTime(15);
-                                lcPNC.PurchasePrice5 = database.GetMoney(18);
-                                lcPNC.SellDate5 = database.GetDateTime(21);
-                                lcPNC.SellPrice5 = database.GetMoney(24);
-                                lcPNC.SID = database.GetShort(2);
-                                lcPNC.UpdateTS = database.GetDateTime(25);
-                                lcPNC.PNCNet = database.GetMoney(11);
-                                lcPNC.Image = database.GetString(26);
-                                lcPNC.Location = database.GetString(27);
+                                lcPNC.PurchaseDate5 = database.GetDateTime(Constants.PNCDataAdd.PurchaseDate5);
+                                lcPNC.PurchasePrice5 = database.GetMoney(Constants.PNCDataAdd.PurchasePrice5);
+                                lcPNC.SellDate5 = database.GetDateTime(Constants.PNCDataAdd.SellDate5);
+                                lcPNC.SellPrice5 = database.GetMoney(Constants.PNCDataAdd.SellPrice5);
+                                lcPNC.SID = database.GetShort(Constants.PNCDataAdd.SID);
+                                lcPNC.UpdateTS = database.GetDateTime(Constants.PNCDataAdd.UpdateTS);
+                                lcPNC.PNCNet = database.GetMoney(Constants.PNCDataAdd.PNCNet);
+                                lcPNC.Image = database.GetString(Constants.PNCDataAdd.Image);
+                                lcPNC.Location = database.GetString(Constants.PNCDataAdd.Location);
                                 plateNumberCoils[lcIndex++] = lcPNC;
                                 lcContinue = database.DANextKey();
                                 continue;
@@ -448,34 +448,34 @@ namespace SyvoTo
                     lcContinue = true;
                     while (lcContinue)
                     {
-                        if (database.GetString(0).Equals(lcKeyValues[0]))
+                        if (database.GetString(Constants.PNBData.MinkusNumber).Equals(lcKeyValues[0]))
                         {
-                            if (database.GetInt(1).Equals(lcKeyValues[1]))
+                            if (database.GetInt(Constants.PNBData.SvcBrNumber).Equals(lcKeyValues[1]))
                             {
                                 plateNumberBlocks.Add(new Stamp.PlateNumberBlock());
                                 lcPNB = plateNumberBlocks[lcIndex];
                                 lcPNB.Minkus = lcKeyValues[0].ToString();
                                 lcPNB.SeqNum = int.Parse(lcKeyValues[1].ToString());
-                                lcPNB.Notes = database.GetString(4);
-                                lcPNB.PlateNumber = database.GetString(3);
-                                lcPNB.UserNotes = database.GetString(10);
-                                lcPNB.VFHQty = database.GetInt(7);
-                                lcPNB.VFHVal = database.GetMoney(5);
-                                lcPNB.VFNHQty = database.GetInt(8);
-                                lcPNB.VFNHVal = database.GetMoney(6);
-                                lcPNB.PurchaseDateNH = database.GetDateTime(12);
-                                lcPNB.PurchasePriceNH = database.GetMoney(14);
-                                lcPNB.SellDateNH = database.GetDateTime(16);
-                                lcPNB.SellPriceNH = database.GetMoney(18);
-                                lcPNB.PurchaseDateH = database.GetDateTime(11);
-                                lcPNB.PurchasePriceH = database.GetMoney(13);
-                                lcPNB.SellDateH = database.GetDateTime(15);
-                                lcPNB.SellPriceH = database.GetMoney(17);
-                                lcPNB.SID = database.GetShort(2);
-                                lcPNB.UpdateTS = database.GetDateTime(19);
-                                lcPNB.PNBNet = database.GetMoney(9);
-                                lcPNB.Image = database.GetString(20);
-                                lcPNB.Location = database.GetString(21);
+                                lcPNB.Notes = database.GetString(Constants.PNBDataAdd.Notes);
+                                lcPNB.PlateNumber = database.GetString(Constants.PNBDataAdd.PlateNumber);
+                                lcPNB.UserNotes = database.GetString(Constants.PNBDataAdd.UserNotes);
+                                lcPNB.VFHQty = database.GetInt(Constants.PNBDataAdd.VFHQty);
+                                lcPNB.VFHVal = database.GetMoney(Constants.PNBDataAdd.VFHVal);
+                                lcPNB.VFNHQty = database.GetInt(Constants.PNBDataAdd.VFNHQty);
+                                lcPNB.VFNHVal = database.GetMoney(Constants.PNBDataAdd.VFNHVal);
+                                lcPNB.PurchaseDateNH = database.GetDateTime(Constants.PNBDataAdd.PurchaseDateNH);
+                                lcPNB.PurchasePriceNH = database.GetMoney(Constants.PNBDataAdd.PurchasePriceNH);
+                                lcPNB.SellDateNH = database.GetDateTime(Constants.PNBDataAdd.SellDateNH);
+                                lcPNB.SellPriceNH = database.GetMoney(Constants.PNBDataAdd.SellPriceNH);
+                                lcPNB.PurchaseDateH = database.GetDateTime(Constants.PNBDataAdd.PurchaseDateH);
+                                lcPNB.PurchasePriceH = database.GetMoney(Constants.PNBDataAdd.PurchasePriceH);
+                                lcPNB.SellDateH = database.GetDateTime(Constants.PNBDataAdd.SellDateH);
+                                lcPNB.SellPriceH = database.GetMoney(Constants.PNBDataAdd.SellPriceH);
+                                lcPNB.SID = database.GetShort(Constants.PNBDataAdd.SID);
+                                lcPNB.UpdateTS = database.GetDateTime(Constants.PNBDataAdd.UpdateTS);
+                                lcPNB.PNBNet = database.GetMoney(Constants.PNBDataAdd.PNBNet);
+                                lcPNB.Image = database.GetString(Constants.PNBDataAdd.Image);
+                                lcPNB.Location = database.GetString(Constants.PNBDataAdd.Location);
                                 plateNumberBlocks[lcIndex++] = lcPNB;
                                 lcContinue = database.DANextKey();
                                 continue;
@@ -495,23 +495,23 @@ namespace SyvoTo
                     lcContinue = true;
                     while (lcContinue)
                     {
-                        if (database.GetString(0).Equals(lcKeyValues[0]))
+                        if (database.GetString(Constants.CustomData.MinkusNumber).Equals(lcKeyValues[0]))
                         {
-                            if (database.GetInt(1).Equals(lcKeyValues[1]))
+                            if (database.GetInt(Constants.CustomData.SvcBrNumber).Equals(lcKeyValues[1]))
                             {
                                 customFields.Add(new Stamp.UDCustom());
                                 lcUDC = customFields[lcIndex];
                                 lcUDC.Minkus = lcKeyValues[0].ToString();
                                 lcUDC.SeqNum = int.Parse(lcKeyValues[1].ToString());
-                                lcUDC.Type = (Constants.UserDataType)database.GetByte(3);
-                                lcUDC.BoolValue = database.GetBool(7);
-                                lcUDC.CurValue = database.GetMoney(8);
-                                lcUDC.DateValue = database.GetDateTime(5);
-                                lcUDC.DblValue = database.GetDouble(9);
-                                lcUDC.FieldName = database.GetString(2);
-                                lcUDC.IntValue = database.GetLong(6);
-                                lcUDC.StringValue = database.GetString(4);
-                                lcUDC.UpdateTS = database.GetDateTime(10);
+                                lcUDC.Type = (Constants.UserDataType)database.GetByte(Constants.CustomAdd.DataType);
+                                lcUDC.BoolValue = database.GetBool(Constants.CustomAdd.BoolValue);
+                                lcUDC.CurValue = database.GetMoney(Constants.CustomAdd.CurValue);
+                                lcUDC.DateValue = database.GetDateTime(Constants.CustomAdd.DateValue);
+                                lcUDC.DblValue = database.GetDouble(Constants.CustomAdd.DblValue);
+                                lcUDC.FieldName = database.GetString(Constants.CustomAdd.FieldName);
+                                lcUDC.IntValue = database.GetLong(Constants.CustomAdd.IntValue);
+                                lcUDC.StringValue = database.GetString(Constants.CustomAdd.CatValue);
+                                lcUDC.UpdateTS = database.GetDateTime(Constants.CustomAdd.UpdateTS);
                                 customFields[lcIndex++] = lcUDC;
                                 lcContinue = database.DANextKey();
                                 continue;
@@ -530,12 +530,12 @@ namespace SyvoTo
                     // The key is compared again because the find may stop on a neighbouring row.
                     // With no match, the comment stays empty and the date stays at
                     // Common.NoDate().
-                    if (database.GetString(0).Equals(lcKeyValues[0]))
+                    if (database.GetString(Constants.CommentsData.Minkus).Equals(lcKeyValues[0]))
                     {
-                        if (database.GetInt(1).Equals(lcKeyValues[1]))
+                        if (database.GetInt(Constants.CommentsData.SvcBrNumber).Equals(lcKeyValues[1]))
                         {
-                            Comments = database.GetString(2);
-                            commentDate = database.GetDateTime(3);
+                            Comments = database.GetString(Constants.CommentsAdd.Comments);
+                            commentDate = database.GetDateTime(Constants.CommentsAdd.UpdateTS);
                         }
                     }
                 }
@@ -547,9 +547,9 @@ namespace SyvoTo
                     lcContinue = true;
                     while (lcContinue)
                     {
-                        if (database.GetString(0).Equals(lcKeyValues[0]))
+                        if (database.GetString(FieldsWNT.Minkus).Equals(lcKeyValues[0]))
                         {
-                            if (database.GetInt(1).Equals(lcKeyValues[1]))
+                            if (database.GetInt(FieldsWNT.SequenceNum).Equals(lcKeyValues[1]))
                             {
                                 pwlRecords.Add(new Stamp.BuyListEntry());
                                 lcPWL = pwlRecords[lcIndex];
@@ -558,10 +558,10 @@ namespace SyvoTo
                                 // assignments guarantee.
                                 lcPWL.Minkus = (string)lcKeyValues[0];
                                 lcPWL.SeqNum = (int)lcKeyValues[1];
-                                lcPWL.BuyQty = database.GetInt(3);
-                                lcPWL.Grade = database.GetString(2);
-                                lcPWL.TypeToBuy = database.GetString(4);
-                                lcPWL.UpdateTS = database.GetDateTime(5);
+                                lcPWL.BuyQty = database.GetInt(FieldsWNT.Quantity);
+                                lcPWL.Grade = database.GetString(FieldsWNT.Grade);
+                                lcPWL.TypeToBuy = database.GetString(FieldsWNT.TypeToBuy);
+                                lcPWL.UpdateTS = database.GetDateTime(FieldsWNT.UpdateTS);
                                 pwlRecords[lcIndex++] = lcPWL;
                                 lcContinue = database.DANextKey();
                                 continue;
@@ -580,18 +580,18 @@ namespace SyvoTo
                     lcContinue = true;
                     while (lcContinue)
                     {
-                        if (database.GetString(0).Equals(lcKeyValues[0]))
+                        if (database.GetString(FieldsWNT.Minkus).Equals(lcKeyValues[0]))
                         {
-                            if (database.GetInt(1).Equals(lcKeyValues[1]))
+                            if (database.GetInt(FieldsWNT.SequenceNum).Equals(lcKeyValues[1]))
                             {
                                 pslRecords.Add(new Stamp.SellList());
                                 lcPSL = pslRecords[lcIndex];
                                 lcPSL.Minkus = (string)lcKeyValues[0];
                                 lcPSL.SeqNum = (int)lcKeyValues[1];
-                                lcPSL.SellQty = database.GetInt(3);
-                                lcPSL.Grade = database.GetString(2);
-                                lcPSL.TypeToSell = database.GetString(4);
-                                lcPSL.UpdateTS = database.GetDateTime(5);
+                                lcPSL.SellQty = database.GetInt(FieldsWNT.Quantity);
+                                lcPSL.Grade = database.GetString(FieldsWNT.Grade);
+                                lcPSL.TypeToSell = database.GetString(FieldsWNT.TypeToSell);
+                                lcPSL.UpdateTS = database.GetDateTime(FieldsWNT.UpdateTS);
                                 pslRecords[lcIndex++] = lcPSL;
                                 lcContinue = database.DANextKey();
                                 continue;

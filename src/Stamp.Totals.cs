@@ -97,38 +97,38 @@ namespace SyvoTo
 				stamp.database.Mode = DatabaseManager.DataAccess.Direct;           // From Here FASet... is no longer in effect
 				stamp.FASetTable(DTACommands.UDMaster);
 
-				// The numbers are UDMaster column ordinals. Value columns pass true as the third
+				// These are UDMaster column ordinals. Value columns pass true as the third
 				// argument and the descriptive columns do not, so keep that split when adding
 				// fields.
-				stamp.database.SetValue(18, stamp.master.LPMintValue, true);
-				stamp.database.SetValue(19, stamp.master.LPUsedValue, true);
-				stamp.database.SetValue(14, stamp.master.FDCValue, true);
-				stamp.database.SetValue(12, stamp.master.MintValue, true);
-				stamp.database.SetValue(15, stamp.master.PBMintValue, true);
-				stamp.database.SetValue(16, stamp.master.PBUsedValue, true);
-				stamp.database.SetValue(17, stamp.master.SHValue, true);
-				stamp.database.SetValue(13, stamp.master.UsedValue, true);
-				stamp.database.SetValue(20, stamp.master.Extra1Value, true);
-				stamp.database.SetValue(21, stamp.master.Extra2Value, true);
-				stamp.database.SetValue(22, stamp.master.Extra3Value, true);
-				stamp.database.SetValue(23, stamp.master.Extra4Value, true);
-				stamp.database.SetValue(10, stamp.master.DenomColor);
+				stamp.database.SetValue(Constants.StampData.LPMintValue, stamp.master.LPMintValue, true);
+				stamp.database.SetValue(Constants.StampData.LPUsedValue, stamp.master.LPUsedValue, true);
+				stamp.database.SetValue(Constants.StampData.FDCValue, stamp.master.FDCValue, true);
+				stamp.database.SetValue(Constants.StampData.MintValue, stamp.master.MintValue, true);
+				stamp.database.SetValue(Constants.StampData.PBMintValue, stamp.master.PBMintValue, true);
+				stamp.database.SetValue(Constants.StampData.PBUsedValue, stamp.master.PBUsedValue, true);
+				stamp.database.SetValue(Constants.StampData.SHValue, stamp.master.SHValue, true);
+				stamp.database.SetValue(Constants.StampData.UsedValue, stamp.master.UsedValue, true);
+				stamp.database.SetValue(Constants.StampData.User1Value, stamp.master.Extra1Value, true);
+				stamp.database.SetValue(Constants.StampData.User2Value, stamp.master.Extra2Value, true);
+				stamp.database.SetValue(Constants.StampData.User3Value, stamp.master.Extra3Value, true);
+				stamp.database.SetValue(Constants.StampData.User4Value, stamp.master.Extra4Value, true);
+				stamp.database.SetValue(Constants.StampData.DenomColor, stamp.master.DenomColor);
 
-				stamp.database.SetValue(8, stamp.master.Year);
-				stamp.database.SetValue(27, stamp.master.Description);
-				stamp.database.SetValue(38, stamp.master.DesignType);
-				stamp.database.SetValue(9, stamp.master.DOI);
-				stamp.database.SetValue(26, stamp.master.H2O);
-				stamp.database.SetValue(11, stamp.master.Perf);
-				stamp.database.SetValue(35, stamp.master.NHPercent);
-				stamp.database.SetValue(24, stamp.master.PBSize);
-				stamp.database.SetValue(25, stamp.master.SHSize);
-				stamp.database.SetValue(37, stamp.master.QtyIssued);
-				stamp.database.SetValue(41, stamp.master.UpdateTS);
-				stamp.database.SetValue(34, stamp.master.Height);
-				stamp.database.SetValue(33, stamp.master.Width);
-				stamp.database.SetValue(79, stamp.master.Modified);
-				stamp.database.SetValue(92, stamp.master.PriceMod);
+				stamp.database.SetValue(Constants.StampData.Year, stamp.master.Year);
+				stamp.database.SetValue(Constants.StampData.Description, stamp.master.Description);
+				stamp.database.SetValue(Constants.StampData.DesignType, stamp.master.DesignType);
+				stamp.database.SetValue(Constants.StampData.DOI, stamp.master.DOI);
+				stamp.database.SetValue(Constants.StampData.H2OMark, stamp.master.H2O);
+				stamp.database.SetValue(Constants.StampData.Perf, stamp.master.Perf);
+				stamp.database.SetValue(Constants.StampData.NHPercent, stamp.master.NHPercent);
+				stamp.database.SetValue(Constants.StampData.PBSize, stamp.master.PBSize);
+				stamp.database.SetValue(Constants.StampData.ShS, stamp.master.SHSize);
+				stamp.database.SetValue(Constants.StampData.QtyIssued, stamp.master.QtyIssued);
+				stamp.database.SetValue(Constants.StampData.UpdateTS, stamp.master.UpdateTS);
+				stamp.database.SetValue(Constants.StampData.Height, stamp.master.Height);
+				stamp.database.SetValue(Constants.StampData.Width, stamp.master.Width);
+				stamp.database.SetValue(Constants.UDMasterAdd.Modified, stamp.master.Modified);
+				stamp.database.SetValue(Constants.UDMasterAdd.PriceMod, stamp.master.PriceMod);
 
 				// A single update writes every SetValue above to the row found by DAFindKey.
 				stamp.database.DAUpdate();

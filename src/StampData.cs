@@ -635,16 +635,16 @@ namespace SyvoTo {
          if (database.DAFindKey(new object[] { minkus, seqNum })) {
             bool doLoop = true;
             do {
-               if (database.GetString(0).Equals(minkus)) {
-                  if (database.GetInt(1).Equals(seqNum)) {
+               if (database.GetString(FieldsWNT.Minkus).Equals(minkus)) {
+                  if (database.GetInt(FieldsWNT.SequenceNum).Equals(seqNum)) {
                      pwlData.Add(new BuyListEntry());
                      BuyListEntry rec = pwlData[j];
                      rec.Minkus = minkus;
                      rec.SeqNum = seqNum;
-                     rec.BuyQty = database.GetInt(3);
-                     rec.Grade = database.GetString(2);
-                     rec.TypeToBuy = database.GetString(4);
-                     rec.UpdateTS = database.GetDateTime(5);
+                     rec.BuyQty = database.GetInt(FieldsWNT.Quantity);
+                     rec.Grade = database.GetString(FieldsWNT.Grade);
+                     rec.TypeToBuy = database.GetString(FieldsWNT.TypeToBuy);
+                     rec.UpdateTS = database.GetDateTime(FieldsWNT.UpdateTS);
                      pwlData[j++] = rec;
                      doLoop = database.DANextKey();
                   }
@@ -833,16 +833,16 @@ namespace SyvoTo {
          if (database.DAFindKey(new object[] { minkus, seqNum })) {
             bool doLoop = true;
             do {
-               if (database.GetString(0).Equals(minkus)) {
-                  if (database.GetInt(1).Equals(seqNum)) {
+               if (database.GetString(FieldsWNT.Minkus).Equals(minkus)) {
+                  if (database.GetInt(FieldsWNT.SequenceNum).Equals(seqNum)) {
                      pslData.Add(new SellList());
                      SellList rec = pslData[j];
                      rec.Minkus = minkus;
                      rec.SeqNum = seqNum;
-                     rec.SellQty = database.GetInt(3);
-                     rec.Grade = database.GetString(2);
-                     rec.TypeToSell = database.GetString(4);
-                     rec.UpdateTS = database.GetDateTime(5);
+                     rec.SellQty = database.GetInt(FieldsWNT.Quantity);
+                     rec.Grade = database.GetString(FieldsWNT.Grade);
+                     rec.TypeToSell = database.GetString(FieldsWNT.TypeToSell);
+                     rec.UpdateTS = database.GetDateTime(FieldsWNT.UpdateTS);
                      pslData[j++] = rec;
                      doLoop = database.DANextKey();
                   }
