@@ -55,7 +55,7 @@ namespace SyvoTo {
 
             // When the page limit is on, a page number already past the last page ends the job
             // before any drawing or device context work.
-            if (StopPrinting || showGridLines && currentPageNumber > pageColumns) {
+            if (StopPrinting || pageRangeEnabled && currentPageNumber > endPage) {
                 ev.HasMorePages = false;
                 return;
             }
@@ -89,7 +89,7 @@ namespace SyvoTo {
                     currentBlockIndex = 0;
                     currentPageNumber = 1;
                     lastBlockIndex = 0;
-                    blockRowIndex = 0;
+                    pagesPrinted = 0;
                     isFirstPage = true;
                     rowIndex = 0;
                     blockIndex = 0;
@@ -180,15 +180,15 @@ namespace SyvoTo {
                     }
                     // Pages outside the chosen range are still laid out in full so that record and
                     // line positions advance, but the printer is told to draw nothing.
-                    if (showGridLines && (currentPageNumber < pageRangeStart || currentPageNumber > pageColumns)) {
+                    if (pageRangeEnabled && (currentPageNumber < pageRangeStart || currentPageNumber > endPage)) {
                         bSuppressOutput = true;
                     }
                     else {
                         bSuppressOutput = false;
                     }
-                    // blockRowIndex counts only pages that are actually output.
+                    // pagesPrinted counts only pages that are actually output.
                     if (!bSuppressOutput)
-                        blockRowIndex++;
+                        pagesPrinted++;
                     gdiPrinter.SuppressOutput = bSuppressOutput;
                     for (j = 0; j < columnCount; j++) {
                         if (columnRenderModes[j] == Constants.FieldRender.Image)
@@ -242,10 +242,9 @@ namespace SyvoTo {
                     }
                     gdiPrinter.TextEllipsis = false;
                     gdiPrinter.FontScaling = false;
-                    // borderWidth and gridLineWidth serve here as the lower limit and step size
-                    // for font scaling, which the cells below may turn on.
-                    gdiPrinter.FontScaleMin = borderWidth;
-                    gdiPrinter.FontScaleAmount = gridLineWidth;
+                    // Font-scaling limits for the cells below that turn font scaling on.
+                    gdiPrinter.FontScaleMin = fontScaleMin;
+                    gdiPrinter.FontScaleAmount = fontScaleAmount;
                     // PRINT THE TITLES
                     for (i = 0; i < 6; i++) {
                         // Positions 0 to 2 form the top band and 3 to 5 the bottom band. The
@@ -261,7 +260,7 @@ namespace SyvoTo {
                         if (i < 3) {
                             if (marginList[1] > 0D) {
                                 dSubTitleTop = bottomMargin - headerFooterMarginSpacing;
-                                dTitleTop = dSubTitleTop - marginList[1] - footerHeight;
+                                dTitleTop = dSubTitleTop - marginList[1] - headerFooterTextGap;
                             }
                             else {
                                 dTitleTop = bottomMargin - headerFooterMarginSpacing;
@@ -272,7 +271,7 @@ namespace SyvoTo {
                         }
                         else if (marginList[2] > 0D) {
                             dTitleTop = blockHeight - bottomMarginSize + headerFooterMarginSpacing;
-                            dSubTitleTop = dTitleTop + marginList[2] + footerHeight;
+                            dSubTitleTop = dTitleTop + marginList[2] + headerFooterTextGap;
                         }
                         else {
                             dTitleTop = blockHeight - bottomMarginSize + headerFooterMarginSpacing;
@@ -1172,20 +1171,20 @@ namespace SyvoTo {
                                     j = columnIndexValues[k];
                                     if (columnRenderModes[j] == Constants.FieldRender.Image) {
                                         RaiseNeedCellValue(n, j);
-                                        gdiPrinter.FillRectangle(ev.Graphics, columnNumericValues[j], dTop, columnWidths[j], dPageRowHeight[nRowOn], captionBackColor);
+                                        gdiPrinter.FillRectangle(ev.Graphics, columnNumericValues[j], dTop, columnWidths[j], dPageRowHeight[nRowOn], imageBackColor);
                                         dLeft = columnNumericValues[j] + dImageInset / 2D;
                                         // Cell values for image columns are file paths; a missing
                                         // file leaves only the background fill.
                                         if (CellData.Length > 0 && File.Exists(CellData)) {
                                             switch (cellAlign) {
                                                 case Constants.CellAlign.Top:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, columnWidths[j] - dImageInset, dPageRowHeight[nRowOn] - dImageInset, 0, CellData, captionBackColor, GDIPrint.ImageJustify.Top);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, columnWidths[j] - dImageInset, dPageRowHeight[nRowOn] - dImageInset, 0, CellData, imageBackColor, GDIPrint.ImageJustify.Top);
                                                     break;
                                                 case Constants.CellAlign.Middle:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, columnWidths[j] - dImageInset, dPageRowHeight[nRowOn] - dImageInset, 0, CellData, captionBackColor, GDIPrint.ImageJustify.Center);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, columnWidths[j] - dImageInset, dPageRowHeight[nRowOn] - dImageInset, 0, CellData, imageBackColor, GDIPrint.ImageJustify.Center);
                                                     break;
                                                 case Constants.CellAlign.Bottom:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, columnWidths[j] - dImageInset, dPageRowHeight[nRowOn] - dImageInset, 0, CellData, captionBackColor, GDIPrint.ImageJustify.Bottom);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, columnWidths[j] - dImageInset, dPageRowHeight[nRowOn] - dImageInset, 0, CellData, imageBackColor, GDIPrint.ImageJustify.Bottom);
                                                     break;
                                             }
                                         }
@@ -1589,16 +1588,16 @@ namespace SyvoTo {
                                         RaiseNeedImage(nImageRow, j);
                                         if (ImageName.Length > 0 && File.Exists(ImageName)) {
                                             dLeft = leftMargin + cellPaddingX + j * RowHeight;
-                                            gdiPrinter.FillRectangle(ev.Graphics, dLeft, dTop, RowHeight, imageFieldHeight, captionBackColor);
+                                            gdiPrinter.FillRectangle(ev.Graphics, dLeft, dTop, RowHeight, imageFieldHeight, imageBackColor);
                                             switch (cellAlign) {
                                                 case Constants.CellAlign.Top:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, captionBackColor, GDIPrint.ImageJustify.Top);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Top);
                                                     break;
                                                 case Constants.CellAlign.Middle:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, captionBackColor, GDIPrint.ImageJustify.Center);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Center);
                                                     break;
                                                 case Constants.CellAlign.Bottom:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, captionBackColor, GDIPrint.ImageJustify.Bottom);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Bottom);
                                                     break;
                                             }
                                         }
@@ -1889,18 +1888,18 @@ namespace SyvoTo {
                                     if (i == 0)
                                         dLeft = leftMargin + cellPaddingX + centerOffset;
                                     RaiseNeedBlockValues(lastBlockIndex, j);
-                                    gdiPrinter.FillRectangle(ev.Graphics, dLeft, dY, blockWidth2, cellWidth, captionBackColor);
+                                    gdiPrinter.FillRectangle(ev.Graphics, dLeft, dY, blockWidth2, cellWidth, imageBackColor);
                                     dImageLeft = dLeft + dImageInset / 2D;
                                     if (BlockData.Length > 0 && File.Exists(BlockData)) {
                                         switch (cellAlign) {
                                             case Constants.CellAlign.Top:
-                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, captionBackColor, GDIPrint.ImageJustify.Top);
+                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Top);
                                                 break;
                                             case Constants.CellAlign.Middle:
-                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, captionBackColor, GDIPrint.ImageJustify.Center);
+                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Center);
                                                 break;
                                             case Constants.CellAlign.Bottom:
-                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, captionBackColor, GDIPrint.ImageJustify.Bottom);
+                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Bottom);
                                                 break;
                                         }
                                     }
@@ -2004,10 +2003,10 @@ namespace SyvoTo {
                     // The loop continues inside this call only while skipped pages before the
                     // range start are being laid out. An output page always returns to the print
                     // system.
-                    if (!showGridLines) {
+                    if (!pageRangeEnabled) {
                         bRunning = false;
                     }
-                    else if (currentPageNumber > pageColumns) {
+                    else if (currentPageNumber > endPage) {
                         bRunning = false;
                     }
                     else if (currentPageNumber > pageRangeStart) {
@@ -2016,7 +2015,7 @@ namespace SyvoTo {
                     if (bTotalsPrinted && bLastCopy || lastBlockIndex >= dataRowCount + footerRowCount && bLastCopy) {
                         ev.HasMorePages = false;
                     }
-                    else if (showGridLines && currentPageNumber > pageColumns) {
+                    else if (pageRangeEnabled && currentPageNumber > endPage) {
                         ev.HasMorePages = false;
                     }
                     else {

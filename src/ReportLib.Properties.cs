@@ -8,20 +8,20 @@ namespace SyvoTo
     {
         #region Property definitions
         public int StartPage { get { return pageRangeStart; } set { pageRangeStart = value; } }
-        public int EndPage { get { return pageColumns; } set { pageColumns = value; } }
-        public bool PageRange { get { return showGridLines; } set { showGridLines = value; } }
+        public int EndPage { get { return endPage; } set { endPage = value; } }
+        public bool PageRange { get { return pageRangeEnabled; } set { pageRangeEnabled = value; } }
         /// <summary>
         /// Read-only; it is reset to 0 at the start of each PrintReport run.
         /// </summary>
-        public int PagesPrinted { get { return blockRowIndex; } }
+        public int PagesPrinted { get { return pagesPrinted; } }
         public Color CellHeaderColor { get { return cellHeaderColorValue; } set { cellHeaderColorValue = value; } }
         public Color CellDataOddColor { get { return cellDataOddColorValue; } set { cellDataOddColorValue = value; } }
         public Color CellDataEvenColor { get { return cellDataEvenColorValue; } set { cellDataEvenColorValue = value; } }
         public Color CellTotalsColor { get { return cellTotalsColorValue; } set { cellTotalsColorValue = value; } }
         public bool CellBanding { get { return cellBandingEnabled; } set { cellBandingEnabled = value; } }
-        public Color ImageBackground { get { return captionBackColor; } set { captionBackColor = value; } }
-        public double ScalingMinumum { get { return borderWidth; } set { borderWidth = value; } }
-        public double ScalingAdjustment { get { return gridLineWidth; } set { gridLineWidth = value; } }
+        public Color ImageBackground { get { return imageBackColor; } set { imageBackColor = value; } }
+        public double ScalingMinumum { get { return fontScaleMin; } set { fontScaleMin = value; } }
+        public double ScalingAdjustment { get { return fontScaleAmount; } set { fontScaleAmount = value; } }
         public string ErrorMessage { get { return LastError; } }
         public double CellOffsetX { get { return cellOffsetHorizontal; } set { cellOffsetHorizontal = value; } }
         public double CellOffsetY { get { return Padding; } set { Padding = value; } }
@@ -43,7 +43,7 @@ namespace SyvoTo
         public bool DrawHeaderLine { get { return drawHeaderRule; } set { drawHeaderRule = value; } }
         public bool DrawFooterLine { get { return drawFooterRule; } set { drawFooterRule = value; } }
         public double HeaderFooterMarginGap { get { return headerFooterMarginSpacing; } set { headerFooterMarginSpacing = value; } }
-        public double HeaderFooterTextGap { get { return footerHeight; } set { footerHeight = value; } }
+        public double HeaderFooterTextGap { get { return headerFooterTextGap; } set { headerFooterTextGap = value; } }
         public double MarginLeft { get { return leftMargin; } set { leftMargin = value; } }
         public double MarginRight { get { return bottomMargin2; } set { bottomMargin2 = value; } }
         public double MarginTop { get { return bottomMargin; } set { bottomMargin = value; } }
@@ -387,7 +387,7 @@ namespace SyvoTo
                 StopPrinting = false;
                 currentPageNumber = 1;
                 lastBlockIndex = 0;
-                blockRowIndex = 0;
+                pagesPrinted = 0;
                 isFirstPage = true;
                 rowIndex = 0;
                 blockIndex = 0;

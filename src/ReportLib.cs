@@ -42,8 +42,8 @@ namespace SyvoTo
         private Int32 footerRowCount;
         private Int32 pageTally;
         private Int32 pageRangeStart;
-        private Int32 pageColumns;
-        private Boolean showGridLines;
+        private Int32 endPage;
+        private Boolean pageRangeEnabled;
         private Int32 cellHeaderLineCount;
         private GridLineType gridLineStyle;
         private Constants.DateFormat dateFormat;
@@ -54,7 +54,7 @@ namespace SyvoTo
         private Double bottomMargin;
         private Double bottomMarginSize;
         private Double headerFooterMarginSpacing;
-        private Double footerHeight;
+        private Double headerFooterTextGap;
         private Boolean drawHeaderRule;
         private Boolean drawFooterRule;
         private Double headerFooterLineThickness;
@@ -66,9 +66,9 @@ namespace SyvoTo
         private Double cellOffsetHorizontal;
         private Double Padding;
         private Constants.CellAlign cellAlign;              // default cell data align
-        private Double borderWidth;
-        private Double gridLineWidth;
-        private Int32 blockRowIndex;
+        private Double fontScaleMin;
+        private Double fontScaleAmount;
+        private Int32 pagesPrinted;
         private Boolean cellBandingEnabled;
         private Double bandGap;
         private Int32 blockSizeLimit;
@@ -89,7 +89,7 @@ namespace SyvoTo
         private Color cellDataOddColorValue;
         private Color cellDataEvenColorValue;
         private Color cellTotalsColorValue;
-        private Color captionBackColor;
+        private Color imageBackColor;
         private Color bandFillColor;
         private Color gridLineColorValue;
         private Boolean PrepMode;
@@ -260,15 +260,15 @@ namespace SyvoTo
             CellData = String.Empty;
             pageTally = 0;
             pageRangeStart = 0;
-            pageColumns = 0;
-            showGridLines = false;
-            blockRowIndex = 0;
+            endPage = 0;
+            pageRangeEnabled = false;
+            pagesPrinted = 0;
             fixedColumnCount = 0;
             blockSizeLimit = 0;
             gridLineStyle = GridLineType.None;
             dateFormat = Constants.DateFormat.DefaultShort;
             timeFormat = Constants.TimeFormat.DefaultShort;
-            footerHeight = 0;
+            headerFooterTextGap = 0;
             headerFooterMarginSpacing = 0;
             drawHeaderRule = false;
             drawFooterRule = false;
@@ -327,7 +327,7 @@ namespace SyvoTo
                 marginList[i] = 0;
             }
 
-            blockRowIndex = 0;
+            pagesPrinted = 0;
             lastBlockIndex = 0;
             blockWidth = 0;
             blockHeight = 0;
@@ -380,9 +380,9 @@ namespace SyvoTo
             captionFont.Height = 8d;
             captionFont.Color = Color.Black;
 
-            captionBackColor = Color.Transparent;
-            gridLineWidth = 0.5d;
-            borderWidth = 4d;
+            imageBackColor = Color.Transparent;
+            fontScaleAmount = 0.5d;
+            fontScaleMin = 4d;
 
             Comment = String.Empty;
             commentsEnabled = false;
