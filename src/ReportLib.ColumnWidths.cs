@@ -84,8 +84,8 @@ public bool CalculateWidths()
 
 
 		// Calculate the available area to print in.
-		contentOffset = blockHeight - bottomMarginSize - bottomMargin - (cellPaddingY * 2);
-		MaxHeight = blockWidth - leftMargin - bottomMargin2 - (cellPaddingX * 2);
+		contentOffset = blockHeight - bottomMargin - topMargin - (cellPaddingY * 2);
+		MaxHeight = blockWidth - leftMargin - rightMargin - (cellPaddingX * 2);
 
 		if (contentOffset < 1 || MaxHeight < 1)
 		{
@@ -318,8 +318,8 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 
 
 			// Calculate the available area to print in.
-			contentOffset = blockHeight - bottomMarginSize - bottomMargin - (cellPaddingY * 2);
-			MaxHeight = blockWidth - leftMargin - bottomMargin2 - (cellPaddingX * 2);
+			contentOffset = blockHeight - bottomMargin - topMargin - (cellPaddingY * 2);
+			MaxHeight = blockWidth - leftMargin - rightMargin - (cellPaddingX * 2);
 
 			// We didn't need this device open just to lookup stuff.
 			gdiPrinter.ClosePrint(true);

@@ -33,7 +33,7 @@ namespace SyvoTo
 
 				// pdReportHeight is the height of one page, e.g. 10 lines at offset 2 with padding
 				// 0.5 gives 21. pdPageHeight then grows by that amount for every page break.
-				pdReportHeight			= (pdLinesInHeight * pnOffset) + (Padding * 2);
+				pdReportHeight			= (pdLinesInHeight * pnOffset) + (cellOffsetVertical * 2);
 				pdPageHeight			= pdReportHeight			;
 
 				while(nLine < columnCount)

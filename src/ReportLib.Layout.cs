@@ -225,8 +225,8 @@ namespace SyvoTo
             // contentOffset is the usable extent along the page height and MaxHeight along the
             // page width, each after margins and padding on both sides. Both must be at least 1
             // inch or layout is refused.
-            contentOffset = blockHeight - bottomMarginSize - bottomMargin - cellPaddingY * 2d;
-            MaxHeight = blockWidth - leftMargin - bottomMargin2 - cellPaddingX * 2d;
+            contentOffset = blockHeight - bottomMargin - topMargin - cellPaddingY * 2d;
+            MaxHeight = blockWidth - leftMargin - rightMargin - cellPaddingX * 2d;
 
             if ((contentOffset < 1d) || (MaxHeight < 1d))
                 throw new Exception(Embedded.StringTable.GetString(41095));
@@ -267,7 +267,7 @@ namespace SyvoTo
             if (cellHeaderLineCount == 0)
                 imageHeight = 0d;
             else if ((columnRotationAngle == 0) || (columnRotationAngle == 180))
-                imageHeight = tableHeight * cellHeaderLineCount + Padding * 2d;
+                imageHeight = tableHeight * cellHeaderLineCount + cellOffsetVertical * 2d;
             else
             {
                 double maxWidth = 0d;
@@ -294,11 +294,11 @@ namespace SyvoTo
                 }
 
                 // A rotated header is never shorter than one detail text line, e.g. maxWidth 0.1
-                // with tableHeight 0.16 gives 0.16 + 2 * Padding.
+                // with tableHeight 0.16 gives 0.16 + 2 * cellOffsetVertical.
                 if (maxWidth < tableHeight) // too small?
-                    imageHeight = tableHeight + Padding * 2d;
+                    imageHeight = tableHeight + cellOffsetVertical * 2d;
                 else
-                    imageHeight = maxWidth + Padding * 2d;
+                    imageHeight = maxWidth + cellOffsetVertical * 2d;
             }
 
             font = HeaderFont;
@@ -338,7 +338,7 @@ namespace SyvoTo
             // stays 0 and gets no padding.
             textWidth = rowOffset * footerRowCount;
             if (textWidth > 0)
-                textWidth += Padding * 2d;
+                textWidth += cellOffsetVertical * 2d;
 
             // Takes care of calculating header ahead of time
 
@@ -388,18 +388,18 @@ namespace SyvoTo
                 }
             }
 
-            textHeight = columnOffset + Padding * 2d;  // text height plus padding
+            textHeight = columnOffset + cellOffsetVertical * 2d;  // text height plus padding
 
             if ((hasImage) && (imageFieldHeight > textHeight))
                 textHeight = imageFieldHeight;
 
-            cellWidth = labelHeight + Padding * 2d; // text height plus padding
+            cellWidth = labelHeight + cellOffsetVertical * 2d; // text height plus padding
 
             if ((blockDataKind == BlockDataType.Image) && (blockImageFieldHeight > cellWidth))
                 cellWidth = blockImageFieldHeight;
 
             if (blockHeadersEnabled)
-                cellHeight = labelWidth + Padding * 2d;
+                cellHeight = labelWidth + cellOffsetVertical * 2d;
             else
                 cellHeight = 0d;
 
@@ -431,7 +431,7 @@ namespace SyvoTo
                         dividerHeight = imageFieldHeight;
 
                     if (commentsEnabled)
-                        commentHeight = columnOffset + Padding * 2d;
+                        commentHeight = columnOffset + cellOffsetVertical * 2d;
                     else
                         commentHeight = 0d;
 

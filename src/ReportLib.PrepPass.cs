@@ -141,7 +141,7 @@ namespace SyvoTo
                         fontScaleRatio = 0;
                     }
                     gdiPrinter.TextAlignment = SyvoTo.GDIPrint.GDITextAlign.TA_NOUPDATECP;
-                    Height = bottomMargin + cellPaddingY;
+                    Height = topMargin + cellPaddingY;
                     if (cellHeaderLineCount > 0) {
                         BlockSize[BlockCount++] = imageHeight;
                         Font = DetailFont;
@@ -164,7 +164,7 @@ namespace SyvoTo
                                         // text is moved down by half of the unused lines. For
                                         // example, 3 lines allowed, 1 used and tableHeight 0.2
                                         // move the text down by 0.2.
-                                        gdiPrinter.CursorY = Height + Padding + (cellHeaderLineCount - SpanLines) * tableHeight / 2;
+                                        gdiPrinter.CursorY = Height + cellOffsetVertical + (cellHeaderLineCount - SpanLines) * tableHeight / 2;
                                         TextTop = gdiPrinter.CursorY;
                                         for (i = 0; i < SpanLines; i++) {
                                             if (columnJustifications[Col] == Constants.TextAlign.Center) {
@@ -201,12 +201,12 @@ namespace SyvoTo
                                             gdiPrinter.LeftMargin = Offset;
                                             gdiPrinter.Justification = SyvoTo.GDIPrint.TextJustify.Left;
                                             if (rotateTopEnabled) {
-                                                gdiPrinter.CursorY = Height + Padding;
+                                                gdiPrinter.CursorY = Height + cellOffsetVertical;
                                             } else {
                                                 // When not top-anchored, the measured text length is
                                                 // subtracted so the rotated text ends at the bottom
                                                 // of the header band, inside the padding.
-                                                gdiPrinter.CursorY = Height + Padding + imageHeight - Padding * 2 - StrWidth;
+                                                gdiPrinter.CursorY = Height + cellOffsetVertical + imageHeight - cellOffsetVertical * 2 - StrWidth;
                                             }
                                             Offset += tableHeight;
                                         }
@@ -218,7 +218,7 @@ namespace SyvoTo
                                         // from the bottom of the header band and move upward, and
                                         // the margins are pushed right by the text width so the
                                         // text lands inside the column.
-                                        gdiPrinter.CursorY = Height + imageHeight - Padding - (cellHeaderLineCount - SpanLines) * tableHeight / 2;
+                                        gdiPrinter.CursorY = Height + imageHeight - cellOffsetVertical - (cellHeaderLineCount - SpanLines) * tableHeight / 2;
                                         TextTop = gdiPrinter.CursorY;
                                         for (i = 0; i < SpanLines; i++) {
                                             StrWidth = gdiPrinter.TextWidthInch(SpanStr[i]);
@@ -251,9 +251,9 @@ namespace SyvoTo
                                             gdiPrinter.LeftMargin = Offset;
                                             gdiPrinter.Justification = SyvoTo.GDIPrint.TextJustify.Left;
                                             if (rotateTopEnabled) {
-                                                gdiPrinter.CursorY = Height + Padding + StrWidth;
+                                                gdiPrinter.CursorY = Height + cellOffsetVertical + StrWidth;
                                             } else {
-                                                gdiPrinter.CursorY = Height + imageHeight - Padding;
+                                                gdiPrinter.CursorY = Height + imageHeight - cellOffsetVertical;
                                             }
                                             Offset += tableHeight;
                                         }
@@ -305,9 +305,9 @@ namespace SyvoTo
                                 // cellHeight band.
                                 gdiPrinter.CursorY = TextTop + (cellHeight - labelWidth) / 2;
                             } else if (cellAlign == Constants.CellAlign.Above) {
-                                gdiPrinter.CursorY = TextTop + Padding;
+                                gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                             } else {
-                                gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - Padding;
+                                gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - cellOffsetVertical;
                             }
                             i++;
                             Offset += blockWidth2;
@@ -341,16 +341,16 @@ namespace SyvoTo
                     if (LinesLeft > 0) {
                         Continued = true;
                         // Shrink the carried-over band one line at a time until it fits. For
-                        // example, 5 lines at columnOffset 0.2 plus Padding 0.05 on each side
+                        // example, 5 lines at columnOffset 0.2 plus cellOffsetVertical 0.05 on each side
                         // gives 1.1. If only 0.7 is free, two lines are removed and LinesLeft
                         // becomes 2, so those lines move on to the next page again.
-                        RowDepthInch = LinesLeft * columnOffset + Padding * 2;
+                        RowDepthInch = LinesLeft * columnOffset + cellOffsetVertical * 2;
                         LinesLeft = 0;
                         while (RowDepthInch + UsedHeight > contentOffset) {
                             LinesLeft++;
                             RowDepthInch -= columnOffset;
                         }
-                        TextTop = bottomMargin + cellPaddingY + UsedHeight + Padding;
+                        TextTop = topMargin + cellPaddingY + UsedHeight + cellOffsetVertical;
                         if (commentsEnabled) {
                             // The carried-over band is flagged as a comment band only when
                             // comments are enabled. That flag removes its interior vertical lines.
@@ -438,7 +438,7 @@ namespace SyvoTo
                             RaiseNeedComment(DataRow);
                         }
                         if (Comment.Length > 0) {
-                            CommentHeight = columnOffset + 2 * Padding;
+                            CommentHeight = columnOffset + 2 * cellOffsetVertical;
                         } else {
                             CommentHeight = 0;
                         }
@@ -496,7 +496,7 @@ namespace SyvoTo
                         // Band depth is the deepest wrapped cell plus top and bottom padding. If
                         // that is no deeper than the standard row height textHeight, the row is
                         // treated as a plain single-height row.
-                        RowDepth = LinesNeeded * columnOffset + Padding * 2;
+                        RowDepth = LinesNeeded * columnOffset + cellOffsetVertical * 2;
                         if (RowDepth <= textHeight) {
                             RowDepth = 0;
                             LinesNeeded = 0;
@@ -546,16 +546,16 @@ namespace SyvoTo
                                         // columnOffset line within the band just added.
                                         gdiPrinter.CursorY = Height + (BlockSize[BlockCount - 1] - columnOffset) / 2;
                                     } else if (cellAlign == Constants.CellAlign.Above) {
-                                        gdiPrinter.CursorY = Height + Padding;
+                                        gdiPrinter.CursorY = Height + cellOffsetVertical;
                                     } else {
-                                        gdiPrinter.CursorY = Height + BlockSize[BlockCount - 1] - columnOffset - Padding;
+                                        gdiPrinter.CursorY = Height + BlockSize[BlockCount - 1] - columnOffset - cellOffsetVertical;
                                     }
                                 } else {
                                     gdiPrinter.FontScaling = false;
                                     gdiPrinter.TextEllipsis = false;
                                     LineNum = 0;
                                     SpanStr = columnTexts[Col].Split('\r');
-                                    TextTop = Height + Padding;
+                                    TextTop = Height + cellOffsetVertical;
                                     foreach (string line in SpanStr) {
                                         gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                         gdiPrinter.CursorY = TextTop;
@@ -610,9 +610,9 @@ namespace SyvoTo
                                     if (cellAlign == Constants.CellAlign.Middle) {
                                         gdiPrinter.CursorY = TextTop + (cellHeight - labelWidth) / 2;
                                     } else if (cellAlign == Constants.CellAlign.Above) {
-                                        gdiPrinter.CursorY = TextTop + Padding;
+                                        gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                                     } else {
-                                        gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - Padding;
+                                        gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - cellOffsetVertical;
                                     }
                                 }
                                 Font = captionFont;
@@ -638,9 +638,9 @@ namespace SyvoTo
                                 if (cellAlign == Constants.CellAlign.Middle) {
                                     gdiPrinter.CursorY = TextTop + RowDepthInch + (cellWidth - labelHeight) / 2;
                                 } else if (cellAlign == Constants.CellAlign.Above) {
-                                    gdiPrinter.CursorY = TextTop + RowDepthInch + Padding;
+                                    gdiPrinter.CursorY = TextTop + RowDepthInch + cellOffsetVertical;
                                 } else {
-                                    gdiPrinter.CursorY = TextTop + RowDepthInch + cellWidth - labelHeight - Padding;
+                                    gdiPrinter.CursorY = TextTop + RowDepthInch + cellWidth - labelHeight - cellOffsetVertical;
                                 }
                                 i++;
                                 Offset += blockWidth2;
@@ -664,12 +664,12 @@ namespace SyvoTo
                             LinesNeeded = WrapLines;
                             // If not even one comment line plus padding fits, the whole comment is
                             // deferred. In that case no comment band is added on this page.
-                            if (UsedHeight + columnOffset + Padding * 2 > contentOffset) {
+                            if (UsedHeight + columnOffset + cellOffsetVertical * 2 > contentOffset) {
                                 LinesLeft = WrapLines;
                             } else {
                                 // Trim comment lines until the band fits. The trimmed count goes
                                 // to LinesLeft, which keeps DataRow on this row.
-                                RowDepth = WrapLines * columnOffset + Padding * 2;
+                                RowDepth = WrapLines * columnOffset + cellOffsetVertical * 2;
                                 while (RowDepth + UsedHeight > contentOffset) {
                                     RowDepth -= columnOffset;
                                     LinesLeft++;
@@ -679,7 +679,7 @@ namespace SyvoTo
                                 gdiPrinter.FontScaling = false;
                                 gdiPrinter.TextEllipsis = false;
                                 LineNum = 0;
-                                TextTop = Height + Padding;
+                                TextTop = Height + cellOffsetVertical;
                                 foreach (string line in Lines) {
                                     gdiPrinter.LeftMargin = columnNumericValues[0] + cellOffsetHorizontal;
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
@@ -703,7 +703,7 @@ namespace SyvoTo
 
                     // The footer is placed only when every data row is done, nothing is pending,
                     // and a band of height textWidth still fits inside the content area.
-                    if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + textWidth <= bottomMargin + cellPaddingY + contentOffset) {
+                    if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + textWidth <= topMargin + cellPaddingY + contentOffset) {
                         Font = FooterFont;
                         if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                             throw new Exception(gdiPrinter.ErrorMessage);
@@ -715,7 +715,7 @@ namespace SyvoTo
                                 break;
                             }
                             if (columnRenderModes[Col] != Constants.FieldRender.Image) {
-                                TextTop = Height + Padding;
+                                TextTop = Height + cellOffsetVertical;
                                 for (i = 0; i < footerRowCount; i++) {
                                     // Footer cells are requested with row numbers just past the
                                     // data rows, from dataRowCount up to dataRowCount +
@@ -752,7 +752,7 @@ namespace SyvoTo
                     // carried-over band first.
                     if (HasImage && GridRowCount > 0) {
                         RowLine = FirstDataRow;
-                        Height = bottomMargin + cellPaddingY + imageHeight;
+                        Height = topMargin + cellPaddingY + imageHeight;
                         UsedHeight = imageHeight;
                         if (cellHeaderLineCount > 0) {
                             BlockNum = 1;
@@ -783,7 +783,7 @@ namespace SyvoTo
 
                     gdiPrinter.GFXColor = gridLineColorValue;
                     if (BlockCount > 0) {
-                        Height = bottomMargin + cellPaddingY;
+                        Height = topMargin + cellPaddingY;
                         // There is one more horizontal boundary than there are bands, so the loop
                         // runs to BlockCount inclusive.
                         for (RowLine = 0; RowLine <= BlockCount; RowLine++) {
@@ -822,7 +822,7 @@ namespace SyvoTo
                             }
                             Height += BlockSize[RowLine];
                         }
-                        Height = bottomMargin + cellPaddingY;
+                        Height = topMargin + cellPaddingY;
                         for (RowLine = 0; RowLine <= BlockCount; RowLine++) {
                             Offset = leftMargin + cellPaddingX + centerOffset;
                             for (ColIndex = 0; ColIndex <= blocksPerRowCount; ColIndex++) {
@@ -846,7 +846,7 @@ namespace SyvoTo
 
                 if (reportType == ReportLib.ReportType.Staggered) {
                     gdiPrinter.TextAlignment = SyvoTo.GDIPrint.GDITextAlign.TA_NOUPDATECP;
-                    Height = bottomMargin + cellPaddingY;
+                    Height = topMargin + cellPaddingY;
                     FirstDataRow = lastBlockIndex;
                     if (cellHeaderLineCount > 0) {
                         // Staggered reports reserve CurrentPage header bands of barWidth, one for
@@ -862,7 +862,7 @@ namespace SyvoTo
                             TextTop = Height;
                             if (columnHeaders[Col].Length > 0) {
                                 SpanStr = columnHeaders[Col].Split('^');
-                                gdiPrinter.CursorY = TextTop + Padding;
+                                gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                                 if (columnJustifications[Col] == Constants.TextAlign.Center) {
                                     gdiPrinter.LeftMargin = columnNumericValues[Col];
                                     gdiPrinter.RightMargin = columnNumericValues[Col] + columnWidths[Col];
@@ -888,7 +888,7 @@ namespace SyvoTo
                         throw new Exception(gdiPrinter.ErrorMessage);
                     }
                     UsedHeight = barHeight;
-                    Height = bottomMargin + cellPaddingY + barHeight;
+                    Height = topMargin + cellPaddingY + barHeight;
                     LinesLeft = blockIndex;
                     LineNum = rowIndex;
                     LinesNeeded = columnIndex;
@@ -897,14 +897,14 @@ namespace SyvoTo
                         Continued = true;
                         // Same carry-over trimming as the row layout. ContinuedHeight keeps the
                         // untrimmed depth for the line pass below.
-                        RowDepthInch = LinesLeft * columnOffset + Padding * 2;
+                        RowDepthInch = LinesLeft * columnOffset + cellOffsetVertical * 2;
                         ContinuedHeight = RowDepthInch;
                         LinesLeft = 0;
                         while (RowDepthInch + UsedHeight > contentOffset) {
                             LinesLeft++;
                             RowDepthInch -= columnOffset;
                         }
-                        TextTop = bottomMargin + cellPaddingY + UsedHeight + Padding;
+                        TextTop = topMargin + cellPaddingY + UsedHeight + cellOffsetVertical;
                         if (commentsEnabled) {
                             CommentBlock[BlockCount] = true;
                         }
@@ -954,7 +954,7 @@ namespace SyvoTo
                             RaiseNeedComment(DataRow);
                         }
                         if (Comment.Length > 0) {
-                            CommentHeight = columnOffset + 2 * Padding;
+                            CommentHeight = columnOffset + 2 * cellOffsetVertical;
                         } else {
                             CommentHeight = 0;
                         }
@@ -1012,9 +1012,9 @@ namespace SyvoTo
                             if (cellAlign == Constants.CellAlign.Middle) {
                                 gdiPrinter.CursorY = TextTop + (dividerWidth - columnOffset) / 2;
                             } else if (cellAlign == Constants.CellAlign.Above) {
-                                gdiPrinter.CursorY = TextTop + Padding;
+                                gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                             } else {
-                                gdiPrinter.CursorY = TextTop + dividerWidth - columnOffset - Padding;
+                                gdiPrinter.CursorY = TextTop + dividerWidth - columnOffset - cellOffsetVertical;
                             }
                             if ((Col + 1) < columnCount) {
                                 if (ItemGroups[Col + 1] > ItemGroups[Col]) {
@@ -1030,10 +1030,10 @@ namespace SyvoTo
                             LinesLeft = 0;
                             WrapLines = WrapText(Comment, MaxHeight - cellOffsetHorizontal * 2);
                             LinesNeeded = WrapLines;
-                            if (UsedHeight + columnOffset + Padding * 2 > contentOffset) {
+                            if (UsedHeight + columnOffset + cellOffsetVertical * 2 > contentOffset) {
                                 LinesLeft = WrapLines;
                             } else {
-                                RowDepth = WrapLines * columnOffset + Padding * 2;
+                                RowDepth = WrapLines * columnOffset + cellOffsetVertical * 2;
                                 while (RowDepth + UsedHeight > contentOffset) {
                                     RowDepth -= columnOffset;
                                     LinesLeft++;
@@ -1043,7 +1043,7 @@ namespace SyvoTo
                                 gdiPrinter.FontScaling = false;
                                 gdiPrinter.TextEllipsis = false;
                                 LineNum = 0;
-                                TextTop = Height + Padding;
+                                TextTop = Height + cellOffsetVertical;
                                 foreach (string line in Lines) {
                                     gdiPrinter.LeftMargin = leftMargin + cellPaddingX + cellOffsetHorizontal;
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
@@ -1066,7 +1066,7 @@ namespace SyvoTo
 
                     // The staggered footer takes CurrentPage bands of shadowOffset. It needs
                     // shadowWidth of free space, measured from the current Height.
-                    if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + shadowWidth <= bottomMargin + cellPaddingY + contentOffset) {
+                    if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + shadowWidth <= topMargin + cellPaddingY + contentOffset) {
                         for (i = 0; i < CurrentPage; i++) {
                             BlockSize[BlockCount++] = shadowOffset;
                         }
@@ -1110,7 +1110,7 @@ namespace SyvoTo
                     // begins below the header bar and any carried-over band.
                     if (LineCount > 0 && RowHeight > 0) {
                         RowLine = FirstDataRow;
-                        Height = bottomMargin + cellPaddingY + barHeight + ContinuedHeight;
+                        Height = topMargin + cellPaddingY + barHeight + ContinuedHeight;
                         for (i = 0; i < BlockCount; i++) {
                             if (RowTop[i] != 9999) {
                                 Height = RowTop[i];
@@ -1129,7 +1129,7 @@ namespace SyvoTo
                                 }
                             }
                         }
-                        Height = bottomMargin + cellPaddingY;
+                        Height = topMargin + cellPaddingY;
                         for (RowLine = 0; RowLine <= BlockCount; RowLine++) {
                             IsEdge = RowLine == 0 || RowLine == BlockCount;
                             DrawLine = false;
@@ -1147,13 +1147,13 @@ namespace SyvoTo
                                 // Horizontal lines span LineCount * RowHeight from the left
                                 // content edge.
                                 RowDepthInch = Offset + LineCount * RowHeight;
-                                Height = bottomMargin + cellPaddingY + barHeight;
+                                Height = topMargin + cellPaddingY + barHeight;
                             }
                         }
                         if (gridLineStyle == ReportLib.GridLineType.Outline || gridLineStyle == ReportLib.GridLineType.Vertical || gridLineStyle == ReportLib.GridLineType.Both) {
                             if (gridLineStyle == ReportLib.GridLineType.Both || gridLineStyle == ReportLib.GridLineType.Vertical) {
                                 i = 0;
-                                Height = bottomMargin + cellPaddingY;
+                                Height = topMargin + cellPaddingY;
                                 for (RowLine = 0; RowLine < BlockCount; RowLine++) {
                                     // Only real sub-line bands are counted. Gaps, fillers and
                                     // comments are skipped, and the counter wraps every
@@ -1175,7 +1175,7 @@ namespace SyvoTo
                 if (reportType == ReportLib.ReportType.Block) {
                     DataRow = lastBlockIndex;
                     gdiPrinter.TextAlignment = SyvoTo.GDIPrint.GDITextAlign.TA_NOUPDATECP;
-                    Height = bottomMargin + cellPaddingY;
+                    Height = topMargin + cellPaddingY;
                     UsedHeight = 0;
                     FirstRow = true;
                     if (!blockHeadersEnabled) {
@@ -1233,9 +1233,9 @@ namespace SyvoTo
                                 if (cellAlign == Constants.CellAlign.Middle) {
                                     gdiPrinter.CursorY = TextTop + (cellHeight - labelWidth) / 2;
                                 } else if (cellAlign == Constants.CellAlign.Above) {
-                                    gdiPrinter.CursorY = TextTop + Padding;
+                                    gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                                 } else {
-                                    gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - Padding;
+                                    gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - cellOffsetVertical;
                                 }
                             }
                             // Image blocks carry no caption text. Their position is worked out in
@@ -1259,9 +1259,9 @@ namespace SyvoTo
                                 if (cellAlign == Constants.CellAlign.Middle) {
                                     gdiPrinter.CursorY = TextTop + cellHeight + (cellWidth - labelHeight) / 2;
                                 } else if (cellAlign == Constants.CellAlign.Above) {
-                                    gdiPrinter.CursorY = TextTop + cellHeight + Padding;
+                                    gdiPrinter.CursorY = TextTop + cellHeight + cellOffsetVertical;
                                 } else {
-                                    gdiPrinter.CursorY = TextTop + cellHeight + cellWidth - labelHeight - Padding;
+                                    gdiPrinter.CursorY = TextTop + cellHeight + cellWidth - labelHeight - cellOffsetVertical;
                                 }
                             }
                             i++;
@@ -1281,7 +1281,7 @@ namespace SyvoTo
                     // above.
                     if (blockDataKind == ReportLib.BlockDataType.Image) {
                         lastBlockIndex = DataRow;
-                        Height = bottomMargin + cellPaddingY + cellHeight;
+                        Height = topMargin + cellPaddingY + cellHeight;
                         UsedHeight = 0;
                         FirstRow = true;
                         if (!blockHeadersEnabled) {
@@ -1321,7 +1321,7 @@ namespace SyvoTo
 
                     gdiPrinter.GFXColor = gridLineColorValue;
                     if (BlockCount > 0) {
-                        Height = bottomMargin + cellPaddingY;
+                        Height = topMargin + cellPaddingY;
                         for (RowLine = 0; RowLine <= BlockCount; RowLine++) {
                             IsEdge = RowLine == 0 || RowLine == BlockCount;
                             DrawLine = false;

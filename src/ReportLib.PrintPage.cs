@@ -234,11 +234,11 @@ namespace SyvoTo {
                         gdiPrinter.GFXColor = gridLineColorValue;
                         // Line thickness is given in points; dividing by 72 converts it to inches,
                         // the unit used by every coordinate here.
-                        gdiPrinter.DrawLine(headerFooterLineThickness / 72D, leftMargin, bottomMargin, blockWidth - bottomMargin2, bottomMargin, GDIPrint.EndCaps.Flat);
+                        gdiPrinter.DrawLine(headerFooterLineThickness / 72D, leftMargin, topMargin, blockWidth - rightMargin, topMargin, GDIPrint.EndCaps.Flat);
                     }
                     if (drawFooterRule) {
                         gdiPrinter.GFXColor = gridLineColorValue;
-                        gdiPrinter.DrawLine(headerFooterLineThickness / 72D, leftMargin, blockHeight - bottomMarginSize, blockWidth - bottomMargin2, blockHeight - bottomMarginSize, GDIPrint.EndCaps.Flat);
+                        gdiPrinter.DrawLine(headerFooterLineThickness / 72D, leftMargin, blockHeight - bottomMargin, blockWidth - rightMargin, blockHeight - bottomMargin, GDIPrint.EndCaps.Flat);
                     }
                     gdiPrinter.TextEllipsis = false;
                     gdiPrinter.FontScaling = false;
@@ -259,22 +259,22 @@ namespace SyvoTo {
                         // footer margin and the subtitle below it.
                         if (i < 3) {
                             if (marginList[1] > 0D) {
-                                dSubTitleTop = bottomMargin - headerFooterMarginSpacing;
+                                dSubTitleTop = topMargin - headerFooterMarginSpacing;
                                 dTitleTop = dSubTitleTop - marginList[1] - headerFooterTextGap;
                             }
                             else {
-                                dTitleTop = bottomMargin - headerFooterMarginSpacing;
+                                dTitleTop = topMargin - headerFooterMarginSpacing;
                                 // Without a top subtitle height the top subtitle is anchored at
                                 // zero.
                                 dSubTitleTop = 0D;
                             }
                         }
                         else if (marginList[2] > 0D) {
-                            dTitleTop = blockHeight - bottomMarginSize + headerFooterMarginSpacing;
+                            dTitleTop = blockHeight - bottomMargin + headerFooterMarginSpacing;
                             dSubTitleTop = dTitleTop + marginList[2] + headerFooterTextGap;
                         }
                         else {
-                            dTitleTop = blockHeight - bottomMarginSize + headerFooterMarginSpacing;
+                            dTitleTop = blockHeight - bottomMargin + headerFooterMarginSpacing;
                             dSubTitleTop = dTitleTop;
                         }
                         if (HeaderTexts[i].Length > 0) {
@@ -287,7 +287,7 @@ namespace SyvoTo {
                                 // Available width is the printable width minus the other two items
                                 // in the same band and their gaps. Example: 8 inches less 2 and
                                 // 1.5 of text and 0.5 of gaps leaves 4 inches.
-                                dAvailableWidth = blockWidth - leftMargin - bottomMargin2;
+                                dAvailableWidth = blockWidth - leftMargin - rightMargin;
                                 if (i < 3) {
                                     if (i == 0)
                                         dAvailableWidth -= dTitleWidth[1] + dTitleWidth[2] + dTitleGap[1] + dTitleGap[2];
@@ -312,7 +312,7 @@ namespace SyvoTo {
                             gdiPrinter.LeftMargin = leftMargin;
                             // The left and right margins span the full printable width, so the
                             // justification alone places left, centre and right items.
-                            gdiPrinter.RightMargin = blockWidth - bottomMargin2;
+                            gdiPrinter.RightMargin = blockWidth - rightMargin;
                             gdiPrinter.CursorX = leftMargin;
                             gdiPrinter.CursorY = dTitleTop;
                             switch (i)
@@ -341,7 +341,7 @@ namespace SyvoTo {
                             // Footer truncation depends on titleAreaStates, whereas title
                             // truncation depends on titleAreaList.
                             if (titleAreaStates[i] == Constants.TitleArea.Parameters) {
-                                dAvailableWidth = blockWidth - leftMargin - bottomMargin2;
+                                dAvailableWidth = blockWidth - leftMargin - rightMargin;
                                 if (i < 3) {
                                     if (i == 0)
                                         dAvailableWidth -= dSubTitleWidth[1] + dSubTitleWidth[2] + dSubTitleGap[1] + dSubTitleGap[2];
@@ -362,7 +362,7 @@ namespace SyvoTo {
                                     sMsg = sMsg.Substring(0, sMsg.Length - 1);
                             }
                             gdiPrinter.LeftMargin = leftMargin;
-                            gdiPrinter.RightMargin = blockWidth - bottomMargin2;
+                            gdiPrinter.RightMargin = blockWidth - rightMargin;
                             gdiPrinter.CursorX = leftMargin;
                             gdiPrinter.CursorY = dSubTitleTop;
                             switch (i)
@@ -396,14 +396,14 @@ namespace SyvoTo {
                         if (reportType != ReportType.SingleBlock)
                             fontScaleRatio = 0D;
                         gdiPrinter.TextAlignment = GDIPrint.GDITextAlign.TA_NOUPDATECP;
-                        dTop = bottomMargin + cellPaddingY;
+                        dTop = topMargin + cellPaddingY;
                         // COLUMN LABELS
                         if (cellHeaderLineCount > 0) {
                             if (cellHeaderColorValue != Color.Transparent) {
                                 gdiPrinter.GFXColor = cellHeaderColorValue;
                                 // A wide flat line whose thickness equals the header height fills
                                 // the header background; its centre line sits half a height down.
-                                gdiPrinter.DrawLine(imageHeight, leftMargin + cellPaddingX + centerOffset, bottomMargin + cellPaddingY + imageHeight / 2D, leftMargin + cellPaddingX + dTableWidth + centerOffset, bottomMargin + cellPaddingY + imageHeight / 2D, GDIPrint.EndCaps.Flat);
+                                gdiPrinter.DrawLine(imageHeight, leftMargin + cellPaddingX + centerOffset, topMargin + cellPaddingY + imageHeight / 2D, leftMargin + cellPaddingX + dTableWidth + centerOffset, topMargin + cellPaddingY + imageHeight / 2D, GDIPrint.EndCaps.Flat);
                             }
                             // The header is always the first row slot when present. The image pass
                             // depends on this and starts at slot 1.
@@ -426,7 +426,7 @@ namespace SyvoTo {
                                             // are centred vertically. Example: 3 header lines, 1
                                             // label line and a 0.2 line height shift it down by
                                             // 0.2.
-                                            gdiPrinter.CursorY = dTop + Padding + (cellHeaderLineCount - nLabelLines) * tableHeight / 2D;
+                                            gdiPrinter.CursorY = dTop + cellOffsetVertical + (cellHeaderLineCount - nLabelLines) * tableHeight / 2D;
                                             dY = gdiPrinter.CursorY;
                                             for (i = 0; i < nLabelLines; i++) {
                                                 if (columnJustifications[j] == Constants.TextAlign.Center) {
@@ -469,10 +469,10 @@ namespace SyvoTo {
                                                 // of the header; otherwise the text width is
                                                 // subtracted so the text ends at the bottom.
                                                 if (rotateTopEnabled) {
-                                                    gdiPrinter.CursorY = dTop + Padding;
+                                                    gdiPrinter.CursorY = dTop + cellOffsetVertical;
                                                 }
                                                 else {
-                                                    gdiPrinter.CursorY = dTop + Padding + imageHeight - Padding * 2D - dTextWidth;
+                                                    gdiPrinter.CursorY = dTop + cellOffsetVertical + imageHeight - cellOffsetVertical * 2D - dTextWidth;
                                                 }
                                                 gdiPrinter.PrintText(ArrayLines[i]);
                                                 dLeft += tableHeight;
@@ -483,7 +483,7 @@ namespace SyvoTo {
                                             // At 180 degrees text runs upward from the bottom, and
                                             // margins are shifted by the text width because the
                                             // glyphs extend left of the cursor.
-                                            gdiPrinter.CursorY = dTop + imageHeight - Padding - (cellHeaderLineCount - nLabelLines) * tableHeight / 2D;
+                                            gdiPrinter.CursorY = dTop + imageHeight - cellOffsetVertical - (cellHeaderLineCount - nLabelLines) * tableHeight / 2D;
                                             dY = gdiPrinter.CursorY;
                                             for (i = 0; i < nLabelLines; i++) {
                                                 dTextWidth = gdiPrinter.TextWidthInch(ArrayLines[i]);
@@ -519,9 +519,9 @@ namespace SyvoTo {
                                                 gdiPrinter.LeftMargin = dLeft;
                                                 gdiPrinter.Justification = GDIPrint.TextJustify.Left;
                                                 if (rotateTopEnabled) {
-                                                    gdiPrinter.CursorY = dTop + Padding + dTextWidth;
+                                                    gdiPrinter.CursorY = dTop + cellOffsetVertical + dTextWidth;
                                                 } else {
-                                                    gdiPrinter.CursorY = dTop + imageHeight - Padding;
+                                                    gdiPrinter.CursorY = dTop + imageHeight - cellOffsetVertical;
                                                 }
                                                 gdiPrinter.PrintText(ArrayLines[i]);
                                                 dLeft += tableHeight;
@@ -577,10 +577,10 @@ namespace SyvoTo {
                                     gdiPrinter.CursorY = dY + (cellHeight - labelWidth) / 2D;
                                 }
                                 else if (cellAlign == Constants.CellAlign.Top) {
-                                    gdiPrinter.CursorY = dY + Padding;
+                                    gdiPrinter.CursorY = dY + cellOffsetVertical;
                                 }
                                 else {
-                                    gdiPrinter.CursorY = dY + cellHeight - labelWidth - Padding;
+                                    gdiPrinter.CursorY = dY + cellHeight - labelWidth - cellOffsetVertical;
                                 }
                                 gdiPrinter.PrintText(BlockHeader);
                                 i++;
@@ -613,13 +613,13 @@ namespace SyvoTo {
                             // The carried-over part is trimmed one line at a time until it fits.
                             // nLinesLeft is reused to count lines that must move on again to the
                             // next page.
-                            dTemp = nLinesLeft * columnOffset + Padding * 2D;
+                            dTemp = nLinesLeft * columnOffset + cellOffsetVertical * 2D;
                             nLinesLeft = 0;
                             while (dTemp + dUsed > contentOffset) {
                                 nLinesLeft++;
                                 dTemp -= columnOffset;
                             }
-                            dY = bottomMargin + cellPaddingY + dUsed + Padding;
+                            dY = topMargin + cellPaddingY + dUsed + cellOffsetVertical;
                             if (commentsEnabled)
                                 bPageRowComment[nRowCount] = true;
                             // This row slot is marked as a comment so that inner vertical grid
@@ -708,7 +708,7 @@ namespace SyvoTo {
                             if (Comment.Length > 0) {
                                 // A comment needs room for at least one line plus top and bottom
                                 // padding before a record is started.
-                                dCommentHeight = columnOffset + 2D * Padding;
+                                dCommentHeight = columnOffset + 2D * cellOffsetVertical;
                             }
                             else {
                                 dCommentHeight = 0D;
@@ -766,7 +766,7 @@ namespace SyvoTo {
                             }
                             // Height from line count. Example: 3 lines at 0.2 with 0.05 padding
                             // gives 0.7 inches.
-                            dRowHeight = nLineTotal * columnOffset + Padding * 2D;
+                            dRowHeight = nLineTotal * columnOffset + cellOffsetVertical * 2D;
                             // Wrapped rows no taller than the standard row use the standard height
                             // and count as not wrapped.
                             if (dRowHeight <= textHeight) {
@@ -830,10 +830,10 @@ namespace SyvoTo {
                                             gdiPrinter.CursorY = dTop + (dPageRowHeight[nRowCount - 1] - columnOffset) / 2D;
                                         }
                                         else if (cellAlign == Constants.CellAlign.Top) {
-                                            gdiPrinter.CursorY = dTop + Padding;
+                                            gdiPrinter.CursorY = dTop + cellOffsetVertical;
                                         }
                                         else {
-                                            gdiPrinter.CursorY = dTop + dPageRowHeight[nRowCount - 1] - columnOffset - Padding;
+                                            gdiPrinter.CursorY = dTop + dPageRowHeight[nRowCount - 1] - columnOffset - cellOffsetVertical;
                                         }
                                         // Tab-split text puts the part before the first tab on the
                                         // left and the next part on the right of the same cell;
@@ -861,16 +861,16 @@ namespace SyvoTo {
                                                 gdiPrinter.CursorY = dTop + (dPageRowHeight[nRowCount - 1] - columnOffset) / 2D;
                                             }
                                             else if (cellAlign == Constants.CellAlign.Top) {
-                                                gdiPrinter.CursorY = dTop + Padding;
+                                                gdiPrinter.CursorY = dTop + cellOffsetVertical;
                                             }
                                             else {
-                                                gdiPrinter.CursorY = dTop + dPageRowHeight[nRowCount - 1] - columnOffset - Padding;
+                                                gdiPrinter.CursorY = dTop + dPageRowHeight[nRowCount - 1] - columnOffset - cellOffsetVertical;
                                             }
                                             gdiPrinter.PrintText(ArrayLines[0]);
                                             nLineOn++;
                                         }
                                         else {
-                                            dY = dTop + Padding;
+                                            dY = dTop + cellOffsetVertical;
                                             // Only the lines that fit on this page are drawn. The
                                             // rest wait in the carry-over state.
                                             foreach (string sLine in ArrayLines) {
@@ -972,10 +972,10 @@ namespace SyvoTo {
                                             gdiPrinter.CursorY = dY + (cellHeight - labelWidth) / 2D;
                                         }
                                         else if (cellAlign == Constants.CellAlign.Top) {
-                                            gdiPrinter.CursorY = dY + Padding;
+                                            gdiPrinter.CursorY = dY + cellOffsetVertical;
                                         }
                                         else {
-                                            gdiPrinter.CursorY = dY + cellHeight - labelWidth - Padding;
+                                            gdiPrinter.CursorY = dY + cellHeight - labelWidth - cellOffsetVertical;
                                         }
                                         gdiPrinter.PrintText(BlockHeader);
                                     }
@@ -1003,10 +1003,10 @@ namespace SyvoTo {
                                         gdiPrinter.CursorY = dY + dTemp + (cellWidth - labelHeight) / 2D;
                                     }
                                     else if (cellAlign == Constants.CellAlign.Top) {
-                                        gdiPrinter.CursorY = dY + dTemp + Padding;
+                                        gdiPrinter.CursorY = dY + dTemp + cellOffsetVertical;
                                     }
                                     else {
-                                        gdiPrinter.CursorY = dY + dTemp + cellWidth - labelHeight - Padding;
+                                        gdiPrinter.CursorY = dY + dTemp + cellWidth - labelHeight - cellOffsetVertical;
                                     }
                                     gdiPrinter.PrintText(BlockData);
                                     i++;
@@ -1031,11 +1031,11 @@ namespace SyvoTo {
                                 nLineTotal = nLines;
                                 // If not even one comment line fits, the whole comment moves to
                                 // the next page with no row slot here.
-                                if (dUsed + columnOffset + Padding * 2D > contentOffset) {
+                                if (dUsed + columnOffset + cellOffsetVertical * 2D > contentOffset) {
                                     nLinesLeft = nLines;
                                 }
                                 else {
-                                    dRowHeight = nLines * columnOffset + Padding * 2D;
+                                    dRowHeight = nLines * columnOffset + cellOffsetVertical * 2D;
                                     // The comment is trimmed from the bottom until it fits; lines
                                     // cut off are counted for the next page.
                                     while (dRowHeight + dUsed > contentOffset) {
@@ -1059,7 +1059,7 @@ namespace SyvoTo {
                                         }
                                     }
                                     nLineOn = 0;
-                                    dY = dTop + Padding;
+                                    dY = dTop + cellOffsetVertical;
                                     foreach (string sLine in Lines) {
                                         gdiPrinter.LeftMargin = columnNumericValues[0] + cellOffsetHorizontal;
                                         gdiPrinter.CursorX = gdiPrinter.LeftMargin;
@@ -1082,7 +1082,7 @@ namespace SyvoTo {
                                 nDataRow++;
                         }
                         // TOTALS
-                        if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + textWidth <= bottomMargin + cellPaddingY + contentOffset) {
+                        if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + textWidth <= topMargin + cellPaddingY + contentOffset) {
                             oFontSpecs = FooterFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                             dPageRowHeight[nRowCount++] = textWidth;
@@ -1095,7 +1095,7 @@ namespace SyvoTo {
                                     gdiPrinter.DrawLine(textWidth, columnNumericValues[j], dTop + textWidth / 2D, columnNumericValues[j] + columnWidths[j], dTop + textWidth / 2D, GDIPrint.EndCaps.Flat);
                                 }
                                 if (columnRenderModes[j] != Constants.FieldRender.Image) {
-                                    dY = dTop + Padding;
+                                    dY = dTop + cellOffsetVertical;
                                     for (i = 0; i < footerRowCount; i++) {
                                         // Total rows are requested as record numbers following the
                                         // data, from dataRowCount up to dataRowCount +
@@ -1142,7 +1142,7 @@ namespace SyvoTo {
                             // borders stay visible.
                             dImageInset = 0.015625;
                             n = nFirstDataRow;
-                            dTop = bottomMargin + cellPaddingY + imageHeight;
+                            dTop = topMargin + cellPaddingY + imageHeight;
                             dUsed = imageHeight;
                             if (cellHeaderLineCount > 0) {
                                 nRowOn = 1;
@@ -1201,7 +1201,7 @@ namespace SyvoTo {
                         // GRID LINES
                         gdiPrinter.GFXColor = gridLineColorValue;
                         if (nRowCount > 0) {
-                            dTop = bottomMargin + cellPaddingY;
+                            dTop = topMargin + cellPaddingY;
                             dGridBottom = dTop;
                             // The loop runs to nRowCount inclusive so the closing bottom edge is
                             // drawn; the edge rows are the first and the closing one.
@@ -1239,7 +1239,7 @@ namespace SyvoTo {
                                 }
                                 dTop += dPageRowHeight[n];
                             }
-                            dTop = bottomMargin + cellPaddingY;
+                            dTop = topMargin + cellPaddingY;
                             dGridBottom = dTop;
                             // A second pass draws the inner vertical lines between block cells,
                             // which the column pass above skipped.
@@ -1273,12 +1273,12 @@ namespace SyvoTo {
                     // STAGGERED LAYOUT
                     if (reportType == ReportType.Staggered) {
                         gdiPrinter.TextAlignment = GDIPrint.GDITextAlign.TA_NOUPDATECP;
-                        dTop = bottomMargin + cellPaddingY;
+                        dTop = topMargin + cellPaddingY;
                         nFirstDataRow = lastBlockIndex;
                         if (cellHeaderLineCount > 0) {
                             if (cellHeaderColorValue != Color.Transparent) {
                                 gdiPrinter.GFXColor = cellHeaderColorValue;
-                                gdiPrinter.DrawLine(barHeight, leftMargin + cellPaddingX + centerOffset, bottomMargin + cellPaddingY + barHeight / 2D, leftMargin + cellPaddingX + MaxHeight + centerOffset, bottomMargin + cellPaddingY + barHeight / 2D, GDIPrint.EndCaps.Flat);
+                                gdiPrinter.DrawLine(barHeight, leftMargin + cellPaddingX + centerOffset, topMargin + cellPaddingY + barHeight / 2D, leftMargin + cellPaddingX + MaxHeight + centerOffset, topMargin + cellPaddingY + barHeight / 2D, GDIPrint.EndCaps.Flat);
                             }
                             // In the staggered layout each record spans CurrentPage sub-rows, and
                             // the header reserves the same number of slots.
@@ -1291,7 +1291,7 @@ namespace SyvoTo {
                                 dY = dTop;
                                 if (columnHeaders[j].Length > 0) {
                                     ArrayLines = columnHeaders[j].Split('^');
-                                    gdiPrinter.CursorY = dY + Padding;
+                                    gdiPrinter.CursorY = dY + cellOffsetVertical;
                                     if (columnJustifications[j] == Constants.TextAlign.Center) {
                                         gdiPrinter.LeftMargin = columnNumericValues[j];
                                         gdiPrinter.RightMargin = columnNumericValues[j] + columnWidths[j];
@@ -1313,7 +1313,7 @@ namespace SyvoTo {
                         oFontSpecs = HeaderFont;
                         if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                         dUsed = barHeight;
-                        dTop = bottomMargin + cellPaddingY + barHeight;
+                        dTop = topMargin + cellPaddingY + barHeight;
                         bOddRow = true;
                         nLinesLeft = blockIndex;
                         nLineOn = rowIndex;
@@ -1323,14 +1323,14 @@ namespace SyvoTo {
                         if (nLinesLeft > 0) {
                             bContinued = true;
                             // Only comments carry over in this layout. Cells never wrap here.
-                            dTemp = nLinesLeft * columnOffset + Padding * 2D;
+                            dTemp = nLinesLeft * columnOffset + cellOffsetVertical * 2D;
                             dContinuedHeight = dTemp;
                             nLinesLeft = 0;
                             while (dTemp + dUsed > contentOffset) {
                                 nLinesLeft++;
                                 dTemp -= columnOffset;
                             }
-                            dY = bottomMargin + cellPaddingY + dUsed + Padding;
+                            dY = topMargin + cellPaddingY + dUsed + cellOffsetVertical;
                             if (commentsEnabled)
                                 bPageRowComment[nRowCount] = true;
                             dPageRowHeight[nRowCount++] = dTemp;
@@ -1379,7 +1379,7 @@ namespace SyvoTo {
                             if (commentsEnabled)
                                 RaiseNeedComment(nDataRow);
                             if (Comment.Length > 0) {
-                                dCommentHeight = columnOffset + 2D * Padding;
+                                dCommentHeight = columnOffset + 2D * cellOffsetVertical;
                             }
                             else {
                                 dCommentHeight = 0D;
@@ -1454,10 +1454,10 @@ namespace SyvoTo {
                                     gdiPrinter.CursorY = dY + (dividerWidth - columnOffset) / 2D;
                                 }
                                 else if (cellAlign == Constants.CellAlign.Top) {
-                                    gdiPrinter.CursorY = dY + Padding;
+                                    gdiPrinter.CursorY = dY + cellOffsetVertical;
                                 }
                                 else {
-                                    gdiPrinter.CursorY = dY + dividerWidth - columnOffset - Padding;
+                                    gdiPrinter.CursorY = dY + dividerWidth - columnOffset - cellOffsetVertical;
                                 }
                                 if (columnRenderModes[j] == Constants.FieldRender.Text && columnTexts[j].IndexOf('\t') >= 0) {
                                     ArrayTabs = columnTexts[j].Split('\t');
@@ -1481,11 +1481,11 @@ namespace SyvoTo {
                                 nLinesLeft = 0;
                                 nLines = WrapText(Comment, MaxHeight - cellOffsetHorizontal * 2D);
                                 nLineTotal = nLines;
-                                if (dUsed + columnOffset + Padding * 2D > contentOffset) {
+                                if (dUsed + columnOffset + cellOffsetVertical * 2D > contentOffset) {
                                     nLinesLeft = nLines;
                                 }
                                 else {
-                                    dRowHeight = nLines * columnOffset + Padding * 2D;
+                                    dRowHeight = nLines * columnOffset + cellOffsetVertical * 2D;
                                     while (dRowHeight + dUsed > contentOffset) {
                                         dRowHeight -= columnOffset;
                                         nLinesLeft++;
@@ -1507,7 +1507,7 @@ namespace SyvoTo {
                                         }
                                     }
                                     nLineOn = 0;
-                                    dY = dTop + Padding;
+                                    dY = dTop + cellOffsetVertical;
                                     foreach (string sLine in Lines) {
                                         gdiPrinter.LeftMargin = leftMargin + cellPaddingX + cellOffsetHorizontal;
                                         gdiPrinter.CursorX = gdiPrinter.LeftMargin;
@@ -1528,13 +1528,13 @@ namespace SyvoTo {
                                 nDataRow++;
                         }
                         // TOTALS
-                        if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + shadowWidth <= bottomMargin + cellPaddingY + contentOffset) {
+                        if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + shadowWidth <= topMargin + cellPaddingY + contentOffset) {
                             for (i = 0; i < CurrentPage; i++) {
                                 dPageRowHeight[nRowCount++] = shadowOffset;
                             }
                             oFontSpecs = FooterFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
-                            dY = dTop + Padding;
+                            dY = dTop + cellOffsetVertical;
                             if (cellTotalsColorValue != Color.Transparent) {
                                 gdiPrinter.GFXColor = cellTotalsColorValue;
                                 // The totals fill starts to the right of the image strip, whose
@@ -1624,7 +1624,7 @@ namespace SyvoTo {
                                     }
                                 }
                             }
-                            dTop = bottomMargin + cellPaddingY;
+                            dTop = topMargin + cellPaddingY;
                             dGridBottom = dTop;
                             for (n = 0; n <= nRowCount; n++) {
                                 bEdge = n == 0 || n == nRowCount;
@@ -1653,16 +1653,16 @@ namespace SyvoTo {
                                     dTemp = dLeft + LineCount * RowHeight;
                                     // The line under the header spans only the image strip, which
                                     // the line loop above leaves out.
-                                    dTop = bottomMargin + cellPaddingY + barHeight;
+                                    dTop = topMargin + cellPaddingY + barHeight;
                                     gdiPrinter.DrawLine(cellLineThickness / 72D, dLeft, dTop, dTemp, dTop, GDIPrint.EndCaps.Square);
                                 }
                             }
                             if (gridLineStyle == GridLineType.Outline || gridLineStyle == GridLineType.Vertical || gridLineStyle == GridLineType.Both) {
-                                gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX, bottomMargin + cellPaddingY, leftMargin + cellPaddingX, dGridBottom, GDIPrint.EndCaps.Square);
-                                gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX + MaxHeight, bottomMargin + cellPaddingY, leftMargin + cellPaddingX + MaxHeight, dGridBottom, GDIPrint.EndCaps.Square);
+                                gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX, topMargin + cellPaddingY, leftMargin + cellPaddingX, dGridBottom, GDIPrint.EndCaps.Square);
+                                gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX + MaxHeight, topMargin + cellPaddingY, leftMargin + cellPaddingX + MaxHeight, dGridBottom, GDIPrint.EndCaps.Square);
                                 if (gridLineStyle == GridLineType.Both || gridLineStyle == GridLineType.Vertical) {
                                     i = 0;
-                                    dTop = bottomMargin + cellPaddingY;
+                                    dTop = topMargin + cellPaddingY;
                                     for (n = 0; n < nRowCount; n++) {
                                         // Group number i cycles through 0 to CurrentPage-1, so
                                         // each sub-row draws only the column edges of its own
@@ -1706,7 +1706,7 @@ namespace SyvoTo {
                     if (reportType == ReportType.Block) {
                         nDataRow = lastBlockIndex;
                         gdiPrinter.TextAlignment = GDIPrint.GDITextAlign.TA_NOUPDATECP;
-                        dTop = bottomMargin + cellPaddingY;
+                        dTop = topMargin + cellPaddingY;
                         dUsed = 0D;
                         bOddRow = true;
                         bFirstRow = true;
@@ -1800,10 +1800,10 @@ namespace SyvoTo {
                                         gdiPrinter.CursorY = dY + (cellHeight - labelWidth) / 2D;
                                     }
                                     else if (cellAlign == Constants.CellAlign.Top) {
-                                        gdiPrinter.CursorY = dY + Padding;
+                                        gdiPrinter.CursorY = dY + cellOffsetVertical;
                                     }
                                     else {
-                                        gdiPrinter.CursorY = dY + cellHeight - labelWidth - Padding;
+                                        gdiPrinter.CursorY = dY + cellHeight - labelWidth - cellOffsetVertical;
                                     }
                                     gdiPrinter.PrintText(BlockHeader);
                                 }
@@ -1828,10 +1828,10 @@ namespace SyvoTo {
                                         gdiPrinter.CursorY = dY + cellHeight + (cellWidth - labelHeight) / 2D;
                                     }
                                     else if (cellAlign == Constants.CellAlign.Top) {
-                                        gdiPrinter.CursorY = dY + cellHeight + Padding;
+                                        gdiPrinter.CursorY = dY + cellHeight + cellOffsetVertical;
                                     }
                                     else {
-                                        gdiPrinter.CursorY = dY + cellHeight + cellWidth - labelHeight - Padding;
+                                        gdiPrinter.CursorY = dY + cellHeight + cellWidth - labelHeight - cellOffsetVertical;
                                     }
                                     gdiPrinter.PrintText(BlockData);
                                 }
@@ -1860,7 +1860,7 @@ namespace SyvoTo {
                             lastBlockIndex = nDataRow;
                             // Images start below the first header, and each later line moves down
                             // by a header height plus a data height.
-                            dTop = bottomMargin + cellPaddingY + cellHeight;
+                            dTop = topMargin + cellPaddingY + cellHeight;
                             dUsed = 0D;
                             bFirstRow = true;
                             if (!blockHeadersEnabled)
@@ -1920,7 +1920,7 @@ namespace SyvoTo {
                         // GRID LINES
                         gdiPrinter.GFXColor = gridLineColorValue;
                         if (nRowCount > 0) {
-                            dTop = bottomMargin + cellPaddingY;
+                            dTop = topMargin + cellPaddingY;
                             dGridBottom = dTop;
                             for (n = 0; n <= nRowCount; n++) {
                                 bEdge = n == 0 || n == nRowCount;

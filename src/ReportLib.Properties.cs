@@ -24,7 +24,7 @@ namespace SyvoTo
         public double ScalingAdjustment { get { return fontScaleAmount; } set { fontScaleAmount = value; } }
         public string ErrorMessage { get { return LastError; } }
         public double CellOffsetX { get { return cellOffsetHorizontal; } set { cellOffsetHorizontal = value; } }
-        public double CellOffsetY { get { return Padding; } set { Padding = value; } }
+        public double CellOffsetY { get { return cellOffsetVertical; } set { cellOffsetVertical = value; } }
         public Constants.CellAlign CellAlign { get { return cellAlign; } set { cellAlign = value; } }
         /// <summary>
         /// Write-only. PrintReport fails with an error message while this is unset.
@@ -45,9 +45,9 @@ namespace SyvoTo
         public double HeaderFooterMarginGap { get { return headerFooterMarginSpacing; } set { headerFooterMarginSpacing = value; } }
         public double HeaderFooterTextGap { get { return headerFooterTextGap; } set { headerFooterTextGap = value; } }
         public double MarginLeft { get { return leftMargin; } set { leftMargin = value; } }
-        public double MarginRight { get { return bottomMargin2; } set { bottomMargin2 = value; } }
-        public double MarginTop { get { return bottomMargin; } set { bottomMargin = value; } }
-        public double MarginBottom { get { return bottomMarginSize; } set { bottomMarginSize = value; } }
+        public double MarginRight { get { return rightMargin; } set { rightMargin = value; } }
+        public double MarginTop { get { return topMargin; } set { topMargin = value; } }
+        public double MarginBottom { get { return bottomMargin; } set { bottomMargin = value; } }
         /// <summary>
         /// Copies each field into the existing font object rather than replacing the reference, so
         /// the stored instance is kept and the caller's object is never held.

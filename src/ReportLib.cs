@@ -50,9 +50,9 @@ namespace SyvoTo
         private Constants.TimeFormat timeFormat;
         private Constants.PageNumFormat pageNumFormat;
         private Double leftMargin;
-        private Double bottomMargin2;
+        private Double rightMargin;
+        private Double topMargin;
         private Double bottomMargin;
-        private Double bottomMarginSize;
         private Double headerFooterMarginSpacing;
         private Double headerFooterTextGap;
         private Boolean drawHeaderRule;
@@ -64,7 +64,7 @@ namespace SyvoTo
         private Double imageFieldHeight;
         private Double blockImageFieldHeight;
         private Double cellOffsetHorizontal;
-        private Double Padding;
+        private Double cellOffsetVertical;
         private Constants.CellAlign cellAlign;              // default cell data align
         private Double fontScaleMin;
         private Double fontScaleAmount;
@@ -277,7 +277,7 @@ namespace SyvoTo
             cellPaddingX = 0;
             cellPaddingY = 0;
             imageFieldHeight = 0.5;
-            Padding = 0;
+            cellOffsetVertical = 0;
             cellOffsetHorizontal = 0;
             cellAlign = Constants.CellAlign.Middle;     // default cell data align
             bandFillColor = Color.Transparent;
@@ -314,12 +314,11 @@ namespace SyvoTo
                 titleAreaStates[i] = Constants.TitleArea.Nothing;
             }
 
-            // The four bottom and left margin values all start at 0.5, while the four entries of
-            // marginList start at 0.
-            bottomMarginSize = 0.5;
-            leftMargin = 0.5;
-            bottomMargin2 = 0.5;
+            // The four margins all start at 0.5, while the four entries of marginList start at 0.
             bottomMargin = 0.5;
+            leftMargin = 0.5;
+            rightMargin = 0.5;
+            topMargin = 0.5;
 
             // marginList is zeroed in place and keeps its four entries.
             for (int i = 0; i < 4; i++)
