@@ -95,7 +95,7 @@ public bool CalculateWidths()
 		// If there is a header multiline the max multis
 		if (cellHeaderLineCount > 0)
 		{
-			if (!gdiPrinter.SetFont(DetailFont.Name, DetailFont.Width, DetailFont.Height, 0, DetailFont.Bold, DetailFont.Italic, System.Drawing.Color.FromArgb(0, 0, 0), false, false))
+			if (!gdiPrinter.SetFont(cellHeaderFont.Name, cellHeaderFont.Width, cellHeaderFont.Height, 0, cellHeaderFont.Bold, cellHeaderFont.Italic, System.Drawing.Color.FromArgb(0, 0, 0), false, false))
 			{
 				throw (new Exception(gdiPrinter.ErrorMessage));
 			}
@@ -160,7 +160,7 @@ public bool CalculateWidths()
 			}
 		}
 		// Swap font
-		if (!gdiPrinter.SetFont(HeaderFont.Name, HeaderFont.Width, HeaderFont.Height, 0, HeaderFont.Bold, HeaderFont.Italic, System.Drawing.Color.FromArgb(0, 0, 0), false, false))
+		if (!gdiPrinter.SetFont(cellDataFont.Name, cellDataFont.Width, cellDataFont.Height, 0, cellDataFont.Bold, cellDataFont.Italic, System.Drawing.Color.FromArgb(0, 0, 0), false, false))
 		{
 			throw (new Exception(gdiPrinter.ErrorMessage));
 		}
@@ -207,7 +207,7 @@ public bool CalculateWidths()
 		// Determine width of footer rows
 		if (footerRowCount != 0)
 		{
-			if (!gdiPrinter.SetFont(FooterFont.Name, FooterFont.Width, FooterFont.Height, 0, FooterFont.Bold, FooterFont.Italic, System.Drawing.Color.FromArgb(0, 0, 0), false, false))
+			if (!gdiPrinter.SetFont(cellTotalFont.Name, cellTotalFont.Width, cellTotalFont.Height, 0, cellTotalFont.Bold, cellTotalFont.Italic, System.Drawing.Color.FromArgb(0, 0, 0), false, false))
 			{
 				throw (new Exception(gdiPrinter.ErrorMessage));
 			}

@@ -250,7 +250,7 @@ namespace SyvoTo
                 rowOffsetList[i] = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
             }
 
-            font = DetailFont;
+            font = cellHeaderFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
@@ -293,7 +293,7 @@ namespace SyvoTo
                     }
                 }
 
-                // A rotated header is never shorter than one detail text line, e.g. maxWidth 0.1
+                // A rotated header is never shorter than one cell-header text line, e.g. maxWidth 0.1
                 // with tableHeight 0.16 gives 0.16 + 2 * cellOffsetVertical.
                 if (maxWidth < tableHeight) // too small?
                     imageHeight = tableHeight + cellOffsetVertical * 2d;
@@ -301,28 +301,28 @@ namespace SyvoTo
                     imageHeight = maxWidth + cellOffsetVertical * 2d;
             }
 
-            font = HeaderFont;
+            font = cellDataFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
 
             columnOffset = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
 
-            font = FooterFont;
+            font = cellTotalFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
 
             rowOffset = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
 
-            font = dataFont;
+            font = blockHeaderFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
 
             labelWidth = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
 
-            font = captionFont;
+            font = blockDataFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
@@ -403,9 +403,9 @@ namespace SyvoTo
             else
                 cellHeight = 0d;
 
-            // Leaves the header font selected on the printer for the width measurements that
+            // Leaves the cell-data font selected on the printer for the width measurements that
             // follow.
-            font = HeaderFont;
+            font = cellDataFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);

@@ -144,7 +144,7 @@ namespace SyvoTo
                     Height = topMargin + cellPaddingY;
                     if (cellHeaderLineCount > 0) {
                         BlockSize[BlockCount++] = imageHeight;
-                        Font = DetailFont;
+                        Font = cellHeaderFont;
                         if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, columnRotationAngle, Font.Bold, Font.Italic, Font.Color, false, false)) {
                             throw new Exception(gdiPrinter.ErrorMessage);
                         }
@@ -273,7 +273,7 @@ namespace SyvoTo
                             SpanBlock[BlockCount] = true;
                             BlockSize[BlockCount++] = cellHeight;
                         }
-                        Font = dataFont;
+                        Font = blockHeaderFont;
                         if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                             throw new Exception(gdiPrinter.ErrorMessage);
                         }
@@ -320,7 +320,7 @@ namespace SyvoTo
                         Height += pageIndex * cellHeight;
                     }
 
-                    Font = HeaderFont;
+                    Font = cellDataFont;
                     if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                         throw new Exception(gdiPrinter.ErrorMessage);
                     }
@@ -592,7 +592,7 @@ namespace SyvoTo
                                 }
                                 RaiseNeedBlockValues(BlockDataRow, Col);
                                 if (blockHeadersEnabled && !blockHeaderTop) {
-                                    Font = dataFont;
+                                    Font = blockHeaderFont;
                                     if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                                         throw new Exception(gdiPrinter.ErrorMessage);
                                     }
@@ -615,7 +615,7 @@ namespace SyvoTo
                                         gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - cellOffsetVertical;
                                     }
                                 }
-                                Font = captionFont;
+                                Font = blockDataFont;
                                 if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                                     throw new Exception(gdiPrinter.ErrorMessage);
                                 }
@@ -704,7 +704,7 @@ namespace SyvoTo
                     // The footer is placed only when every data row is done, nothing is pending,
                     // and a band of height textWidth still fits inside the content area.
                     if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + textWidth <= topMargin + cellPaddingY + contentOffset) {
-                        Font = FooterFont;
+                        Font = cellTotalFont;
                         if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                             throw new Exception(gdiPrinter.ErrorMessage);
                         }
@@ -854,7 +854,7 @@ namespace SyvoTo
                         for (i = 0; i < CurrentPage; i++) {
                             BlockSize[BlockCount++] = barWidth;
                         }
-                        Font = DetailFont;
+                        Font = cellHeaderFont;
                         if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, columnRotationAngle, Font.Bold, Font.Italic, Font.Color, false, false)) {
                             throw new Exception(gdiPrinter.ErrorMessage);
                         }
@@ -883,7 +883,7 @@ namespace SyvoTo
                             }
                         }
                     }
-                    Font = HeaderFont;
+                    Font = cellDataFont;
                     if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                         throw new Exception(gdiPrinter.ErrorMessage);
                     }
@@ -1070,7 +1070,7 @@ namespace SyvoTo
                         for (i = 0; i < CurrentPage; i++) {
                             BlockSize[BlockCount++] = shadowOffset;
                         }
-                        Font = FooterFont;
+                        Font = cellTotalFont;
                         if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                             throw new Exception(gdiPrinter.ErrorMessage);
                         }
@@ -1215,7 +1215,7 @@ namespace SyvoTo
                             }
                             RaiseNeedBlockValues(lastBlockIndex, Col);
                             if (blockHeadersEnabled) {
-                                Font = dataFont;
+                                Font = blockHeaderFont;
                                 if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                                     throw new Exception(gdiPrinter.ErrorMessage);
                                 }
@@ -1241,7 +1241,7 @@ namespace SyvoTo
                             // Image blocks carry no caption text. Their position is worked out in
                             // the second pass below.
                             if (blockDataKind != ReportLib.BlockDataType.Image) {
-                                Font = captionFont;
+                                Font = blockDataFont;
                                 if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                                     throw new Exception(gdiPrinter.ErrorMessage);
                                 }

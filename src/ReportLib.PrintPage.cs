@@ -408,7 +408,7 @@ namespace SyvoTo {
                             // The header is always the first row slot when present. The image pass
                             // depends on this and starts at slot 1.
                             dPageRowHeight[nRowCount++] = imageHeight;
-                            oFontSpecs = DetailFont;
+                            oFontSpecs = cellHeaderFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, columnRotationAngle, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                             for (k = 0; k < headerColumnCount; k++) {
                                 j = columnIndexValues[k];
@@ -545,7 +545,7 @@ namespace SyvoTo {
                                 bPageRowBlock[nRowCount] = true;
                                 dPageRowHeight[nRowCount++] = cellHeight;
                             }
-                            oFontSpecs = dataFont;
+                            oFontSpecs = blockHeaderFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                             i = 0;
                             dY = dTop;
@@ -592,7 +592,7 @@ namespace SyvoTo {
                             }
                             dTop += pageIndex * cellHeight;
                         }
-                        oFontSpecs = HeaderFont;
+                        oFontSpecs = cellDataFont;
                         if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                         // dUsed counts the height used inside the table area, starting after the
                         // column header. contentOffset is its limit.
@@ -954,7 +954,7 @@ namespace SyvoTo {
                                     // nBlockRow before the record counter moves on.
                                     RaiseNeedBlockValues(nBlockRow, j);
                                     if (blockHeadersEnabled && !blockHeaderTop) {
-                                        oFontSpecs = dataFont;
+                                        oFontSpecs = blockHeaderFont;
                                         if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                                         if (blockJustifyMode == Constants.TextAlign.Center) {
                                             gdiPrinter.LeftMargin = dLeft;
@@ -979,7 +979,7 @@ namespace SyvoTo {
                                         }
                                         gdiPrinter.PrintText(BlockHeader);
                                     }
-                                    oFontSpecs = captionFont;
+                                    oFontSpecs = blockDataFont;
                                     if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                                     if (blockJustifyMode == Constants.TextAlign.Center) {
                                         gdiPrinter.LeftMargin = dLeft;
@@ -1083,7 +1083,7 @@ namespace SyvoTo {
                         }
                         // TOTALS
                         if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + textWidth <= topMargin + cellPaddingY + contentOffset) {
-                            oFontSpecs = FooterFont;
+                            oFontSpecs = cellTotalFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                             dPageRowHeight[nRowCount++] = textWidth;
                             for (k = 0; k < headerColumnCount; k++) {
@@ -1285,7 +1285,7 @@ namespace SyvoTo {
                             for (i = 0; i < CurrentPage; i++) {
                                 dPageRowHeight[nRowCount++] = barWidth;
                             }
-                            oFontSpecs = DetailFont;
+                            oFontSpecs = cellHeaderFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, columnRotationAngle, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                             for (j = 0; j < columnCount; j++) {
                                 dY = dTop;
@@ -1310,7 +1310,7 @@ namespace SyvoTo {
                                     dTop += barWidth;
                             }
                         }
-                        oFontSpecs = HeaderFont;
+                        oFontSpecs = cellDataFont;
                         if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                         dUsed = barHeight;
                         dTop = topMargin + cellPaddingY + barHeight;
@@ -1532,7 +1532,7 @@ namespace SyvoTo {
                             for (i = 0; i < CurrentPage; i++) {
                                 dPageRowHeight[nRowCount++] = shadowOffset;
                             }
-                            oFontSpecs = FooterFont;
+                            oFontSpecs = cellTotalFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                             dY = dTop + cellOffsetVertical;
                             if (cellTotalsColorValue != Color.Transparent) {
@@ -1782,7 +1782,7 @@ namespace SyvoTo {
                                 }
                                 RaiseNeedBlockValues(lastBlockIndex, j);
                                 if (blockHeadersEnabled) {
-                                    oFontSpecs = dataFont;
+                                    oFontSpecs = blockHeaderFont;
                                     if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                                     if (blockJustifyMode == Constants.TextAlign.Center) {
                                         gdiPrinter.LeftMargin = dLeft;
@@ -1810,7 +1810,7 @@ namespace SyvoTo {
                                 // Image blocks print only the header here; the pictures are drawn
                                 // in the GDI+ pass.
                                 if (blockDataKind != BlockDataType.Image) {
-                                    oFontSpecs = captionFont;
+                                    oFontSpecs = blockDataFont;
                                     if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                                     if (blockJustifyMode == Constants.TextAlign.Center) {
                                         gdiPrinter.LeftMargin = dLeft;

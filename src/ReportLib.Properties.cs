@@ -54,67 +54,67 @@ namespace SyvoTo
         /// </summary>
         public FontSpecs FontBlockData
         {
-            get { return captionFont; }
+            get { return blockDataFont; }
             set
             {
-                captionFont.Bold = value.Bold;
-                captionFont.Color = value.Color;
-                captionFont.Height = value.Height;
-                captionFont.Italic = value.Italic;
-                captionFont.Name = value.Name;
-                captionFont.Width = value.Width;
+                blockDataFont.Bold = value.Bold;
+                blockDataFont.Color = value.Color;
+                blockDataFont.Height = value.Height;
+                blockDataFont.Italic = value.Italic;
+                blockDataFont.Name = value.Name;
+                blockDataFont.Width = value.Width;
             }
         }
         public FontSpecs FontBlockHeader
         {
-            get { return dataFont; }
+            get { return blockHeaderFont; }
             set
             {
-                dataFont.Bold = value.Bold;
-                dataFont.Color = value.Color;
-                dataFont.Height = value.Height;
-                dataFont.Italic = value.Italic;
-                dataFont.Name = value.Name;
-                dataFont.Width = value.Width;
+                blockHeaderFont.Bold = value.Bold;
+                blockHeaderFont.Color = value.Color;
+                blockHeaderFont.Height = value.Height;
+                blockHeaderFont.Italic = value.Italic;
+                blockHeaderFont.Name = value.Name;
+                blockHeaderFont.Width = value.Width;
             }
         }
         public FontSpecs FontCellData
         {
-            get { return HeaderFont; }
+            get { return cellDataFont; }
             set
             {
-                HeaderFont.Bold = value.Bold;
-                HeaderFont.Color = value.Color;
-                HeaderFont.Height = value.Height;
-                HeaderFont.Italic = value.Italic;
-                HeaderFont.Name = value.Name;
-                HeaderFont.Width = value.Width;
+                cellDataFont.Bold = value.Bold;
+                cellDataFont.Color = value.Color;
+                cellDataFont.Height = value.Height;
+                cellDataFont.Italic = value.Italic;
+                cellDataFont.Name = value.Name;
+                cellDataFont.Width = value.Width;
             }
         }
         public FontSpecs FontCellHeader
         {
-            get { return DetailFont; }
+            get { return cellHeaderFont; }
             set
             {
-                DetailFont.Bold = value.Bold;
-                DetailFont.Color = value.Color;
-                DetailFont.Height = value.Height;
-                DetailFont.Italic = value.Italic;
-                DetailFont.Name = value.Name;
-                DetailFont.Width = value.Width;
+                cellHeaderFont.Bold = value.Bold;
+                cellHeaderFont.Color = value.Color;
+                cellHeaderFont.Height = value.Height;
+                cellHeaderFont.Italic = value.Italic;
+                cellHeaderFont.Name = value.Name;
+                cellHeaderFont.Width = value.Width;
             }
         }
         public FontSpecs FontCellTotal
         {
-            get { return FooterFont; }
+            get { return cellTotalFont; }
             set
             {
-                FooterFont.Bold = value.Bold;
-                FooterFont.Color = value.Color;
-                FooterFont.Height = value.Height;
-                FooterFont.Italic = value.Italic;
-                FooterFont.Name = value.Name;
-                FooterFont.Width = value.Width;
+                cellTotalFont.Bold = value.Bold;
+                cellTotalFont.Color = value.Color;
+                cellTotalFont.Height = value.Height;
+                cellTotalFont.Italic = value.Italic;
+                cellTotalFont.Name = value.Name;
+                cellTotalFont.Width = value.Width;
             }
         }
         public ReportType TypeOfReport

@@ -17,11 +17,11 @@ namespace SyvoTo
         public const Int32 MAX_TITLE_AREAS = 6;
 
         private Boolean fontScaling = false;
-        private FontSpecs HeaderFont;
-        private FontSpecs FooterFont;
-        private FontSpecs DetailFont;
-        private FontSpecs captionFont;
-        private FontSpecs dataFont;
+        private FontSpecs cellDataFont;
+        private FontSpecs cellTotalFont;
+        private FontSpecs cellHeaderFont;
+        private FontSpecs blockDataFont;
+        private FontSpecs blockHeaderFont;
         /// <summary>
         /// The paper size is kept in inches.
         /// </summary>
@@ -199,11 +199,11 @@ namespace SyvoTo
             }
             // The five single fonts are created before Initialize, because Initialize only sets
             // their members and never assigns new instances.
-            HeaderFont = new FontSpecs();
-            DetailFont = new FontSpecs();
-            FooterFont = new FontSpecs();
-            dataFont = new FontSpecs();
-            captionFont = new FontSpecs();
+            cellDataFont = new FontSpecs();
+            cellHeaderFont = new FontSpecs();
+            cellTotalFont = new FontSpecs();
+            blockHeaderFont = new FontSpecs();
+            blockDataFont = new FontSpecs();
             // Initialize runs last, so every list it indexes and every font it edits already
             // exists.
             Initialize();
@@ -344,40 +344,40 @@ namespace SyvoTo
             // An empty LastError means no error has been recorded since the last reset.
             LastError = String.Empty;
 
-            HeaderFont.Bold = false;
-            HeaderFont.Italic = false;
-            HeaderFont.Name = Embedded.StringTable.GetString(26975);
-            HeaderFont.Width = 8d;
-            HeaderFont.Height = 8d;
-            HeaderFont.Color = Color.Black;
+            cellDataFont.Bold = false;
+            cellDataFont.Italic = false;
+            cellDataFont.Name = Embedded.StringTable.GetString(26975);
+            cellDataFont.Width = 8d;
+            cellDataFont.Height = 8d;
+            cellDataFont.Color = Color.Black;
 
-            DetailFont.Bold = false;
-            DetailFont.Italic = false;
-            DetailFont.Name = Embedded.StringTable.GetString(26975);
-            DetailFont.Width = 8d;
-            DetailFont.Height = 8d;
-            DetailFont.Color = Color.Black;
+            cellHeaderFont.Bold = false;
+            cellHeaderFont.Italic = false;
+            cellHeaderFont.Name = Embedded.StringTable.GetString(26975);
+            cellHeaderFont.Width = 8d;
+            cellHeaderFont.Height = 8d;
+            cellHeaderFont.Color = Color.Black;
 
-            FooterFont.Bold = false;
-            FooterFont.Italic = false;
-            FooterFont.Name = Embedded.StringTable.GetString(26975);
-            FooterFont.Width = 8d;
-            FooterFont.Height = 8d;
-            FooterFont.Color = Color.Black;
+            cellTotalFont.Bold = false;
+            cellTotalFont.Italic = false;
+            cellTotalFont.Name = Embedded.StringTable.GetString(26975);
+            cellTotalFont.Width = 8d;
+            cellTotalFont.Height = 8d;
+            cellTotalFont.Color = Color.Black;
 
-            dataFont.Bold = false;
-            dataFont.Italic = false;
-            dataFont.Name = Embedded.StringTable.GetString(26975);
-            dataFont.Width = 8d;
-            dataFont.Height = 8d;
-            dataFont.Color = Color.Black;
+            blockHeaderFont.Bold = false;
+            blockHeaderFont.Italic = false;
+            blockHeaderFont.Name = Embedded.StringTable.GetString(26975);
+            blockHeaderFont.Width = 8d;
+            blockHeaderFont.Height = 8d;
+            blockHeaderFont.Color = Color.Black;
 
-            captionFont.Bold = false;
-            captionFont.Italic = false;
-            captionFont.Name = Embedded.StringTable.GetString(26975);
-            captionFont.Width = 8d;
-            captionFont.Height = 8d;
-            captionFont.Color = Color.Black;
+            blockDataFont.Bold = false;
+            blockDataFont.Italic = false;
+            blockDataFont.Name = Embedded.StringTable.GetString(26975);
+            blockDataFont.Width = 8d;
+            blockDataFont.Height = 8d;
+            blockDataFont.Color = Color.Black;
 
             imageBackColor = Color.Transparent;
             fontScaleAmount = 0.5d;
