@@ -477,10 +477,10 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 					}
 				}
 				// One page across unless the Multipage branch counts more.
-				blockSizeLimit = 1;
+				pagesAcross = 1;
 				if (reportType == ReportType.SingleBlock)
 				{
-					if (blockWidth2 <= 0 || blockLines == 0)
+					if (blockWidth2 <= 0 || totalBlocks == 0)
 						throw (new Exception("Invalid configuration, block content size isn't configured."));
 					if (blocksPerRowCount == 0)
 					{
@@ -497,7 +497,7 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				{
 					scw += columnWidths[i];
 				}
-				blockSizeLimit = 0;
+				pagesAcross = 0;
 				// Each column must fit beside the fixed columns on its own, or the page count
 				// below would place it on a page it overflows.
 				for (i = fixedColumnCount; i < columnCount; i++)
@@ -508,26 +508,26 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 					}
 				}
 				csw = scw;
-				blockSizeLimit = 1;
+				pagesAcross = 1;
 				// Counts the pages needed when every page repeats the fixed columns. Example:
 				// MaxHeight 7, fixed sum 2, other widths 3, 3, 2: 2+3=5, then 5+3=8>7 opens page 2
-				// at 2+3=5, then 5+2=7 still fits, so blockSizeLimit is 2.
+				// at 2+3=5, then 5+2=7 still fits, so pagesAcross is 2.
 				for (i = fixedColumnCount; i < columnCount; i++)
 				{
 					if (csw + columnWidths[i] > MaxHeight)
 					{
-						blockSizeLimit += 1;
+						pagesAcross += 1;
 						csw = scw;
 					}
 					csw += columnWidths[i];
 				}
 				break;
 			case ReportType.Staggered:
-				blockSizeLimit = 1;
+				pagesAcross = 1;
 				break;
 			case ReportType.Block:
-				blockSizeLimit = 1;
-				if (blockWidth2 <= 0 || blockLines == 0)
+				pagesAcross = 1;
+				if (blockWidth2 <= 0 || totalBlocks == 0)
 					throw (new Exception("Invalid configuration, block content size isn't configured."));
 				if (blocksPerRowCount == 0)
 				{
@@ -551,7 +551,7 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				}
 				break;
 		}
-		if (type == GridCenterType.Justified && reportType == ReportType.Multipage && blockSizeLimit == 1)
+		if (type == GridCenterType.Justified && reportType == ReportType.Multipage && pagesAcross == 1)
 		{
 			// We wanted every thing centered, but there is nothing else to worry about
 			// so change.

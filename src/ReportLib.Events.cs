@@ -25,11 +25,11 @@ namespace SyvoTo
 				CurrentPage				= 1							;
 				nPage					= 0							;
 				nLine					= 0							;
-				// The first page starts with LineCount rows already used; Gap is only added on
-				// later pages, and is zeroed when LineCount is positive.
-				dPageHeight				= LineCount * RowHeight		;
-				if (LineCount > 0)
-					Gap					= 0							;
+				// The first page starts with the image strip already used; staggeredIndent is only
+				// added on later pages, and is zeroed when imageCount is positive.
+				dPageHeight				= imageCount * imageWidthValue		;
+				if (imageCount > 0)
+					staggeredIndent					= 0							;
 
 				// pdReportHeight is the height of one page, e.g. 10 lines at offset 2 with padding
 				// 0.5 gives 21. pdPageHeight then grows by that amount for every page break.
@@ -50,10 +50,10 @@ namespace SyvoTo
 						// the new page and then added by the else branch.
 						CurrentPage++			;
 						nPage++					;
-						dPageHeight = Gap + LineCount * RowHeight;
+						dPageHeight = staggeredIndent + imageCount * imageWidthValue;
 						pdPageHeight = pdPageHeight + pdReportHeight;
-						// Even after a fresh page the entry must fit below the Gap and LineCount
-						// rows, otherwise it would break pages forever.
+						// Even after a fresh page the entry must fit after staggeredIndent and the
+						// image strip, otherwise it would break pages forever.
 						if (dPageHeight + columnWidths[nLine] > MaxHeight)
 						{
 							throw(new System.Exception(Embedded.StringTable.GetString(41297)));
@@ -68,7 +68,7 @@ namespace SyvoTo
 							CurrentPage++		;
 							nPage++				;
 							ItemGroups[nLine]	= nPage	;
-							dPageHeight			= Gap + LineCount * RowHeight;
+							dPageHeight			= staggeredIndent + imageCount * imageWidthValue;
 							pdPageHeight		= pdPageHeight + pdReportHeight;
 							if (dPageHeight + columnWidths[nLine] > MaxHeight)
 							{

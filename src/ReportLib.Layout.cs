@@ -16,13 +16,13 @@ namespace SyvoTo
                     // With fixed lines present the gap between stamps is dropped, so every stamp
                     // after the first starts at the same offset as the first: margin, padding and
                     // the fixed lines.
-                    if (LineCount > 0)
-                        Gap = 0d;
+                    if (imageCount > 0)
+                        staggeredIndent = 0d;
 
-                    // The first stamp leaves room for LineCount rows of RowHeight but no Gap;
-                    // later stamps also add Gap (see newStamp below).
-                    position = leftMargin + cellPaddingX + RowHeight * LineCount;
-                    used = RowHeight * LineCount;
+                    // The first stamp leaves room for the image strip, without staggeredIndent;
+                    // later stamps also add staggeredIndent (see newStamp below).
+                    position = leftMargin + cellPaddingX + imageWidthValue * imageCount;
+                    used = imageWidthValue * imageCount;
                     i = 0;
                     bool newStamp = false;
                     int stampStart = 0;
@@ -31,8 +31,8 @@ namespace SyvoTo
                     {
                         if (newStamp)
                         {
-                            position = leftMargin + cellPaddingX + Gap + RowHeight * LineCount;
-                            used = Gap + RowHeight * LineCount;
+                            position = leftMargin + cellPaddingX + staggeredIndent + imageWidthValue * imageCount;
+                            used = staggeredIndent + imageWidthValue * imageCount;
                             stampStart = i;
                             newStamp = false;
                         }
@@ -45,8 +45,8 @@ namespace SyvoTo
                         }
                         else if (ForceBreak[i])
                         {
-                            position = leftMargin + cellPaddingX + Gap + RowHeight * LineCount;
-                            used = Gap + RowHeight * LineCount;
+                            position = leftMargin + cellPaddingX + staggeredIndent + imageWidthValue * imageCount;
+                            used = staggeredIndent + imageWidthValue * imageCount;
                             columnNumericValues[i] = position;                   // starting vertical position of this line
                             columnIndexValues[i] = i;
                             position += columnWidths[i];
@@ -216,7 +216,7 @@ namespace SyvoTo
                     throw new Exception(Embedded.StringTable.GetString(40961));
             }
 
-            if (blockSizeLimit <= 0)
+            if (pagesAcross <= 0)
                 throw new Exception(Embedded.StringTable.GetString(41010));
 
             blockWidth = gdiPrinter.PageWidth;
@@ -427,7 +427,7 @@ namespace SyvoTo
                         throw new Exception(LastError);
 
                     // With fixed lines present, the divider block grows to hold an image row.
-                    if ((LineCount > 0) && (imageFieldHeight > dividerHeight))
+                    if ((imageCount > 0) && (imageFieldHeight > dividerHeight))
                         dividerHeight = imageFieldHeight;
 
                     if (commentsEnabled)
@@ -453,12 +453,12 @@ namespace SyvoTo
                     {
                         pageIndex = 0;
 
-                        // Counts rows of blocksPerRowCount, rounding up: blockLines 7 with 3 per
+                        // Counts rows of blocksPerRowCount, rounding up: totalBlocks 7 with 3 per
                         // row gives 3 rows.
-                        for (i = 0; (i + blocksPerRowCount) <= blockLines; i += blocksPerRowCount)
+                        for (i = 0; (i + blocksPerRowCount) <= totalBlocks; i += blocksPerRowCount)
                             pageIndex++;
 
-                        if (i < blockLines)
+                        if (i < totalBlocks)
                             pageIndex++;
 
                         // With headers beside the block (not on top), each row holds block and
@@ -490,10 +490,10 @@ namespace SyvoTo
 
                     pageIndex = 0;
 
-                    for (i = 0; (i + blocksPerRowCount) <= blockLines; i += blocksPerRowCount)
+                    for (i = 0; (i + blocksPerRowCount) <= totalBlocks; i += blocksPerRowCount)
                         pageIndex++;
 
-                    if (i < blockLines)
+                    if (i < totalBlocks)
                         pageIndex++;
 
                     if ((blockHeadersEnabled) && !(blockHeaderTop))

@@ -282,7 +282,7 @@ namespace SyvoTo
                         Offset = leftMargin + cellPaddingX + centerOffset;
                         // Block cells fill blocksPerRowCount across. When a row is full, the next
                         // cell starts back at the left edge, one cellHeight lower.
-                        for (Col = 0; Col < blockLines; Col++) {
+                        for (Col = 0; Col < totalBlocks; Col++) {
                             if (i == 0) {
                                 Offset = leftMargin + cellPaddingX + centerOffset;
                             }
@@ -578,7 +578,7 @@ namespace SyvoTo
                             i = 0;
                             TextTop = Height;
                             Offset = leftMargin + cellPaddingX + centerOffset;
-                            for (Col = 0; Col < blockLines; Col++) {
+                            for (Col = 0; Col < totalBlocks; Col++) {
                                 if (i == 0) {
                                     Offset = leftMargin + cellPaddingX + centerOffset;
                                     if (blockHeadersEnabled && !blockHeaderTop) {
@@ -1106,9 +1106,9 @@ namespace SyvoTo
                         FooterPrinted = true;
                     }
 
-                    // This line pass runs only when LineCount and RowHeight are both positive. It
-                    // begins below the header bar and any carried-over band.
-                    if (LineCount > 0 && RowHeight > 0) {
+                    // This line pass runs only when imageCount and imageWidthValue are both
+                    // positive. It begins below the header bar and any carried-over band.
+                    if (imageCount > 0 && imageWidthValue > 0) {
                         RowLine = FirstDataRow;
                         Height = topMargin + cellPaddingY + barHeight + ContinuedHeight;
                         for (i = 0; i < BlockCount; i++) {
@@ -1122,7 +1122,7 @@ namespace SyvoTo
                     gdiPrinter.RightMargin = 0;
                     gdiPrinter.GFXColor = gridLineColorValue;
                     if (BlockCount > 0) {
-                        if (gridLineStyle == ReportLib.GridLineType.Both || (gridLineStyle == ReportLib.GridLineType.Vertical && LineCount > 1)) {
+                        if (gridLineStyle == ReportLib.GridLineType.Both || (gridLineStyle == ReportLib.GridLineType.Vertical && imageCount > 1)) {
                             for (RowLine = 0; RowLine < BlockCount; RowLine++) {
                                 if (RowTop[RowLine] != 9999) {
                                     Height = RowTop[RowLine];
@@ -1141,12 +1141,12 @@ namespace SyvoTo
                             }
                             Height += BlockSize[RowLine];
                         }
-                        if (LineCount > 0 && RowHeight > 0) {
+                        if (imageCount > 0 && imageWidthValue > 0) {
                             if (gridLineStyle == ReportLib.GridLineType.Both || gridLineStyle == ReportLib.GridLineType.Horizontal) {
                                 Offset = leftMargin + cellPaddingX;
-                                // Horizontal lines span LineCount * RowHeight from the left
+                                // Horizontal lines span imageCount * imageWidthValue from the left
                                 // content edge.
-                                RowDepthInch = Offset + LineCount * RowHeight;
+                                RowDepthInch = Offset + imageCount * imageWidthValue;
                                 Height = topMargin + cellPaddingY + barHeight;
                             }
                         }
@@ -1203,7 +1203,7 @@ namespace SyvoTo
                         FirstRow = false;
                         i = 0;
                         TextTop = Height;
-                        for (Col = 0; Col < blockLines; Col++) {
+                        for (Col = 0; Col < totalBlocks; Col++) {
                             if (i == 0) {
                                 Offset = leftMargin + cellPaddingX + centerOffset;
                                 if (blockHeadersEnabled) {
@@ -1305,7 +1305,7 @@ namespace SyvoTo
                             FirstRow = false;
                             i = 0;
                             TextTop = Height;
-                            for (Col = 0; Col < blockLines; Col++) {
+                            for (Col = 0; Col < totalBlocks; Col++) {
                                 i++;
                                 Offset += blockWidth2;
                                 if (i == blocksPerRowCount) {
@@ -1367,11 +1367,11 @@ namespace SyvoTo
                 if (LinesLeft == 0) {
                     LastRowPrinted++;
                 }
-                // Resume state is committed only when copyCount has reached blockSizeLimit.
+                // Resume state is committed only when copyCount has reached pagesAcross.
                 // Earlier copies rewind lastBlockIndex to currentBlockIndex, so the same page is
-                // laid out again. With blockSizeLimit 2, the first call repeats the page and the
+                // laid out again. With pagesAcross 2, the first call repeats the page and the
                 // second call advances.
-                if (copyCount == blockSizeLimit) {
+                if (copyCount == pagesAcross) {
                     LastCopy = true;
                     // Save the position and the partial-row line counters so the next call
                     // continues from here.
@@ -1385,10 +1385,10 @@ namespace SyvoTo
                     lastBlockIndex = currentBlockIndex;
                 }
                 currentPageNumber++;
-                // copyCount cycles from 1 to blockSizeLimit, wrapping back to 1 after the last
+                // copyCount cycles from 1 to pagesAcross, wrapping back to 1 after the last
                 // copy.
                 copyCount++;
-                if (copyCount > blockSizeLimit) {
+                if (copyCount > pagesAcross) {
                     copyCount = 1;
                 }
                 // The report ends once the footer has gone out on the last copy, or once every

@@ -553,7 +553,7 @@ namespace SyvoTo {
                             // Block cells flow left to right, blocksPerRowCount per line; when the
                             // counter resets, the cursor moves down one block height and back to
                             // the left.
-                            for (j = 0; j < blockLines; j++) {
+                            for (j = 0; j < totalBlocks; j++) {
                                 if (i == 0)
                                     dLeft = leftMargin + cellPaddingX + centerOffset;
                                 // Headers at the top of the page are taken from the page's first
@@ -893,7 +893,7 @@ namespace SyvoTo {
                                 i = 0;
                                 dY = dTop;
                                 dLeft = leftMargin + cellPaddingX + centerOffset;
-                                for (j = 0; j < blockLines; j++) {
+                                for (j = 0; j < totalBlocks; j++) {
                                     if (i == 0) {
                                         dLeft = leftMargin + cellPaddingX + centerOffset;
                                         if (blockHeadersEnabled && !blockHeaderTop) {
@@ -1538,8 +1538,8 @@ namespace SyvoTo {
                             if (cellTotalsColorValue != Color.Transparent) {
                                 gdiPrinter.GFXColor = cellTotalsColorValue;
                                 // The totals fill starts to the right of the image strip, whose
-                                // width is LineCount × RowHeight.
-                                gdiPrinter.DrawLine(shadowWidth, leftMargin + cellPaddingX + LineCount * RowHeight, dTop + shadowWidth / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + shadowWidth / 2D, GDIPrint.EndCaps.Flat);
+                                // width is imageCount × imageWidthValue.
+                                gdiPrinter.DrawLine(shadowWidth, leftMargin + cellPaddingX + imageCount * imageWidthValue, dTop + shadowWidth / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + shadowWidth / 2D, GDIPrint.EndCaps.Flat);
                             }
                             for (j = 0; j < columnCount; j++) {
                                 if (StopPrinting)
@@ -1571,7 +1571,7 @@ namespace SyvoTo {
                             bTotalsPrinted = true;
                         }
                         // IMAGES ARE DRAWN WITH GDI+ AFTER THE DEVICE CONTEXT IS RELEASED
-                        if (LineCount > 0 && RowHeight > 0D) {
+                        if (imageCount > 0 && imageWidthValue > 0D) {
                             ev.Graphics.ReleaseHdc();
                             gdiPrinter.PrinterDC = IntPtr.Zero;
                             bHdcHeld = false;
@@ -1582,22 +1582,22 @@ namespace SyvoTo {
                             for (i = 0; i < nRowCount; i++) {
                                 if (dPageRowTop[i] != 9999D) {
                                     dTop = dPageRowTop[i];
-                                    for (j = 0; j < LineCount; j++) {
+                                    for (j = 0; j < imageCount; j++) {
                                         // Images are requested per record in order, and nImageRow
                                         // advances once for each slot with a recorded top.
                                         RaiseNeedImage(nImageRow, j);
                                         if (ImageName.Length > 0 && File.Exists(ImageName)) {
-                                            dLeft = leftMargin + cellPaddingX + j * RowHeight;
-                                            gdiPrinter.FillRectangle(ev.Graphics, dLeft, dTop, RowHeight, imageFieldHeight, imageBackColor);
+                                            dLeft = leftMargin + cellPaddingX + j * imageWidthValue;
+                                            gdiPrinter.FillRectangle(ev.Graphics, dLeft, dTop, imageWidthValue, imageFieldHeight, imageBackColor);
                                             switch (cellAlign) {
                                                 case Constants.CellAlign.Top:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Top);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, imageWidthValue - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Top);
                                                     break;
                                                 case Constants.CellAlign.Middle:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Center);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, imageWidthValue - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Center);
                                                     break;
                                                 case Constants.CellAlign.Bottom:
-                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, RowHeight - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Bottom);
+                                                    gdiPrinter.PrintImage(ev.Graphics, dLeft, dTop + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, imageWidthValue - dImageInset, imageFieldHeight - dImageInset, 0, ImageName, imageBackColor, GDIPrint.ImageJustify.Bottom);
                                                     break;
                                             }
                                         }
@@ -1613,12 +1613,12 @@ namespace SyvoTo {
                         // GRID LINES
                         gdiPrinter.GFXColor = gridLineColorValue;
                         if (nRowCount > 0) {
-                            if (gridLineStyle == GridLineType.Both || gridLineStyle == GridLineType.Vertical && LineCount > 1) {
+                            if (gridLineStyle == GridLineType.Both || gridLineStyle == GridLineType.Vertical && imageCount > 1) {
                                 for (n = 0; n < nRowCount; n++) {
                                     if (dPageRowTop[n] != 9999D) {
                                         dTop = dPageRowTop[n];
-                                        for (i = 1; i <= LineCount; i++) {
-                                            dLeft = leftMargin + cellPaddingX + i * RowHeight;
+                                        for (i = 1; i <= imageCount; i++) {
+                                            dLeft = leftMargin + cellPaddingX + i * imageWidthValue;
                                             gdiPrinter.DrawLine(cellLineThickness / 72D, dLeft, dTop, dLeft, dTop + dividerHeight, GDIPrint.EndCaps.Square);
                                         }
                                     }
@@ -1638,19 +1638,19 @@ namespace SyvoTo {
                                     // Horizontal lines inside a record start right of the image
                                     // strip, so the strip stays one undivided cell; after a band
                                     // row they span the full width again.
-                                    if (LineCount > 0 && RowHeight > 0D && !bEdge && !bPageRowBand[n] && !bPageRowComment[n])
-                                        dLeft += LineCount * RowHeight;
-                                    if (n > 0 && LineCount > 0 && RowHeight > 0D && !bEdge && bPageRowBand[n - 1])
+                                    if (imageCount > 0 && imageWidthValue > 0D && !bEdge && !bPageRowBand[n] && !bPageRowComment[n])
+                                        dLeft += imageCount * imageWidthValue;
+                                    if (n > 0 && imageCount > 0 && imageWidthValue > 0D && !bEdge && bPageRowBand[n - 1])
                                         dLeft = leftMargin + cellPaddingX + centerOffset;
                                     gdiPrinter.DrawLine(cellLineThickness / 72D, dLeft, dTop, leftMargin + cellPaddingX + centerOffset + MaxHeight, dTop, GDIPrint.EndCaps.Square);
                                     dGridBottom = dTop;
                                 }
                                 dTop += dPageRowHeight[n];
                             }
-                            if (LineCount > 0 && RowHeight > 0D) {
+                            if (imageCount > 0 && imageWidthValue > 0D) {
                                 if (gridLineStyle == GridLineType.Both || gridLineStyle == GridLineType.Horizontal) {
                                     dLeft = leftMargin + cellPaddingX;
-                                    dTemp = dLeft + LineCount * RowHeight;
+                                    dTemp = dLeft + imageCount * imageWidthValue;
                                     // The line under the header spans only the image strip, which
                                     // the line loop above leaves out.
                                     dTop = topMargin + cellPaddingY + barHeight;
@@ -1740,7 +1740,7 @@ namespace SyvoTo {
                             bFirstRow = false;
                             i = 0;
                             dY = dTop;
-                            for (j = 0; j < blockLines; j++) {
+                            for (j = 0; j < totalBlocks; j++) {
                                 if (i == 0) {
                                     dLeft = leftMargin + cellPaddingX + centerOffset;
                                     if (blockHeadersEnabled) {
@@ -1884,7 +1884,7 @@ namespace SyvoTo {
                                 bFirstRow = false;
                                 i = 0;
                                 dY = dTop;
-                                for (j = 0; j < blockLines; j++) {
+                                for (j = 0; j < totalBlocks; j++) {
                                     if (i == 0)
                                         dLeft = leftMargin + cellPaddingX + centerOffset;
                                     RaiseNeedBlockValues(lastBlockIndex, j);
@@ -1974,7 +1974,7 @@ namespace SyvoTo {
                     // Only the last copy of a page moves the report forward and saves the
                     // carry-over state. Earlier copies rewind to currentBlockIndex so the same
                     // page prints again.
-                    if (copyCount == blockSizeLimit) {
+                    if (copyCount == pagesAcross) {
                         bLastCopy = true;
                         currentBlockIndex = nLastDataRow;
                         lastBlockIndex = nLastDataRow;
@@ -1988,9 +1988,9 @@ namespace SyvoTo {
                     }
                     currentPageNumber++;
                     copyCount++;
-                    // copyCount cycles from 1 to blockSizeLimit. Example: with 2 copies it runs 1,
+                    // copyCount cycles from 1 to pagesAcross. Example: with 2 copies it runs 1,
                     // 2, 1, 2.
-                    if (copyCount > blockSizeLimit)
+                    if (copyCount > pagesAcross)
                         copyCount = 1;
                     // The job ends after totals print on the last copy, or once every data and
                     // total row has passed on the final copy.

@@ -357,9 +357,9 @@ namespace SyvoTo
                     if (columnWidths[x] <= 0) { throw new Exception("Columnar reports require a column width for each column greater than zero."); }
                     if (columnRenderModes[x] == Constants.FieldRender.Image && imageFieldHeight <= 0) { throw new Exception("Column Image Height for image must be greater than zero."); }
                 }
-                // blockSizeLimit has no setter among these properties and must be positive before
+                // pagesAcross has no setter among these properties and must be positive before
                 // anything prints.
-                if (blockSizeLimit <= 0) { throw new Exception("You must define how to print all or some of the pages."); }
+                if (pagesAcross <= 0) { throw new Exception("You must define how to print all or some of the pages."); }
                 // Zero columns is accepted only for Block reports; SingleBlock still needs at
                 // least one column.
                 if (columnCount == 0 && reportType != ReportType.Block) { throw new Exception("Non-block reports require at least one column."); }

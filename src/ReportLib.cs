@@ -71,18 +71,18 @@ namespace SyvoTo
         private Int32 pagesPrinted;
         private Boolean cellBandingEnabled;
         private Double bandGap;
-        private Int32 blockSizeLimit;
+        private Int32 pagesAcross;
         private Int32 fixedColumnCount;
         private BlockDataType blockDataKind;
         private Int32 blocksPerRowCount;
-        private Int32 blockLines;
+        private Int32 totalBlocks;
         private String blockSampleText;
-        private Double Gap;
+        private Double staggeredIndent;
         private Boolean blockHeadersEnabled;
         private Int32 columnRotationAngle;
         private Constants.TextAlign blockJustifyMode;
-        private Double RowHeight;
-        private Int32 LineCount;
+        private Double imageWidthValue;
+        private Int32 imageCount;
         private Boolean commentsEnabled;
         private Boolean rotateTopEnabled;
         private Color cellHeaderColorValue;
@@ -235,8 +235,8 @@ namespace SyvoTo
             blockDataColor = Color.Transparent;         // default block data color
             columnCount = 0;
             maxPixels = 0;
-            LineCount = 0;
-            RowHeight = 0.5;
+            imageCount = 0;
+            imageWidthValue = 0.5;
             orientation = PageOrientation.System;       // PageOrientation
             Lines.Clear();
             renderModeValue = InterpolationMode.NearestNeighbor;
@@ -249,8 +249,8 @@ namespace SyvoTo
             blocksPerRowCount = 0;
             blockSampleText = String.Empty;
             BlockData = String.Empty;
-            blockLines = 0;
-            Gap = 0;
+            totalBlocks = 0;
+            staggeredIndent = 0;
             StopPrinting = false;
             // The print document reference is dropped on reset, so a new one has to be attached
             // for each print run that follows a reset.
@@ -264,7 +264,7 @@ namespace SyvoTo
             pageRangeEnabled = false;
             pagesPrinted = 0;
             fixedColumnCount = 0;
-            blockSizeLimit = 0;
+            pagesAcross = 0;
             gridLineStyle = GridLineType.None;
             dateFormat = Constants.DateFormat.DefaultShort;
             timeFormat = Constants.TimeFormat.DefaultShort;
@@ -525,11 +525,11 @@ namespace SyvoTo
         {
             set
             {
-                RowHeight = value;
+                imageWidthValue = value;
             }
             get
             {
-                return RowHeight;
+                return imageWidthValue;
             }
         }
 
@@ -538,11 +538,11 @@ namespace SyvoTo
         {
             set
             {
-                LineCount = value;
+                imageCount = value;
             }
             get
             {
-                return LineCount;
+                return imageCount;
             }
         }
 
@@ -663,11 +663,11 @@ namespace SyvoTo
         {
             set
             {
-                Gap = value;
+                staggeredIndent = value;
             }
             get
             {
-                return Gap;
+                return staggeredIndent;
             }
         }
 
@@ -702,12 +702,12 @@ namespace SyvoTo
         {
             get
             {
-                return blockLines;
+                return totalBlocks;
             }
 
             set
             {
-                blockLines = value;
+                totalBlocks = value;
             }
         }
 
@@ -742,7 +742,7 @@ namespace SyvoTo
         {
             get
             {
-                return blockSizeLimit;
+                return pagesAcross;
             }
         }
 
