@@ -79,15 +79,15 @@ public bool CalculateWidths()
 
 		// Determine device resolution and get printable area.
 		gdiPrinter.GetDeviceInfo();
-		blockWidth = gdiPrinter.PageWidth;
-		blockHeight = gdiPrinter.PageHeight;
+		printPageWidth = gdiPrinter.PageWidth;
+		printPageHeight = gdiPrinter.PageHeight;
 
 
 		// Calculate the available area to print in.
-		contentOffset = blockHeight - bottomMargin - topMargin - (cellPaddingY * 2);
-		MaxHeight = blockWidth - leftMargin - rightMargin - (cellPaddingX * 2);
+		usableHeight = printPageHeight - bottomMargin - topMargin - (cellPaddingY * 2);
+		usableWidth = printPageWidth - leftMargin - rightMargin - (cellPaddingX * 2);
 
-		if (contentOffset < 1 || MaxHeight < 1)
+		if (usableHeight < 1 || usableWidth < 1)
 		{
 			throw (new Exception("Printer area is not large enough after margin and data margin allocation."));
 		}
@@ -192,7 +192,7 @@ public bool CalculateWidths()
 			{
 				// A fixed block count splits the width evenly. Otherwise one block is as wide as
 				// the sample text.
-				blockWidth2 = MaxHeight / blocksPerRowCount;
+				blockWidth = usableWidth / blocksPerRowCount;
 			}
 			else
 			{
@@ -200,7 +200,7 @@ public bool CalculateWidths()
 				{
 					throw (new Exception("RELData ^-table rows missing."));
 				}
-				blockWidth2 = gdiPrinter.TextWidthInch(blockSampleText) + (cellOffsetHorizontal * 2);
+				blockWidth = gdiPrinter.TextWidthInch(blockSampleText) + (cellOffsetHorizontal * 2);
 			}
 		}
 
@@ -238,7 +238,7 @@ public bool CalculateWidths()
 			}
 			// Fixed columns must leave more than 0.25 of width, so they cannot take the whole
 			// page.
-			if (cw >= MaxHeight - .25)
+			if (cw >= usableWidth - .25)
 				throw (new Exception("Sum of output column widths exceed available width."));
 		}
 
@@ -306,24 +306,24 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 		}
 		// The printable area is read again only when it was not set before, for example if
 		// CalculateWidths was not run or failed before measuring.
-		if ((MaxHeight <= 0) || (contentOffset <= 0))
+		if ((usableWidth <= 0) || (usableHeight <= 0))
 		{
 			if (!gdiPrinter.SetDeviceContext(printDocument.PrinterSettings.PrinterName))
 			{
 				throw (new Exception(gdiPrinter.ErrorMessage));
 			}
 			gdiPrinter.GetDeviceInfo();
-			blockWidth = gdiPrinter.PageWidth;
-			blockHeight = gdiPrinter.PageHeight;
+			printPageWidth = gdiPrinter.PageWidth;
+			printPageHeight = gdiPrinter.PageHeight;
 
 
 			// Calculate the available area to print in.
-			contentOffset = blockHeight - bottomMargin - topMargin - (cellPaddingY * 2);
-			MaxHeight = blockWidth - leftMargin - rightMargin - (cellPaddingX * 2);
+			usableHeight = printPageHeight - bottomMargin - topMargin - (cellPaddingY * 2);
+			usableWidth = printPageWidth - leftMargin - rightMargin - (cellPaddingX * 2);
 
 			// We didn't need this device open just to lookup stuff.
 			gdiPrinter.ClosePrint(true);
-			if (contentOffset < 1 || MaxHeight < 1)
+			if (usableHeight < 1 || usableWidth < 1)
 			{
 				throw (new Exception("Invalid configuration, not enough content area."));
 			}
@@ -350,7 +350,7 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 			{
 				// The comments column takes all the width the other columns leave. It must be at
 				// least 0.1 wide.
-				cw = MaxHeight - scw;
+				cw = usableWidth - scw;
 				if (cw < .1)
 				{
 					throw (new Exception("Not enough space for comments to fit."));
@@ -378,7 +378,7 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 
 			if (sw > 0)
 			{
-				cw = MaxHeight - scw;
+				cw = usableWidth - scw;
 				// Multi-line and truncated columns need at least 0.25 of width left beside the
 				// other columns.
 				if (cw < .25)
@@ -423,7 +423,7 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				{
 					cw += columnWidths[i];
 				}
-				if (cw > MaxHeight)
+				if (cw > usableWidth)
 				{
 					throw (new Exception("Sum of columns widths exceeds available width."));
 				}
@@ -431,9 +431,9 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				// It's us, put it in the center.
 				if (type == GridCenterType.Centered)
 				{
-					// Half the unused width goes to the left. Example: MaxHeight 7.5 and a sum of
+					// Half the unused width goes to the left. Example: usableWidth 7.5 and a sum of
 					// 6.5 give an offset of 0.5.
-					centerOffset = (MaxHeight - cw) / 2;
+					centerOffset = (usableWidth - cw) / 2;
 				}
 
 				// Resize all columns so they stretch all the way out
@@ -458,7 +458,7 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 					{
 						// From here imageWidth holds the width left after image columns, which the
 						// non-image columns scale to fill; image columns keep their width.
-						imageWidth = MaxHeight - imageWidth;
+						imageWidth = usableWidth - imageWidth;
 						for (i = 0; i < columnCount; i++)
 						{
 							if (columnRenderModes[i] != Constants.FieldRender.Image)
@@ -480,12 +480,12 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				pagesAcross = 1;
 				if (reportType == ReportType.SingleBlock)
 				{
-					if (blockWidth2 <= 0 || totalBlocks == 0)
+					if (blockWidth <= 0 || totalBlocks == 0)
 						throw (new Exception("Invalid configuration, block content size isn't configured."));
 					if (blocksPerRowCount == 0)
 					{
 						// Number of whole blocks across. Example: 7.5 / 2 = 3.75, floored to 3.
-						blocksPerRowCount = (int)Math.Floor(MaxHeight / blockWidth2);
+						blocksPerRowCount = (int)Math.Floor(usableWidth / blockWidth);
 					}
 					if (blocksPerRowCount == 0)
 						throw (new Exception("Block content was too large for this content area."));
@@ -502,7 +502,7 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				// below would place it on a page it overflows.
 				for (i = fixedColumnCount; i < columnCount; i++)
 				{
-					if (columnWidths[i] + scw > MaxHeight)
+					if (columnWidths[i] + scw > usableWidth)
 					{
 						throw (new Exception("A column is larger than the content area."));
 					}
@@ -510,11 +510,11 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				csw = scw;
 				pagesAcross = 1;
 				// Counts the pages needed when every page repeats the fixed columns. Example:
-				// MaxHeight 7, fixed sum 2, other widths 3, 3, 2: 2+3=5, then 5+3=8>7 opens page 2
+				// usableWidth 7, fixed sum 2, other widths 3, 3, 2: 2+3=5, then 5+3=8>7 opens page 2
 				// at 2+3=5, then 5+2=7 still fits, so pagesAcross is 2.
 				for (i = fixedColumnCount; i < columnCount; i++)
 				{
-					if (csw + columnWidths[i] > MaxHeight)
+					if (csw + columnWidths[i] > usableWidth)
 					{
 						pagesAcross += 1;
 						csw = scw;
@@ -527,11 +527,11 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				break;
 			case ReportType.Block:
 				pagesAcross = 1;
-				if (blockWidth2 <= 0 || totalBlocks == 0)
+				if (blockWidth <= 0 || totalBlocks == 0)
 					throw (new Exception("Invalid configuration, block content size isn't configured."));
 				if (blocksPerRowCount == 0)
 				{
-					blocksPerRowCount = (int)Math.Floor(MaxHeight / blockWidth2);
+					blocksPerRowCount = (int)Math.Floor(usableWidth / blockWidth);
 				}
 				if (blocksPerRowCount == 0)
 					throw (new Exception("Block content was too large for this content area."));
@@ -539,15 +539,15 @@ public bool SetColumnWidths(GridCenterType type, bool expandColumns)
 				{
 					// Centers the row of whole blocks. Example: 7.5 - 3 * 2 = 1.5, so an offset of
 					// 0.75.
-					centerOffset = (MaxHeight - (blocksPerRowCount * blockWidth2)) / 2;
+					centerOffset = (usableWidth - (blocksPerRowCount * blockWidth)) / 2;
 				}
 				if (type == GridCenterType.Justified)
 				{
 					// Blocks widen to share the full width. Example: 7.5 / 3 = 2.5.
-					blockWidth2 = MaxHeight / blocksPerRowCount;
-					blockWidth2 = blockWidth2 * 10000;
-					blockWidth2 = Math.Floor(blockWidth2);
-					blockWidth2 = blockWidth2 / 10000;
+					blockWidth = usableWidth / blocksPerRowCount;
+					blockWidth = blockWidth * 10000;
+					blockWidth = Math.Floor(blockWidth);
+					blockWidth = blockWidth / 10000;
 				}
 				break;
 		}

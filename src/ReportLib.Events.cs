@@ -9,7 +9,7 @@ namespace SyvoTo
 	{
 		#region "Private Methods"
 		/// <summary>
-		/// Assigns each entry of columnWidths to a page by accumulating heights against MaxHeight,
+		/// Assigns each entry of columnWidths to a page by accumulating widths against usableWidth,
 		/// writing the page index into ItemGroups. Returns false with LastError set when any single
 		/// entry cannot fit even on a fresh page.
 		/// </summary>
@@ -40,11 +40,11 @@ namespace SyvoTo
 				{
 					// An entry taller than a whole page can never be placed, so layout stops here
 					// rather than looping.
-					if(columnWidths[nLine] > MaxHeight)
+					if(columnWidths[nLine] > usableWidth)
 					{
 						throw(new System.Exception(Embedded.StringTable.GetString(41297)));
 					}
-					else if (dPageHeight + columnWidths[nLine] > MaxHeight)
+					else if (dPageHeight + columnWidths[nLine] > usableWidth)
 					{
 						// nLine is not advanced on this branch, so the same entry is retried on
 						// the new page and then added by the else branch.
@@ -54,7 +54,7 @@ namespace SyvoTo
 						pdPageHeight = pdPageHeight + pdReportHeight;
 						// Even after a fresh page the entry must fit after staggeredIndent and the
 						// image strip, otherwise it would break pages forever.
-						if (dPageHeight + columnWidths[nLine] > MaxHeight)
+						if (dPageHeight + columnWidths[nLine] > usableWidth)
 						{
 							throw(new System.Exception(Embedded.StringTable.GetString(41297)));
 						}
@@ -70,7 +70,7 @@ namespace SyvoTo
 							ItemGroups[nLine]	= nPage	;
 							dPageHeight			= staggeredIndent + imageCount * imageWidthValue;
 							pdPageHeight		= pdPageHeight + pdReportHeight;
-							if (dPageHeight + columnWidths[nLine] > MaxHeight)
+							if (dPageHeight + columnWidths[nLine] > usableWidth)
 							{
 								throw(new System.Exception(Embedded.StringTable.GetString(41297)));
 							}

@@ -37,9 +37,9 @@ namespace SyvoTo
                             newStamp = false;
                         }
                         // On overflow i is not advanced; the same line is tried again at the top
-                        // of the next stamp. A line wider than MaxHeight minus the fixed part
+                        // of the next stamp. A line wider than usableWidth minus the fixed part
                         // is placed alone on its own stamp.
-                        if ((i > stampStart) && (used + columnWidths[i] > MaxHeight))  // Ran over bottom of stamp
+                        if ((i > stampStart) && (used + columnWidths[i] > usableWidth))  // Ran over bottom of stamp
                         {
                             newStamp = true;
                         }
@@ -114,9 +114,9 @@ namespace SyvoTo
                         }
 
                         // A line is placed only if it fits beneath what is already used. A single
-                        // line taller than MaxHeight never fits, so the loop keeps opening new
+                        // line wider than usableWidth never fits, so the loop keeps opening new
                         // stamps until i reaches copyCount and then stops.
-                        if (used + columnWidths[line] > MaxHeight)  // Ran over bottom of stamp?
+                        if (used + columnWidths[line] > usableWidth)  // Ran over bottom of stamp?
                         {
                             // new stamp
                             if (i == copyCount) // exceeded the maximum number of pages allowed?
@@ -219,16 +219,15 @@ namespace SyvoTo
             if (pagesAcross <= 0)
                 throw new Exception(Embedded.StringTable.GetString(41010));
 
-            blockWidth = gdiPrinter.PageWidth;
-            blockHeight = gdiPrinter.PageHeight;
+            printPageWidth = gdiPrinter.PageWidth;
+            printPageHeight = gdiPrinter.PageHeight;
 
-            // contentOffset is the usable extent along the page height and MaxHeight along the
-            // page width, each after margins and padding on both sides. Both must be at least 1
-            // inch or layout is refused.
-            contentOffset = blockHeight - bottomMargin - topMargin - cellPaddingY * 2d;
-            MaxHeight = blockWidth - leftMargin - rightMargin - cellPaddingX * 2d;
+            // Both usable extents are taken after margins and padding on both sides. Both must be
+            // at least 1 inch or layout is refused.
+            usableHeight = printPageHeight - bottomMargin - topMargin - cellPaddingY * 2d;
+            usableWidth = printPageWidth - leftMargin - rightMargin - cellPaddingX * 2d;
 
-            if ((contentOffset < 1d) || (MaxHeight < 1d))
+            if ((usableHeight < 1d) || (usableWidth < 1d))
                 throw new Exception(Embedded.StringTable.GetString(41095));
 
             // Calculate text heights
@@ -435,12 +434,12 @@ namespace SyvoTo
                     else
                         commentHeight = 0d;
 
-                    // The block stack plus optional comment line must fit in contentOffset, and
+                    // The block stack plus optional comment line must fit in usableHeight, and
                     // separately the first block plus footer.
-                    if (barHeight + dividerHeight + commentHeight > contentOffset)
+                    if (barHeight + dividerHeight + commentHeight > usableHeight)
                         throw new Exception(Embedded.StringTable.GetString(41297));
 
-                    if (barHeight + shadowWidth > contentOffset)
+                    if (barHeight + shadowWidth > usableHeight)
                         throw new Exception(Embedded.StringTable.GetString(41297));
 
                     break;
@@ -463,7 +462,7 @@ namespace SyvoTo
 
                         // With headers beside the block (not on top), each row holds block and
                         // header together; otherwise header height is kept apart in frameWidth.
-                        // Either way the sum must fit in contentOffset.
+                        // Either way the sum must fit in usableHeight.
                         if ((blockHeadersEnabled) && !(blockHeaderTop))
                             fontScaleRatio = pageIndex * (cellWidth + cellHeight);
                         else
@@ -472,7 +471,7 @@ namespace SyvoTo
                             frameWidth = pageIndex * (cellHeight);
                         }
 
-                        if (fontScaleRatio + frameWidth > contentOffset)
+                        if (fontScaleRatio + frameWidth > usableHeight)
                             throw new Exception(Embedded.StringTable.GetString(41370));
                     }
                     else
@@ -504,7 +503,7 @@ namespace SyvoTo
                         frameWidth = pageIndex * (cellHeight);
                     }
 
-                    if (fontScaleRatio + frameWidth > contentOffset)
+                    if (fontScaleRatio + frameWidth > usableHeight)
                         throw new Exception(Embedded.StringTable.GetString(41370));
 
                     break;

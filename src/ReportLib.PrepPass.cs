@@ -58,7 +58,7 @@ namespace SyvoTo
                 }
 
                 // The band array length is the number of the smallest of columnOffset, tableHeight
-                // and rowOffset that fit within contentOffset. For example, with 9.0 of content
+                // and rowOffset that fit within usableHeight. For example, with 9.0 of content
                 // and a smallest height of 0.25, that gives 36 slots. Every per-band array below
                 // has one slot more, for the closing boundary the grid passes read.
                 RowsPerBlock = 0;
@@ -70,7 +70,7 @@ namespace SyvoTo
                 if (rowOffset < RowDepthInch) {
                     RowDepthInch = rowOffset;
                 }
-                while (UsedHeight + RowDepthInch <= contentOffset) {
+                while (UsedHeight + RowDepthInch <= usableHeight) {
                     RowsPerBlock++;
                     UsedHeight += RowDepthInch;
                 }
@@ -289,10 +289,10 @@ namespace SyvoTo
                             RaiseNeedBlockValues(lastBlockIndex, Col);
                             if (blockJustifyMode == Constants.TextAlign.Center) {
                                 gdiPrinter.LeftMargin = Offset;
-                                gdiPrinter.RightMargin = Offset + blockWidth2;
+                                gdiPrinter.RightMargin = Offset + blockWidth;
                             } else {
                                 gdiPrinter.LeftMargin = Offset + cellOffsetHorizontal;
-                                gdiPrinter.RightMargin = Offset + blockWidth2 - cellOffsetHorizontal;
+                                gdiPrinter.RightMargin = Offset + blockWidth - cellOffsetHorizontal;
                             }
 
                             gdiPrinter.CursorX = gdiPrinter.LeftMargin;
@@ -310,7 +310,7 @@ namespace SyvoTo
                                 gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - cellOffsetVertical;
                             }
                             i++;
-                            Offset += blockWidth2;
+                            Offset += blockWidth;
                             if (i == blocksPerRowCount) {
                                 TextTop += cellHeight;
                                 i = 0;
@@ -346,7 +346,7 @@ namespace SyvoTo
                         // becomes 2, so those lines move on to the next page again.
                         RowDepthInch = LinesLeft * columnOffset + cellOffsetVertical * 2;
                         LinesLeft = 0;
-                        while (RowDepthInch + UsedHeight > contentOffset) {
+                        while (RowDepthInch + UsedHeight > usableHeight) {
                             LinesLeft++;
                             RowDepthInch -= columnOffset;
                         }
@@ -447,14 +447,14 @@ namespace SyvoTo
                         // a page. The fit test uses the row height, the fontScaleRatio extra and
                         // room for one comment line.
                         if (bandGap > 0 && !FirstRow) {
-                            if (UsedHeight + textHeight + fontScaleRatio + bandGap + CommentHeight > contentOffset) {
+                            if (UsedHeight + textHeight + fontScaleRatio + bandGap + CommentHeight > usableHeight) {
                                 // LastRowPrinted was already set to the row that does not fit.
                                 // Stepping it back lets the final increment point the next page at
                                 // that same row.
                                 LastRowPrinted--;
                                 break;
                             }
-                        } else if (UsedHeight + textHeight + fontScaleRatio + CommentHeight > contentOffset) {
+                        } else if (UsedHeight + textHeight + fontScaleRatio + CommentHeight > usableHeight) {
                             LastRowPrinted--;
                             break;
                         }
@@ -504,8 +504,8 @@ namespace SyvoTo
                         // Trim lines off the bottom of a tall row until it fits. LinesLeft counts
                         // the trimmed lines, and a non-zero value ends the row loop and carries
                         // the rest over.
-                        if (RowDepth > 0 && UsedHeight + RowDepth > contentOffset) {
-                            while (UsedHeight + RowDepth > contentOffset) {
+                        if (RowDepth > 0 && UsedHeight + RowDepth > usableHeight) {
+                            while (UsedHeight + RowDepth > usableHeight) {
                                 LinesLeft++;
                                 RowDepth -= columnOffset;
                             }
@@ -598,10 +598,10 @@ namespace SyvoTo
                                     }
                                     if (blockJustifyMode == Constants.TextAlign.Center) {
                                         gdiPrinter.LeftMargin = Offset;
-                                        gdiPrinter.RightMargin = Offset + blockWidth2;
+                                        gdiPrinter.RightMargin = Offset + blockWidth;
                                     } else {
                                         gdiPrinter.LeftMargin = Offset + cellOffsetHorizontal;
-                                        gdiPrinter.RightMargin = Offset + blockWidth2 - cellOffsetHorizontal;
+                                        gdiPrinter.RightMargin = Offset + blockWidth - cellOffsetHorizontal;
                                     }
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                     gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -621,10 +621,10 @@ namespace SyvoTo
                                 }
                                 if (blockJustifyMode == Constants.TextAlign.Center) {
                                     gdiPrinter.LeftMargin = Offset;
-                                    gdiPrinter.RightMargin = Offset + blockWidth2;
+                                    gdiPrinter.RightMargin = Offset + blockWidth;
                                 } else {
                                     gdiPrinter.LeftMargin = Offset + cellOffsetHorizontal;
-                                    gdiPrinter.RightMargin = Offset + blockWidth2 - cellOffsetHorizontal;
+                                    gdiPrinter.RightMargin = Offset + blockWidth - cellOffsetHorizontal;
                                 }
                                 gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                 gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -643,7 +643,7 @@ namespace SyvoTo
                                     gdiPrinter.CursorY = TextTop + RowDepthInch + cellWidth - labelHeight - cellOffsetVertical;
                                 }
                                 i++;
-                                Offset += blockWidth2;
+                                Offset += blockWidth;
                                 if (i == blocksPerRowCount) {
                                     // Each row of cells takes cellWidth, plus cellHeight when
                                     // headers sit above every cell row.
@@ -664,13 +664,13 @@ namespace SyvoTo
                             LinesNeeded = WrapLines;
                             // If not even one comment line plus padding fits, the whole comment is
                             // deferred. In that case no comment band is added on this page.
-                            if (UsedHeight + columnOffset + cellOffsetVertical * 2 > contentOffset) {
+                            if (UsedHeight + columnOffset + cellOffsetVertical * 2 > usableHeight) {
                                 LinesLeft = WrapLines;
                             } else {
                                 // Trim comment lines until the band fits. The trimmed count goes
                                 // to LinesLeft, which keeps DataRow on this row.
                                 RowDepth = WrapLines * columnOffset + cellOffsetVertical * 2;
-                                while (RowDepth + UsedHeight > contentOffset) {
+                                while (RowDepth + UsedHeight > usableHeight) {
                                     RowDepth -= columnOffset;
                                     LinesLeft++;
                                 }
@@ -703,7 +703,7 @@ namespace SyvoTo
 
                     // The footer is placed only when every data row is done, nothing is pending,
                     // and a band of height textWidth still fits inside the content area.
-                    if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + textWidth <= topMargin + cellPaddingY + contentOffset) {
+                    if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + textWidth <= topMargin + cellPaddingY + usableHeight) {
                         Font = cellTotalFont;
                         if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, 0, Font.Bold, Font.Italic, Font.Color, false, false)) {
                             throw new Exception(gdiPrinter.ErrorMessage);
@@ -836,7 +836,7 @@ namespace SyvoTo
                                 if (!SpanBlock[RowLine]) {
                                     DrawLine = false;
                                 }
-                                Offset += blockWidth2;
+                                Offset += blockWidth;
                             }
                             Height += BlockSize[RowLine];
                         }
@@ -900,7 +900,7 @@ namespace SyvoTo
                         RowDepthInch = LinesLeft * columnOffset + cellOffsetVertical * 2;
                         ContinuedHeight = RowDepthInch;
                         LinesLeft = 0;
-                        while (RowDepthInch + UsedHeight > contentOffset) {
+                        while (RowDepthInch + UsedHeight > usableHeight) {
                             LinesLeft++;
                             RowDepthInch -= columnOffset;
                         }
@@ -913,9 +913,9 @@ namespace SyvoTo
                         UsedHeight += RowDepthInch;
                         while (LineNum < LinesNeeded - LinesLeft) {
                             RaiseNeedComment(DataRow);
-                            // Staggered comments are wrapped to MaxHeight, less the side offsets,
+                            // Staggered comments are wrapped to usableWidth, less the side offsets,
                             // and begin at the left content edge.
-                            WrapLines = WrapText(Comment, MaxHeight - cellOffsetHorizontal * 2);
+                            WrapLines = WrapText(Comment, usableWidth - cellOffsetHorizontal * 2);
                             if (LineNum < WrapLines) {
                                 gdiPrinter.LeftMargin = leftMargin + cellPaddingX + cellOffsetHorizontal;
                                 gdiPrinter.CursorX = gdiPrinter.LeftMargin;
@@ -962,10 +962,10 @@ namespace SyvoTo
                             // A staggered record always takes dividerHeight, so the fit test uses
                             // that instead of a wrapped depth. A record that does not fit ends the
                             // page without taking any of its lines.
-                            if (UsedHeight + dividerHeight + bandGap + CommentHeight > contentOffset) {
+                            if (UsedHeight + dividerHeight + bandGap + CommentHeight > usableHeight) {
                                 break;
                             }
-                        } else if (UsedHeight + dividerHeight + CommentHeight > contentOffset) {
+                        } else if (UsedHeight + dividerHeight + CommentHeight > usableHeight) {
                             break;
                         }
                         if (bandGap > 0 && !FirstRow) {
@@ -1028,13 +1028,13 @@ namespace SyvoTo
                         UsedHeight += dividerHeight;
                         if (Comment.Length > 0) {
                             LinesLeft = 0;
-                            WrapLines = WrapText(Comment, MaxHeight - cellOffsetHorizontal * 2);
+                            WrapLines = WrapText(Comment, usableWidth - cellOffsetHorizontal * 2);
                             LinesNeeded = WrapLines;
-                            if (UsedHeight + columnOffset + cellOffsetVertical * 2 > contentOffset) {
+                            if (UsedHeight + columnOffset + cellOffsetVertical * 2 > usableHeight) {
                                 LinesLeft = WrapLines;
                             } else {
                                 RowDepth = WrapLines * columnOffset + cellOffsetVertical * 2;
-                                while (RowDepth + UsedHeight > contentOffset) {
+                                while (RowDepth + UsedHeight > usableHeight) {
                                     RowDepth -= columnOffset;
                                     LinesLeft++;
                                 }
@@ -1066,7 +1066,7 @@ namespace SyvoTo
 
                     // The staggered footer takes CurrentPage bands of shadowOffset. It needs
                     // shadowWidth of free space, measured from the current Height.
-                    if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + shadowWidth <= topMargin + cellPaddingY + contentOffset) {
+                    if (DataRow == dataRowCount && footerRowCount > 0 && LinesLeft == 0 && Height + shadowWidth <= topMargin + cellPaddingY + usableHeight) {
                         for (i = 0; i < CurrentPage; i++) {
                             BlockSize[BlockCount++] = shadowOffset;
                         }
@@ -1187,10 +1187,10 @@ namespace SyvoTo
                     // each taking fontScaleRatio of height. A record never splits across pages.
                     while (lastBlockIndex < dataRowCount) {
                         if (FirstRow) {
-                            if (UsedHeight + fontScaleRatio > contentOffset) {
+                            if (UsedHeight + fontScaleRatio > usableHeight) {
                                 break;
                             }
-                        } else if (UsedHeight + fontScaleRatio + bandGap > contentOffset) {
+                        } else if (UsedHeight + fontScaleRatio + bandGap > usableHeight) {
                             break;
                         }
                         Offset = leftMargin + cellPaddingX + centerOffset;
@@ -1221,10 +1221,10 @@ namespace SyvoTo
                                 }
                                 if (blockJustifyMode == Constants.TextAlign.Center) {
                                     gdiPrinter.LeftMargin = Offset;
-                                    gdiPrinter.RightMargin = Offset + blockWidth2;
+                                    gdiPrinter.RightMargin = Offset + blockWidth;
                                 } else {
                                     gdiPrinter.LeftMargin = Offset + cellOffsetHorizontal;
-                                    gdiPrinter.RightMargin = Offset + blockWidth2 - cellOffsetHorizontal;
+                                    gdiPrinter.RightMargin = Offset + blockWidth - cellOffsetHorizontal;
                                 }
                                 gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                 gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -1247,10 +1247,10 @@ namespace SyvoTo
                                 }
                                 if (blockJustifyMode == Constants.TextAlign.Center) {
                                     gdiPrinter.LeftMargin = Offset;
-                                    gdiPrinter.RightMargin = Offset + blockWidth2;
+                                    gdiPrinter.RightMargin = Offset + blockWidth;
                                 } else {
                                     gdiPrinter.LeftMargin = Offset + cellOffsetHorizontal;
-                                    gdiPrinter.RightMargin = Offset + blockWidth2 - cellOffsetHorizontal;
+                                    gdiPrinter.RightMargin = Offset + blockWidth - cellOffsetHorizontal;
                                 }
                                 gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                 gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -1265,7 +1265,7 @@ namespace SyvoTo
                                 }
                             }
                             i++;
-                            Offset += blockWidth2;
+                            Offset += blockWidth;
                             if (i == blocksPerRowCount) {
                                 TextTop += cellHeight + cellWidth;
                                 i = 0;
@@ -1289,10 +1289,10 @@ namespace SyvoTo
                         }
                         while (lastBlockIndex < dataRowCount) {
                             if (FirstRow) {
-                                if (UsedHeight + fontScaleRatio > contentOffset) {
+                                if (UsedHeight + fontScaleRatio > usableHeight) {
                                     break;
                                 }
-                            } else if (UsedHeight + fontScaleRatio + bandGap > contentOffset) {
+                            } else if (UsedHeight + fontScaleRatio + bandGap > usableHeight) {
                                 break;
                             }
                             Offset = leftMargin + cellPaddingX + centerOffset;
@@ -1307,7 +1307,7 @@ namespace SyvoTo
                             TextTop = Height;
                             for (Col = 0; Col < totalBlocks; Col++) {
                                 i++;
-                                Offset += blockWidth2;
+                                Offset += blockWidth;
                                 if (i == blocksPerRowCount) {
                                     TextTop += cellHeight + cellWidth;
                                     i = 0;
@@ -1344,7 +1344,7 @@ namespace SyvoTo
                                 if (GapBlock[RowLine] && !IsEdge) {
                                     DrawLine = false;
                                 }
-                                Offset += blockWidth2;
+                                Offset += blockWidth;
                             }
                             Height += BlockSize[RowLine];
                         }

@@ -118,7 +118,7 @@ namespace SyvoTo {
                 nMaxRows = 0;
                 // The row arrays need one slot per horizontal band a page can hold. The smallest
                 // of the three row heights is used so that any mix of rows fits. Example:
-                // contentOffset 9 with heights 0.25, 0.2 and 0.3 gives 45 slots.
+                // usableHeight 9 with heights 0.25, 0.2 and 0.3 gives 45 slots.
                 dUsed = 0D;
                 dTemp = columnOffset;
                 if (tableHeight < dTemp)
@@ -127,7 +127,7 @@ namespace SyvoTo {
                     dTemp = rowOffset;
                 // With a zero or negative minimum height this loop would never end, so all three
                 // heights are assumed to be positive.
-                while (dUsed + dTemp <= contentOffset) {
+                while (dUsed + dTemp <= usableHeight) {
                     nMaxRows++;
                     dUsed += dTemp;
                 }
@@ -207,8 +207,8 @@ namespace SyvoTo {
                     if (isFirstPage) {
                         isFirstPage = false;
                         gdiPrinter.GetDeviceInfo();
-                        blockWidth = gdiPrinter.PageWidth;
-                        blockHeight = gdiPrinter.PageHeight;
+                        printPageWidth = gdiPrinter.PageWidth;
+                        printPageHeight = gdiPrinter.PageHeight;
                     }
                     // MEASURE THE TITLES
                     for (i = 0; i < 6; i++) {
@@ -234,11 +234,11 @@ namespace SyvoTo {
                         gdiPrinter.GFXColor = gridLineColorValue;
                         // Line thickness is given in points; dividing by 72 converts it to inches,
                         // the unit used by every coordinate here.
-                        gdiPrinter.DrawLine(headerFooterLineThickness / 72D, leftMargin, topMargin, blockWidth - rightMargin, topMargin, GDIPrint.EndCaps.Flat);
+                        gdiPrinter.DrawLine(headerFooterLineThickness / 72D, leftMargin, topMargin, printPageWidth - rightMargin, topMargin, GDIPrint.EndCaps.Flat);
                     }
                     if (drawFooterRule) {
                         gdiPrinter.GFXColor = gridLineColorValue;
-                        gdiPrinter.DrawLine(headerFooterLineThickness / 72D, leftMargin, blockHeight - bottomMargin, blockWidth - rightMargin, blockHeight - bottomMargin, GDIPrint.EndCaps.Flat);
+                        gdiPrinter.DrawLine(headerFooterLineThickness / 72D, leftMargin, printPageHeight - bottomMargin, printPageWidth - rightMargin, printPageHeight - bottomMargin, GDIPrint.EndCaps.Flat);
                     }
                     gdiPrinter.TextEllipsis = false;
                     gdiPrinter.FontScaling = false;
@@ -270,11 +270,11 @@ namespace SyvoTo {
                             }
                         }
                         else if (marginList[2] > 0D) {
-                            dTitleTop = blockHeight - bottomMargin + headerFooterMarginSpacing;
+                            dTitleTop = printPageHeight - bottomMargin + headerFooterMarginSpacing;
                             dSubTitleTop = dTitleTop + marginList[2] + headerFooterTextGap;
                         }
                         else {
-                            dTitleTop = blockHeight - bottomMargin + headerFooterMarginSpacing;
+                            dTitleTop = printPageHeight - bottomMargin + headerFooterMarginSpacing;
                             dSubTitleTop = dTitleTop;
                         }
                         if (HeaderTexts[i].Length > 0) {
@@ -287,7 +287,7 @@ namespace SyvoTo {
                                 // Available width is the printable width minus the other two items
                                 // in the same band and their gaps. Example: 8 inches less 2 and
                                 // 1.5 of text and 0.5 of gaps leaves 4 inches.
-                                dAvailableWidth = blockWidth - leftMargin - rightMargin;
+                                dAvailableWidth = printPageWidth - leftMargin - rightMargin;
                                 if (i < 3) {
                                     if (i == 0)
                                         dAvailableWidth -= dTitleWidth[1] + dTitleWidth[2] + dTitleGap[1] + dTitleGap[2];
@@ -312,7 +312,7 @@ namespace SyvoTo {
                             gdiPrinter.LeftMargin = leftMargin;
                             // The left and right margins span the full printable width, so the
                             // justification alone places left, centre and right items.
-                            gdiPrinter.RightMargin = blockWidth - rightMargin;
+                            gdiPrinter.RightMargin = printPageWidth - rightMargin;
                             gdiPrinter.CursorX = leftMargin;
                             gdiPrinter.CursorY = dTitleTop;
                             switch (i)
@@ -341,7 +341,7 @@ namespace SyvoTo {
                             // Footer truncation depends on titleAreaStates, whereas title
                             // truncation depends on titleAreaList.
                             if (titleAreaStates[i] == Constants.TitleArea.Parameters) {
-                                dAvailableWidth = blockWidth - leftMargin - rightMargin;
+                                dAvailableWidth = printPageWidth - leftMargin - rightMargin;
                                 if (i < 3) {
                                     if (i == 0)
                                         dAvailableWidth -= dSubTitleWidth[1] + dSubTitleWidth[2] + dSubTitleGap[1] + dSubTitleGap[2];
@@ -362,7 +362,7 @@ namespace SyvoTo {
                                     sMsg = sMsg.Substring(0, sMsg.Length - 1);
                             }
                             gdiPrinter.LeftMargin = leftMargin;
-                            gdiPrinter.RightMargin = blockWidth - rightMargin;
+                            gdiPrinter.RightMargin = printPageWidth - rightMargin;
                             gdiPrinter.CursorX = leftMargin;
                             gdiPrinter.CursorY = dSubTitleTop;
                             switch (i)
@@ -561,11 +561,11 @@ namespace SyvoTo {
                                 RaiseNeedBlockValues(lastBlockIndex, j);
                                 if (blockJustifyMode == Constants.TextAlign.Center) {
                                     gdiPrinter.LeftMargin = dLeft;
-                                    gdiPrinter.RightMargin = dLeft + blockWidth2;
+                                    gdiPrinter.RightMargin = dLeft + blockWidth;
                                 }
                                 else {
                                     gdiPrinter.LeftMargin = dLeft + cellOffsetHorizontal;
-                                    gdiPrinter.RightMargin = dLeft + blockWidth2 - cellOffsetHorizontal;
+                                    gdiPrinter.RightMargin = dLeft + blockWidth - cellOffsetHorizontal;
                                 }
                                 gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                 gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -584,7 +584,7 @@ namespace SyvoTo {
                                 }
                                 gdiPrinter.PrintText(BlockHeader);
                                 i++;
-                                dLeft += blockWidth2;
+                                dLeft += blockWidth;
                                 if (i == blocksPerRowCount) {
                                     dY += cellHeight;
                                     i = 0;
@@ -595,7 +595,7 @@ namespace SyvoTo {
                         oFontSpecs = cellDataFont;
                         if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                         // dUsed counts the height used inside the table area, starting after the
-                        // column header. contentOffset is its limit.
+                        // column header. usableHeight is its limit.
                         dUsed = imageHeight;
                         if (reportType == ReportType.SingleBlock && blockHeaderTop && blockHeadersEnabled) {
                             dUsed += pageIndex * cellHeight;
@@ -615,7 +615,7 @@ namespace SyvoTo {
                             // next page.
                             dTemp = nLinesLeft * columnOffset + cellOffsetVertical * 2D;
                             nLinesLeft = 0;
-                            while (dTemp + dUsed > contentOffset) {
+                            while (dTemp + dUsed > usableHeight) {
                                 nLinesLeft++;
                                 dTemp -= columnOffset;
                             }
@@ -717,7 +717,7 @@ namespace SyvoTo {
                             // The first row on a page gets no band gap, so its fit test leaves the
                             // gap out.
                             if (bandGap > 0D && !bFirstRow) {
-                                if (dUsed + textHeight + fontScaleRatio + bandGap + dCommentHeight > contentOffset) {
+                                if (dUsed + textHeight + fontScaleRatio + bandGap + dCommentHeight > usableHeight) {
                                     // The record does not fit, so it is given back to the next
                                     // page; the +1 in the paging code then lands on this record
                                     // again.
@@ -725,7 +725,7 @@ namespace SyvoTo {
                                     break;
                                 }
                             }
-                            else if (dUsed + textHeight + fontScaleRatio + dCommentHeight > contentOffset) {
+                            else if (dUsed + textHeight + fontScaleRatio + dCommentHeight > usableHeight) {
                                 nLastDataRow--;
                                 break;
                             }
@@ -773,10 +773,10 @@ namespace SyvoTo {
                                 dRowHeight = 0D;
                                 nLineTotal = 0;
                             }
-                            if (dRowHeight > 0D && dUsed + dRowHeight > contentOffset) {
+                            if (dRowHeight > 0D && dUsed + dRowHeight > usableHeight) {
                                 // Lines that overflow the page are cut off and counted in
                                 // nLinesLeft, and they continue on the next page.
-                                while (dUsed + dRowHeight > contentOffset) {
+                                while (dUsed + dRowHeight > usableHeight) {
                                     nLinesLeft++;
                                     dRowHeight -= columnOffset;
                                 }
@@ -911,7 +911,7 @@ namespace SyvoTo {
                                                 else {
                                                     gdiPrinter.GFXColor = blockHeaderColor;
                                                 }
-                                                gdiPrinter.DrawLine(cellHeight, dLeft, dY + cellHeight / 2D, dLeft + MaxHeight, dY + cellHeight / 2D, GDIPrint.EndCaps.Flat);
+                                                gdiPrinter.DrawLine(cellHeight, dLeft, dY + cellHeight / 2D, dLeft + usableWidth, dY + cellHeight / 2D, GDIPrint.EndCaps.Flat);
                                             }
                                         }
                                         bPageRowBlock[nRowCount] = true;
@@ -926,10 +926,10 @@ namespace SyvoTo {
                                                     gdiPrinter.GFXColor = blockDataColor;
                                                 }
                                                 if (blockHeadersEnabled && !blockHeaderTop) {
-                                                    gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellHeight + cellWidth / 2D, dLeft + MaxHeight, dY + cellHeight + cellWidth / 2D, GDIPrint.EndCaps.Flat);
+                                                    gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellHeight + cellWidth / 2D, dLeft + usableWidth, dY + cellHeight + cellWidth / 2D, GDIPrint.EndCaps.Flat);
                                                 }
                                                 else {
-                                                    gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellWidth / 2D, dLeft + MaxHeight, dY + cellWidth / 2D, GDIPrint.EndCaps.Flat);
+                                                    gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellWidth / 2D, dLeft + usableWidth, dY + cellWidth / 2D, GDIPrint.EndCaps.Flat);
                                                 }
                                             }
                                         }
@@ -942,10 +942,10 @@ namespace SyvoTo {
                                                     gdiPrinter.GFXColor = blockDataColor;
                                                 }
                                                 if (blockHeadersEnabled && !blockHeaderTop) {
-                                                    gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellHeight + cellWidth / 2D, dLeft + MaxHeight, dY + cellHeight + cellWidth / 2D, GDIPrint.EndCaps.Flat);
+                                                    gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellHeight + cellWidth / 2D, dLeft + usableWidth, dY + cellHeight + cellWidth / 2D, GDIPrint.EndCaps.Flat);
                                                 }
                                                 else {
-                                                    gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellWidth / 2D, dLeft + MaxHeight, dY + cellWidth / 2D, GDIPrint.EndCaps.Flat);
+                                                    gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellWidth / 2D, dLeft + usableWidth, dY + cellWidth / 2D, GDIPrint.EndCaps.Flat);
                                                 }
                                             }
                                         }
@@ -958,11 +958,11 @@ namespace SyvoTo {
                                         if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                                         if (blockJustifyMode == Constants.TextAlign.Center) {
                                             gdiPrinter.LeftMargin = dLeft;
-                                            gdiPrinter.RightMargin = dLeft + blockWidth2;
+                                            gdiPrinter.RightMargin = dLeft + blockWidth;
                                         }
                                         else {
                                             gdiPrinter.LeftMargin = dLeft + cellOffsetHorizontal;
-                                            gdiPrinter.RightMargin = dLeft + blockWidth2 - cellOffsetHorizontal;
+                                            gdiPrinter.RightMargin = dLeft + blockWidth - cellOffsetHorizontal;
                                         }
                                         gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                         gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -983,11 +983,11 @@ namespace SyvoTo {
                                     if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                                     if (blockJustifyMode == Constants.TextAlign.Center) {
                                         gdiPrinter.LeftMargin = dLeft;
-                                        gdiPrinter.RightMargin = dLeft + blockWidth2;
+                                        gdiPrinter.RightMargin = dLeft + blockWidth;
                                     }
                                     else {
                                         gdiPrinter.LeftMargin = dLeft + cellOffsetHorizontal;
-                                        gdiPrinter.RightMargin = dLeft + blockWidth2 - cellOffsetHorizontal;
+                                        gdiPrinter.RightMargin = dLeft + blockWidth - cellOffsetHorizontal;
                                     }
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                     gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -1010,7 +1010,7 @@ namespace SyvoTo {
                                     }
                                     gdiPrinter.PrintText(BlockData);
                                     i++;
-                                    dLeft += blockWidth2;
+                                    dLeft += blockWidth;
                                     if (i == blocksPerRowCount) {
                                         dY += cellWidth + dTemp;
                                         i = 0;
@@ -1031,14 +1031,14 @@ namespace SyvoTo {
                                 nLineTotal = nLines;
                                 // If not even one comment line fits, the whole comment moves to
                                 // the next page with no row slot here.
-                                if (dUsed + columnOffset + cellOffsetVertical * 2D > contentOffset) {
+                                if (dUsed + columnOffset + cellOffsetVertical * 2D > usableHeight) {
                                     nLinesLeft = nLines;
                                 }
                                 else {
                                     dRowHeight = nLines * columnOffset + cellOffsetVertical * 2D;
                                     // The comment is trimmed from the bottom until it fits; lines
                                     // cut off are counted for the next page.
-                                    while (dRowHeight + dUsed > contentOffset) {
+                                    while (dRowHeight + dUsed > usableHeight) {
                                         dRowHeight -= columnOffset;
                                         nLinesLeft++;
                                     }
@@ -1082,7 +1082,7 @@ namespace SyvoTo {
                                 nDataRow++;
                         }
                         // TOTALS
-                        if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + textWidth <= topMargin + cellPaddingY + contentOffset) {
+                        if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + textWidth <= topMargin + cellPaddingY + usableHeight) {
                             oFontSpecs = cellTotalFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                             dPageRowHeight[nRowCount++] = textWidth;
@@ -1253,7 +1253,7 @@ namespace SyvoTo {
                                         bDraw = false;
                                     if (bDraw)
                                         gdiPrinter.DrawLine(cellLineThickness / 72D, dLeft, dTop, dLeft, dTop + dPageRowHeight[n], GDIPrint.EndCaps.Square);
-                                    dLeft += blockWidth2;
+                                    dLeft += blockWidth;
                                 }
                                 dTop += dPageRowHeight[n];
                             }
@@ -1278,7 +1278,7 @@ namespace SyvoTo {
                         if (cellHeaderLineCount > 0) {
                             if (cellHeaderColorValue != Color.Transparent) {
                                 gdiPrinter.GFXColor = cellHeaderColorValue;
-                                gdiPrinter.DrawLine(barHeight, leftMargin + cellPaddingX + centerOffset, topMargin + cellPaddingY + barHeight / 2D, leftMargin + cellPaddingX + MaxHeight + centerOffset, topMargin + cellPaddingY + barHeight / 2D, GDIPrint.EndCaps.Flat);
+                                gdiPrinter.DrawLine(barHeight, leftMargin + cellPaddingX + centerOffset, topMargin + cellPaddingY + barHeight / 2D, leftMargin + cellPaddingX + usableWidth + centerOffset, topMargin + cellPaddingY + barHeight / 2D, GDIPrint.EndCaps.Flat);
                             }
                             // In the staggered layout each record spans CurrentPage sub-rows, and
                             // the header reserves the same number of slots.
@@ -1326,7 +1326,7 @@ namespace SyvoTo {
                             dTemp = nLinesLeft * columnOffset + cellOffsetVertical * 2D;
                             dContinuedHeight = dTemp;
                             nLinesLeft = 0;
-                            while (dTemp + dUsed > contentOffset) {
+                            while (dTemp + dUsed > usableHeight) {
                                 nLinesLeft++;
                                 dTemp -= columnOffset;
                             }
@@ -1336,14 +1336,14 @@ namespace SyvoTo {
                             dPageRowHeight[nRowCount++] = dTemp;
                             if (cellDataOddColorValue != Color.Transparent) {
                                 gdiPrinter.GFXColor = cellDataOddColorValue;
-                                gdiPrinter.DrawLine(dTemp, leftMargin + cellPaddingX, dTop + dTemp / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + dTemp / 2D, GDIPrint.EndCaps.Flat);
+                                gdiPrinter.DrawLine(dTemp, leftMargin + cellPaddingX, dTop + dTemp / 2D, leftMargin + cellPaddingX + usableWidth, dTop + dTemp / 2D, GDIPrint.EndCaps.Flat);
                             }
                             bOddRow = !bOddRow;
                             dTop += dTemp;
                             dUsed += dTemp;
                             while (nLineOn < nLineTotal - nLinesLeft) {
                                 RaiseNeedComment(nDataRow);
-                                nLines = WrapText(Comment, MaxHeight - cellOffsetHorizontal * 2D);
+                                nLines = WrapText(Comment, usableWidth - cellOffsetHorizontal * 2D);
                                 if (nLineOn < nLines) {
                                     gdiPrinter.LeftMargin = leftMargin + cellPaddingX + cellOffsetHorizontal;
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
@@ -1385,12 +1385,12 @@ namespace SyvoTo {
                                 dCommentHeight = 0D;
                             }
                             if (bandGap > 0D && !bFirstRow) {
-                                if (dUsed + dividerHeight + bandGap + dCommentHeight > contentOffset) {
+                                if (dUsed + dividerHeight + bandGap + dCommentHeight > usableHeight) {
                                     nLastDataRow--;
                                     break;
                                 }
                             }
-                            else if (dUsed + dividerHeight + dCommentHeight > contentOffset) {
+                            else if (dUsed + dividerHeight + dCommentHeight > usableHeight) {
                                 nLastDataRow--;
                                 break;
                             }
@@ -1399,7 +1399,7 @@ namespace SyvoTo {
                                 bPageRowBand[nRowCount++] = true;
                                 if (bandFillColor != Color.Transparent) {
                                     gdiPrinter.GFXColor = bandFillColor;
-                                    gdiPrinter.DrawLine(bandGap, leftMargin + cellPaddingX, dTop + bandGap / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + bandGap / 2D, GDIPrint.EndCaps.Flat);
+                                    gdiPrinter.DrawLine(bandGap, leftMargin + cellPaddingX, dTop + bandGap / 2D, leftMargin + cellPaddingX + usableWidth, dTop + bandGap / 2D, GDIPrint.EndCaps.Flat);
                                 }
                                 dTop += bandGap;
                                 dUsed += bandGap;
@@ -1425,13 +1425,13 @@ namespace SyvoTo {
                             if (bOddRow || cellBandingEnabled) {
                                 if (cellDataOddColorValue != Color.Transparent) {
                                     gdiPrinter.GFXColor = cellDataOddColorValue;
-                                    gdiPrinter.DrawLine(dividerHeight, columnNumericValues[0], dTop + dividerHeight / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + dividerHeight / 2D, GDIPrint.EndCaps.Flat);
+                                    gdiPrinter.DrawLine(dividerHeight, columnNumericValues[0], dTop + dividerHeight / 2D, leftMargin + cellPaddingX + usableWidth, dTop + dividerHeight / 2D, GDIPrint.EndCaps.Flat);
                                 }
                             }
                             if (!bOddRow && cellBandingEnabled) {
                                 if (cellDataEvenColorValue != Color.Transparent) {
                                     gdiPrinter.GFXColor = cellDataEvenColorValue;
-                                    gdiPrinter.DrawLine(dividerHeight, columnNumericValues[0], dTop + dividerHeight / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + dividerHeight / 2D, GDIPrint.EndCaps.Flat);
+                                    gdiPrinter.DrawLine(dividerHeight, columnNumericValues[0], dTop + dividerHeight / 2D, leftMargin + cellPaddingX + usableWidth, dTop + dividerHeight / 2D, GDIPrint.EndCaps.Flat);
                                 }
                             }
                             dY = dTop;
@@ -1479,14 +1479,14 @@ namespace SyvoTo {
                             // ROW COMMENT
                             if (Comment.Length > 0) {
                                 nLinesLeft = 0;
-                                nLines = WrapText(Comment, MaxHeight - cellOffsetHorizontal * 2D);
+                                nLines = WrapText(Comment, usableWidth - cellOffsetHorizontal * 2D);
                                 nLineTotal = nLines;
-                                if (dUsed + columnOffset + cellOffsetVertical * 2D > contentOffset) {
+                                if (dUsed + columnOffset + cellOffsetVertical * 2D > usableHeight) {
                                     nLinesLeft = nLines;
                                 }
                                 else {
                                     dRowHeight = nLines * columnOffset + cellOffsetVertical * 2D;
-                                    while (dRowHeight + dUsed > contentOffset) {
+                                    while (dRowHeight + dUsed > usableHeight) {
                                         dRowHeight -= columnOffset;
                                         nLinesLeft++;
                                     }
@@ -1497,13 +1497,13 @@ namespace SyvoTo {
                                     if (bOddRow || cellBandingEnabled) {
                                         if (cellDataOddColorValue != Color.Transparent) {
                                             gdiPrinter.GFXColor = cellDataOddColorValue;
-                                            gdiPrinter.DrawLine(dPageRowHeight[nRowCount - 1], leftMargin + cellPaddingX, dTop + dPageRowHeight[nRowCount - 1] / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + dPageRowHeight[nRowCount - 1] / 2D, GDIPrint.EndCaps.Flat);
+                                            gdiPrinter.DrawLine(dPageRowHeight[nRowCount - 1], leftMargin + cellPaddingX, dTop + dPageRowHeight[nRowCount - 1] / 2D, leftMargin + cellPaddingX + usableWidth, dTop + dPageRowHeight[nRowCount - 1] / 2D, GDIPrint.EndCaps.Flat);
                                         }
                                     }
                                     if (!bOddRow && cellBandingEnabled) {
                                         if (cellDataEvenColorValue != Color.Transparent) {
                                             gdiPrinter.GFXColor = cellDataEvenColorValue;
-                                            gdiPrinter.DrawLine(dPageRowHeight[nRowCount - 1], leftMargin + cellPaddingX, dTop + dPageRowHeight[nRowCount - 1] / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + dPageRowHeight[nRowCount - 1] / 2D, GDIPrint.EndCaps.Flat);
+                                            gdiPrinter.DrawLine(dPageRowHeight[nRowCount - 1], leftMargin + cellPaddingX, dTop + dPageRowHeight[nRowCount - 1] / 2D, leftMargin + cellPaddingX + usableWidth, dTop + dPageRowHeight[nRowCount - 1] / 2D, GDIPrint.EndCaps.Flat);
                                         }
                                     }
                                     nLineOn = 0;
@@ -1528,7 +1528,7 @@ namespace SyvoTo {
                                 nDataRow++;
                         }
                         // TOTALS
-                        if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + shadowWidth <= topMargin + cellPaddingY + contentOffset) {
+                        if (nDataRow == dataRowCount && footerRowCount > 0 && nLinesLeft == 0 && dTop + shadowWidth <= topMargin + cellPaddingY + usableHeight) {
                             for (i = 0; i < CurrentPage; i++) {
                                 dPageRowHeight[nRowCount++] = shadowOffset;
                             }
@@ -1539,7 +1539,7 @@ namespace SyvoTo {
                                 gdiPrinter.GFXColor = cellTotalsColorValue;
                                 // The totals fill starts to the right of the image strip, whose
                                 // width is imageCount × imageWidthValue.
-                                gdiPrinter.DrawLine(shadowWidth, leftMargin + cellPaddingX + imageCount * imageWidthValue, dTop + shadowWidth / 2D, leftMargin + cellPaddingX + MaxHeight, dTop + shadowWidth / 2D, GDIPrint.EndCaps.Flat);
+                                gdiPrinter.DrawLine(shadowWidth, leftMargin + cellPaddingX + imageCount * imageWidthValue, dTop + shadowWidth / 2D, leftMargin + cellPaddingX + usableWidth, dTop + shadowWidth / 2D, GDIPrint.EndCaps.Flat);
                             }
                             for (j = 0; j < columnCount; j++) {
                                 if (StopPrinting)
@@ -1642,7 +1642,7 @@ namespace SyvoTo {
                                         dLeft += imageCount * imageWidthValue;
                                     if (n > 0 && imageCount > 0 && imageWidthValue > 0D && !bEdge && bPageRowBand[n - 1])
                                         dLeft = leftMargin + cellPaddingX + centerOffset;
-                                    gdiPrinter.DrawLine(cellLineThickness / 72D, dLeft, dTop, leftMargin + cellPaddingX + centerOffset + MaxHeight, dTop, GDIPrint.EndCaps.Square);
+                                    gdiPrinter.DrawLine(cellLineThickness / 72D, dLeft, dTop, leftMargin + cellPaddingX + centerOffset + usableWidth, dTop, GDIPrint.EndCaps.Square);
                                     dGridBottom = dTop;
                                 }
                                 dTop += dPageRowHeight[n];
@@ -1659,7 +1659,7 @@ namespace SyvoTo {
                             }
                             if (gridLineStyle == GridLineType.Outline || gridLineStyle == GridLineType.Vertical || gridLineStyle == GridLineType.Both) {
                                 gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX, topMargin + cellPaddingY, leftMargin + cellPaddingX, dGridBottom, GDIPrint.EndCaps.Square);
-                                gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX + MaxHeight, topMargin + cellPaddingY, leftMargin + cellPaddingX + MaxHeight, dGridBottom, GDIPrint.EndCaps.Square);
+                                gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX + usableWidth, topMargin + cellPaddingY, leftMargin + cellPaddingX + usableWidth, dGridBottom, GDIPrint.EndCaps.Square);
                                 if (gridLineStyle == GridLineType.Both || gridLineStyle == GridLineType.Vertical) {
                                     i = 0;
                                     dTop = topMargin + cellPaddingY;
@@ -1718,10 +1718,10 @@ namespace SyvoTo {
                             if (bFirstRow) {
                                 // fontScaleRatio is the full height of one record's block grid; a
                                 // record is placed only if all of it fits.
-                                if (dUsed + fontScaleRatio > contentOffset)
+                                if (dUsed + fontScaleRatio > usableHeight)
                                     break;
                             }
-                            else if (dUsed + fontScaleRatio + bandGap > contentOffset) {
+                            else if (dUsed + fontScaleRatio + bandGap > usableHeight) {
                                 break;
                             }
                             if (StopPrinting)
@@ -1732,7 +1732,7 @@ namespace SyvoTo {
                                 bPageRowBand[nRowCount++] = true;
                                 if (bandFillColor != Color.Transparent) {
                                     gdiPrinter.GFXColor = bandFillColor;
-                                    gdiPrinter.DrawLine(bandGap, dLeft, dTop + bandGap / 2D, dLeft + blockWidth2 * blocksPerRowCount, dTop + bandGap / 2D, GDIPrint.EndCaps.Flat);
+                                    gdiPrinter.DrawLine(bandGap, dLeft, dTop + bandGap / 2D, dLeft + blockWidth * blocksPerRowCount, dTop + bandGap / 2D, GDIPrint.EndCaps.Flat);
                                 }
                                 dTop += bandGap;
                                 dUsed += bandGap;
@@ -1747,7 +1747,7 @@ namespace SyvoTo {
                                         dPageRowHeight[nRowCount++] = cellHeight;
                                         if (blockHeaderColor != Color.Transparent) {
                                             gdiPrinter.GFXColor = blockHeaderColor;
-                                            gdiPrinter.DrawLine(cellHeight, dLeft, dY + cellHeight / 2D, dLeft + blockWidth2 * blocksPerRowCount, dY + cellHeight / 2D, GDIPrint.EndCaps.Flat);
+                                            gdiPrinter.DrawLine(cellHeight, dLeft, dY + cellHeight / 2D, dLeft + blockWidth * blocksPerRowCount, dY + cellHeight / 2D, GDIPrint.EndCaps.Flat);
                                         }
                                     }
                                     dPageRowHeight[nRowCount++] = cellWidth;
@@ -1777,7 +1777,7 @@ namespace SyvoTo {
                                         }
                                     }
                                     if (bFillBlock) {
-                                        gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellHeight + cellWidth / 2D, dLeft + blockWidth2 * blocksPerRowCount, dY + cellHeight + cellWidth / 2D, GDIPrint.EndCaps.Flat);
+                                        gdiPrinter.DrawLine(cellWidth, dLeft, dY + cellHeight + cellWidth / 2D, dLeft + blockWidth * blocksPerRowCount, dY + cellHeight + cellWidth / 2D, GDIPrint.EndCaps.Flat);
                                     }
                                 }
                                 RaiseNeedBlockValues(lastBlockIndex, j);
@@ -1786,11 +1786,11 @@ namespace SyvoTo {
                                     if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                                     if (blockJustifyMode == Constants.TextAlign.Center) {
                                         gdiPrinter.LeftMargin = dLeft;
-                                        gdiPrinter.RightMargin = dLeft + blockWidth2;
+                                        gdiPrinter.RightMargin = dLeft + blockWidth;
                                     }
                                     else {
                                         gdiPrinter.LeftMargin = dLeft + cellOffsetHorizontal;
-                                        gdiPrinter.RightMargin = dLeft + blockWidth2 - cellOffsetHorizontal;
+                                        gdiPrinter.RightMargin = dLeft + blockWidth - cellOffsetHorizontal;
                                     }
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                     gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -1814,11 +1814,11 @@ namespace SyvoTo {
                                     if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                                     if (blockJustifyMode == Constants.TextAlign.Center) {
                                         gdiPrinter.LeftMargin = dLeft;
-                                        gdiPrinter.RightMargin = dLeft + blockWidth2;
+                                        gdiPrinter.RightMargin = dLeft + blockWidth;
                                     }
                                     else {
                                         gdiPrinter.LeftMargin = dLeft + cellOffsetHorizontal;
-                                        gdiPrinter.RightMargin = dLeft + blockWidth2 - cellOffsetHorizontal;
+                                        gdiPrinter.RightMargin = dLeft + blockWidth - cellOffsetHorizontal;
                                     }
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                     gdiPrinter.Justification = ToTextJustify(blockJustifyMode);
@@ -1836,7 +1836,7 @@ namespace SyvoTo {
                                     gdiPrinter.PrintText(BlockData);
                                 }
                                 i++;
-                                dLeft += blockWidth2;
+                                dLeft += blockWidth;
                                 if (i == blocksPerRowCount) {
                                     dY += cellHeight + cellWidth;
                                     i = 0;
@@ -1868,10 +1868,10 @@ namespace SyvoTo {
                             dImageInset = 0.015625;
                             while (lastBlockIndex < dataRowCount) {
                                 if (bFirstRow) {
-                                    if (dUsed + fontScaleRatio > contentOffset)
+                                    if (dUsed + fontScaleRatio > usableHeight)
                                         break;
                                 }
-                                else if (dUsed + fontScaleRatio + bandGap > contentOffset) {
+                                else if (dUsed + fontScaleRatio + bandGap > usableHeight) {
                                     break;
                                 }
                                 if (StopPrinting)
@@ -1888,23 +1888,23 @@ namespace SyvoTo {
                                     if (i == 0)
                                         dLeft = leftMargin + cellPaddingX + centerOffset;
                                     RaiseNeedBlockValues(lastBlockIndex, j);
-                                    gdiPrinter.FillRectangle(ev.Graphics, dLeft, dY, blockWidth2, cellWidth, imageBackColor);
+                                    gdiPrinter.FillRectangle(ev.Graphics, dLeft, dY, blockWidth, cellWidth, imageBackColor);
                                     dImageLeft = dLeft + dImageInset / 2D;
                                     if (BlockData.Length > 0 && File.Exists(BlockData)) {
                                         switch (cellAlign) {
                                             case Constants.CellAlign.Top:
-                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Top);
+                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Top);
                                                 break;
                                             case Constants.CellAlign.Middle:
-                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Center);
+                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Center);
                                                 break;
                                             case Constants.CellAlign.Bottom:
-                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth2 - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Bottom);
+                                                gdiPrinter.PrintImage(ev.Graphics, dImageLeft, dY + dImageInset / 2D, GDIPrint.ScaleMethod.Contained, blockWidth - dImageInset, cellWidth - dImageInset, 0, BlockData, imageBackColor, GDIPrint.ImageJustify.Bottom);
                                                 break;
                                         }
                                     }
                                     i++;
-                                    dLeft += blockWidth2;
+                                    dLeft += blockWidth;
                                     if (i == blocksPerRowCount) {
                                         dY += cellHeight + cellWidth;
                                         i = 0;
@@ -1930,7 +1930,7 @@ namespace SyvoTo {
                                 if (gridLineStyle == GridLineType.Horizontal || gridLineStyle == GridLineType.Both)
                                     bDraw = true;
                                 if (bDraw) {
-                                    gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX + centerOffset, dTop, leftMargin + cellPaddingX + centerOffset + blocksPerRowCount * blockWidth2, dTop, GDIPrint.EndCaps.Square);
+                                    gdiPrinter.DrawLine(cellLineThickness / 72D, leftMargin + cellPaddingX + centerOffset, dTop, leftMargin + cellPaddingX + centerOffset + blocksPerRowCount * blockWidth, dTop, GDIPrint.EndCaps.Square);
                                     dGridBottom = dTop;
                                 }
                                 dLeft = leftMargin + cellPaddingX + centerOffset;
@@ -1945,7 +1945,7 @@ namespace SyvoTo {
                                         bDraw = false;
                                     if (bDraw)
                                         gdiPrinter.DrawLine(cellLineThickness / 72D, dLeft, dTop, dLeft, dTop + dPageRowHeight[n], GDIPrint.EndCaps.Square);
-                                    dLeft += blockWidth2;
+                                    dLeft += blockWidth;
                                 }
                                 dTop += dPageRowHeight[n];
                             }

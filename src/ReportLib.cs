@@ -115,13 +115,13 @@ namespace SyvoTo
         private Double centerOffset;
         private Int32 lastBlockIndex;
         private Int32 currentBlockIndex;
-        private Double blockWidth;
-        private Double blockHeight;
+        private Double printPageWidth;
+        private Double printPageHeight;
         private Boolean isFirstPage;
         private Int32 currentPageNumber;
-        private Double MaxHeight;
-        private Double contentOffset;
-        private Double blockWidth2;
+        private Double usableWidth;
+        private Double usableHeight;
+        private Double blockWidth;
         private Double tableHeight;
         private Double columnOffset;
         private Double rowOffset;
@@ -242,7 +242,7 @@ namespace SyvoTo
             renderModeValue = InterpolationMode.NearestNeighbor;
             cellHeaderLineCount = 0;
             columnRotationAngle = 0;
-            blockWidth2 = 0;
+            blockWidth = 0;
             blockImageFieldHeight = 0.5;
             blockHeadersEnabled = false;
             BlockHeader = String.Empty;
@@ -328,14 +328,14 @@ namespace SyvoTo
 
             pagesPrinted = 0;
             lastBlockIndex = 0;
-            blockWidth = 0;
-            blockHeight = 0;
+            printPageWidth = 0;
+            printPageHeight = 0;
             // The page state restarts here: isFirstPage is true and the page number is 0, so the
             // first page counted after a reset is numbered from 0.
             isFirstPage = true;
             currentPageNumber = 0;
-            MaxHeight = 0;
-            contentOffset = 0;
+            usableWidth = 0;
+            usableHeight = 0;
             cellBandingEnabled = false;
             cellDataOddColorValue = Color.Transparent;
             cellDataEvenColorValue = Color.Transparent;
