@@ -254,19 +254,19 @@ namespace SyvoTo
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
 
-            tableHeight = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
+            cellHeaderLineHeight = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
             // Heights are truncated to four decimals, e.g. 0.166677 becomes 0.1666, so sums of
             // many rows do not gather rounding noise.
-            tableHeight = Math.Floor(tableHeight * 10000d) / 10000d;
+            cellHeaderLineHeight = Math.Floor(cellHeaderLineHeight * 10000d) / 10000d;
 
             // Staggered reports always use unrotated column headers.
             if (reportType == ReportType.Staggered)
                 columnRotationAngle = 0;
 
             if (cellHeaderLineCount == 0)
-                imageHeight = 0d;
+                headerRowHeight = 0d;
             else if ((columnRotationAngle == 0) || (columnRotationAngle == 180))
-                imageHeight = tableHeight * cellHeaderLineCount + cellOffsetVertical * 2d;
+                headerRowHeight = cellHeaderLineHeight * cellHeaderLineCount + cellOffsetVertical * 2d;
             else
             {
                 double maxWidth = 0d;
@@ -293,11 +293,11 @@ namespace SyvoTo
                 }
 
                 // A rotated header is never shorter than one cell-header text line, e.g. maxWidth 0.1
-                // with tableHeight 0.16 gives 0.16 + 2 * cellOffsetVertical.
-                if (maxWidth < tableHeight) // too small?
-                    imageHeight = tableHeight + cellOffsetVertical * 2d;
+                // with cellHeaderLineHeight 0.16 gives 0.16 + 2 * cellOffsetVertical.
+                if (maxWidth < cellHeaderLineHeight) // too small?
+                    headerRowHeight = cellHeaderLineHeight + cellOffsetVertical * 2d;
                 else
-                    imageHeight = maxWidth + cellOffsetVertical * 2d;
+                    headerRowHeight = maxWidth + cellOffsetVertical * 2d;
             }
 
             font = cellDataFont;
@@ -305,37 +305,37 @@ namespace SyvoTo
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
 
-            columnOffset = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
+            cellDataLineHeight = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
 
             font = cellTotalFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
 
-            rowOffset = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
+            cellTotalLineHeight = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
 
             font = blockHeaderFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
 
-            labelWidth = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
+            blockHeaderLineHeight = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
 
             font = blockDataFont;
 
             if (!gdiPrinter.SetFont(font.Name, font.Width, font.Height, 0, font.Bold, font.Italic, font.Color, false, false))
                 throw new Exception(gdiPrinter.ErrorMessage);
 
-            labelHeight = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
+            blockDataLineHeight = gdiPrinter.TextHeightInch(Embedded.StringTable.GetString(41225));
 
-            rowOffset = Math.Floor(rowOffset * 10000d) / 10000d;
-            labelHeight = Math.Floor(labelHeight * 10000d) / 10000d;
-            columnOffset = Math.Floor(columnOffset * 10000d) / 10000d;
-            labelWidth = Math.Floor(labelWidth * 10000d) / 10000d;
+            cellTotalLineHeight = Math.Floor(cellTotalLineHeight * 10000d) / 10000d;
+            blockDataLineHeight = Math.Floor(blockDataLineHeight * 10000d) / 10000d;
+            cellDataLineHeight = Math.Floor(cellDataLineHeight * 10000d) / 10000d;
+            blockHeaderLineHeight = Math.Floor(blockHeaderLineHeight * 10000d) / 10000d;
 
             // Footer band height is footerRowCount lines plus padding; with no footer rows it
             // stays 0 and gets no padding.
-            textWidth = rowOffset * footerRowCount;
+            textWidth = cellTotalLineHeight * footerRowCount;
             if (textWidth > 0)
                 textWidth += cellOffsetVertical * 2d;
 
@@ -387,18 +387,18 @@ namespace SyvoTo
                 }
             }
 
-            textHeight = columnOffset + cellOffsetVertical * 2d;  // text height plus padding
+            textHeight = cellDataLineHeight + cellOffsetVertical * 2d;  // text height plus padding
 
             if ((hasImage) && (imageFieldHeight > textHeight))
                 textHeight = imageFieldHeight;
 
-            cellWidth = labelHeight + cellOffsetVertical * 2d; // text height plus padding
+            cellWidth = blockDataLineHeight + cellOffsetVertical * 2d; // text height plus padding
 
             if ((blockDataKind == BlockDataType.Image) && (blockImageFieldHeight > cellWidth))
                 cellWidth = blockImageFieldHeight;
 
             if (blockHeadersEnabled)
-                cellHeight = labelWidth + cellOffsetVertical * 2d;
+                cellHeight = blockHeaderLineHeight + cellOffsetVertical * 2d;
             else
                 cellHeight = 0d;
 
@@ -415,14 +415,14 @@ namespace SyvoTo
             {
                 case ReportType.Staggered:
 
-                    if (!LayoutBlocks(ref barWidth, ref barHeight, tableHeight, 1))
+                    if (!LayoutBlocks(ref barWidth, ref barHeight, cellHeaderLineHeight, 1))
                         throw new Exception(LastError);
 
-                    if (!LayoutBlocks(ref dividerWidth, ref dividerHeight, columnOffset, 1))
+                    if (!LayoutBlocks(ref dividerWidth, ref dividerHeight, cellDataLineHeight, 1))
                         throw new Exception(LastError);
 
                     // Footer blocks use footerRowCount lines where the other two blocks use one.
-                    if (!LayoutBlocks(ref shadowOffset, ref shadowWidth, rowOffset, footerRowCount))
+                    if (!LayoutBlocks(ref shadowOffset, ref shadowWidth, cellTotalLineHeight, footerRowCount))
                         throw new Exception(LastError);
 
                     // With fixed lines present, the divider block grows to hold an image row.
@@ -430,7 +430,7 @@ namespace SyvoTo
                         dividerHeight = imageFieldHeight;
 
                     if (commentsEnabled)
-                        commentHeight = columnOffset + cellOffsetVertical * 2d;
+                        commentHeight = cellDataLineHeight + cellOffsetVertical * 2d;
                     else
                         commentHeight = 0d;
 

@@ -57,18 +57,18 @@ namespace SyvoTo
                     }
                 }
 
-                // The band array length is the number of the smallest of columnOffset, tableHeight
-                // and rowOffset that fit within usableHeight. For example, with 9.0 of content
+                // The band array length is the number of the smallest of cellDataLineHeight, cellHeaderLineHeight
+                // and cellTotalLineHeight that fit within usableHeight. For example, with 9.0 of content
                 // and a smallest height of 0.25, that gives 36 slots. Every per-band array below
                 // has one slot more, for the closing boundary the grid passes read.
                 RowsPerBlock = 0;
                 UsedHeight = 0;
-                RowDepthInch = columnOffset;
-                if (tableHeight < RowDepthInch) {
-                    RowDepthInch = tableHeight;
+                RowDepthInch = cellDataLineHeight;
+                if (cellHeaderLineHeight < RowDepthInch) {
+                    RowDepthInch = cellHeaderLineHeight;
                 }
-                if (rowOffset < RowDepthInch) {
-                    RowDepthInch = rowOffset;
+                if (cellTotalLineHeight < RowDepthInch) {
+                    RowDepthInch = cellTotalLineHeight;
                 }
                 while (UsedHeight + RowDepthInch <= usableHeight) {
                     RowsPerBlock++;
@@ -143,7 +143,7 @@ namespace SyvoTo
                     gdiPrinter.TextAlignment = SyvoTo.GDIPrint.GDITextAlign.TA_NOUPDATECP;
                     Height = topMargin + cellPaddingY;
                     if (cellHeaderLineCount > 0) {
-                        BlockSize[BlockCount++] = imageHeight;
+                        BlockSize[BlockCount++] = headerRowHeight;
                         Font = cellHeaderFont;
                         if (!gdiPrinter.SetFont(Font.Name, Font.Width, Font.Height, columnRotationAngle, Font.Bold, Font.Italic, Font.Color, false, false)) {
                             throw new Exception(gdiPrinter.ErrorMessage);
@@ -162,9 +162,9 @@ namespace SyvoTo
                                     case 0:
                                         // With fewer header lines than the header band allows, the
                                         // text is moved down by half of the unused lines. For
-                                        // example, 3 lines allowed, 1 used and tableHeight 0.2
+                                        // example, 3 lines allowed, 1 used and cellHeaderLineHeight 0.2
                                         // move the text down by 0.2.
-                                        gdiPrinter.CursorY = Height + cellOffsetVertical + (cellHeaderLineCount - SpanLines) * tableHeight / 2;
+                                        gdiPrinter.CursorY = Height + cellOffsetVertical + (cellHeaderLineCount - SpanLines) * cellHeaderLineHeight / 2;
                                         TextTop = gdiPrinter.CursorY;
                                         for (i = 0; i < SpanLines; i++) {
                                             if (columnJustifications[Col] == Constants.TextAlign.Center) {
@@ -177,7 +177,7 @@ namespace SyvoTo
                                             gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                             gdiPrinter.Justification = ToTextJustify(columnJustifications[Col]);
                                             gdiPrinter.CursorY = TextTop;
-                                            TextTop += tableHeight;
+                                            TextTop += cellHeaderLineHeight;
                                         }
                                         break;
 
@@ -186,11 +186,11 @@ namespace SyvoTo
                                             Offset = columnNumericValues[Col] + cellOffsetHorizontal;
                                         } else if (columnJustifications[Col] == Constants.TextAlign.Right) {
                                             // Rotated header lines stack sideways, each one
-                                            // tableHeight wide, so right and centre alignment
-                                            // reserve tableHeight * SpanLines of width.
-                                            Offset = columnNumericValues[Col] + columnWidths[Col] - cellOffsetHorizontal - tableHeight * SpanLines;
+                                            // cellHeaderLineHeight wide, so right and centre alignment
+                                            // reserve cellHeaderLineHeight * SpanLines of width.
+                                            Offset = columnNumericValues[Col] + columnWidths[Col] - cellOffsetHorizontal - cellHeaderLineHeight * SpanLines;
                                         } else {
-                                            Offset = columnNumericValues[Col] + columnWidths[Col] / 2 - tableHeight * SpanLines / 2;
+                                            Offset = columnNumericValues[Col] + columnWidths[Col] / 2 - cellHeaderLineHeight * SpanLines / 2;
                                         }
                                         gdiPrinter.TextAlignment = SyvoTo.GDIPrint.GDITextAlign.TA_BOTTOM;
                                         // At 90 degrees the lines are placed last to first, so the
@@ -206,9 +206,9 @@ namespace SyvoTo
                                                 // When not top-anchored, the measured text length is
                                                 // subtracted so the rotated text ends at the bottom
                                                 // of the header band, inside the padding.
-                                                gdiPrinter.CursorY = Height + cellOffsetVertical + imageHeight - cellOffsetVertical * 2 - StrWidth;
+                                                gdiPrinter.CursorY = Height + cellOffsetVertical + headerRowHeight - cellOffsetVertical * 2 - StrWidth;
                                             }
-                                            Offset += tableHeight;
+                                            Offset += cellHeaderLineHeight;
                                         }
                                         gdiPrinter.TextAlignment = SyvoTo.GDIPrint.GDITextAlign.TA_NOUPDATECP;
                                         break;
@@ -218,7 +218,7 @@ namespace SyvoTo
                                         // from the bottom of the header band and move upward, and
                                         // the margins are pushed right by the text width so the
                                         // text lands inside the column.
-                                        gdiPrinter.CursorY = Height + imageHeight - cellOffsetVertical - (cellHeaderLineCount - SpanLines) * tableHeight / 2;
+                                        gdiPrinter.CursorY = Height + headerRowHeight - cellOffsetVertical - (cellHeaderLineCount - SpanLines) * cellHeaderLineHeight / 2;
                                         TextTop = gdiPrinter.CursorY;
                                         for (i = 0; i < SpanLines; i++) {
                                             StrWidth = gdiPrinter.TextWidthInch(SpanStr[i]);
@@ -232,7 +232,7 @@ namespace SyvoTo
                                             gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                             gdiPrinter.Justification = ToTextJustify(columnJustifications[Col]);
                                             gdiPrinter.CursorY = TextTop;
-                                            TextTop -= tableHeight;
+                                            TextTop -= cellHeaderLineHeight;
                                         }
                                         break;
 
@@ -240,9 +240,9 @@ namespace SyvoTo
                                         if (columnJustifications[Col] == Constants.TextAlign.Left) {
                                             Offset = columnNumericValues[Col] + cellOffsetHorizontal;
                                         } else if (columnJustifications[Col] == Constants.TextAlign.Right) {
-                                            Offset = columnNumericValues[Col] + columnWidths[Col] - cellOffsetHorizontal - tableHeight * SpanLines;
+                                            Offset = columnNumericValues[Col] + columnWidths[Col] - cellOffsetHorizontal - cellHeaderLineHeight * SpanLines;
                                         } else {
-                                            Offset = columnNumericValues[Col] + columnWidths[Col] / 2 - tableHeight * SpanLines / 2;
+                                            Offset = columnNumericValues[Col] + columnWidths[Col] / 2 - cellHeaderLineHeight * SpanLines / 2;
                                         }
                                         gdiPrinter.TextAlignment = SyvoTo.GDIPrint.GDITextAlign.TA_NOUPDATECP;
                                         for (i = 0; i < SpanLines; i++) {
@@ -253,9 +253,9 @@ namespace SyvoTo
                                             if (rotateTopEnabled) {
                                                 gdiPrinter.CursorY = Height + cellOffsetVertical + StrWidth;
                                             } else {
-                                                gdiPrinter.CursorY = Height + imageHeight - cellOffsetVertical;
+                                                gdiPrinter.CursorY = Height + headerRowHeight - cellOffsetVertical;
                                             }
-                                            Offset += tableHeight;
+                                            Offset += cellHeaderLineHeight;
                                         }
                                         gdiPrinter.TextAlignment = SyvoTo.GDIPrint.GDITextAlign.TA_NOUPDATECP;
                                         break;
@@ -263,7 +263,7 @@ namespace SyvoTo
                             }
                         }
 
-                        Height += imageHeight;
+                        Height += headerRowHeight;
                     }
 
                     // For SingleBlock with headers on top, one span band of cellHeight is reserved
@@ -301,13 +301,13 @@ namespace SyvoTo
                             gdiPrinter.TextEllipsis = (blockDataKind == ReportLib.BlockDataType.Truncated);
 
                             if (cellAlign == Constants.CellAlign.Middle) {
-                                // Middle alignment centres a label of height labelWidth inside a
+                                // Middle alignment centres a label of height blockHeaderLineHeight inside a
                                 // cellHeight band.
-                                gdiPrinter.CursorY = TextTop + (cellHeight - labelWidth) / 2;
+                                gdiPrinter.CursorY = TextTop + (cellHeight - blockHeaderLineHeight) / 2;
                             } else if (cellAlign == Constants.CellAlign.Above) {
                                 gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                             } else {
-                                gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - cellOffsetVertical;
+                                gdiPrinter.CursorY = TextTop + cellHeight - blockHeaderLineHeight - cellOffsetVertical;
                             }
                             i++;
                             Offset += blockWidth;
@@ -326,7 +326,7 @@ namespace SyvoTo
                     }
                     // UsedHeight counts from the top of the content area, starting below the
                     // column headers.
-                    UsedHeight = imageHeight;
+                    UsedHeight = headerRowHeight;
                     if (reportType == ReportLib.ReportType.SingleBlock && blockHeaderTop && blockHeadersEnabled) {
                         UsedHeight += pageIndex * cellHeight;
                     }
@@ -341,14 +341,14 @@ namespace SyvoTo
                     if (LinesLeft > 0) {
                         Continued = true;
                         // Shrink the carried-over band one line at a time until it fits. For
-                        // example, 5 lines at columnOffset 0.2 plus cellOffsetVertical 0.05 on each side
+                        // example, 5 lines at cellDataLineHeight 0.2 plus cellOffsetVertical 0.05 on each side
                         // gives 1.1. If only 0.7 is free, two lines are removed and LinesLeft
                         // becomes 2, so those lines move on to the next page again.
-                        RowDepthInch = LinesLeft * columnOffset + cellOffsetVertical * 2;
+                        RowDepthInch = LinesLeft * cellDataLineHeight + cellOffsetVertical * 2;
                         LinesLeft = 0;
                         while (RowDepthInch + UsedHeight > usableHeight) {
                             LinesLeft++;
-                            RowDepthInch -= columnOffset;
+                            RowDepthInch -= cellDataLineHeight;
                         }
                         TextTop = topMargin + cellPaddingY + UsedHeight + cellOffsetVertical;
                         if (commentsEnabled) {
@@ -403,7 +403,7 @@ namespace SyvoTo
                                 }
                             }
                             LineNum++;
-                            TextTop += columnOffset;
+                            TextTop += cellDataLineHeight;
                         }
                         // The carried-over row finished on this page, so data and grid counting
                         // start at the following row.
@@ -438,7 +438,7 @@ namespace SyvoTo
                             RaiseNeedComment(DataRow);
                         }
                         if (Comment.Length > 0) {
-                            CommentHeight = columnOffset + 2 * cellOffsetVertical;
+                            CommentHeight = cellDataLineHeight + 2 * cellOffsetVertical;
                         } else {
                             CommentHeight = 0;
                         }
@@ -496,7 +496,7 @@ namespace SyvoTo
                         // Band depth is the deepest wrapped cell plus top and bottom padding. If
                         // that is no deeper than the standard row height textHeight, the row is
                         // treated as a plain single-height row.
-                        RowDepth = LinesNeeded * columnOffset + cellOffsetVertical * 2;
+                        RowDepth = LinesNeeded * cellDataLineHeight + cellOffsetVertical * 2;
                         if (RowDepth <= textHeight) {
                             RowDepth = 0;
                             LinesNeeded = 0;
@@ -507,7 +507,7 @@ namespace SyvoTo
                         if (RowDepth > 0 && UsedHeight + RowDepth > usableHeight) {
                             while (UsedHeight + RowDepth > usableHeight) {
                                 LinesLeft++;
-                                RowDepth -= columnOffset;
+                                RowDepth -= cellDataLineHeight;
                             }
                         }
                         // The band is never shorter than textHeight, even when a trimmed row has
@@ -543,12 +543,12 @@ namespace SyvoTo
                                     }
                                     if (cellAlign == Constants.CellAlign.Middle) {
                                         // For a single-line cell, middle alignment centres one
-                                        // columnOffset line within the band just added.
-                                        gdiPrinter.CursorY = Height + (BlockSize[BlockCount - 1] - columnOffset) / 2;
+                                        // cellDataLineHeight line within the band just added.
+                                        gdiPrinter.CursorY = Height + (BlockSize[BlockCount - 1] - cellDataLineHeight) / 2;
                                     } else if (cellAlign == Constants.CellAlign.Above) {
                                         gdiPrinter.CursorY = Height + cellOffsetVertical;
                                     } else {
-                                        gdiPrinter.CursorY = Height + BlockSize[BlockCount - 1] - columnOffset - cellOffsetVertical;
+                                        gdiPrinter.CursorY = Height + BlockSize[BlockCount - 1] - cellDataLineHeight - cellOffsetVertical;
                                     }
                                 } else {
                                     gdiPrinter.FontScaling = false;
@@ -559,7 +559,7 @@ namespace SyvoTo
                                     foreach (string line in SpanStr) {
                                         gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                         gdiPrinter.CursorY = TextTop;
-                                        TextTop += columnOffset;
+                                        TextTop += cellDataLineHeight;
                                         LineNum++;
                                         // Draw only the lines that fit on this page. The rest are
                                         // owed to the next page through LinesLeft.
@@ -608,11 +608,11 @@ namespace SyvoTo
                                     gdiPrinter.FontScaling = (blockDataKind == ReportLib.BlockDataType.Scaled);
                                     gdiPrinter.TextEllipsis = (blockDataKind == ReportLib.BlockDataType.Truncated);
                                     if (cellAlign == Constants.CellAlign.Middle) {
-                                        gdiPrinter.CursorY = TextTop + (cellHeight - labelWidth) / 2;
+                                        gdiPrinter.CursorY = TextTop + (cellHeight - blockHeaderLineHeight) / 2;
                                     } else if (cellAlign == Constants.CellAlign.Above) {
                                         gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                                     } else {
-                                        gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - cellOffsetVertical;
+                                        gdiPrinter.CursorY = TextTop + cellHeight - blockHeaderLineHeight - cellOffsetVertical;
                                     }
                                 }
                                 Font = blockDataFont;
@@ -636,11 +636,11 @@ namespace SyvoTo
                                     RowDepthInch = 0;
                                 }
                                 if (cellAlign == Constants.CellAlign.Middle) {
-                                    gdiPrinter.CursorY = TextTop + RowDepthInch + (cellWidth - labelHeight) / 2;
+                                    gdiPrinter.CursorY = TextTop + RowDepthInch + (cellWidth - blockDataLineHeight) / 2;
                                 } else if (cellAlign == Constants.CellAlign.Above) {
                                     gdiPrinter.CursorY = TextTop + RowDepthInch + cellOffsetVertical;
                                 } else {
-                                    gdiPrinter.CursorY = TextTop + RowDepthInch + cellWidth - labelHeight - cellOffsetVertical;
+                                    gdiPrinter.CursorY = TextTop + RowDepthInch + cellWidth - blockDataLineHeight - cellOffsetVertical;
                                 }
                                 i++;
                                 Offset += blockWidth;
@@ -664,14 +664,14 @@ namespace SyvoTo
                             LinesNeeded = WrapLines;
                             // If not even one comment line plus padding fits, the whole comment is
                             // deferred. In that case no comment band is added on this page.
-                            if (UsedHeight + columnOffset + cellOffsetVertical * 2 > usableHeight) {
+                            if (UsedHeight + cellDataLineHeight + cellOffsetVertical * 2 > usableHeight) {
                                 LinesLeft = WrapLines;
                             } else {
                                 // Trim comment lines until the band fits. The trimmed count goes
                                 // to LinesLeft, which keeps DataRow on this row.
-                                RowDepth = WrapLines * columnOffset + cellOffsetVertical * 2;
+                                RowDepth = WrapLines * cellDataLineHeight + cellOffsetVertical * 2;
                                 while (RowDepth + UsedHeight > usableHeight) {
-                                    RowDepth -= columnOffset;
+                                    RowDepth -= cellDataLineHeight;
                                     LinesLeft++;
                                 }
                                 BlockSize[BlockCount] = RowDepth;
@@ -685,7 +685,7 @@ namespace SyvoTo
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                     gdiPrinter.Justification = SyvoTo.GDIPrint.TextJustify.Left;
                                     gdiPrinter.CursorY = TextTop;
-                                    TextTop += columnOffset;
+                                    TextTop += cellDataLineHeight;
                                     LineNum++;
                                     if (LineNum == LinesNeeded - LinesLeft) {
                                         break;
@@ -733,7 +733,7 @@ namespace SyvoTo
                                     gdiPrinter.Justification = ToTextJustify(columnJustifications[Col]);
                                     gdiPrinter.FontScaling = (columnRenderModes[Col] == Constants.FieldRender.Truncated);
                                     gdiPrinter.TextEllipsis = (columnRenderModes[Col] == Constants.FieldRender.Truncated);
-                                    TextTop += rowOffset;
+                                    TextTop += cellTotalLineHeight;
                                 }
                             }
                         }
@@ -752,8 +752,8 @@ namespace SyvoTo
                     // carried-over band first.
                     if (HasImage && GridRowCount > 0) {
                         RowLine = FirstDataRow;
-                        Height = topMargin + cellPaddingY + imageHeight;
-                        UsedHeight = imageHeight;
+                        Height = topMargin + cellPaddingY + headerRowHeight;
+                        UsedHeight = headerRowHeight;
                         if (cellHeaderLineCount > 0) {
                             BlockNum = 1;
                         } else {
@@ -897,12 +897,12 @@ namespace SyvoTo
                         Continued = true;
                         // Same carry-over trimming as the row layout. ContinuedHeight keeps the
                         // untrimmed depth for the line pass below.
-                        RowDepthInch = LinesLeft * columnOffset + cellOffsetVertical * 2;
+                        RowDepthInch = LinesLeft * cellDataLineHeight + cellOffsetVertical * 2;
                         ContinuedHeight = RowDepthInch;
                         LinesLeft = 0;
                         while (RowDepthInch + UsedHeight > usableHeight) {
                             LinesLeft++;
-                            RowDepthInch -= columnOffset;
+                            RowDepthInch -= cellDataLineHeight;
                         }
                         TextTop = topMargin + cellPaddingY + UsedHeight + cellOffsetVertical;
                         if (commentsEnabled) {
@@ -925,7 +925,7 @@ namespace SyvoTo
                                 gdiPrinter.CursorY = TextTop;
                             }
                             LineNum++;
-                            TextTop += columnOffset;
+                            TextTop += cellDataLineHeight;
                         }
                         if (LinesLeft == 0) {
                             FirstDataRow++;
@@ -954,7 +954,7 @@ namespace SyvoTo
                             RaiseNeedComment(DataRow);
                         }
                         if (Comment.Length > 0) {
-                            CommentHeight = columnOffset + 2 * cellOffsetVertical;
+                            CommentHeight = cellDataLineHeight + 2 * cellOffsetVertical;
                         } else {
                             CommentHeight = 0;
                         }
@@ -1010,11 +1010,11 @@ namespace SyvoTo
                             gdiPrinter.FontScaling = false;
                             gdiPrinter.TextEllipsis = false;
                             if (cellAlign == Constants.CellAlign.Middle) {
-                                gdiPrinter.CursorY = TextTop + (dividerWidth - columnOffset) / 2;
+                                gdiPrinter.CursorY = TextTop + (dividerWidth - cellDataLineHeight) / 2;
                             } else if (cellAlign == Constants.CellAlign.Above) {
                                 gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                             } else {
-                                gdiPrinter.CursorY = TextTop + dividerWidth - columnOffset - cellOffsetVertical;
+                                gdiPrinter.CursorY = TextTop + dividerWidth - cellDataLineHeight - cellOffsetVertical;
                             }
                             if ((Col + 1) < columnCount) {
                                 if (ItemGroups[Col + 1] > ItemGroups[Col]) {
@@ -1030,12 +1030,12 @@ namespace SyvoTo
                             LinesLeft = 0;
                             WrapLines = WrapText(Comment, usableWidth - cellOffsetHorizontal * 2);
                             LinesNeeded = WrapLines;
-                            if (UsedHeight + columnOffset + cellOffsetVertical * 2 > usableHeight) {
+                            if (UsedHeight + cellDataLineHeight + cellOffsetVertical * 2 > usableHeight) {
                                 LinesLeft = WrapLines;
                             } else {
-                                RowDepth = WrapLines * columnOffset + cellOffsetVertical * 2;
+                                RowDepth = WrapLines * cellDataLineHeight + cellOffsetVertical * 2;
                                 while (RowDepth + UsedHeight > usableHeight) {
-                                    RowDepth -= columnOffset;
+                                    RowDepth -= cellDataLineHeight;
                                     LinesLeft++;
                                 }
                                 BlockSize[BlockCount] = RowDepth;
@@ -1049,7 +1049,7 @@ namespace SyvoTo
                                     gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                     gdiPrinter.Justification = SyvoTo.GDIPrint.TextJustify.Left;
                                     gdiPrinter.CursorY = TextTop;
-                                    TextTop += columnOffset;
+                                    TextTop += cellDataLineHeight;
                                     LineNum++;
                                     if (LineNum == LinesNeeded - LinesLeft) {
                                         break;
@@ -1093,7 +1093,7 @@ namespace SyvoTo
                                 gdiPrinter.Justification = ToTextJustify(columnJustifications[Col]);
                                 gdiPrinter.FontScaling = false;
                                 gdiPrinter.TextEllipsis = false;
-                                TextTop += rowOffset;
+                                TextTop += cellTotalLineHeight;
                             }
                             if ((Col + 1) < columnCount) {
                                 if (ItemGroups[Col + 1] > ItemGroups[Col]) {
@@ -1231,11 +1231,11 @@ namespace SyvoTo
                                 gdiPrinter.FontScaling = (blockDataKind == ReportLib.BlockDataType.Scaled);
                                 gdiPrinter.TextEllipsis = (blockDataKind == ReportLib.BlockDataType.Truncated);
                                 if (cellAlign == Constants.CellAlign.Middle) {
-                                    gdiPrinter.CursorY = TextTop + (cellHeight - labelWidth) / 2;
+                                    gdiPrinter.CursorY = TextTop + (cellHeight - blockHeaderLineHeight) / 2;
                                 } else if (cellAlign == Constants.CellAlign.Above) {
                                     gdiPrinter.CursorY = TextTop + cellOffsetVertical;
                                 } else {
-                                    gdiPrinter.CursorY = TextTop + cellHeight - labelWidth - cellOffsetVertical;
+                                    gdiPrinter.CursorY = TextTop + cellHeight - blockHeaderLineHeight - cellOffsetVertical;
                                 }
                             }
                             // Image blocks carry no caption text. Their position is worked out in
@@ -1257,11 +1257,11 @@ namespace SyvoTo
                                 gdiPrinter.FontScaling = (blockDataKind == ReportLib.BlockDataType.Scaled);
                                 gdiPrinter.TextEllipsis = (blockDataKind == ReportLib.BlockDataType.Truncated);
                                 if (cellAlign == Constants.CellAlign.Middle) {
-                                    gdiPrinter.CursorY = TextTop + cellHeight + (cellWidth - labelHeight) / 2;
+                                    gdiPrinter.CursorY = TextTop + cellHeight + (cellWidth - blockDataLineHeight) / 2;
                                 } else if (cellAlign == Constants.CellAlign.Above) {
                                     gdiPrinter.CursorY = TextTop + cellHeight + cellOffsetVertical;
                                 } else {
-                                    gdiPrinter.CursorY = TextTop + cellHeight + cellWidth - labelHeight - cellOffsetVertical;
+                                    gdiPrinter.CursorY = TextTop + cellHeight + cellWidth - blockDataLineHeight - cellOffsetVertical;
                                 }
                             }
                             i++;

@@ -120,11 +120,11 @@ namespace SyvoTo {
                 // of the three row heights is used so that any mix of rows fits. Example:
                 // usableHeight 9 with heights 0.25, 0.2 and 0.3 gives 45 slots.
                 dUsed = 0D;
-                dTemp = columnOffset;
-                if (tableHeight < dTemp)
-                    dTemp = tableHeight;
-                if (rowOffset < dTemp)
-                    dTemp = rowOffset;
+                dTemp = cellDataLineHeight;
+                if (cellHeaderLineHeight < dTemp)
+                    dTemp = cellHeaderLineHeight;
+                if (cellTotalLineHeight < dTemp)
+                    dTemp = cellTotalLineHeight;
                 // With a zero or negative minimum height this loop would never end, so all three
                 // heights are assumed to be positive.
                 while (dUsed + dTemp <= usableHeight) {
@@ -403,11 +403,11 @@ namespace SyvoTo {
                                 gdiPrinter.GFXColor = cellHeaderColorValue;
                                 // A wide flat line whose thickness equals the header height fills
                                 // the header background; its centre line sits half a height down.
-                                gdiPrinter.DrawLine(imageHeight, leftMargin + cellPaddingX + centerOffset, topMargin + cellPaddingY + imageHeight / 2D, leftMargin + cellPaddingX + dTableWidth + centerOffset, topMargin + cellPaddingY + imageHeight / 2D, GDIPrint.EndCaps.Flat);
+                                gdiPrinter.DrawLine(headerRowHeight, leftMargin + cellPaddingX + centerOffset, topMargin + cellPaddingY + headerRowHeight / 2D, leftMargin + cellPaddingX + dTableWidth + centerOffset, topMargin + cellPaddingY + headerRowHeight / 2D, GDIPrint.EndCaps.Flat);
                             }
                             // The header is always the first row slot when present. The image pass
                             // depends on this and starts at slot 1.
-                            dPageRowHeight[nRowCount++] = imageHeight;
+                            dPageRowHeight[nRowCount++] = headerRowHeight;
                             oFontSpecs = cellHeaderFont;
                             if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, columnRotationAngle, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                             for (k = 0; k < headerColumnCount; k++) {
@@ -426,7 +426,7 @@ namespace SyvoTo {
                                             // are centred vertically. Example: 3 header lines, 1
                                             // label line and a 0.2 line height shift it down by
                                             // 0.2.
-                                            gdiPrinter.CursorY = dTop + cellOffsetVertical + (cellHeaderLineCount - nLabelLines) * tableHeight / 2D;
+                                            gdiPrinter.CursorY = dTop + cellOffsetVertical + (cellHeaderLineCount - nLabelLines) * cellHeaderLineHeight / 2D;
                                             dY = gdiPrinter.CursorY;
                                             for (i = 0; i < nLabelLines; i++) {
                                                 if (columnJustifications[j] == Constants.TextAlign.Center) {
@@ -441,7 +441,7 @@ namespace SyvoTo {
                                                 gdiPrinter.Justification = ToTextJustify(columnJustifications[j]);
                                                 gdiPrinter.CursorY = dY;
                                                 gdiPrinter.PrintText(ArrayLines[i]);
-                                                dY += tableHeight;
+                                                dY += cellHeaderLineHeight;
                                             }
                                             break;
                                         case 90:
@@ -452,10 +452,10 @@ namespace SyvoTo {
                                                 dLeft = columnNumericValues[j] + cellOffsetHorizontal;
                                             }
                                             else if (columnJustifications[j] == Constants.TextAlign.Right) {
-                                                dLeft = columnNumericValues[j] + columnWidths[j] - cellOffsetHorizontal - tableHeight * nLabelLines;
+                                                dLeft = columnNumericValues[j] + columnWidths[j] - cellOffsetHorizontal - cellHeaderLineHeight * nLabelLines;
                                             }
                                             else {
-                                                dLeft = columnNumericValues[j] + columnWidths[j] / 2D - tableHeight * nLabelLines / 2D;
+                                                dLeft = columnNumericValues[j] + columnWidths[j] / 2D - cellHeaderLineHeight * nLabelLines / 2D;
                                             }
                                             gdiPrinter.TextAlignment = GDIPrint.GDITextAlign.TA_BOTTOM;
                                             // At 90 degrees lines are drawn last to first, so the
@@ -472,10 +472,10 @@ namespace SyvoTo {
                                                     gdiPrinter.CursorY = dTop + cellOffsetVertical;
                                                 }
                                                 else {
-                                                    gdiPrinter.CursorY = dTop + cellOffsetVertical + imageHeight - cellOffsetVertical * 2D - dTextWidth;
+                                                    gdiPrinter.CursorY = dTop + cellOffsetVertical + headerRowHeight - cellOffsetVertical * 2D - dTextWidth;
                                                 }
                                                 gdiPrinter.PrintText(ArrayLines[i]);
-                                                dLeft += tableHeight;
+                                                dLeft += cellHeaderLineHeight;
                                             }
                                             gdiPrinter.TextAlignment = GDIPrint.GDITextAlign.TA_NOUPDATECP;
                                             break;
@@ -483,7 +483,7 @@ namespace SyvoTo {
                                             // At 180 degrees text runs upward from the bottom, and
                                             // margins are shifted by the text width because the
                                             // glyphs extend left of the cursor.
-                                            gdiPrinter.CursorY = dTop + imageHeight - cellOffsetVertical - (cellHeaderLineCount - nLabelLines) * tableHeight / 2D;
+                                            gdiPrinter.CursorY = dTop + headerRowHeight - cellOffsetVertical - (cellHeaderLineCount - nLabelLines) * cellHeaderLineHeight / 2D;
                                             dY = gdiPrinter.CursorY;
                                             for (i = 0; i < nLabelLines; i++) {
                                                 dTextWidth = gdiPrinter.TextWidthInch(ArrayLines[i]);
@@ -499,7 +499,7 @@ namespace SyvoTo {
                                                 gdiPrinter.Justification = ToTextJustify(columnJustifications[j]);
                                                 gdiPrinter.CursorY = dY;
                                                 gdiPrinter.PrintText(ArrayLines[i]);
-                                                dY -= tableHeight;
+                                                dY -= cellHeaderLineHeight;
                                             }
                                             break;
                                         case 270:
@@ -507,10 +507,10 @@ namespace SyvoTo {
                                                 dLeft = columnNumericValues[j] + cellOffsetHorizontal;
                                             }
                                             else if (columnJustifications[j] == Constants.TextAlign.Right) {
-                                                dLeft = columnNumericValues[j] + columnWidths[j] - cellOffsetHorizontal - tableHeight * nLabelLines;
+                                                dLeft = columnNumericValues[j] + columnWidths[j] - cellOffsetHorizontal - cellHeaderLineHeight * nLabelLines;
                                             }
                                             else {
-                                                dLeft = columnNumericValues[j] + columnWidths[j] / 2D - tableHeight * nLabelLines / 2D;
+                                                dLeft = columnNumericValues[j] + columnWidths[j] / 2D - cellHeaderLineHeight * nLabelLines / 2D;
                                             }
                                             gdiPrinter.TextAlignment = GDIPrint.GDITextAlign.TA_NOUPDATECP;
                                             for (i = 0; i < nLabelLines; i++) {
@@ -521,17 +521,17 @@ namespace SyvoTo {
                                                 if (rotateTopEnabled) {
                                                     gdiPrinter.CursorY = dTop + cellOffsetVertical + dTextWidth;
                                                 } else {
-                                                    gdiPrinter.CursorY = dTop + imageHeight - cellOffsetVertical;
+                                                    gdiPrinter.CursorY = dTop + headerRowHeight - cellOffsetVertical;
                                                 }
                                                 gdiPrinter.PrintText(ArrayLines[i]);
-                                                dLeft += tableHeight;
+                                                dLeft += cellHeaderLineHeight;
                                             }
                                             gdiPrinter.TextAlignment = GDIPrint.GDITextAlign.TA_NOUPDATECP;
                                             break;
                                     }
                                 }
                             }
-                            dTop += imageHeight;
+                            dTop += headerRowHeight;
                         }
                         // BLOCK HEADERS AT THE TOP OF THE PAGE
                         if (reportType == ReportType.SingleBlock && blockHeaderTop && blockHeadersEnabled) {
@@ -574,13 +574,13 @@ namespace SyvoTo {
                                 gdiPrinter.FontScaling = blockDataKind == BlockDataType.Scaled;
                                 gdiPrinter.TextEllipsis = blockDataKind == BlockDataType.Truncated;
                                 if (cellAlign == Constants.CellAlign.Middle) {
-                                    gdiPrinter.CursorY = dY + (cellHeight - labelWidth) / 2D;
+                                    gdiPrinter.CursorY = dY + (cellHeight - blockHeaderLineHeight) / 2D;
                                 }
                                 else if (cellAlign == Constants.CellAlign.Top) {
                                     gdiPrinter.CursorY = dY + cellOffsetVertical;
                                 }
                                 else {
-                                    gdiPrinter.CursorY = dY + cellHeight - labelWidth - cellOffsetVertical;
+                                    gdiPrinter.CursorY = dY + cellHeight - blockHeaderLineHeight - cellOffsetVertical;
                                 }
                                 gdiPrinter.PrintText(BlockHeader);
                                 i++;
@@ -596,7 +596,7 @@ namespace SyvoTo {
                         if (gdiPrinter.SetFont(oFontSpecs.Name, oFontSpecs.Width, oFontSpecs.Height, 0, oFontSpecs.Bold, oFontSpecs.Italic, oFontSpecs.Color, false, false) == false) throw new Exception(gdiPrinter.ErrorMessage);
                         // dUsed counts the height used inside the table area, starting after the
                         // column header. usableHeight is its limit.
-                        dUsed = imageHeight;
+                        dUsed = headerRowHeight;
                         if (reportType == ReportType.SingleBlock && blockHeaderTop && blockHeadersEnabled) {
                             dUsed += pageIndex * cellHeight;
                         }
@@ -613,11 +613,11 @@ namespace SyvoTo {
                             // The carried-over part is trimmed one line at a time until it fits.
                             // nLinesLeft is reused to count lines that must move on again to the
                             // next page.
-                            dTemp = nLinesLeft * columnOffset + cellOffsetVertical * 2D;
+                            dTemp = nLinesLeft * cellDataLineHeight + cellOffsetVertical * 2D;
                             nLinesLeft = 0;
                             while (dTemp + dUsed > usableHeight) {
                                 nLinesLeft++;
-                                dTemp -= columnOffset;
+                                dTemp -= cellDataLineHeight;
                             }
                             dY = topMargin + cellPaddingY + dUsed + cellOffsetVertical;
                             if (commentsEnabled)
@@ -679,7 +679,7 @@ namespace SyvoTo {
                                     }
                                 }
                                 nLineOn++;
-                                dY += columnOffset;
+                                dY += cellDataLineHeight;
                             }
                             // The record counts as finished only when no lines remain; otherwise
                             // the next page resumes the same record.
@@ -708,7 +708,7 @@ namespace SyvoTo {
                             if (Comment.Length > 0) {
                                 // A comment needs room for at least one line plus top and bottom
                                 // padding before a record is started.
-                                dCommentHeight = columnOffset + 2D * cellOffsetVertical;
+                                dCommentHeight = cellDataLineHeight + 2D * cellOffsetVertical;
                             }
                             else {
                                 dCommentHeight = 0D;
@@ -766,7 +766,7 @@ namespace SyvoTo {
                             }
                             // Height from line count. Example: 3 lines at 0.2 with 0.05 padding
                             // gives 0.7 inches.
-                            dRowHeight = nLineTotal * columnOffset + cellOffsetVertical * 2D;
+                            dRowHeight = nLineTotal * cellDataLineHeight + cellOffsetVertical * 2D;
                             // Wrapped rows no taller than the standard row use the standard height
                             // and count as not wrapped.
                             if (dRowHeight <= textHeight) {
@@ -778,7 +778,7 @@ namespace SyvoTo {
                                 // nLinesLeft, and they continue on the next page.
                                 while (dUsed + dRowHeight > usableHeight) {
                                     nLinesLeft++;
-                                    dRowHeight -= columnOffset;
+                                    dRowHeight -= cellDataLineHeight;
                                 }
                             }
                             if (dRowHeight > textHeight) {
@@ -827,13 +827,13 @@ namespace SyvoTo {
                                             gdiPrinter.FontScaling = false;
                                         }
                                         if (cellAlign == Constants.CellAlign.Middle) {
-                                            gdiPrinter.CursorY = dTop + (dPageRowHeight[nRowCount - 1] - columnOffset) / 2D;
+                                            gdiPrinter.CursorY = dTop + (dPageRowHeight[nRowCount - 1] - cellDataLineHeight) / 2D;
                                         }
                                         else if (cellAlign == Constants.CellAlign.Top) {
                                             gdiPrinter.CursorY = dTop + cellOffsetVertical;
                                         }
                                         else {
-                                            gdiPrinter.CursorY = dTop + dPageRowHeight[nRowCount - 1] - columnOffset - cellOffsetVertical;
+                                            gdiPrinter.CursorY = dTop + dPageRowHeight[nRowCount - 1] - cellDataLineHeight - cellOffsetVertical;
                                         }
                                         // Tab-split text puts the part before the first tab on the
                                         // left and the next part on the right of the same cell;
@@ -858,13 +858,13 @@ namespace SyvoTo {
                                         ArrayLines = columnTexts[j].Split('\r');
                                         if (ArrayLines.Length == 1) {
                                             if (cellAlign == Constants.CellAlign.Middle) {
-                                                gdiPrinter.CursorY = dTop + (dPageRowHeight[nRowCount - 1] - columnOffset) / 2D;
+                                                gdiPrinter.CursorY = dTop + (dPageRowHeight[nRowCount - 1] - cellDataLineHeight) / 2D;
                                             }
                                             else if (cellAlign == Constants.CellAlign.Top) {
                                                 gdiPrinter.CursorY = dTop + cellOffsetVertical;
                                             }
                                             else {
-                                                gdiPrinter.CursorY = dTop + dPageRowHeight[nRowCount - 1] - columnOffset - cellOffsetVertical;
+                                                gdiPrinter.CursorY = dTop + dPageRowHeight[nRowCount - 1] - cellDataLineHeight - cellOffsetVertical;
                                             }
                                             gdiPrinter.PrintText(ArrayLines[0]);
                                             nLineOn++;
@@ -877,7 +877,7 @@ namespace SyvoTo {
                                                 gdiPrinter.CursorX = gdiPrinter.LeftMargin;
                                                 gdiPrinter.CursorY = dY;
                                                 gdiPrinter.PrintText(sLine);
-                                                dY += columnOffset;
+                                                dY += cellDataLineHeight;
                                                 nLineOn++;
                                                 if (nLineOn == nLineTotal - nLinesLeft)
                                                     break;
@@ -969,13 +969,13 @@ namespace SyvoTo {
                                         gdiPrinter.FontScaling = blockDataKind == BlockDataType.Scaled;
                                         gdiPrinter.TextEllipsis = blockDataKind == BlockDataType.Truncated;
                                         if (cellAlign == Constants.CellAlign.Middle) {
-                                            gdiPrinter.CursorY = dY + (cellHeight - labelWidth) / 2D;
+                                            gdiPrinter.CursorY = dY + (cellHeight - blockHeaderLineHeight) / 2D;
                                         }
                                         else if (cellAlign == Constants.CellAlign.Top) {
                                             gdiPrinter.CursorY = dY + cellOffsetVertical;
                                         }
                                         else {
-                                            gdiPrinter.CursorY = dY + cellHeight - labelWidth - cellOffsetVertical;
+                                            gdiPrinter.CursorY = dY + cellHeight - blockHeaderLineHeight - cellOffsetVertical;
                                         }
                                         gdiPrinter.PrintText(BlockHeader);
                                     }
@@ -1000,13 +1000,13 @@ namespace SyvoTo {
                                         dTemp = 0D;
                                     }
                                     if (cellAlign == Constants.CellAlign.Middle) {
-                                        gdiPrinter.CursorY = dY + dTemp + (cellWidth - labelHeight) / 2D;
+                                        gdiPrinter.CursorY = dY + dTemp + (cellWidth - blockDataLineHeight) / 2D;
                                     }
                                     else if (cellAlign == Constants.CellAlign.Top) {
                                         gdiPrinter.CursorY = dY + dTemp + cellOffsetVertical;
                                     }
                                     else {
-                                        gdiPrinter.CursorY = dY + dTemp + cellWidth - labelHeight - cellOffsetVertical;
+                                        gdiPrinter.CursorY = dY + dTemp + cellWidth - blockDataLineHeight - cellOffsetVertical;
                                     }
                                     gdiPrinter.PrintText(BlockData);
                                     i++;
@@ -1031,15 +1031,15 @@ namespace SyvoTo {
                                 nLineTotal = nLines;
                                 // If not even one comment line fits, the whole comment moves to
                                 // the next page with no row slot here.
-                                if (dUsed + columnOffset + cellOffsetVertical * 2D > usableHeight) {
+                                if (dUsed + cellDataLineHeight + cellOffsetVertical * 2D > usableHeight) {
                                     nLinesLeft = nLines;
                                 }
                                 else {
-                                    dRowHeight = nLines * columnOffset + cellOffsetVertical * 2D;
+                                    dRowHeight = nLines * cellDataLineHeight + cellOffsetVertical * 2D;
                                     // The comment is trimmed from the bottom until it fits; lines
                                     // cut off are counted for the next page.
                                     while (dRowHeight + dUsed > usableHeight) {
-                                        dRowHeight -= columnOffset;
+                                        dRowHeight -= cellDataLineHeight;
                                         nLinesLeft++;
                                     }
                                     dPageRowHeight[nRowCount] = dRowHeight;
@@ -1066,7 +1066,7 @@ namespace SyvoTo {
                                         gdiPrinter.Justification = GDIPrint.TextJustify.Left;
                                         gdiPrinter.CursorY = dY;
                                         gdiPrinter.PrintText(sLine);
-                                        dY += columnOffset;
+                                        dY += cellDataLineHeight;
                                         nLineOn++;
                                         if (nLineOn == nLineTotal - nLinesLeft)
                                             break;
@@ -1115,7 +1115,7 @@ namespace SyvoTo {
                                         gdiPrinter.FontScaling = columnRenderModes[j] == Constants.FieldRender.Truncated;
                                         gdiPrinter.TextEllipsis = columnRenderModes[j] == Constants.FieldRender.Truncated;
                                         gdiPrinter.PrintText(CellData);
-                                        dY += rowOffset;
+                                        dY += cellTotalLineHeight;
                                     }
                                 }
                             }
@@ -1142,8 +1142,8 @@ namespace SyvoTo {
                             // borders stay visible.
                             dImageInset = 0.015625;
                             n = nFirstDataRow;
-                            dTop = topMargin + cellPaddingY + imageHeight;
-                            dUsed = imageHeight;
+                            dTop = topMargin + cellPaddingY + headerRowHeight;
+                            dUsed = headerRowHeight;
                             if (cellHeaderLineCount > 0) {
                                 nRowOn = 1;
                             }
@@ -1323,12 +1323,12 @@ namespace SyvoTo {
                         if (nLinesLeft > 0) {
                             bContinued = true;
                             // Only comments carry over in this layout. Cells never wrap here.
-                            dTemp = nLinesLeft * columnOffset + cellOffsetVertical * 2D;
+                            dTemp = nLinesLeft * cellDataLineHeight + cellOffsetVertical * 2D;
                             dContinuedHeight = dTemp;
                             nLinesLeft = 0;
                             while (dTemp + dUsed > usableHeight) {
                                 nLinesLeft++;
-                                dTemp -= columnOffset;
+                                dTemp -= cellDataLineHeight;
                             }
                             dY = topMargin + cellPaddingY + dUsed + cellOffsetVertical;
                             if (commentsEnabled)
@@ -1354,7 +1354,7 @@ namespace SyvoTo {
                                     gdiPrinter.PrintText(Lines[nLineOn]);
                                 }
                                 nLineOn++;
-                                dY += columnOffset;
+                                dY += cellDataLineHeight;
                             }
                             if (nLinesLeft == 0) {
                                 nFirstDataRow++;
@@ -1379,7 +1379,7 @@ namespace SyvoTo {
                             if (commentsEnabled)
                                 RaiseNeedComment(nDataRow);
                             if (Comment.Length > 0) {
-                                dCommentHeight = columnOffset + 2D * cellOffsetVertical;
+                                dCommentHeight = cellDataLineHeight + 2D * cellOffsetVertical;
                             }
                             else {
                                 dCommentHeight = 0D;
@@ -1451,13 +1451,13 @@ namespace SyvoTo {
                                 gdiPrinter.FontScaling = false;
                                 gdiPrinter.TextEllipsis = false;
                                 if (cellAlign == Constants.CellAlign.Middle) {
-                                    gdiPrinter.CursorY = dY + (dividerWidth - columnOffset) / 2D;
+                                    gdiPrinter.CursorY = dY + (dividerWidth - cellDataLineHeight) / 2D;
                                 }
                                 else if (cellAlign == Constants.CellAlign.Top) {
                                     gdiPrinter.CursorY = dY + cellOffsetVertical;
                                 }
                                 else {
-                                    gdiPrinter.CursorY = dY + dividerWidth - columnOffset - cellOffsetVertical;
+                                    gdiPrinter.CursorY = dY + dividerWidth - cellDataLineHeight - cellOffsetVertical;
                                 }
                                 if (columnRenderModes[j] == Constants.FieldRender.Text && columnTexts[j].IndexOf('\t') >= 0) {
                                     ArrayTabs = columnTexts[j].Split('\t');
@@ -1481,13 +1481,13 @@ namespace SyvoTo {
                                 nLinesLeft = 0;
                                 nLines = WrapText(Comment, usableWidth - cellOffsetHorizontal * 2D);
                                 nLineTotal = nLines;
-                                if (dUsed + columnOffset + cellOffsetVertical * 2D > usableHeight) {
+                                if (dUsed + cellDataLineHeight + cellOffsetVertical * 2D > usableHeight) {
                                     nLinesLeft = nLines;
                                 }
                                 else {
-                                    dRowHeight = nLines * columnOffset + cellOffsetVertical * 2D;
+                                    dRowHeight = nLines * cellDataLineHeight + cellOffsetVertical * 2D;
                                     while (dRowHeight + dUsed > usableHeight) {
-                                        dRowHeight -= columnOffset;
+                                        dRowHeight -= cellDataLineHeight;
                                         nLinesLeft++;
                                     }
                                     dPageRowHeight[nRowCount] = dRowHeight;
@@ -1514,7 +1514,7 @@ namespace SyvoTo {
                                         gdiPrinter.Justification = GDIPrint.TextJustify.Left;
                                         gdiPrinter.CursorY = dY;
                                         gdiPrinter.PrintText(sLine);
-                                        dY += columnOffset;
+                                        dY += cellDataLineHeight;
                                         nLineOn++;
                                         if (nLineOn == nLineTotal - nLinesLeft)
                                             break;
@@ -1561,7 +1561,7 @@ namespace SyvoTo {
                                     gdiPrinter.FontScaling = false;
                                     gdiPrinter.TextEllipsis = false;
                                     gdiPrinter.PrintText(CellData);
-                                    dY += rowOffset;
+                                    dY += cellTotalLineHeight;
                                 }
                                 if (j + 1 < columnCount && ItemGroups[j + 1] > ItemGroups[j])
                                     dTop += shadowOffset;
@@ -1797,13 +1797,13 @@ namespace SyvoTo {
                                     gdiPrinter.FontScaling = blockDataKind == BlockDataType.Scaled;
                                     gdiPrinter.TextEllipsis = blockDataKind == BlockDataType.Truncated;
                                     if (cellAlign == Constants.CellAlign.Middle) {
-                                        gdiPrinter.CursorY = dY + (cellHeight - labelWidth) / 2D;
+                                        gdiPrinter.CursorY = dY + (cellHeight - blockHeaderLineHeight) / 2D;
                                     }
                                     else if (cellAlign == Constants.CellAlign.Top) {
                                         gdiPrinter.CursorY = dY + cellOffsetVertical;
                                     }
                                     else {
-                                        gdiPrinter.CursorY = dY + cellHeight - labelWidth - cellOffsetVertical;
+                                        gdiPrinter.CursorY = dY + cellHeight - blockHeaderLineHeight - cellOffsetVertical;
                                     }
                                     gdiPrinter.PrintText(BlockHeader);
                                 }
@@ -1825,13 +1825,13 @@ namespace SyvoTo {
                                     gdiPrinter.FontScaling = blockDataKind == BlockDataType.Scaled;
                                     gdiPrinter.TextEllipsis = blockDataKind == BlockDataType.Truncated;
                                     if (cellAlign == Constants.CellAlign.Middle) {
-                                        gdiPrinter.CursorY = dY + cellHeight + (cellWidth - labelHeight) / 2D;
+                                        gdiPrinter.CursorY = dY + cellHeight + (cellWidth - blockDataLineHeight) / 2D;
                                     }
                                     else if (cellAlign == Constants.CellAlign.Top) {
                                         gdiPrinter.CursorY = dY + cellHeight + cellOffsetVertical;
                                     }
                                     else {
-                                        gdiPrinter.CursorY = dY + cellHeight + cellWidth - labelHeight - cellOffsetVertical;
+                                        gdiPrinter.CursorY = dY + cellHeight + cellWidth - blockDataLineHeight - cellOffsetVertical;
                                     }
                                     gdiPrinter.PrintText(BlockData);
                                 }

@@ -122,12 +122,12 @@ namespace SyvoTo
         private Double usableWidth;
         private Double usableHeight;
         private Double blockWidth;
-        private Double tableHeight;
-        private Double columnOffset;
-        private Double rowOffset;
-        private Double labelWidth;
-        private Double labelHeight;
-        private Double imageHeight;
+        private Double cellHeaderLineHeight;
+        private Double cellDataLineHeight;
+        private Double cellTotalLineHeight;
+        private Double blockHeaderLineHeight;
+        private Double blockDataLineHeight;
+        private Double headerRowHeight;
         private Double textWidth;
         private Double textHeight;
         private Double cellWidth;
