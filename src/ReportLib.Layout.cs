@@ -155,7 +155,7 @@ namespace SyvoTo
 
             // Requests all six title positions for both title and subtitle before measuring, so
             // header and footer texts are current when marginList is built below.
-            for (i = 0; i < 6; i++)
+            for (i = 0; i < MAX_TITLE_AREAS; i++)
             {
                 RaiseNeedTitle(TitleType.Title, (TitlePosition)i, 1);
                 RaiseNeedTitle(TitleType.SubTitle, (TitlePosition)i, 1);
@@ -232,7 +232,7 @@ namespace SyvoTo
 
             // Calculate text heights
 
-            for (i = 0; i < 6; i++)
+            for (i = 0; i < MAX_TITLE_AREAS; i++)
             {
                 font = headerFontList[i];
 

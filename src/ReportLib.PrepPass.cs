@@ -113,7 +113,7 @@ namespace SyvoTo
                 pageTally++;
                 // All six title positions are requested, for both the title and the subtitle, on
                 // every page.
-                for (i = 0; i < 6; i++) {
+                for (i = 0; i < MAX_TITLE_AREAS; i++) {
                     RaiseNeedTitle(ReportLib.TitleType.Title, (ReportLib.TitlePosition) i, 1);
                     RaiseNeedTitle(ReportLib.TitleType.SubTitle, (ReportLib.TitlePosition) i, 1);
                 }

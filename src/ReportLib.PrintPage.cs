@@ -137,10 +137,10 @@ namespace SyvoTo {
                 bPageRowFiller = new bool[nMaxRows + 1];
                 dPageRowTop = new double[nMaxRows + 1];
                 bPageRowBlock = new bool[nMaxRows + 1];
-                double[] dTitleWidth = new double[6];
-                double[] dSubTitleWidth = new double[6];
-                double[] dTitleGap = new double[6];
-                double[] dSubTitleGap = new double[6];
+                double[] dTitleWidth = new double[MAX_TITLE_AREAS];
+                double[] dSubTitleWidth = new double[MAX_TITLE_AREAS];
+                double[] dTitleGap = new double[MAX_TITLE_AREAS];
+                double[] dSubTitleGap = new double[MAX_TITLE_AREAS];
                 // A single PrintPage call can lay out several pages. It keeps looping only while
                 // the page limit is on and pages before the requested range are being skipped.
                 while (bRunning) {
@@ -174,7 +174,7 @@ namespace SyvoTo {
                     // Listeners hear about the new page before titles are requested, so they can
                     // change title text per page.
                     RaiseNewPage(currentPageNumber, nDataRow);
-                    for (i = 0; i < 6; i++) {
+                    for (i = 0; i < MAX_TITLE_AREAS; i++) {
                         RaiseNeedTitle(TitleType.Title, (TitlePosition) i, 1);
                         RaiseNeedTitle(TitleType.SubTitle, (TitlePosition) i, 1);
                     }
@@ -211,7 +211,7 @@ namespace SyvoTo {
                         printPageHeight = gdiPrinter.PageHeight;
                     }
                     // MEASURE THE TITLES
-                    for (i = 0; i < 6; i++) {
+                    for (i = 0; i < MAX_TITLE_AREAS; i++) {
                         dTitleWidth[i] = 0D;
                         dSubTitleWidth[i] = 0D;
                         dTitleGap[i] = 0D;
@@ -246,7 +246,7 @@ namespace SyvoTo {
                     gdiPrinter.FontScaleMin = fontScaleMin;
                     gdiPrinter.FontScaleAmount = fontScaleAmount;
                     // PRINT THE TITLES
-                    for (i = 0; i < 6; i++) {
+                    for (i = 0; i < MAX_TITLE_AREAS; i++) {
                         // Positions 0 to 2 form the top band and 3 to 5 the bottom band. The
                         // alignment is set once at the start of each band and holds for all three
                         // items.
