@@ -2615,7 +2615,7 @@ namespace SyvoTo {
                 return false;
             }
 
-            if (orpPaperPageSize.Name != rep.orpPaperPageSize.Name || orpPaperPageSize.Width != rep.orpPaperPageSize.Width || orpPaperPageSize.Height != rep.orpPaperPageSize.Height || orpPaperPageSize.Kind != rep.orpPaperPageSize.Kind) {
+            if (!orpPaperPageSize.Equals(rep.orpPaperPageSize)) {
                 return false;
             }
 			
