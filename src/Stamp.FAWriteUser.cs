@@ -46,7 +46,8 @@ namespace SyvoTo
 				// A Minkus starting with this embedded prefix is always stored as a custom,
 				// inventoried entry whatever was passed in. This runs after the not-inventoried
 				// reset, so it overrides it.
-				if (this.master.Minkus.StartsWith(Embedded.StringTable.GetString(53268)))
+				bool customPrefix = this.master.Minkus.StartsWith(Embedded.StringTable.GetString(53268));
+				if (customPrefix)
 				{
 					this.master.Custom = true;
 					this.master.Inventoried = true;
@@ -187,7 +188,7 @@ namespace SyvoTo
 				{
 					// An update stores the entry as not custom, even if Custom was set on master
 					// before the call, unless its Minkus starts with the embedded custom prefix.
-					if (!this.master.Minkus.StartsWith(Embedded.StringTable.GetString(53268)))
+					if (!customPrefix)
 					{
 						this.master.Custom = false;
 					}
