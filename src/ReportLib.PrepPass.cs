@@ -961,11 +961,14 @@ namespace SyvoTo
                         if (bandGap > 0 && !FirstRow) {
                             // A staggered record always takes dividerHeight, so the fit test uses
                             // that instead of a wrapped depth. A record that does not fit ends the
-                            // page without taking any of its lines.
+                            // page without taking any of its lines, and LastRowPrinted steps back
+                            // to the record before it.
                             if (UsedHeight + dividerHeight + bandGap + CommentHeight > usableHeight) {
+                                LastRowPrinted--;
                                 break;
                             }
                         } else if (UsedHeight + dividerHeight + CommentHeight > usableHeight) {
+                            LastRowPrinted--;
                             break;
                         }
                         if (bandGap > 0 && !FirstRow) {

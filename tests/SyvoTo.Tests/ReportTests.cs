@@ -74,16 +74,27 @@ namespace SyvoTo.Tests
         }
 
         // Job 1: a block report over several pages prints each record, counts its pages and ends,
-        // with or without totals rows (a block report prints none)
+        // with or without totals rows (a block report prints none); so does a staggered report
+        // whose third page holds one record
         [Theory]
-        [InlineData(0)]
-        [InlineData(1)]
-        public void BlockReportPrintsEveryRecordOnce(int totals)
+        [InlineData(ReportLib.ReportType.Block, 0, 200)]
+        [InlineData(ReportLib.ReportType.Block, 1, 200)]
+        [InlineData(ReportLib.ReportType.Staggered, 0, 145)]
+        public void BlockReportPrintsEveryRecordOnce(ReportLib.ReportType type, int totals, int rows)
         {
             var preview = new PreviewPrintController();
             var rep = new ReportLib();
             rep.Document = new PrintDocument { PrintController = preview };
-            rep.TypeOfReport = ReportLib.ReportType.Block;
+            rep.TypeOfReport = type;
+            if (type == ReportLib.ReportType.Staggered)
+            {
+                rep.Columns = 3;
+                for (int c = 0; c < 3; c++)
+                {
+                    rep.SetColumnHeader(c, "Column " + c);
+                    rep.SetColumnMode(c, Constants.FieldRender.Normal);
+                }
+            }
             rep.FontCellHeader = Font(10, true);
             rep.FontCellData = rep.FontBlockData = Font(9, false);
             rep.FontCellTotal = rep.FontBlockHeader = Font(9, true);
@@ -92,7 +103,7 @@ namespace SyvoTo.Tests
                 rep.SetTitleFont(ReportLib.TitleType.Title, (ReportLib.TitlePosition)p, Font(12, true));
                 rep.SetTitleFont(ReportLib.TitleType.SubTitle, (ReportLib.TitlePosition)p, Font(8, false));
             }
-            rep.DataRows = 200;
+            rep.DataRows = rows;
             rep.TotalsRows = totals;
             rep.BlocksPerRow = 1;
             rep.TotalBlocks = 1;
@@ -101,12 +112,13 @@ namespace SyvoTo.Tests
             rep.ReportEvent += e =>
             {
                 if (e.EventType == ReportLibEventArgs.ReportEventType.NeedBlockValues && !e.PrepMode) { printed.Add(e.CellRow); e.BlockData = "B" + e.CellRow; }
+                if (e.EventType == ReportLibEventArgs.ReportEventType.NeedCellValue) { if (!e.PrepMode && e.CellColumn == 0) printed.Add(e.CellRow); e.CellData = "R" + e.CellRow; }
                 if (e.EventType == ReportLibEventArgs.ReportEventType.NewPage && ++pages > 50) e.StopPrinting = true;
             };
             Assert.True(rep.CalculateWidths(), rep.ErrorMessage);
             Assert.True(rep.SetColumnWidths(ReportLib.GridCenterType.Left, false), rep.ErrorMessage);
             Assert.True(rep.PrintReport(true), rep.ErrorMessage);
-            Assert.Equal(Enumerable.Range(0, 200), printed.Distinct().OrderBy(r => r));
+            Assert.Equal(Enumerable.Range(0, rows), printed.Distinct().OrderBy(r => r));
             Assert.True(rep.PagesPrinted > 1);
             Assert.Equal(rep.TotalPages, rep.PagesPrinted);
             Assert.Equal(rep.PagesPrinted, preview.GetPreviewPageInfo().Length);
