@@ -133,7 +133,6 @@ namespace SyvoTo {
 					// Compaction only happens when at least one entry is obsolete. Otherwise the
 					// cache file is left untouched.
 					if (list.Count > 0) {
-						this.store.Close();
 						// The temporary file has a fixed name in tempDir. Any leftover copy is
 						// deleted first, and failure to delete aborts the open.
 						string text3 = System.IO.Path.Combine(this.tempDir, "$$$qq.tmp");
@@ -216,14 +215,14 @@ namespace SyvoTo {
 			bool created = false;
 			this.errorText = string.Empty;
 			string text = Common.StringOfChar('z', 15);
-			this.entryCount = 0;
-			this.cacheFileName = fileName;
 			try {
 				if (this.store != null) {
 					if (this.store.Opened) {
 						throw new Exception("A cache file is already opened.");
 					}
 				}
+				this.entryCount = 0;
+				this.cacheFileName = fileName;
 				if (fileName.Length > 0) {
 					if (System.IO.File.Exists(fileName)) {
 						if (!overWrite) {
@@ -249,7 +248,8 @@ namespace SyvoTo {
 					throw new ArgumentException("Please provide a file name for the cache file.");
 				}
 			} catch (Exception ex) {
-				if (store != null) {
+				// A cache that was already open is left open.
+				if (created) {
 					if (store.Opened) {
 						store.Close();
 					}

@@ -208,6 +208,7 @@ namespace SyvoTo.Tests
             Assert.Contains("US.dat", cache.ErrorMessage);
             Assert.True(cache.OpenCache(file, "us.DAT", ref country, true), cache.ErrorMessage);
             Assert.Equal(3, cache.Entries);
+            Assert.False(cache.CreateCache(Path.Combine(dir, "other.cache"), "US.dat", true));
             var e = new RepCache.CacheEntry();
             Assert.True(cache.ReadCache(1, ref e));
             Assert.Equal(11, e.SeqNum);
