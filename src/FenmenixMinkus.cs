@@ -244,21 +244,22 @@ namespace SyvoTo {
         public bool CreateCache(string fileName, string country, string description, bool overWrite,
                                 int entries) {
             bool bResult = false;
+            bool created = false;
             errorText = string.Empty;
 
-            stCacheFileName = fileName;
             string FenmenixRecord = Common.StringOfChar('z', 15);
-            // These fields are assigned before validation, so they change even when creation
-            // fails.
-            iFenmenixEntries = entries;
-            stCountryName = country;
-            stFenmenixDescrip_ = description;
             try {
                 if (oFenmenixStore != null) {
                     if (oFenmenixStore.Opened) {
                         throw new Exception("A Minkus cache File is already opened");
                     }
                 }
+                // These fields are assigned before the other checks, so they change even when
+                // creation fails; a cache that is already open keeps its own.
+                stCacheFileName = fileName;
+                iFenmenixEntries = entries;
+                stCountryName = country;
+                stFenmenixDescrip_ = description;
 
                 if (fileName.Length == 0) {
                     throw new ArgumentException("The Minkus cache fileName cannot be blank");
@@ -276,6 +277,7 @@ namespace SyvoTo {
                 }
 
                 oFenmenixStore = new DataStore(fileName, DataStore.StorageType.FenmenixCache);
+                created = true;
                 oFenmenixStore.EnableCRC = false;
                 // If creation or any header write fails, the catch below closes the store and
                 // deletes the half-written file.
@@ -304,7 +306,9 @@ namespace SyvoTo {
                 bResult = true;
             }
             catch (Exception ex) {
-                if (oFenmenixStore != null) {
+                // Only a store and file this call created are closed and deleted; an existing
+                // file that was not to be overwritten, or a cache already open, is kept.
+                if (created) {
                     oFenmenixStore.Close();
                     Common.SafeDelete(fileName);
                 }

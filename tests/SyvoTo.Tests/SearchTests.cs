@@ -349,12 +349,15 @@ namespace SyvoTo.Tests
             Assert.True(fm.AddCache(m2, f1, 8), fm.ErrorMessage);
             Assert.True(fm.EndCache(), fm.ErrorMessage);
             Assert.True(fm.CloseCache(false), fm.ErrorMessage);
+            Assert.False(fm.CreateCache(P("fm.c"), "US", "test", false, 0));
+            Assert.True(File.Exists(P("fm.c")));
 
             Assert.True(fm.OpenCache(P("fm.c"), "US", ref dm), fm.ErrorMessage);
             Assert.Equal(2, fm.Entries);
             Assert.Equal(1, fm.FindCacheIndex(m2, f1, 8));
             fm.CloseCache(false);
             Assert.True(fm.OpenCache(P("fm.c"), "US"), fm.ErrorMessage);
+            Assert.False(fm.CreateCache(P("fm2.c"), "US", "test", true, 0));
             string m, f;
             int seq;
             Assert.True(fm.ReadCache(0, out m, out f, out seq), fm.ErrorMessage);
