@@ -341,9 +341,9 @@ namespace SyvoTo {
         public string FormatFenmenix(string inStr, bool user) {
 
             if (!user) {
-                // Only entries that did not come from the user are forced to upper case, because
-                // the letter groups used for variety detection are lowercase. User entries keep
-                // their case.
+                // Only entries that did not come from the user are forced to upper case; the
+                // letter groups used for variety detection are matched in either case. User
+                // entries keep their case.
                 inStr = inStr.ToUpper();
             }
             return MapToDB( ParseFenmenix( inStr ));
@@ -451,16 +451,12 @@ namespace SyvoTo {
             }
 
             if (slen > 4) {
-                // Substring(0, 4) returns four characters, so it can never equal this
-                // five-character pattern; this branch therefore never runs.
-                if (criteria.Substring(0, 4).Equals("AA#A#")) {
+                if (criteria.Substring(0, 5).Equals("AA#A#")) {
                     return Handle_AA_A_( inStr, criteria, slen );
                 }
             }
 
-            // Substring(0, 3) can never equal the four-character pattern "AA#A", so this
-            // comparison is always false.
-            if (slen > 3 && criteria.Substring(0, 3).Equals("AA#A")) {
+            if (slen > 3 && criteria.Substring(0, 4).Equals("AA#A")) {
                 return Handle_AA_A( inStr, criteria, slen);
             }
             
@@ -486,12 +482,12 @@ namespace SyvoTo {
 
             // Handle A##
             if (slen == 3) {
-                letterIndex = FENMENIX_LETTERS_1.IndexOf(inStr.Substring(1, 1));
+                letterIndex = FENMENIX_LETTERS_1.IndexOf(inStr.Substring(1, 1), StringComparison.OrdinalIgnoreCase);
                 if (letterIndex >= 0) {
                     // A##, 1-6
                     if (criteria.Substring(2).Equals("#")) {
                         // a15, A15
-                        if( inStr.Substring( 1, 1).Equals( "a" ) ) {
+                        if( inStr.Substring( 1, 1).Equals( "a", StringComparison.OrdinalIgnoreCase ) ) {
                             return " " + inStr.Substring(0, 2) + " " + inStr.Substring(2) + " MAIN";
                         }
                         else {
@@ -506,9 +502,9 @@ namespace SyvoTo {
                 // IndexOf with a multi-character substring only succeeds when the whole substring
                 // appears contiguously in the letter group. For example, "tuvw" matches, but a
                 // substring containing digits never does.
-                letterIndex4 = FENMENIX_LETTERS_4.IndexOf(inStr.Substring(1, 4));
-                letterIndex3 = FENMENIX_LETTERS_3.IndexOf(inStr.Substring(2, 3));
-                letterIndex2 = FENMENIX_LETTERS_2.IndexOf(inStr.Substring(3, 2));
+                letterIndex4 = FENMENIX_LETTERS_4.IndexOf(inStr.Substring(1, 4), StringComparison.OrdinalIgnoreCase);
+                letterIndex3 = FENMENIX_LETTERS_3.IndexOf(inStr.Substring(2, 3), StringComparison.OrdinalIgnoreCase);
+                letterIndex2 = FENMENIX_LETTERS_2.IndexOf(inStr.Substring(3, 2), StringComparison.OrdinalIgnoreCase);
                 // && binds more tightly than ||, so each line of this condition is tested as an
                 // independent pair.
                 if (letterIndex3 >= 0 && criteria.Substring(0, 2).Equals("##") ||
@@ -521,8 +517,8 @@ namespace SyvoTo {
 
             // Handle A### A#A## A##A# #A### ##A##  ###A
             if( slen > 4) {
-                letterIndex3 = FENMENIX_LETTERS_3.IndexOf(inStr.Substring(1,3));
-                letterIndex2 = FENMENIX_LETTERS_2.IndexOf(inStr.Substring(2,2));
+                letterIndex3 = FENMENIX_LETTERS_3.IndexOf(inStr.Substring(1,3), StringComparison.OrdinalIgnoreCase);
+                letterIndex2 = FENMENIX_LETTERS_2.IndexOf(inStr.Substring(2,2), StringComparison.OrdinalIgnoreCase);
                 if ((letterIndex2 >= 0 && criteria.Substring(0, 2).Equals("##")) ||
                     (letterIndex3 >= 0 && criteria.Substring(0, 1).Equals("#"))) {
 
@@ -535,8 +531,8 @@ namespace SyvoTo {
 
             // Handle A## A#A# #A## ##A# ###A
             if (slen > 3) {
-                letterIndex2 = FENMENIX_LETTERS_2.IndexOf(inStr.Substring(1, 2));
-                letterIndex = FENMENIX_LETTERS_1.IndexOf(inStr.Substring(2, 1));
+                letterIndex2 = FENMENIX_LETTERS_2.IndexOf(inStr.Substring(1, 2), StringComparison.OrdinalIgnoreCase);
+                letterIndex = FENMENIX_LETTERS_1.IndexOf(inStr.Substring(2, 1), StringComparison.OrdinalIgnoreCase);
 
                 // Because && binds more tightly than ||, the first pair is letterIndex together
                 // with both template checks, and the second pair is evaluated on its own.
@@ -548,7 +544,7 @@ namespace SyvoTo {
 
             // Handle A### A#### #A### ##A## ###A# ####A
             if (slen > 3) {
-                letterIndex = FENMENIX_LETTERS_1.IndexOf(inStr.Substring(1, 1));
+                letterIndex = FENMENIX_LETTERS_1.IndexOf(inStr.Substring(1, 1), StringComparison.OrdinalIgnoreCase);
                 if (letterIndex >= 0) {
                     if (criteria.Substring(0, 1).Equals("#")) {
                         if (criteria.Substring(2, 1).Equals("#")) {

@@ -334,6 +334,9 @@ namespace SyvoTo.Tests
             Assert.Equal("12nop    3     ", lib.MapFromDB(lib.FormatFenmenix("12nop3", true)));   // Handle_SLen_Gt5
             Assert.Equal(" 1nop    2     ", lib.MapFromDB(lib.FormatFenmenix("1nop2", true)));    // Handle_SLen_Gt4
             Assert.Equal("        12X    ", lib.MapFromDB(lib.FormatFenmenix("12X", true)));      // Handle_slen_Gt1
+            Assert.Equal("   ab    1c2   ", lib.MapFromDB(lib.FormatFenmenix("ab1c2", true)));    // Handle_AA_A_
+            Assert.Equal("   ab    1c    ", lib.MapFromDB(lib.FormatFenmenix("ab1c", true)));     // Handle_AA_A
+            Assert.Equal("12NOP    3     ", lib.MapFromDB(lib.FormatAltCatalog(1, "12nop3")));    // upper-cased, still a variety
             Assert.False(lib.Error);
             lib.FormatFenmenix("1X23456", true);
             Assert.True(lib.Error);
