@@ -108,6 +108,7 @@ namespace SyvoTo
                 {
                     throw new Exception(s.ErrorMessage);
                 }
+                s.FAClose();
 
                 // PWL 
                 WriteLookupList(Stamp.SQLStampAuxFileWL);
@@ -148,6 +149,10 @@ namespace SyvoTo
                 if (storeOwned)
                 {
                     dataStore.Close();
+                }
+                if (s != null)
+                {
+                    s.FAClose();
                 }
 
                 Common.SafeDelete(expName);
