@@ -172,8 +172,8 @@ namespace SyvoTo {
         }
 
         /// <summary>
-        /// This is the same as the overload above, except that it opens the store as ListCache, the
-        /// type CreateCache writes.
+        /// This is the same as the overload above, without the country database, which that
+        /// overload does not use either.
         /// </summary>
         public bool OpenCache(string fileName, string countryName) {
             bool bResult = false;
