@@ -184,7 +184,7 @@ namespace SyvoTo
 
         /// <summary>
         /// iField indexes schemaFields and iRecord indexes the record ordinal, so the two may
-        /// differ. Empty text becomes null for every type except Bool and Memo. Parse failures and
+        /// differ. Empty text becomes null for every type except Bool. Parse failures and
         /// size overruns surface as exceptions.
         /// </summary>
         private void SetFieldValue(int iField, int iRecord, string sField, ref SqlCeUpdatableRecord curSchemaRecord)
@@ -201,17 +201,13 @@ namespace SyvoTo
                 case DataType.Calc:
                 case DataType.Hlink:
                 case DataType.Char:
+                case DataType.Memo:
                     // The length check runs before the empty test, so an over-long value throws
                     // even for a nullable column. An empty string is stored as null, never as an
                     // empty string.
                     if (curField.Size < sField.Length) { throw new Exception("Field too small for the data!"); }
                     if (sField.Length == 0) { curSchemaRecord.SetValue(iRecord, DBNull.Value); }
                     else { curSchemaRecord.SetString(iRecord, sField); }
-                    break;
-
-                // No value is set for memo columns, so the record keeps whatever that slot already
-                // holds.
-                case DataType.Memo:
                     break;
                 
                 case DataType.Bool:

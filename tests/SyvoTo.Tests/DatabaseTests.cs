@@ -20,7 +20,7 @@ namespace SyvoTo.Tests
             "Log.LogKeys primary: Msg, Src",
             "Log.ByNote: Note desc",
             "Grades: InternalName String 20, ScreenName String 30, PrintShortName String 10, PrintLongName String 30, "
-                + "Multiplier Int16, NHRatio Int16, Derived String 10 null, SourceValue Int8, NHGrade Bool, StampsPerGrade Int16, "
+                + "Multiplier Int16, NHRatio Int16, Derived Memo 10 null, SourceValue Int8, NHGrade Bool, StampsPerGrade Int16, "
                 + "SortOrder Int16, ReadOnly Bool, Visible Bool",
             "Grades.DeskGrade: SortOrder",
         };
@@ -201,7 +201,7 @@ namespace SyvoTo.Tests
             Assert.True(dm.StartLoad("Grades"), dm.ErrorMessage);
             Assert.False(dm.StartLoad("Grades"));
             for (int i = 0; i < 100; i++)
-                Assert.True(dm.LoadRecord(idx, new List<string> { "G" + i, "Grade " + i, "g", "grade", "1", "2", "", "3", "y", "1", i.ToString(), "n", "1" }), dm.ErrorMessage);
+                Assert.True(dm.LoadRecord(idx, new List<string> { "G" + i, "Grade " + i, "g", "grade", "1", "2", "d" + i, "3", "y", "1", i.ToString(), "n", "1" }), dm.ErrorMessage);
             dm.EndLoad();
             var events = new List<DBSMEventArgs>();
             dm.DBSMEvent += e => events.Add(e);
@@ -210,7 +210,7 @@ namespace SyvoTo.Tests
             Assert.Single(events);
             Assert.Equal(DBSMEventArgs.DBSMEventType.Critical, events[0].EventType);
             Assert.Equal(200, dm.ExecQueryCount("Grades", "SELECT COUNT(*) FROM Grades"));
-            Assert.Equal(2, dm.ExecQueryCount("Grades", "SELECT COUNT(*) FROM Grades WHERE InternalName = 'G42' AND SortOrder = 42 AND NHGrade = 1 AND ReadOnly = 0"));
+            Assert.Equal(2, dm.ExecQueryCount("Grades", "SELECT COUNT(*) FROM Grades WHERE InternalName = 'G42' AND Derived = 'd42' AND SortOrder = 42 AND NHGrade = 1 AND ReadOnly = 0"));
         }
 
         [Fact]
