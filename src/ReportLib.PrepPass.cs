@@ -57,8 +57,8 @@ namespace SyvoTo
                     }
                 }
 
-                // The band array length is the number of the smallest of cellDataLineHeight, cellHeaderLineHeight
-                // and cellTotalLineHeight that fit within usableHeight. For example, with 9.0 of content
+                // The band array length is the number of the smallest of cellDataLineHeight, cellHeaderLineHeight,
+                // cellTotalLineHeight and a non-zero bandGap that fit within usableHeight. For example, with 9.0 of content
                 // and a smallest height of 0.25, that gives 36 slots. Every per-band array below
                 // has one slot more, for the closing boundary the grid passes read.
                 RowsPerBlock = 0;
@@ -69,6 +69,9 @@ namespace SyvoTo
                 }
                 if (cellTotalLineHeight < RowDepthInch) {
                     RowDepthInch = cellTotalLineHeight;
+                }
+                if (bandGap > 0 && bandGap < RowDepthInch) {
+                    RowDepthInch = bandGap;
                 }
                 while (UsedHeight + RowDepthInch <= usableHeight) {
                     RowsPerBlock++;

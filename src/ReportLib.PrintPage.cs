@@ -117,7 +117,8 @@ namespace SyvoTo {
                 // COUNT THE MOST ROWS A PAGE CAN HOLD
                 nMaxRows = 0;
                 // The row arrays need one slot per horizontal band a page can hold. The smallest
-                // of the three row heights is used so that any mix of rows fits. Example:
+                // of the three row heights and a non-zero band gap is used so that any mix of rows
+                // and gaps fits. Example:
                 // usableHeight 9 with heights 0.25, 0.2 and 0.3 gives 45 slots.
                 dUsed = 0D;
                 dTemp = cellDataLineHeight;
@@ -125,6 +126,8 @@ namespace SyvoTo {
                     dTemp = cellHeaderLineHeight;
                 if (cellTotalLineHeight < dTemp)
                     dTemp = cellTotalLineHeight;
+                if (bandGap > 0D && bandGap < dTemp)
+                    dTemp = bandGap;
                 // With a zero or negative minimum height this loop would never end, so all three
                 // heights are assumed to be positive.
                 while (dUsed + dTemp <= usableHeight) {

@@ -42,6 +42,7 @@ namespace SyvoTo.Tests
             rep.FontCellData = Font(9, false);
             rep.FontCellTotal = Font(9, true);
             rep.GridLines = ReportLib.GridLineType.Both;
+            rep.BandGap = 0.05;     // thinner than a line, so a page holds more bands than lines
             for (int c = 0; c < 3; c++)
             {
                 rep.SetColumnHeader(c, "Column " + c);
