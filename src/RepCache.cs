@@ -248,15 +248,12 @@ namespace SyvoTo {
 					throw new ArgumentException("Please provide a file name for the cache file.");
 				}
 			} catch (Exception ex) {
-				// A cache that was already open is left open.
+				// Only a store and file this call created are closed and deleted on failure. An
+				// existing file refused for lack of overWrite, or a cache already open, is kept.
 				if (created) {
 					if (store.Opened) {
 						store.Close();
 					}
-				}
-				// Only a file this call created is deleted on failure. An existing file refused
-				// for lack of overWrite is kept.
-				if (created) {
 					Common.SafeDelete(fileName);
 				}
 				errorText = "Create Cache File: " + ex.Message;
